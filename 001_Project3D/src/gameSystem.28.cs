@@ -1,0 +1,1466 @@
+using UnityEngine;
+using System;
+
+//
+// ひとつのシステムルーチンなどをまとめるクラス
+//
+//=============================================================================
+public partial class gameSystem {
+
+private SHARED_DATA shared_data;
+
+/// <summary>
+/// A stack of menus, each a [ctrl, draw, ret] delegate triple, with delegate_idx as the depth.
+/// </summary>
+private Delegate[][] menu_func_tbl;
+
+private short[][] face_pos_tbl;
+private short[] face_ptn_ofs_tbl;
+private int[] stat_bup_start_tbl;
+private int[] stat_hyoujyou_start_tbl;
+private int[,] stat_hyoujyou_ofs_tbl;
+private int[] col_tbl;
+private short[][][] gatya_rare_tbl;
+private short[][][][] gatya_item_tbl;
+private short[][][][] gatya_seed_item_tbl;
+private int[] col_idx_tbl;
+private int[] col_idx_tbl2;
+
+private static readonly short[][][][] gatya_box_item_tbl;
+private static readonly short[][][][] gatya_box_item_tbl2;
+private static string[] item_nam_tbl;
+
+  //-----------------------------------------------------------------------------
+  // ルート検索ループ（通常マップ用）
+  //-----------------------------------------------------------------------------
+  public void route_search_loop(GameLib app,int flg,int norisiro)
+  {
+    // When this switch is 1, route targets are left unshifted.
+    if (app.sys_save[KEY_DIR_14] == 1)	// パワーSW
+    {
+    	return;
+    }
+
+    int focus_diff_x = 0,focus_diff_y = 0;
+  int	diff_x,diff_y;
+    
+    diff_x = diff_y = 0;
+    
+    // The doubled value is the shift per step. Note that the vertical offset (diff_y) is added to
+    // x coordinates and the horizontal one to y.
+    norisiro *= 2;
+
+    // Bits 1/4 and 2/8 are opposite directions, and one of each pair can combine. For example,
+    // with norisiro 10 and flg 1, x grows by scr_max_x - 20; with flg 2, y grows by scr_max_y -
+    // 260.
+    if ((flg & 1) != 0)
+    {
+      diff_y = -(norisiro);
+      focus_diff_x = app.scr_max_x;
+    }
+    else if ((flg & 4) != 0)
+    {
+      diff_y = norisiro;
+      focus_diff_x = -app.scr_max_x;
+    }
+
+    if ((flg & 2) != 0)
+    {
+      diff_x = -(norisiro+240);
+      focus_diff_y = app.scr_max_y;
+    }
+    else if ((flg & 8) != 0)
+    {
+      diff_x = norisiro+240;
+      focus_diff_y = -app.scr_max_y;
+    }
+
+    // -1 means no route target. All target points shift by the same amount, so they stay aligned
+    // with the scrolled map.
+    if (app.ply_next_pos_x != -1)
+    {
+      app.ply_next_pos_x       += (short)(diff_y+focus_diff_x);
+      app.ply_next_pos_y       += (short)(diff_x+focus_diff_y);
+
+      app.ply_next_pos_start_x += (short)(diff_y+focus_diff_x);
+      app.ply_next_pos_start_y += (short)(diff_x+focus_diff_y);
+
+      if (app.ply_next_pos_disp_x != -1)
+      {
+        app.ply_next_pos_disp_x += (short)(diff_y+focus_diff_x);
+        app.ply_next_pos_disp_y += (short)(diff_x+focus_diff_y);
+      }
+      if (app.ply_next_pos_old_x != -1)
+      {
+      // 90度方向変換でnext_pos_old_x / yがオーバーフローする場合がある･･・
+        app.ply_next_pos_old_x  += (short)(diff_y+focus_diff_x);
+        app.ply_next_pos_old_y  += (short)(diff_x+focus_diff_y);
+      }
+      if (app.ply_next_hosei_x != -1)
+      {
+        app.ply_next_hosei_x    += (short)(diff_y+focus_diff_x);
+        app.ply_next_hosei_y    += (short)(diff_x+focus_diff_y);
+      }
+
+      int	gcel_x,gcel_y;
+      Pnt.Point2D calc_point;
+      calc_point = new Pnt.Point2D(0,0);
+
+      calc_point = GSYS.next_map_posi_get(app.gchr_x[app.plyIdx],app.gchr_y[app.plyIdx],app.ply_next_pos_disp_x,app.ply_next_pos_disp_y,app.ply_next_talk_id);
+      // A negative x is taken as no match. The old position is tried next, and if that also fails
+      // the target is dropped.
+      if (calc_point.x < 0)
+      {
+        calc_point = GSYS.next_map_posi_get(app.ply_next_pos_old_x,app.ply_next_pos_old_y,app.ply_next_pos_disp_x,app.ply_next_pos_disp_y,app.ply_next_talk_id);
+      }
+      if (calc_point.x < 0)
+      {
+        calc_point.x *= -1;
+        calc_point.y *= -1;
+      
+        app.ply_next_pos_x = -1;
+        app.ply_next_pos_y = -1;
+        app.ply_next_pos_disp_x = -1;
+        app.ply_next_pos_disp_y = -1;
+      }
+      else
+      {
+        // On success the target cell is recomputed from the player's current position.
+        calc_point = GSYS.next_map_posi_ctrl(app.gchr_x[app.plyIdx],app.gchr_y[app.plyIdx]);
+        gcel_x = calc_point.x;
+        gcel_y = calc_point.y;
+    
+        app.ply_next_pos_x = (short)gcel_x;
+        app.ply_next_pos_y = (short)gcel_y;
+      }
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+    static string sys_dialog_titile = "";
+    static string sys_dialog_msg = "";
+  private	void	sys_dialog_ctrl_init(GameLib app)
+  {
+    // ダイアログ初期化
+    sys_dialog_titile = "";
+    sys_dialog_msg = "";
+  }
+  
+  //-----------------------------------------------------------------------------
+  private	void	sys_dialog_ctrl(GameLib app)
+  {
+  // ダイアログ処理（共通・毎フレームコールする）
+    if (sys_dialog_titile != "")
+    {
+      app.diaStr = sys_dialog_titile;
+      app.diaSubStr = sys_dialog_msg;
+      dialog(app,"");
+      // Every input state is zeroed so that keys held before the dialog are not read as new
+      // presses afterwards.
+      app.joy = app.joyTrg = app.joyOld = app.joyCnt = app.joyCntPad = app.joyCntPadCnt = app.joy_wait = app.joy_mem = app.joyPad = 0;
+      sys_key_init(-1,-1);
+      // Clearing the title makes the dialog show once. The message is only read while a title is
+      // set.
+      sys_dialog_titile = "";
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+  private	void	sys_dialog_req(GameLib app,string title,string msg)
+  {
+  // ダイアログ要求
+  }
+  
+  //-----------------------------------------------------------------------------
+  private	void	all_chr_ptn_set(GameLib app,int flg)
+  {
+    int	i;
+    
+    for (i = 0;i < 16;i++)
+    {
+      if (gchr_chk_life(app,i))
+      {
+        app.gchr_flg[i] |= flg;
+      }
+    }
+  }
+  //-----------------------------------------------------------------------------
+  private	void	all_chr_ptn_reset(GameLib app,int flg)
+  {
+    int	i;
+    
+    for (i = 0;i < 16;i++)
+    {
+      if (gchr_chk_life(app,i))
+      {
+        app.gchr_flg[i] &= (~flg);
+      }
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+  //                                                侍画面のメニュー制御 ここから
+
+  //-----------------------------------------------------------------------------
+  private void menu_init()
+  {
+    int i;
+    for (i = 0;i < menu_func_tbl.Length; i++)
+    {
+      // The inner triples are made here, so this must run before menu_work_init or add_menu.
+      menu_func_tbl[i] = new Delegate[3];
+    }
+    
+    delegate_idx = 0;
+    menu_ret_snd_cancel_flg = 0;
+    menu_ret_cancel_flg = 0;
+    menu_ret_req_flg = 0;
+  }
+
+  //-----------------------------------------------------------------------------
+  private void menu_work_init()
+  {
+    int i;
+    for (i = 0;i < menu_func_tbl.Length; i++)
+    {
+      menu_func_tbl[i][0] = null;
+      menu_func_tbl[i][1] = null;
+      menu_func_tbl[i][2] = null;
+    }
+    
+    delegate_idx = 0;
+    menu_ret_snd_cancel_flg = 0;
+    menu_ret_cancel_flg = 0;
+    menu_ret_req_flg = 0;
+  }
+
+  //-----------------------------------------------------------------------------
+  private void add_menu(	Delegate func_ctrl,
+							Delegate func_draw,
+							Delegate func_ret)
+  {
+    // When the stack is full or the slot is still in use, the push is silently ignored.
+    if ((delegate_idx < menu_func_tbl.Length) &&
+        (menu_func_tbl[delegate_idx][0] == null) )
+    {
+      menu_func_tbl[delegate_idx][0] = func_ctrl;
+      menu_func_tbl[delegate_idx][1] = func_draw;
+      menu_func_tbl[delegate_idx][2] = func_ret;
+      delegate_idx++;
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+  private void kill_menu()
+  {
+    if (delegate_idx > 0)
+    {
+      menu_func_tbl[delegate_idx - 1][0] = null;
+      menu_func_tbl[delegate_idx - 1][1] = null;
+      menu_func_tbl[delegate_idx - 1][2] = null;
+      delegate_idx--;
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+  private void menu_exec(GameLib app,int	idx)
+  {
+    if (delegate_idx > 0)
+    {
+      menu_func_exec_idx = idx;
+      // idx picks 0 ctrl, 1 draw or 2 ret of the top menu. Nothing runs when the stack is empty.
+      menu_func_tbl[delegate_idx - 1][idx](app);
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+  private void kill_menu_all()
+  {
+    while(delegate_idx > 0)
+    {
+      kill_menu();
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+  private void kill_menu_ret_all(GameLib app)
+  {
+    // Each ret handler must take its own entry off the stack (for example through kill_menu),
+    // since this loop only ends once delegate_idx reaches 0.
+    while(delegate_idx > 0)
+    {
+      menu_func_tbl[delegate_idx - 1][2](app);
+    }
+    // Once all menus are closed, bit 0x10 of mnuFlg is cleared and a map redraw is requested.
+    app.mnuFlg &= (~0x10);
+    app.map_rewrite_flg = 1;
+    app.sftKeyChg = 0;
+    app.sftKeyChg2 = 0;
+  }
+
+
+
+  //-----------------------------------------------------------------------------
+  private void para_num_draw(GameLib app,int num,int num2,int x,int y,int size)
+  {
+  // ステータスのデータ表示
+    int flg = 0;
+
+    // Draws the size of the difference from num2, with flg 1 when below and 2 when above. For
+    // example, 30 against 45 draws 15 with flg 1.
+    if ((num - num2) < 0)
+    {
+      flg = 1;
+      num = num2 - num;
+    }
+    else if ((num - num2) > 0)
+    {
+      flg = 2;
+      num -= num2;
+    }
+    
+    draw_kazu_img(app,num,1,x,y,flg,size);
+  }
+  //-----------------------------------------------------------------------------
+  private void para_num_str_draw(GameLib app,int num,int num2,int x,int y,int size,int mode,int ofx)
+  {
+  // ステータスのデータ表示
+    int col = 0xffffff;
+
+    // Only the absolute difference is passed on. For example, 50 against 45 draws 5.
+    if ((num - num2) < 0)
+    {
+      col = 0xff432e;
+      num = num2 - num;
+    }
+    else if ((num - num2) > 0)
+    {
+      col = 0xff;
+      num -= num2;
+    }
+    
+    draw_kazu_str_sub(app,num,1,x,y,size,mode,ofx);
+  }
+  
+  //-----------------------------------------------------------------------------
+  private	void	menu_bup_draw_sub2(GameLib app,int x,int y,int chr,int mode,
+		int f_hyoujyou,int m_hyoujyou,int gray_flg,int ofs_w,int sin)
+  {
+    int fp = -1,mp = -1,fx,fy;
+    int col = 100,si;
+    int	chk = 0;
+    
+    int cidx = app.all_idx[stat_bup_start_tbl[chr]];
+    // Nothing is drawn while the portrait image is not loaded (-1).
+    if (shared_data.all_img[cidx] == -1)
+    {
+      return;
+    }
+
+    // gray_flg 1 uses a fixed level, 2 uses icade_col_par_get, and 3 scales that value by
+    // KEY_DIR_ANA_ALL percent.
+    if (gray_flg == 1)
+    {
+      col = KEY_DIR_ANA_ALL;
+    }
+    else if (gray_flg >= 2)
+    {
+      col = icade_col_par_get();
+      if (gray_flg == 3)
+      {
+        col = (col * KEY_DIR_ANA_ALL) / 100;
+      }
+    }
+
+    si = stat_bup_start_tbl[chr];
+    
+    if (mode == 6)
+    {
+      si += KEY_DIR_SC_UP;
+    }
+    else if (mode == 5)
+    {
+      si += KEY_DIR_SC_DN;
+    }
+    else if (mode == 8)
+    {
+      si += 14;
+    }
+    else if (mode == 0)
+    {
+      si += 8;
+    }
+    else if (mode == 2)
+    {
+      si += 1;
+    }
+
+    int	ptn_p;
+    // all_ptn holds 4 values per pattern, and the first two are the origin offset. fx/fy is the
+    // origin the face parts are placed from.
+    ptn_p = si*4;
+    fx = x - (app.all_ptn[ptn_p] - (ofs_w/2));
+    fy = y - app.all_ptn[ptn_p+1];
+    draw_ptn_sub2(app,si,x,y,100,100,0,100,col,(ofs_w/2)*-1,0,ofs_w,0,0,0);
+
+    if (f_hyoujyou != 0)
+    {
+      fp = f_hyoujyou - 1;
+    }
+    
+    // Expressions are 1-based, with 0 meaning no part. The mouth patterns start at 8 for mode 0
+    // and at 7 otherwise.
+    if (m_hyoujyou != 0)
+    {
+      if (mode == 0)
+      {
+        mp = 8 + (m_hyoujyou - 1);
+      }
+      else
+      {
+        mp = 7 + (m_hyoujyou - 1);
+      }
+    }
+
+    if (chr > 0)
+    {
+      // sin -1 reads the character's value from scr_hensu, -2 forces 0, and any other value is
+      // used as given. At 85 or more the face pattern moves up by 4, or pattern 3 is used when
+      // there is none. Character 0 is never changed.
+      if (sin == -1)
+      {
+        chk = app.scr_hensu[KEY_DIR_25+(chr-1)];
+      }
+      else if (sin != -2)
+      {
+        chk = sin;
+      }
+      if (chk >= 85)
+      {
+        if (fp >= 0)
+        {
+          fp += 4;
+        }
+        else
+        {
+          fp = 3;
+        }
+      }
+    }
+    
+    if (fp >= 0)
+    {
+      draw_ptn_sub2(app,stat_hyoujyou_start_tbl[chr]+fp,fx+stat_hyoujyou_ofs_tbl[chr,0],fy+stat_hyoujyou_ofs_tbl[chr,1],100,100,0,100,col,0,0,0,0,0,0);
+    }
+    
+    if (mp >= 0)
+    {
+      draw_ptn_sub2(app,stat_hyoujyou_start_tbl[chr]+mp,fx+stat_hyoujyou_ofs_tbl[chr,2],fy+stat_hyoujyou_ofs_tbl[chr,3],100,100,0,100,col,0,0,0,0,0,0);
+    }
+  }
+  
+  //-----------------------------------------------------------------------------
+  private void menu_bup_draw_sub(GameLib app,int x,int y,int chr,int mode,
+		int hyoujyou,int gray_flg,int ofs_w,int sin)
+  {
+    int fp = -1,mp = -1,fx,fy;
+    int col = 100,si;
+    int	chk = 0;
+    
+    int cidx = app.all_idx[stat_bup_start_tbl[chr]];
+    if (shared_data.all_img[cidx] == -1)
+    {
+      return;
+    }
+
+    if (gray_flg == 1)
+    {
+      col = KEY_DIR_ANA_ALL;
+    }
+    else if (gray_flg >= 2)
+    {
+      col = icade_col_par_get();
+      if (gray_flg == 3)
+      {
+        col = (col * KEY_DIR_ANA_ALL) / 100;
+      }
+    }
+
+    si = stat_bup_start_tbl[chr];
+    
+    if (mode == 6)
+    {
+      si += KEY_DIR_SC_UP;
+    }
+    else if (mode == 5)
+    {
+      si += KEY_DIR_SC_DN;
+    }
+    else if (mode == 8)
+    {
+      si += 14;
+    }
+    else if (mode == 0)
+    {
+      si += 8;
+    }
+    else if (mode == 2)
+    {
+      si += 1;
+    }
+    else if (mode == 3)
+    {
+      si += KEY_DIR_5;
+    }
+    else if (mode == 1)
+    {
+      si += KEY_DIR_6;
+    }
+
+    int	ptn_p;
+    ptn_p = si*4;
+    fx = x - (app.all_ptn[ptn_p] - (ofs_w/2));
+    fy = y - app.all_ptn[ptn_p+1];
+    draw_ptn_sub2(app,si,x,y,100,100,0,100,col,(ofs_w/2)*-1,0,ofs_w,0,0,0);
+
+    // One expression value sets both parts. For example, 2 in mode 0 gives face 1 and mouth 9, and
+    // with chk 90 the face becomes 5.
+    if (hyoujyou != 0)
+    {
+      fp = hyoujyou - 1;
+    
+      if (mode == 0)
+      {
+        mp = 8 + (hyoujyou - 1);
+      }
+      else
+      {
+        mp = 7 + (hyoujyou - 1);
+      }
+    }
+
+    if (chr > 0)
+    {
+      if (sin == -1)
+      {
+        chk = app.scr_hensu[KEY_DIR_25+(chr-1)];
+      }
+      else if (sin != -2)
+      {
+        chk = sin;
+      }
+      if (chk >= 85)
+      {
+        if (fp >= 0)
+        {
+          fp += 4;
+        }
+        else
+        {
+          fp = 3;
+        }
+      }
+    }
+    
+    if (fp >= 0)
+    {
+      draw_ptn_sub2(app,stat_hyoujyou_start_tbl[chr]+fp,fx+stat_hyoujyou_ofs_tbl[chr,0],fy+stat_hyoujyou_ofs_tbl[chr,1],100,100,0,100,col,0,0,0,0,0,0);
+    }
+    
+    if (mp >= 0)
+    {
+      draw_ptn_sub2(app,stat_hyoujyou_start_tbl[chr]+mp,fx+stat_hyoujyou_ofs_tbl[chr,2],fy+stat_hyoujyou_ofs_tbl[chr,3],100,100,0,100,col,0,0,0,0,0,0);
+    }
+  }
+  
+  //-----------------------------------------------------------------------------
+  private void menu_bup_draw(GameLib app,int x,int y,int chr,int hyoujyou,int tere,int alpha)
+  {
+    // chr must be 0..5 and hyoujyou 0..5, since they index these tables. Column 0 is the face and
+    // column 1 the mouth.
+    int[] chr_ptn_tbl = new int[]{1877,1931,1985,2039,2093,2147};
+    int[,] hyouzyou_tbl = new int[,]{{0,0},{1,1},{2,2},{3,3},{1,1},{0,0}};
+    int	fp=-1,mp=-1,ptn_idx;
+    
+    ptn_idx = chr_ptn_tbl[chr];
+    
+    int	cidx = app.all_idx[ptn_idx];
+    if (shared_data.all_img[cidx] == -1)
+    {
+      return;
+    }
+
+    draw_ptn_sub2(app,ptn_idx,x,y,100,100,0,alpha,100,0,0,0,0,0,0);
+
+    int	ptn_p;
+    int	px,py;
+    ptn_p = ptn_idx*4;
+    px = app.all_ptn[ptn_p];
+    py = app.all_ptn[ptn_p+1];
+    ptn_p = chr_ptn_tbl[chr]*4;
+    x -= px - app.all_ptn[ptn_p];
+    y -= py - app.all_ptn[ptn_p+1];
+
+    // With tere set, the face always comes from the KEY_DIR_22 block, even for expression 0.
+    if (tere != 0)
+    {
+      fp = ptn_idx + face_ptn_ofs_tbl[KEY_DIR_22 + hyouzyou_tbl[hyoujyou,0]];
+    }
+    else
+    {
+      if (hyouzyou_tbl[hyoujyou,0] > 0)
+      {
+        fp = ptn_idx + face_ptn_ofs_tbl[hyouzyou_tbl[hyoujyou,0]-1];
+      }
+    }
+
+    if (hyouzyou_tbl[hyoujyou,1] > 0)
+    {
+      mp = ptn_idx + face_ptn_ofs_tbl[KEY_DIR_1 + (hyouzyou_tbl[hyoujyou,1]-1)];
+    }
+    
+    if (fp >= 0)
+    {
+      px = x + face_pos_tbl[chr][0];
+      py = y + face_pos_tbl[chr][1];
+    
+      draw_ptn_sub2(app,fp,px,py,100,100,0,100,100,0,0,0,0,0,0);
+    }
+
+    if (mp >= 0)
+    {
+      px = x + face_pos_tbl[chr][2];
+      py = y + face_pos_tbl[chr][3];
+    
+      draw_ptn_sub2(app,mp,px,py,100,100,0,100,100,0,0,0,0,0,0);
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+  private int	get_have_gatya_item_max(GameLib app,int mode,int play_num)
+  {
+  // 所持アイテム数上限チェック
+    int	i,j,k;
+    int	ret = 0;
+    int	cost,cnt = 0,max;
+    int	cnt_kazu = play_num;
+    // Columns: id (-1 when unused), draws left, and count carried from the current box. At most
+    // 100 distinct ids are tracked.
+    int	[,] buy_work = new int[100,3];
+    short[][][][]	item_tbl;
+    short	[] tmp_work = new short[441];
+    
+    // kakin_gatya_mode other than 0 uses the second box table, and that table only has mode 0.
+    if (app.kakin_gatya_mode == 0)
+    {
+      item_tbl = gatya_box_item_tbl;
+    }
+    else
+    {
+      item_tbl = gatya_box_item_tbl2;
+      mode = 0;
+    }
+
+    for (i = 0;i < 100;i++)
+    {
+      buy_work[i,0] = -1;
+    }
+    
+    // box_listからアイテムリストワークを作成する
+    // ※買うところに無い場合・下限を超えた場合アイテムリストワークはカウントしない・カウント数は0とする
+    for (i = 0;i < app.gatya_box_list_max.Length;i++)
+    {
+      for (j = 0;j < app.gatya_box_list_max[i];j++)
+      {
+        if ((item_tbl[mode][i][app.gatya_box_list[i,j]][2] < 100) ||
+            (item_tbl[mode][i][app.gatya_box_list[i,j]][2] >= 220))
+        {
+          for (k = 0;k < buy_work.GetLength(0);k++)
+          {
+            if (buy_work[k,0] == item_tbl[mode][i][app.gatya_box_list[i,j]][2])
+            {
+              break;
+            }
+            else if ((buy_work[k,0] != item_tbl[mode][i][app.gatya_box_list[i,j]][2]) && (buy_work[k,0] == -1))
+            {
+              cost = item_tbl[mode][i][app.gatya_box_list[i,j]][3] - app.scr_hensu[27215 + item_tbl[mode][i][app.gatya_box_list[i,j]][0]];
+              if (cost > 0)
+              {
+                buy_work[k,0] = item_tbl[mode][i][app.gatya_box_list[i,j]][2];
+                buy_work[k,1] = cost;
+                buy_work[k,2] = 0;
+                break;
+              }
+            }
+          }
+        }
+      }
+    }
+
+    // カウント数のチェック
+    cnt = 0;
+    for (i = 0;i < buy_work.GetLength(0);i++)
+    {
+      if (buy_work[i,0] != -1)
+      {
+        cnt += buy_work[i,1];
+      }
+    }
+
+    // If the box holds fewer items than the draws asked for, the box will be emptied and refilled.
+    // Everything left now is carried into column 2, and the remaining draws are checked against
+    // the full caps of a fresh box.
+    if (cnt < play_num)
+    {
+      for (i = 0;i < buy_work.GetLength(0);i++)
+      {
+        if (buy_work[i,0] != -1)
+        {
+          buy_work[i,2] = buy_work[i,1];
+        }
+      }
+    
+      play_num -= cnt;
+      cnt_kazu = play_num;
+    
+      // The 441 counters are saved, cleared and the box list rebuilt only to read the full caps.
+      // They must be restored before the second gatya_box_list_init, so that the real box state is
+      // rebuilt afterwards.
+      Array.Copy(app.scr_hensu,27215,tmp_work,0,441);
+      gatya_item_limit_clr(app,1);
+
+      gatya_box_list_init(app,1,app.kakin_gatya_level);
+      for (i = 0;i < app.gatya_box_list_max.Length;i++)
+      {
+        for (j = 0;j < app.gatya_box_list_max[i];j++)
+        {
+          if ((item_tbl[mode][i][app.gatya_box_list[i,j]][2] < 100) ||
+              (item_tbl[mode][i][app.gatya_box_list[i,j]][2] >= 220))
+          {
+            for (k = 0;k < buy_work.GetLength(0);k++)
+            {
+              if (buy_work[k,0] == item_tbl[mode][i][app.gatya_box_list[i,j]][2])
+              {
+                buy_work[k,1] = item_tbl[mode][i][app.gatya_box_list[i,j]][3];
+                break;
+              }
+              else if ((buy_work[k,0] != item_tbl[mode][i][app.gatya_box_list[i,j]][2]) && (buy_work[k,0] == -1))
+              {
+                buy_work[k,0] = item_tbl[mode][i][app.gatya_box_list[i,j]][2];
+                buy_work[k,1] = item_tbl[mode][i][app.gatya_box_list[i,j]][3];
+                buy_work[k,2] = 0;
+                break;
+              }
+            }
+          }
+        }
+      }
+
+      Array.Copy(tmp_work,0,app.scr_hensu,27215,441);
+      gatya_box_list_init(app,1,app.kakin_gatya_level);
+    }
+
+
+    // 購入アイテム数の計算＆下限チェック
+    max = 0;
+    for (i = 0;i < buy_work.GetLength(0);i++)
+    {
+      if (buy_work[i,0] != -1)
+      {
+        cnt_kazu = play_num;
+        // Worst case: an item gets every draw, up to its cap, on top of what is owned and what was
+        // carried. For example, 90 owned, 5 carried and 10 draws with cap 8 gives 103, which is
+        // over 99.
+        cnt = get_have_item_num(app,buy_work[i,0],0,0) + buy_work[i,2];
+      
+        if (cnt_kazu > buy_work[i,1])
+        {
+          cnt_kazu = buy_work[i,1];
+        }
+        cnt += cnt_kazu;
+      
+        if (cnt > 99)
+        {
+          if (ret == 0)
+          {
+            ret = buy_work[i,0];
+          }
+          max++;
+        }
+      }
+    }
+    
+    if (max > 0)
+    {
+      // The result is 0 when nothing overflows. Otherwise the count of overflowing ids is in the
+      // upper 16 bits and the first overflowing id in the lower bits, e.g. 2 ids with the first
+      // being 230 gives (2<<16)|230 = 131302.
+      ret = (max << 16)|ret;
+    }
+    
+    return ret;
+  }
+  
+  //-----------------------------------------------------------------------------
+  private int	get_have_seed_max(GameLib app,int mode,int play_num)
+  {
+  // 所持シード数上限チェック
+    int	i,j,k,cnt;
+    int	ret = 0;
+    int	chk_flg,max;
+    int	[,] chk_seed = new int[KEY_DIR_ANA_ALL,2];
+    
+    for (i = 0;i < chk_seed.GetLength(0);i++)
+    {
+      chk_seed[i,0] = -1;
+      chk_seed[i,1] = 0;
+    }
+
+    // Only rarity groups enabled in gatya_rare_tbl[3] are checked. Entries are (id, amount) pairs,
+    // and for each id the largest amount is kept, so every draw is assumed to give the most.
+    for (chk_flg = 0;chk_flg < gatya_seed_item_tbl[mode].Length;chk_flg++)
+    {
+      if (gatya_rare_tbl[3][mode][chk_flg] > 0)
+      {
+        for (i = 0;i < gatya_seed_item_tbl[mode][chk_flg].Length;i++)
+        {
+          for (j = 0;j < gatya_seed_item_tbl[mode][chk_flg][i].Length;j += 2)
+          {
+            for (k = 0;k < chk_seed.GetLength(0);k++)
+            {
+              if ((chk_seed[k,0] == gatya_seed_item_tbl[mode][chk_flg][i][j]) &&
+                  (chk_seed[k,1] >= gatya_seed_item_tbl[mode][chk_flg][i][j+1]))
+              {
+                break;
+              }
+              else if (((chk_seed[k,0] == gatya_seed_item_tbl[mode][chk_flg][i][j]) &&
+                        (chk_seed[k,1] <  gatya_seed_item_tbl[mode][chk_flg][i][j+1])) ||
+                       ((chk_seed[k,0] != gatya_seed_item_tbl[mode][chk_flg][i][j]) &&
+                        (chk_seed[k,0] == -1)))
+              {
+                chk_seed[k,0] = gatya_seed_item_tbl[mode][chk_flg][i][j];
+                chk_seed[k,1] = gatya_seed_item_tbl[mode][chk_flg][i][j+1];
+                break;
+              }
+            }
+          }
+        }
+      }
+    }
+
+    for (i = 0;i < chk_seed.GetLength(0);i++)
+    {
+      // Ids with bit 0x1000 are boards, and their amount is tripled when spe_board_chk reports the
+      // board is placed.
+      if ((chk_seed[i,0] != -1) &&
+          ((chk_seed[i,0] & 0x1000) != 0) &&
+          (spe_board_chk(app,chk_seed[i,0] & 0x0fff) != 0))	// デモ用SP看板配置されてる
+      {
+        chk_seed[i,1] *= 3;
+      }
+    }
+
+    max = 0;
+    for (i = 0;i < chk_seed.GetLength(0);i++)
+    {
+      if (chk_seed[i,0] != -1)
+      {
+        if ((chk_seed[i,0] & 0x1000) != 0)
+        {
+          // Boards are checked against the board total with a cap of 19602. Other seeds are
+          // checked against the owned count with a cap of 99. The loop adds the amount play_num
+          // times, e.g. amount 5, 10 draws and 60 owned gives 110.
+          cnt = GetBoardNum(app);
+          
+          for (k = 0;k < play_num;k++)
+          {
+            cnt += chk_seed[i,1];
+          }
+          
+          if (cnt > 19602)
+          {
+            if (ret == 0)
+            {
+              ret = chk_seed[i,0];
+            }
+            max++;
+          }
+        }
+        else
+        {
+          cnt = get_have_item_num(app,chk_seed[i,0],0,0);
+          
+          for (k = 0;k < play_num;k++)
+          {
+            cnt += chk_seed[i,1];
+          }
+          
+          if (cnt > 99)
+          {
+            if (ret == 0)
+            {
+              ret = chk_seed[i,0];
+            }
+            max++;
+          }
+        }
+      }
+    }
+    
+    if (max > 0)
+    {
+      ret = (max << 16)|ret;
+    }
+    
+    return ret;
+  }
+  
+  //-----------------------------------------------------------------------------
+  private int	get_have_equ_max(GameLib app,int mode,int play_num)
+  {
+  // 所持武器枠数上限チェック
+    int	i,j,k,cnt;
+    int	ret = 0;
+    int	chk_flg,max;
+    int	[] chk_equ = new int[KEY_DIR_ANA_ALL];
+    
+    for (i = 0;i < chk_equ.Length;i++)
+    {
+      chk_equ[i] = -1;
+    }
+
+    // Collects each distinct weapon id from the enabled groups. Each is assumed to be drawn
+    // play_num times, so the check is owned + play_num > 99.
+    for (chk_flg = 0;chk_flg < gatya_item_tbl[mode][0].Length;chk_flg++)
+    {
+      if (gatya_rare_tbl[3][mode][chk_flg] > 0)
+      {
+        for (i = 0;i < gatya_item_tbl[mode][0][chk_flg].Length;i++)
+        {
+          for (k = 0;k < chk_equ.GetLength(0);k++)
+          {
+            if (chk_equ[k] == gatya_item_tbl[mode][0][chk_flg][i])
+            {
+              break;
+            }
+            else if (chk_equ[k] == -1)
+            {
+              chk_equ[k] = gatya_item_tbl[mode][0][chk_flg][i];
+              break;
+            }
+          }
+        }
+      }
+    }
+
+    max = 0;
+    for (i = 0;i < chk_equ.Length;i++)
+    {
+      if (chk_equ[i] != -1)
+      {
+        cnt = get_have_item_num(app,chk_equ[i],0,0);
+
+        for (j = 0;j < play_num;j++)
+        {
+          cnt += 1;
+        }
+        
+        if (cnt > 99)
+        {
+          if (ret == 0)
+          {
+            ret = chk_equ[i];
+          }
+          max++;
+        }
+      }
+    }
+    
+    if (max > 0)
+    {
+      ret = (max << 16)|ret;
+    }
+    
+    return ret;
+  }
+  
+  //-----------------------------------------------------------------------------
+  private void wep_work_init(GameLib app)
+  {
+  // 武器配置ワークの初期化
+    int	i,j;
+    
+    // 150 weapon records of 9 values each start at 1900, with value 0 as the item (-1 when free).
+    // The owned list of 150 entries starts at 1750.
+    for (i = 0;i < 150;i++)
+    {
+      app.scr_hensu[1900 + 9*i] = -1;	// 武器アイテム
+
+      for (j = 1;j < 9;j++)
+      {
+        app.scr_hensu[1900 + 9*i + j] = 0;	// 装備状況・スロットアイテム等・未使用
+      }
+    }
+    
+    for (i = 0;i < 150;i++)
+    {
+      app.scr_hensu[1750 + i] = -1;
+    }
+  }
+  
+  //-----------------------------------------------------------------------------
+  private int	get_empty_wep_work(GameLib app)
+  {
+  // 武器配置ワークの空きエリアを返す
+    int	i,ret = -1;
+    
+    // Returns a 0-based record index, or -1 when all 150 are in use.
+    for (i = 0;i < 150;i++)
+    {
+      if (app.scr_hensu[1900 + 9*i] == -1)
+      {
+        ret = i;
+        break;
+      }
+    }
+
+    return ret;
+  }
+  
+  //-----------------------------------------------------------------------------
+  private void wep_work_clr(GameLib app,int param_idx)
+  {
+  // 武器ワークを消去する
+    int	i,p;
+    
+    // param_idx is 1-based, and anything outside 1..150 is ignored. For example, 3 clears
+    // scr_hensu[1918..1926].
+    p = (param_idx-1)*9;
+    if ((p >= 0) && (p < 1350))
+    {
+      app.scr_hensu[1900 + p] = -1;		// 武器アイテム
+
+      for (i = 1;i < 9;i++)
+      {
+        app.scr_hensu[1900 + p + i] = 0;	// 装備状況・スロットアイテム等・未使用
+      }
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+  private int	get_wep_slot_num(GameLib app,int param_idx)
+  {
+  // 武器ワークを解析する
+    int	i,j;
+    int	ret = 0;
+    
+    // Params 10..13 are the four slots. Those above 0 are counted unless they equal KEY_DIR_31.
+    // get_wep_slot_num_empty counts only the 0s.
+    for (i = 0;i < 4;i++)
+    {
+      j = get_wep_param(app,param_idx,10+i);	// スロット装備状況
+
+      if ((j > 0) && (j != KEY_DIR_31))
+      {
+        ret += 1;
+      }
+    }
+    
+    return ret;
+  }
+  
+  //-----------------------------------------------------------------------------
+  private int	get_wep_slot_num_empty(GameLib app,int param_idx)
+  {
+  // 武器ワークを解析する(開いてるスロット数)
+    int	i,j;
+    int	ret = 0;
+    
+    for (i = 0;i < 4;i++)
+    {
+      j = get_wep_param(app,param_idx,10+i);	// スロット装備状況
+
+      if (j == 0)
+      {
+        ret += 1;
+      }
+    }
+    
+    return ret;
+  }
+  
+  //-----------------------------------------------------------------------------
+  private void wep_work_err_chk(GameLib app)
+  {
+  // 武器空白部検索
+    int	i,j;
+    int[] chk_tbl = new int[150];
+    
+    // Slots 514..521 and 1744..1751 hold weapon ids (100 to 219), and their 1-based record numbers
+    // are at 1732+i and 1738+i.
+    for (i = 0;i < 8;i++)
+    {
+      if ((app.scr_hensu[514 + i] >= 100) &&
+          (app.scr_hensu[514 + i] < 220) &&
+          (app.scr_hensu[1732 + i] > 0))
+      {
+        chk_tbl[app.scr_hensu[1732 + i] - 1] = 1;
+      }
+      
+      if ((app.scr_hensu[1744 + i] >= 100) &&
+          (app.scr_hensu[1744 + i] < 220) &&
+          (app.scr_hensu[1738 + i] > 0))
+      {
+        chk_tbl[app.scr_hensu[1738 + i] - 1] = 1;
+      }
+    }
+
+    int	pidx;
+
+    // Owned-list entries keep param_idx in the high byte, 1-based, with 0 meaning no weapon
+    // record.
+    for (i = 0;i < 150;i++)
+    {
+      if (app.scr_hensu[1750 + i] != -1)
+      {
+        pidx = (short)((app.scr_hensu[1750+i] >> 8) & 0xff);
+
+        if (pidx > 0)
+        {
+          chk_tbl[pidx - 1] = 1;
+        }
+      }
+    }
+    
+    // The inner loop only breaks when j reaches i with a mark, so a record is kept only if
+    // chk_tbl[i] is 1. Records that no equipped slot or owned entry points to are cleared.
+    for (i = 0;i < 150;i++)
+    {
+      if (app.scr_hensu[1900 + i * 9] != -1)
+      {
+        for (j = 0;j < 150;j++)
+        {
+          if ((j == i) && (chk_tbl[j] == 1))
+          {
+            break;
+          }
+        }
+        if (j >= 150)
+        {
+          wep_work_clr(app,i + 1);
+        }
+      }
+    }
+  }
+  
+  //-----------------------------------------------------------------------------
+  private	string	get_wep_name_code(GameLib app,int item_no,int atk_lv,int slot_num,int mode)
+  {
+  // 武器装備名称文字列取得
+    string str;
+
+    // The slot count picks the color index, and attack level 0 uses the format without a level.
+    if (atk_lv == 0)
+    {
+      if (mode == 0)
+      {
+          str = string.Format(RENTALIN.TEXT.no9763, col_idx_tbl[slot_num], item_nam_tbl[item_no]);
+      }
+      else
+      {
+          str = string.Format(RENTALIN.TEXT.no9764, col_idx_tbl[slot_num], item_nam_tbl[item_no]);
+      }
+    }
+    else
+    {
+      if (mode == 0)
+      {
+          str = string.Format(RENTALIN.TEXT.no9765, col_idx_tbl[slot_num], item_nam_tbl[item_no], atk_lv);
+      }
+      else
+      {
+          str = string.Format(RENTALIN.TEXT.no9766, col_idx_tbl[slot_num], item_nam_tbl[item_no], atk_lv);
+      }
+    }
+    return str;
+  }
+
+  //-----------------------------------------------------------------------------
+  private	string	get_wep_name_code2(GameLib app,int item_no,int atk_lv,int slot_num,int mode)
+  {
+  // 武器装備名称文字列取得
+    string str;
+
+    if (atk_lv == 0)
+    {
+      if (mode == 0)
+      {
+          str = string.Format(RENTALIN.TEXT.no9767, col_idx_tbl2[slot_num], item_nam_tbl[item_no]);
+      }
+      else
+      {
+          str = string.Format(RENTALIN.TEXT.no9768, col_idx_tbl2[slot_num], item_nam_tbl[item_no]);
+      }
+    }
+    else
+    {
+      if (mode == 0)
+      {
+          str = string.Format(RENTALIN.TEXT.no9769, col_idx_tbl2[slot_num], item_nam_tbl[item_no], atk_lv);
+      }
+      else
+      {
+          str = string.Format(RENTALIN.TEXT.no9770, col_idx_tbl2[slot_num], item_nam_tbl[item_no], atk_lv);
+      }
+    }
+    return str;
+  }
+
+  //-----------------------------------------------------------------------------
+  private	string	get_have_wep_name_code(GameLib app,int list_idx,int mode)
+  {
+  // 所持武器名称文字列取得
+    int item_no,param_idx;
+
+    // list_idx 0..149 is the owned list at 1750, 150..155 are the slots at 514, and 156 and up are
+    // the slots at 1744. A slot that holds no weapon gives item 0 with param_idx -1.
+    if (list_idx >= 156)
+    {
+      list_idx -= 156;
+
+      item_no = app.scr_hensu[1744 + list_idx];
+      if ((app.scr_hensu[1744 + list_idx] >= 100) && (app.scr_hensu[1744 + list_idx] < 220))
+      {
+        param_idx = app.scr_hensu[1738 + list_idx];
+      }
+      else
+      {
+        item_no = 0;
+        param_idx = -1;
+      }
+    }
+    else if (list_idx >= 150)
+    {
+      list_idx -= 150;
+
+      item_no = app.scr_hensu[514 + list_idx];
+      if ((app.scr_hensu[514 + list_idx] >= 100) && (app.scr_hensu[514 + list_idx] < 220))
+      {
+        param_idx = app.scr_hensu[1732 + list_idx];
+      }
+      else
+      {
+        item_no = 0;
+        param_idx = -1;
+      }
+    }
+    else
+    {
+      // Packed owned entry: the low byte is item_no - 100 and the high byte is param_idx, e.g.
+      // 0x0305 gives item 105 with record 3.
+      item_no = (short)(app.scr_hensu[1750+list_idx]&0x00ff) + 100;
+      param_idx = (short)((app.scr_hensu[1750+list_idx] >> 8) & 0xff);
+    }
+    
+    int	atk_lv;
+    atk_lv = get_wep_param(app,param_idx,1);
+    return get_wep_name_code(app,item_no,atk_lv,get_wep_slot_num(app,param_idx),mode);
+  }
+  
+  //-----------------------------------------------------------------------------
+  private	string	get_have_wep_name_code2(GameLib app,int list_idx,int mode)
+  {
+  // 所持武器名称文字列取得
+    int item_no,param_idx;
+
+    if (list_idx >= 156)
+    {
+      list_idx -= 156;
+
+      item_no = app.scr_hensu[1744 + list_idx];
+      if ((app.scr_hensu[1744 + list_idx] >= 100) && (app.scr_hensu[1744 + list_idx] < 220))
+      {
+        param_idx = app.scr_hensu[1738 + list_idx];
+      }
+      else
+      {
+        item_no = 0;
+        param_idx = -1;
+      }
+    }
+    else if (list_idx >= 150)
+    {
+      list_idx -= 150;
+
+      item_no = app.scr_hensu[514 + list_idx];
+      if ((app.scr_hensu[514 + list_idx] >= 100) && (app.scr_hensu[514 + list_idx] < 220))
+      {
+        param_idx = app.scr_hensu[1732 + list_idx];
+      }
+      else
+      {
+        item_no = 0;
+        param_idx = -1;
+      }
+    }
+    else
+    {
+      item_no = (short)(app.scr_hensu[1750+list_idx]&0x00ff) + 100;
+      param_idx = (short)((app.scr_hensu[1750+list_idx] >> 8) & 0xff);
+    }
+    
+    int	atk_lv;
+    atk_lv = get_wep_param(app,param_idx,1);
+    return get_wep_name_code2(app,item_no,atk_lv,get_wep_slot_num(app,param_idx),mode);
+  }
+
+  //-----------------------------------------------------------------------------
+  private	int	get_have_wep_col_num(GameLib app,int param_idx,int mode = 0)
+  {
+  // 所持武器の色を取得
+    if (mode == 0)
+    {
+      return col_idx_tbl[get_wep_slot_num(app,param_idx)];
+    }
+    else
+    {
+      return col_idx_tbl2[get_wep_slot_num(app,param_idx)];
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+  private	void wep_name_draw(GameLib app,int list_idx,int x,int y,int col_mode,int mode)
+  {
+  // 所持武器名称描画
+    int item_no,param_idx;
+    int	col_bak,col2_bak,atk_lv;
+    string	str;
+    
+    // The current color and the outline color are saved, and they are restored only when col_mode
+    // 0 or 9 changed them.
+    col_bak = shared_data.now_col;
+    col2_bak = app.huti_col;
+
+    if (list_idx >= 156)
+    {
+      list_idx -= 156;
+
+      item_no = app.scr_hensu[1744 + list_idx];
+      if ((app.scr_hensu[1744 + list_idx] >= 100) && (app.scr_hensu[1744 + list_idx] < 220))
+      {
+        param_idx = app.scr_hensu[1738 + list_idx];
+      }
+      else
+      {
+        item_no = 0;
+        param_idx = -1;
+      }
+    }
+    else if (list_idx >= 150)
+    {
+      list_idx -= 150;
+
+      item_no = app.scr_hensu[514 + list_idx];
+      if ((app.scr_hensu[514 + list_idx] >= 100) && (app.scr_hensu[514 + list_idx] < 220))
+      {
+        param_idx = app.scr_hensu[1732 + list_idx];
+      }
+      else
+      {
+        item_no = 0;
+        param_idx = -1;
+      }
+    }
+    else
+    {
+      item_no = (short)(app.scr_hensu[1750+list_idx]&0x00ff) + 100;
+      param_idx = (short)((app.scr_hensu[1750+list_idx] >> 8) & 0xff);
+    }
+
+    if (col_mode == 0)
+    {
+      __setColor(app,col_tbl[get_have_wep_col_num(app,param_idx)]);
+    }
+    else if (col_mode == 9)
+    {
+      __setColor(app,col_tbl[get_have_wep_col_num(app,param_idx,1)]);
+    }
+      
+    atk_lv = get_wep_param(app,param_idx,1);
+
+    // A level of 0 or below shows the plain name.
+    if (atk_lv <= 0)
+    {
+      str = item_nam_tbl[item_no];
+    }
+    else
+    {
+      str = string.Format(RENTALIN.TEXT.no9771,item_nam_tbl[item_no],atk_lv);
+    }
+
+    drawString_sub(app,str,x,y,mode);
+
+    if ((col_mode == 0)||(col_mode == 9))
+    {
+      __setColor(app,col_bak);
+      setHutiColor(app,col2_bak);
+    }
+  }
+  
+  //-----------------------------------------------------------------------------
+  private	string	wep_name_get(GameLib app,int list_idx)
+  {
+  // 所持武器名称文字列取得
+    int item_no,param_idx;
+
+    if (list_idx >= 156)
+    {
+      list_idx -= 156;
+
+      item_no = app.scr_hensu[1744 + list_idx];
+      if ((app.scr_hensu[1744 + list_idx] >= 100) && (app.scr_hensu[1744 + list_idx] < 220))
+      {
+        param_idx = app.scr_hensu[1738 + list_idx];
+      }
+      else
+      {
+        item_no = 0;
+        param_idx = -1;
+      }
+    }
+    else if (list_idx >= 150)
+    {
+      list_idx -= 150;
+
+      item_no = app.scr_hensu[514 + list_idx];
+      if ((app.scr_hensu[514 + list_idx] >= 100) && (app.scr_hensu[514 + list_idx] < 220))
+      {
+        param_idx = app.scr_hensu[1732 + list_idx];
+      }
+      else
+      {
+        item_no = 0;
+        param_idx = -1;
+      }
+    }
+    else
+    {
+      item_no = (short)(app.scr_hensu[1750+list_idx]&0x00ff) + 100;
+      param_idx = (short)((app.scr_hensu[1750+list_idx] >> 8) & 0xff);
+    }
+    
+    int	atk_lv = get_wep_param(app,param_idx,1);
+	string	str;
+    if (atk_lv <= 0)
+    {
+      str = item_nam_tbl[item_no];
+    }
+    else
+    {
+      str = string.Format(RENTALIN.TEXT.no9772,item_nam_tbl[item_no],atk_lv);
+    }
+
+    return str;
+  }
+	
+}

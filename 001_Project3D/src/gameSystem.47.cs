@@ -1,0 +1,934 @@
+using UnityEngine;
+
+public partial class gameSystem{
+
+    private SHARED_DATA     shared_data;
+    private short[][]	    skill_data_tbl;
+	private int[][]			item_effect_no_tbl;
+
+    //**************************************
+    //追撃を受けた順にタグへ攻撃要求する数値を作る
+    //と同時に　要求フラグもクリアする
+    //**************************************
+    void tag_req_wait_set( GameLib app , int tag )
+    {
+        int loop;
+        int tag_idx;
+        int req_wait = 0;
+
+        // Delays are built only when no auto-flag change is pending, sys_save[22] is 1 and auto
+        // battle is off. Otherwise the previous delay table is left untouched.
+        if( app.btl_auto_flg_chg_chk_flg == false && app.sys_save[22] == 1 && app.btl_auto_flg == false )
+        {
+            for( loop = 0 ; loop < KEY_DIR_SC_UP   ; loop++ )
+            {
+                app.btl_req_wait_time_chk[ loop ] = false;
+            }
+
+            //プレイヤーがタグ攻撃した場合と敵がタグ攻撃した場合場所を選択しないといけない
+            //プレイヤーがタグ攻撃した場合は敵の前列に対して追撃フラグを見る
+            //敵がタグ攻撃した場合はプレイヤーの前列に対して見る
+            int tag_st,tag_ed;
+            tag_st = 0;tag_ed = app.btl_ply_max;
+
+            // The slots scanned depend on whether tag is a player or an enemy index. Enemy tags
+            // scan slots 5 to 10.
+            if( tag >= app.btl_ply_max )
+            {
+                tag_st = 5;tag_ed = 11;
+            }
+
+            for( loop = tag_st ; loop < tag_ed ; loop++ )
+            {
+                tag_idx = area_emy_idx_get( app , loop );
+                if( tag_idx != -1 )
+                {
+                    // Only the first matching entry in the tag table counts. A combatant already
+                    // given a delay keeps its earlier, smaller value.
+                    for( int i = 0 ; i < app.tag_set_idx_max ; i++ )
+                    {
+                        if( app.btl_tag_set_tbl[i] == tag_idx )
+                        {
+                            //すでに追撃が入っている場合は入れるのをやめる
+                            if( app.btl_req_wait_time_chk[ tag_idx ] == false )
+                            {
+                                app.btl_req_wait_time[ tag_idx ] = (sbyte)req_wait;
+                                app.btl_req_wait_time_chk[ tag_idx ] = true;
+                                     
+                                // Delays follow the scan order. The first hit target gets 0, the
+                                // second 6, the third 12.
+                                req_wait += 6;//次の追撃被弾遅延は6フレーム後
+                            }
+                            break;
+                        }
+                    }
+                }
+            }
+        }
+    }
+
+    //**************************************
+    //敵ターン開始時に　現オブジェクトの状態と
+    //テーブルにあるデータが一致しているかチェックする
+    //**************************************
+    int tag_emy_chr_chg_chk( GameLib app )
+    {
+        // Returns 1 when tag judgement applies and 0 when it doesn't. Selections other than 3, 99,
+        // 1 and 4 always return 1.
+        int check = 1;
+
+        //アイテムを使用したか
+        if( app.selBtl == 3 )
+        {
+            // For items, the effect-table bitmask in column 2 alone decides.
+            if( ( item_effect_no_tbl[ (int)app.have_item_list[ app.itemIdx ] ][2] & 1075511808 ) != 0 )
+            {
+                check = 0;
+            }
+        }
+        else if( app.selBtl == 99 || app.selBtl == 1 || app.selBtl == 4 )
+        {
+            //変身中はタグ判定なし
+            if( app.skillIdxSta >= 106 && app.skillIdxSta < 124 )
+            {
+                check = 0;
+            }
+            else
+            {
+                //フォーム中はタグ判定なし
+                if( ( skill_data_tbl[ app.skillIdxSta ][3] == 13 ||
+                        skill_data_tbl[ app.skillIdxSta ][3] == 15 || 
+                        skill_data_tbl[ app.skillIdxSta ][3] == 11 || 
+                        skill_data_tbl[ app.skillIdxSta ][3] == 8 ||
+                        skill_data_tbl[ app.skillIdxSta ][3] == 6 ||
+                        ( skill_data_tbl[ app.skillIdxSta ][2] == 2 && skill_data_tbl[ app.skillIdxSta ][3] == 12 ) ||
+                        ( skill_data_tbl[ app.skillIdxSta ][2] == 1 && skill_data_tbl[ app.skillIdxSta ][3] == 12 ) )
+                        && app.skillIdxSta >= 48 && app.skillIdxSta < 106 )
+                {
+                    if( living_chr_get( app , 0 ) <= 1 )        //最後の仲間
+                    {
+                        return 0;
+                    }
+                }
+
+                if( skill_data_tbl[ app.skillIdxSta ][8] == 25 ||
+                    skill_data_tbl[ app.skillIdxSta ][8] == 63 ||
+                    skill_data_tbl[ app.skillIdxSta ][8] == 150 ||
+                    skill_data_tbl[ app.skillIdxSta ][8] == 88 ||
+                    skill_data_tbl[ app.skillIdxSta ][8] == 179 ||
+                    skill_data_tbl[ app.skillIdxSta ][8] == 95 ||
+                    skill_data_tbl[ app.skillIdxSta ][8] == 70 ||
+                    skill_data_tbl[ app.skillIdxSta ][3] == 2 ||
+                    skill_data_tbl[ app.skillIdxSta ][8] == 227 ||
+                    skill_data_tbl[ app.skillIdxSta ][8] == 169 ||
+                    skill_data_tbl[ app.skillIdxSta ][8] == 97 ||
+                    skill_data_tbl[ app.skillIdxSta ][8] == 40 ||
+                    skill_data_tbl[ app.skillIdxSta ][8] == 39 ||
+                    skill_data_tbl[ app.skillIdxSta ][8] == 154 )
+                {
+                    check = 0;
+                }
+                else if( skill_data_tbl[ app.skillIdxSta ][3] == 4 ||
+                         skill_data_tbl[ app.skillIdxSta ][3] == 6 ||
+                         skill_data_tbl[ app.skillIdxSta ][3] == 5 )
+                {
+                    check = 0;
+
+                    //敵が全滅しているか？
+                    for( int loop = 0 ; loop < app.btl_ply_max ; loop++ )
+                    {
+                        if( app.btl_chr_pos[ loop ] == 0  && 
+                            app.btl_chr_hp[ loop ] > 0 )
+                        {
+                            check = 1;break;
+                        }
+                    }
+                }
+            }
+        }
+
+        return check;
+    }
+
+    void btl_data_ini( GameLib app )
+    {
+        bool b_wk;
+
+        // The auto flag is restored from its kept value. The motion change runs only if that
+        // actually changed it.
+        b_wk = app.btl_auto_flg;
+        app.btl_auto_flg = app.btl_auto_flg_keep;
+
+        if( b_wk != app.btl_auto_flg )
+        {
+            btl_auto_motion_chg( app );
+        }
+
+        app.trans_action_time = 0;      //変身アクションのタイマー
+        app.trans_chg_flg = false;
+        app.ret_btl_pha_idx = 0;        //戻る先のカウンター
+        app.skillIdxSta = 0;            //戦闘回数
+        app.moji_time = 0;              //帰る先チェック用
+        app.btl_moji_flg = 0;
+        app.selBtl = 0;                 //選択中の戦闘指定
+        app.selBtlBk = get_btl_com_to_idx( app , 0 , 1 );     //選択中の戦闘指定のバックアップ
+        app.other_flg = 0;              //攻撃タイプに関わるフラグ
+        app.btlemyTime = 0;
+        app.itemIdx = 0;                //使用アイテム
+        app.itemIdxSta = 0;             //使用アイテム戻る用
+        app.nor_atk_num = 1;            //通常攻撃の回数
+
+        // Turn counting, gauge gain and the combo reset all happen only when bit 4 of the actor's
+        // flag is clear. When it is set, only the combo reset can run, and only if the actor
+        // changed.
+        if( (app.btl_chr_flg[ app.btl_act_que_tbl[0] ] & 4) == 0 )
+        {
+            //同じキャラクターの場合は行動回数を増やさない
+            //サブメンバー追加
+            //スキル発動中の場合はスキル発動中でターンは増やさない
+			if( app.bcombo_ply_flg == false && app.turn_through_chr != app.btl_act_que_tbl[0] &&
+                app.btl_fusion_act_flg == 0 )
+			{
+                //合使中で２回目の時はターンを増やさない
+                app.btl_chr_turn[ app.btl_act_que_tbl[0] ]++;
+
+                if( app.btl_act_que_tbl[0] >= app.btl_ply_max )
+	            {
+		            //全滅ターン増やす
+		            if( app.btl_act_que_tbl[0] == ( 999 + app.btl_ply_max ) )
+		            {
+			            for( int ii = app.btl_ply_max ; ii < app.btl_chr_max ; ii++ )
+			            {
+				            if( app.btl_chr_hp[ii] <= 0 )
+				            {
+					            app.btl_chr_death_turn[ii-app.btl_ply_max]++;
+				            }
+			            }
+		            }
+		
+		            //ターン開始時発動するスキル　敵のキャラのオートフラグを見るようにした
+		            for( int ii = 0 ; ii < 4 ; ii++ )
+		            {
+			            // The think tables are indexed relative to the enemy slot. All 4 target
+			            // entries are cleared and the skill is reset to -1.
+			            app.emy_chk_think_target[app.btl_act_que_tbl[0]-app.btl_ply_max, 0, ii] = 0;
+                        app.emy_chk_think_skill[app.btl_act_que_tbl[0]-app.btl_ply_max, 0] = -1;
+		            }
+	            }
+	            else
+	            {
+                    // A player gets 5 gauge with equipment effect 103, otherwise 1.
+                    if( soubi_kouka_chk( app , app.btl_act_que_tbl[0] , 103 ) != 0 )
+                    {
+                        tr_gauge_add( app , 5 , app.btl_act_que_tbl[0] );
+                    }
+                    else
+                    {
+                        tr_gauge_add( app , 1 , app.btl_act_que_tbl[0] );
+                    }
+	            }
+
+	            //戦闘開始ターン増やす
+	            app.btl_all_trun++;
+
+	            //戦闘だったら意識回数も増やす
+	            if( app.keep_act_chr_idx < app.btl_ply_max )
+	            {
+		            if( app.btl_high_total_dam2 < app.btl_total_dam2 )
+		            {
+			            app.btl_high_total_dam2 = app.btl_total_dam2;
+		            }
+	            }
+	            app.btl_total_dam2 = 0;
+			}
+
+			//本来はここだけでよいのだが、合使でターンを回すと　絶影が、常時化
+			//してしまうバグがあるようなので、ここに対策を入れる
+            //	合使判定がタイミング悪く通らないことがあるらしい　ので　ここで途中の判定
+            //	に入った場合は、とりあえず合使判定でコンボを0にしない処理を打ち切らせてみる
+
+            if( app.skl_combo_num_flg == false && app.bcombo_ply_flg == false )
+            {
+                app.skl_combo_num = app.skl_combo_draw_num_sub = app.skl_combo_draw_num = 0;      //コンボ数0
+            }
+        }
+        else
+        {
+            //変身などによるパーティ表示変更
+            if( app.keep_act_chr_idx != app.btl_act_que_tbl[0] && app.skl_combo_num_flg == false && app.bcombo_ply_flg == false )
+            {
+                app.skl_combo_num = app.skl_combo_draw_num_sub = app.skl_combo_draw_num = 0;      //コンボ数0
+            }
+        }
+
+        //メッセージクリアも　同キャラの場合はクリアしないようにする
+        if( app.btl_code_msg_draw_flg )
+        {
+            btl_msg_log_clear( app );
+        }
+
+        // keep_act_chr_idx still holds the previous actor up to this point. The damage-record
+        // check above and the combo reset in the else branch both compare against it, so this
+        // assignment must stay after them.
+        app.keep_act_chr_idx = (sbyte)app.btl_act_que_tbl[0];
+
+        for( int ii = 0 ; ii < 4 ; ii ++ )
+        {
+            //連携攻撃クリアフラグ
+            app.renkei_atk_clr_flg[ii] = false;
+            //属性フラグ
+            app.ply_zoku_chg_flg[ii] = 0;
+        }
+
+        //追撃消滅フラグ保存領域
+        for( int ii = 0 ; ii < 4 ; ii++ )
+        {
+            app.fa_tuika_dam_flg2[ii,0] = false;
+            app.fa_tuika_dam_flg2[ii,1] = false;
+            app.fa_tuika_dam_flg2[ii,2] = false;
+            app.fa_tuika_dam_flg2[ii,3] = false;
+            app.fa_tuika_dam_flg2[ii,4] = false;
+        }
+        app.btl_tuika_atk_flg = false;
+
+        for( int i = 0 ; i < 12 ; i++ )
+        {
+            app.btl_chr_drain_damage[ i ] = 0;
+            app.btl_req_wait_time[ i ] = 0;
+            app.buki_kouka_chk_flg[ i ] = false;
+            app.tuigeki_chk_flg[ i ] = false;
+            app.tuigeki_tag_keep[ i ] = 0;
+
+            for( int ii = 0 ; ii < app.btl_chr_dam_gauge_cnt.GetLength( 1 ) ; ii++ )
+            {
+                app.btl_chr_dam_gauge_cnt[ i , ii ] = 0;
+            }
+
+            app.btl_chr_repeat_cnt[ i ] = 0;
+        }
+
+        //自分がスキルを発動中か
+        //スキル発動中は判定ループに入らないようにする
+        if( app.bcombo_ply_flg == false && 
+            app.btl_fusion_act_flg == 0 )
+        {
+            //コンボ数を増やさないように
+            for( int i = 0 ; i < 12 ; i++ )
+            {
+                app.dam_keep_tbl[ i ] = 0;
+                app.over_kill_num[ i ] = 0;
+            }
+
+            app.btl_auto_flg_chg_chk_flg = false;
+            app.subsuteyu_flg = false;
+            app.skill_act_flg = false;
+            app.skl_death_set_flg = false;
+            app.bcombo_num_idx = 0;
+            app.stan_chk_dam_idx = -1;
+        }
+        else
+        {
+            app.moji_time = app.btlaniTime = 30;
+            app.skill_act_flg = false;
+        }
+
+        app.emy_attack_flg = false;
+        app.btl_damage_point = 0;
+        app.battle_efe_idx = -1;
+        app.selUse = 0;
+        app.damage_wait = 0;
+        shared_data.effect_data_num = 0;
+        app.reflect_cnt = 0;
+        app.reflect_cnt_keep = 0;
+        app.double_atk_death_time = -1;
+        app.mov_chk_cnt = app.efe_chk_cnt = 0;
+        app.btlaniTime2 = -1;
+        app.btl_shouhi_hp = app.btl_shouhi_ep = 0;
+        for( int i = 0 ; i < 16 ; i++ )
+        {
+            app.steal_item_no[ i ] = -1;
+            app.steal_msg[ i ] = RENTALIN.TEXT.no2277;
+        }
+        app.kibako_idx = 0;
+
+        app.top_tag_idx = -1;
+    
+        app.get_bskill_num = -1;        //負け時に覚えたスキルの番号
+
+        bool shade;
+	    shade = false;
+    
+        app.dam_req_num = 0;            //覚醒が発動したキャラクターのダメージ要求数
+        app.dam_req_idx = -1;           //覚醒が発動したキャラクターのダメージ要求番号
+        app.steal_msg_draw_idx = app.steal_msg_idx = -1;
+
+        shared_data.wait_ofs = 0;       //ウエイトを見た目上だけのオフセットを足す
+
+        app.ref_dam_pt = 0;				//反射したダメージの値
+
+        app.btl_keep_sp = 0;            //戦闘開始時点で回復したSPを記録しておく
+        app.btl_keep_bp = 0;            //戦闘開始時点で回復したBPを記録しておく
+
+        app.stan_button_draw_time = 0;  //操作説明を覚醒中止で表示
+
+        app.btl_menu_flg = false;
+        app.kaiwa_flg = false;
+        app.inferno_flg = false;	//flagment_aチェック
+        app.d_dnt_chk = shade;	//影走り使用済み
+        app.esc_win_flg = false;
+        app.death_set_flg = false;
+        app.non_act_flg = false;
+        app.mahi_sleep_flg = false;
+        app.rand_dam_req_flg = false;
+        app.dam_limit_flg = false;
+        app.dam_ref_flg = false;
+        app.non_pos_reset_flg = false;
+        app.ran_dam_flg = false;
+        app.nor_atk_heel_flg = false;
+        app.tag_set_flg = false;
+        app.nakama_kougeki_flg = false;
+        app.steal_msg_flg = false;
+        app.semi_auto_flg = false;
+        app.trust_skill_flg = false;
+        app.she_hit_flg = false;
+        app.jyogai_flg = false;
+        app.atk_tuigeki_flg = false;
+        shared_data.efe_chr_draw_flg = 0;
+
+        app.now_turn_chr = app.btl_act_que_tbl[0];
+        app.item_show_mode = 0;         //使用アイテムのアップを見せない
+
+        if( app.bcombo_ply_flg == false )
+        {
+            app.skl_combo_num_flg = false;
+        }
+
+        app.skill_miss_flg = false;
+
+        //ターゲットカーソルの初期化
+        if( app.btl_act_que_tbl[0] < app.btl_ply_max )
+        {
+            sel_ctrl_sub_init( app , 0 , app.selBtlBk , 
+                5 , 
+                1 , 
+                1 
+                );
+        }
+
+        if( app.btl_msg_log_time < 0 && app.bcombo_ply_flg == false )
+        {
+            btl_msg_log_clear( app );
+        }
+
+        for( int ii = 0 ; ii < 35 ; ii++ )
+        {
+            shared_data.one_draw_efe_idx[ii] = -1;
+        }
+
+        app.ply_stat_draw_flg = 1;
+
+        app.dam_ref_cnt = 0;
+        app.skill_dam_up_flg = false;
+        app.atk_critical_flg = false;
+        app.hoshoku_flg = false;        //捕食フラグ
+        app.ncall_idx = 0;              //この敵の１行動の暗器の種類を覚える	通常Ｓ攻ともに8種類
+        app.btl_counter_use_idx = -1;
+        app.btl_emy_sum_damage = 0;
+        app.btl_skill_idx_bak = -1;
+        app.btl_acm_mov_wait = 0;
+        app.death_voi_wait = 0;
+        app.atk_hit_draw_flg = app.atk_hit_draw_flg2 = false;
+        app.atk_hit_draw_flg_chk = app.atk_hit_draw_flg_chk2 = false;
+        app.dam_draw_num = 0;
+        app.btl_efe_cam_roll_flg = false;
+        app.tag_chg_flg = false;
+        app.atk_rot_req_flg = false;
+        app.tag_area_draw_wait = 0;
+        app.drop_item_msg_idx = 0;
+
+        app.keep_snd_wait = app.keep_atk_wait = 0;
+        app.btl_com_pha = 0;
+        app.btl_over_kill_max = 0;
+        app.btl_damage_max = 0;
+        app.btl_item_use_cnt = 0;
+        app.kp_tag_lock_idx = -1;
+        app.btl_menu_move_set_time = 0;
+        app.voice_req_dat = -1;
+        app.voice_req_wait = 0;
+        app.ran_critical_flash_wait = 0;
+        app.learning_skill_no = -1;
+        app.learning_msg_wait = 0;
+        app.moshasu_chg_idx = 0;
+        app.moshasu_wait = 0;
+        app.tuigeki_tag_keep_idx = 0;
+
+        app.brave_arts_use = false;
+        app.btl_menu_move_set_flg = false;
+
+        app.dcounter_end_flg = false;
+        app.dcounter_chk_flg = false;
+        app.hinshi_hit_flg = false;
+
+        now_act_ply_obj    =
+        now_tag_obj        = null;
+        del_motion_name    = RENTALIN.TEXT.no2278;
+        now_act_ply_pos    =
+        now_tag_pos        =
+        now_act_ply_scale  = Vector3.zero;
+        now_ply_motion_name = RENTALIN.TEXT.no2279;
+
+        // From the second counted turn on, each turn init releases voices, requests a resource
+        // unload and forces a full garbage collection.
+        if( app.btl_all_trun > 1 )
+        {
+            btl_voi_all_release();
+            GSYS.res_unload_req_flg = 1;
+            System.GC.Collect();
+        }
+
+        app.atk_spd_up_flg = false;
+		app.efe_req_wait_chk = false;
+		app.two_active_flg = false;			//ツーアクティブフラグ
+
+        app.kiri_kouka_set_flg = false;		//桐夜効果クリアフラグ
+        app.stat_wep_kouka_chk = false;
+		app.blvup_efe_req_flg = false;		//死後エフェクト出した時のみ使用
+        app.tap_key_select = false;
+
+        //追加入れ替えフラグクリア
+        app.fa_tuika_dam_flg[0] = false;
+        app.fa_tuika_dam_flg[1] = false;
+        app.fa_tuika_dam_flg[2] = false;
+        app.fa_tuika_dam_flg[3] = false;
+        app.fa_tuika_dam_flg[4] = false;
+        
+		app.pre_action_csr = 5;//先行入力ターゲットの挙動を戻す
+        // A value of 2 is preserved across turns; any other value is reset.
+        if( app.taihou_csr_flg != 2 )
+        {
+            app.taihou_csr_flg = 0;                 //対峙コマンド選択処理完了フラグ
+        }
+
+        app.skill_use_flg = false;              //スキル使用チェックフラグ
+
+        app.doubling_flg = false;               //ジャッジメント小研究  スキル終了チェック
+        app.btl_hatudou_motion_end_flg = false;
+        app.btl_hatudou_motion_end_flg2 = false;
+
+        app.kanden_skill_cancel = 0;            //覚醒演出の開始番号と終了番号に割り込むスキルの番号
+        cam_shake_flg    = false;               //プロテウスのカメラ振動フラグ
+
+        app.skl_first_dam_up_flg = 0;           //stat_ok1_flg 「逃走リストにより敵が逃走から身を守る」発動後は解除
+    }
+
+    //**************************************
+    //指定キャラのHPが0になっているかチェックする
+    //**************************************
+    int chr_death_get( GameLib app , int chr )
+    {
+        int loop;
+        // Returns 0 when any living player slot maps to chr through scr_hensu[269 + slot],
+        // otherwise 1. With no player slots it returns 1.
+        int death = 1;
+
+        for( loop = 0 ; loop < app.btl_ply_max ; loop++ )
+        {
+            if( app.btl_chr_hp[loop] > 0 && app.scr_hensu[269+loop] == chr )
+            {
+                death = 0;
+                break;
+            }
+        }   
+
+        return death;
+    }
+
+    //************************************************************
+    //ダメージ表示要求( ＋　オーバーキル　＋　ダメージ蓄積)
+    //************************************************************
+    int dam_draw_req_sub( GameLib app , int idx , int dam , int wait , int dam_flg )
+    {	
+	    int r_dam;
+	    int dflg;
+	
+	    // A dam_flg of 0 selects the default flag 22.
+	    if( dam_flg == 0 )
+	    {
+		    dflg = 22;
+	    }
+	    else
+	    {
+		    dflg = dam_flg;
+	    }
+        //オーバーキル回数が０じゃない=二回目以降の追撃ではない
+        //かつ回復ではない
+	    if( app.over_kill_num[idx] != 0 && dam < 0 )
+        {
+            //敵　または　仲間
+            if( ( idx >= app.btl_ply_max &&
+                  app.scr_hensu[317] != 999 &&
+                  app.btl_emy_no[ idx - app.btl_ply_max ] != 999 &&
+                  app.btl_emy_no[ idx - app.btl_ply_max ] != 999 &&
+                  app.btl_emy_no[ idx - app.btl_ply_max ] != 999 &&
+                  app.btl_emy_no[ idx - app.btl_ply_max ] != 999 ) || idx < app.btl_ply_max )
+            {
+                //２回目以降の追撃がはいるときはコンボを立てない
+                dam_draw_req( app , idx , 0 , 21 , 10 , wait );
+
+                //味方の場合は 1/20表示
+                if( idx < app.btl_ply_max )
+                {
+                    // Allies show one twentieth of the damage. Integer division truncates toward
+                    // zero, so -100 becomes -5 and -15 becomes 0, which is then forced to -1. A
+                    // hit never shows as zero. r_dam is this scaled value, not what dam_draw_req
+                    // returns.
+                    dam /= 20;
+                    if( dam == 0 )
+                    {
+                        dam = -1;
+                    }
+                    dam_draw_req( app , idx , dam , 20 , 14 , wait + 4 );
+                    r_dam = dam;
+                }
+                else
+                {
+                    r_dam = dam_draw_req( app , idx , dam , dflg , 14 , wait + 4 );
+                }
+            }
+            else
+            {
+                r_dam  = dam_draw_req( app , idx , dam , dflg , 14 , wait );
+            }
+        }
+        else
+        {
+            r_dam  = dam_draw_req( app , idx , dam , dflg , 14 , wait );
+        }
+	
+	    // Damage is kept only for enemy slots, only when the request returned a nonzero value,
+	    // only when non_death_chk is 0, and never for flags 1, 27, 28 or 29.
+	    if( r_dam != 0 && 
+            non_death_chk( app , idx ) == 0 &&     //一段階死亡ではなかったら
+            dflg != 1 && 
+            dflg != 27 && 
+            dflg != 29 && 
+            dflg != 28 && 
+            idx >= app.btl_ply_max )			//敵専用
+        {
+            // A negative r_dam is damage and is added as a positive amount. A positive r_dam
+            // lowers the kept total, but only before the first overkill.
+            if( app.over_kill_num[idx] == 0 || r_dam < 0 )
+            {
+                app.dam_keep_tbl[idx] += ( r_dam * -1 );
+                // The running total is clamped at 99,999,999.
+                if( app.dam_keep_tbl[idx] > 99999999 )
+                {
+                    app.dam_keep_tbl[idx] = 99999999;
+                }
+            
+                //	通常攻撃でダメージを受け　ＨＰが１になり死亡扱いになる場合は次の攻撃で死亡する
+                if( dflg == 8 && app.over_kill_num[idx] == 0 && app.btl_chr_hp[idx] <= app.dam_keep_tbl[idx] )
+                {
+                    app.dam_keep_tbl[idx] = app.btl_chr_hp[idx] - 1;
+                }
+
+                // Overkill is counted each time the accumulated damage reaches or passes current
+                // HP. For example, HP 500 with 480 already kept and a 40 hit gives 520, so
+                // over_kill_num becomes 1. Flags 24, 8 and 30 never add overkill here.
+                if( app.btl_chr_hp[idx] <= app.dam_keep_tbl[idx] &&
+				    dflg != 24 &&
+                    dflg != 8 &&
+					dflg != 30 )
+                {
+                    app.over_kill_num[idx]++;
+                }
+            }
+        }
+	
+	    return (r_dam);
+    }	
+
+    //************************************************************	
+    //ノーマル攻撃スキルにより状態付与
+    //************************************************************
+    void all_stat_set( GameLib app , int idx , int mode , int rnd , int wait )
+    {
+        // dflg records whether the first status roll hit. The later btl_status_set calls may
+        // change attack_hit_flg, so the flag is restored from dflg at the end. A mode outside 0 to
+        // 3 leaves attack_hit_flg false.
+        int dflg = 0;
+        int stat_wait = 5;
+        int pos_wait = 5;
+
+        app.attack_hit_flg = false;
+
+        if( mode == 0 )
+	    {
+            btl_status_set( app , idx , 10 , rnd );
+            if( app.attack_hit_flg == true ){
+                dflg = 1;
+                stat_counter_set( app , idx , 2 , stat_wait , pos_wait );
+                //　　剥がれ
+                btl_status_set( app , idx , 9 , 200 );
+                stat_counter_set( app , idx , 1 , stat_wait , pos_wait );
+
+                btl_mini_dat_set( app , idx );
+                efe_pos_set( app , idx , 0 );
+            }
+	    }
+	    else if( mode == 1 )
+	    {
+		    btl_status_set( app , idx , 10 , rnd );
+            if( app.attack_hit_flg == true ){
+                dflg = 1;
+                stat_counter_set( app , idx , 2 , stat_wait , pos_wait );
+                //　　剥がれ
+                btl_status_set( app , idx , 9 , 200 );
+                stat_counter_set( app , idx , 1 , stat_wait , pos_wait );
+
+                btl_status_set( app , idx , 11 , 200 );
+                stat_counter_set( app , idx , 4 , stat_wait , pos_wait );
+                app.btl_chr_flg[ idx ] |= 262144;
+                btl_status_set( app , idx , 15 , 200 );
+                stat_counter_set( app , idx , 38 , stat_wait , pos_wait );
+		        efe_pos_set( app , idx , 0 );
+            }
+	    }
+	    else if( mode == 2 )
+	    {
+            btl_status_set( app , idx , 10 , rnd );
+            if( app.attack_hit_flg == true ){
+                dflg = 1;
+                stat_counter_set( app , idx , 2 , stat_wait , pos_wait );
+                //　　剥がれ
+                btl_status_set( app , idx , 9 , 200 );
+                stat_counter_set( app , idx , 1 , stat_wait , pos_wait );
+
+                btl_status_set( app , idx , 11 , 200 );
+                stat_counter_set( app , idx , 4 , stat_wait , pos_wait );
+                app.btl_chr_flg[ idx ] |= 262144;
+                efe_pos_set( app , idx , 0 );
+
+                //混乱合体
+                para_all_down_set( app , idx , 25 , 200 , wait + 24 , 0 );
+            }
+	    }
+        else if( mode == 3 )
+        {
+            btl_status_set( app , idx , 10 , rnd );
+            if( app.attack_hit_flg == true ){
+                dflg = 1;
+                stat_counter_set( app , idx , 2 , stat_wait , pos_wait );
+                //　　剥がれ
+                btl_status_set( app , idx , 9 , 200 );
+                stat_counter_set( app , idx , 1 , stat_wait , pos_wait );
+
+                btl_status_set( app , idx , 11 , 200 );
+                stat_counter_set( app , idx , 4 , stat_wait , pos_wait );
+                app.btl_chr_flg[ idx ] |= 262144;
+                //止めの後に止め行動アニメスキル（固定スキル）を入れると、帰り先のｗ値がずれる為、
+                //止めの時点では　キャラキャラクター位置を解除しない
+                efe_pos_set( app , idx , 0 );
+            }
+        }
+
+        if( dflg == 1 )	//ミスしたわけではない
+        {
+            app.attack_hit_flg = true;
+        }
+    }
+
+    //************************************************************	
+    //混乱や即死を混乱↓可変にして行うスキルのため
+    //	戦闘中のみ回避レート　＋２５にする
+    //************************************************************
+    void para_all_down_set( GameLib app , int idx , int dat , int rnd , int wait , int mode )
+    {
+        // The roll compares srnd % 100 against rnd, so an rnd of 100 or more passes for any
+        // non-negative srnd. A failed roll leaves attack_hit_flg unchanged.
+        if( ( srnd( app ) % 100 ) < rnd ){
+		    int dat2 = -25;							// 回避修正 = -25%
+		    if( app.btl_esc_flg == false && idx >= app.btl_ply_max &&
+		        rnd != 200 )
+		    {
+                dat2 = -25;
+            }
+
+            // dat is given as a positive amount and applied negated. Each parameter is staggered 6
+            // frames apart.
+            int dat_mnus = dat * -1;
+		    // Mode 2 lowers three parameters. Mode 1 lowers 4, 5 and 7, and any other mode also
+		    // lowers 6.
+		    if( mode == 2 ){
+			    para_chg_dat_set( app , idx , dat_mnus , wait , 4 , 5 , 8 , 15 , dat2 , 1 );
+			    para_chg_dat_set( app , idx , dat_mnus , wait+6 , 5 , 5 , 8 , 16 , dat2 , 1 );
+			    para_chg_dat_set( app , idx , dat_mnus , wait+12 , 6 , 5 , 8 , 17 , dat2 , 1 );
+		    }else{
+			    para_chg_dat_set( app , idx , dat_mnus , wait , 4 , 5 , 8 , 15 , dat2 , 1 );
+                para_chg_dat_set( app, idx, dat_mnus, wait + 6, 5, 5, 8, 16, dat2, 1 );
+                para_chg_dat_set( app, idx, dat_mnus, wait + 12, 7, 5, 8, 18, dat2, 1 );
+                if( mode != 1 )
+                {
+                    para_chg_dat_set(app, idx, dat_mnus, wait + 18, 6, 5, 8, 17, dat2, 1);
+                }
+		    }
+		    app.attack_hit_flg = true;
+	    }
+    }
+
+    //************************************************************	
+    //防御、攻撃、精神をランダム付与
+    //************************************************************
+    void para_rand_down_set( GameLib app , int idx , int dat , int rnd , int wait )
+    {
+        if( ( srnd( app ) % 100 ) < rnd ){
+		    int dat2 = -25;							// 回避修正 = -25%
+		    if( app.btl_esc_flg == false && idx >= app.btl_ply_max &&
+		        rnd != 200 )
+		    {
+                dat2 = -25;
+            }
+
+            int dat_mnus = dat * -1;
+		    // The parameter is picked by a second, independent roll, 25% each.
+		    int sel_rnd = srnd( app ) % 100;
+		    if( sel_rnd < 25 ){
+			    para_chg_dat_set( app , idx , dat_mnus , wait , 4 , 5 , 8 , 15 , dat2 , 1 );
+		    }else if( sel_rnd < 50 ){
+			    para_chg_dat_set( app , idx , dat_mnus , wait , 5 , 5 , 8 , 16 , dat2 , 1 );
+		    }else if( sel_rnd < 75 ){
+			    para_chg_dat_set( app , idx , dat_mnus , wait , 7 , 5 , 8 , 18 , dat2 , 1 );
+		    }else{
+			    para_chg_dat_set( app , idx , dat_mnus , wait , 6 , 5 , 8 , 17 , dat2 , 1 );
+		    }
+		    app.attack_hit_flg = true;
+	    }
+    }
+
+    //************************************************************	
+    //防御、攻撃、精神、回避上昇
+    //************************************************************
+    void para_all_up_set( GameLib app , int idx , int dat , int wait )
+    {
+        // All four parameters rise by dat with a fixed 25 modifier, 6 frames apart.
+        para_chg_dat_set( app , idx , dat , wait , 0 , 3 , 3 , 11 , 25 , 1 );
+	    para_chg_dat_set( app , idx , dat , wait+6 , 1 , 3 , 3 , 12 , 25 , 1 );
+        para_chg_dat_set( app , idx , dat , wait+12 , 2 , 3 , 3 , 13 , 25 , 1 );
+        para_chg_dat_set( app , idx , dat , wait+18 , 3 , 3 , 3 , 14 , 25 , 1 );
+    }
+
+    //************************************************************	
+    //ランダム　攻撃、防御、精神、回避　上昇
+    //************************************************************
+    void para_rand_up_set( GameLib app , int idx , int dat , int wait )
+    {
+	    // Only one of the four parameters rises, chosen with 25% each.
+	    int rnd = srnd( app ) % 100;
+	    if( rnd < 25){
+		    para_chg_dat_set( app , idx , dat , wait , 0 , 3 , 3 , 11 , 25 , 1 );
+	    }else if( rnd < 50 ){
+		    para_chg_dat_set( app , idx , dat , wait , 1 , 3 , 3 , 12 , 25 , 1 );
+	    }else if( rnd < 75 ){
+		    para_chg_dat_set( app , idx , dat , wait , 2 , 3 , 3 , 13 , 25 , 1 );
+	    }else{
+		    para_chg_dat_set( app , idx , dat , wait , 3 , 3 , 3 , 14 , 25 , 1 );
+	    }
+    }
+
+    //************************************************************	
+    //飛行状態が解除されるかのチェック
+    //************************************************************
+    int fly_down_chk( GameLib app , int idx )
+    {
+        // Returns 0 when equipment effect 69 is present, otherwise 1.
+        int add = 1;
+
+        if( soubi_kouka_chk( app , idx , 69 ) != 0 )
+        {
+            add = 0;
+        }
+
+        return add;
+    }
+
+    //************************************************************	
+    //因りある影運搾り
+    //************************************************************
+    int ace_shade_chk( GameLib app , int idx , int mode )
+    {
+        // Returns 1 when the effect triggers, and requests effect 437 on players or 440 on
+        // enemies.
+        int rec_num = 0;
+
+        if( app.btl_com_dat == 2 )
+        {
+            if( ( app.btl_chr_flg[idx] & 17317888 ) != 0 || 
+                soubi_kouka_chk( app , idx , 65 ) != 0 )
+            {
+                rec_num = 1;
+                efe_pos_set( app , idx , 0 );
+                if( idx < app.btl_ply_max )
+                {
+                    effect_request( 437 , app.efe_pos[0] ,app.efe_pos[1] ,app.efe_pos[2] ,
+                                    idx+1 , 0 , btl_efe_size_get( app , idx ) ,
+                                    tag_pos_vec_get( app , idx ) , tag_pos_vec_get( app , idx ) );
+                }
+                else
+                {
+                    effect_request( 440 , app.efe_pos[0] ,app.efe_pos[1] ,app.efe_pos[2] ,
+                                    idx+1 , 0 , btl_efe_size_get( app , idx ) ,
+                                    tag_pos_vec_get( app , idx ) , tag_pos_vec_get( app , idx ) );
+                }
+            }
+        }
+        else if( app.btl_com_dat == 9 ||
+                 app.btl_com_dat == 1 )
+        {
+            // For commands 9 and 1, the flag bit counts only in mode 0. Equipment effect 126
+            // counts only for command 9 and only before brave_arts_use is set.
+            if( ( ( app.btl_chr_flg3[idx] & 1048576 ) != 0 && mode == 0 ) || 
+                ( app.btl_com_dat == 9 && soubi_kouka_chk( app , idx , 126 ) != 0 && app.brave_arts_use == false ) )
+            {
+                rec_num = 1;
+                efe_pos_set( app , idx , 0 );
+                if( idx < app.btl_ply_max )
+                {
+                    effect_request( 437 , app.efe_pos[0] ,app.efe_pos[1] ,app.efe_pos[2] ,
+                                    idx+1 , 0 , btl_efe_size_get( app , idx ) ,
+                                    tag_pos_vec_get( app , idx ) , tag_pos_vec_get( app , idx ) );
+                }
+                else
+                {
+                    effect_request( 440 , app.efe_pos[0] ,app.efe_pos[1] ,app.efe_pos[2] ,
+                                    idx+1 , 0 , btl_efe_size_get( app , idx ) ,
+                                    tag_pos_vec_get( app , idx ) , tag_pos_vec_get( app , idx ) );
+                }
+            }
+        }
+
+        return rec_num;
+    }
+
+    //************************************************************	
+    //アタック系解除とおまけ
+    //************************************************************
+    void bad_stat_del( GameLib app , int idx )
+    {
+		if( app.btl_chr_add_agl[idx] < 0 ){
+			app.btl_chr_add_agl[idx] = 0;
+		}
+		if( app.btl_chr_add_str[idx] < 0 ){
+			app.btl_chr_add_str[idx] = 0;
+		}
+		if( app.btl_chr_add_def[idx] < 0 ){
+			app.btl_chr_add_def[idx] = 0;
+		}
+		if( app.btl_chr_add_mnd[idx] < 0 ){
+			app.btl_chr_add_mnd[idx] = 0;
+		}
+        btl_stat_flg_set( app , idx , 16 , 1 );
+        btl_stat_flg_set( app , idx , 32 , 1 );
+        btl_stat_flg_set( app , idx , 64 , 1 );
+		btl_stat_flg_set( app , idx , 128 , 1 );
+    }
+}

@@ -1,0 +1,1161 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// スプライト・フォント描画部分の処理
+/// </summary>
+public partial class gameSystem
+{
+	/*
+	 * 2Dオブジェクト描画準備 
+	 */
+	public void g2d_req_init(float zoom, float x, float y, float w, float h, float cx, float cy,int layer_add = -1)
+	{
+		// Per-layer objects are picked before the layer number is applied to gobj2d.
+		gcam = gcam_tbl[cam_layer];
+		gobj2d = gobj2d_tbl[cam_layer];
+		gcam_cam = gcam_cam_tbl[cam_layer];
+
+		// Flips y against a height of 640 so the rectangle's bottom edge becomes its origin.
+		// Example: y 0 and h 100 give 540.
+		y = 640 - (y + h);
+		if (layer_add != -1)
+		{
+			g2d_camera_init(zoom, view_x + x * view_scale, view_y + y * view_scale, w * view_scale, h * view_scale, w, h, cx, cy, cam_layer + layer_add);
+			gobj2d.layer = cam_layer + layer_add;
+		}
+		else
+		{
+			g2d_camera_init(zoom, view_x + x * view_scale, view_y + y * view_scale, w * view_scale, h * view_scale, w, h, cx, cy, -1);
+			gobj2d.layer = cam_layer;
+
+		}
+		gcam.SetActiveRecursively(true);
+		gobj2d.SetActiveRecursively(true);
+	}
+	
+	public int KasanMaterialChk(string mat_name)	//加算マテリアルか判定
+	{
+		int		i;
+		int		rt = 0;
+		// Unity appends " (Instance)" to the names of instantiated materials, so the listed names
+		// match that form.
+		string[] effect_material_name ={ "mon08_2 (Instance)","mon08_g_2 (Instance)", };	//加算の必要なエフェクト
+
+		for (i=0;i < effect_material_name.Length;i++)
+		{
+			if (effect_material_name[i] == mat_name)	rt = 1;
+		}
+
+		return rt;
+	}
+	public Material loadMaterial(int properties_idx, int zwrite_idx, int dblend_idx, int cull_idx, int bind_idx, int combine_idx, int light_idx)
+	{
+		string		sname = string.Empty;
+		Material	smat = null;
+		// The shader name gets "zw0" only when zwrite is 0 and gets "co" only when bound. Example:
+		// zwrite 1, dblend 2, bind 1, combine 0 gives "db2bi1co0".
+		if (zwrite_idx == 0)	sname += "zw" + zwrite_idx;
+		sname += "db" + dblend_idx;
+		sname += "bi" + bind_idx;
+		if (bind_idx == 1)		sname += "co" + combine_idx;
+
+		try
+		{
+			// Returns null unless cull_idx is 1 and light_idx is 0, and also when creation throws.
+			if (cull_idx == 1 && light_idx == 0)
+			{
+				smat = new Material(Shader.Find(sname));
+			}
+		}
+		catch (Exception e)
+		{
+		}
+
+		return smat;
+	}
+	public Material makeMaterial(int properties_idx, int zwrite_idx, int dblend_idx, int cull_idx, int bind_idx, int combine_idx, int light_idx, int tno, int reset_mode)
+	{
+		Material smat;
+		// Each index takes one decimal digit, then the total is shifted three digits to hold tno.
+		// Keys are unique only while every index is below 10 and tno below 1000. Example: zwrite
+		// 1, dblend 2, cull 1, bind 1 and tno 5 give 11210 * 1000 + 5 = 11210005.
+		Int64 hash = ((Int64)properties_idx + zwrite_idx * 10 + dblend_idx * 100 + cull_idx * 1000 + bind_idx * 10000 + combine_idx * 100000 + light_idx * 1000000) * 1000 + tno;
+		int old_idx = -1;
+		//リセットモード時
+		if (reset_mode != 0)
+		{
+			//テクスチャが古いマテリアルがあるときは、そのマテリアルを削除
+			if (mtl_dict.ContainsKey(hash))
+			{
+				// Reset mode drops the cached entry but keeps its slot, so the rebuilt material
+				// reuses the same index.
+				old_idx = mtl_dict[hash];
+				mtl_tbl[old_idx] = null;
+				mtl_dict.Remove(hash);
+			}
+		}
+		if (mtl_dict.ContainsKey(hash))
+		{
+			int idx = mtl_dict[hash];
+			smat = mtl_tbl[idx];
+		}
+		else
+		{
+			//テクスチャが古い物がなかった場合は、新規に登録
+			if (old_idx == -1)
+			{
+				mtl_dict.Add(hash, mtl_idx);
+				smat = mtl_tbl[mtl_idx] = loadMaterial(properties_idx, zwrite_idx, dblend_idx, cull_idx, bind_idx, combine_idx, light_idx);
+				mtl_idx++;
+			}
+			//テクスチャが古い物があったの場合は、新規に登録後メインテクスチャを設定
+			else
+			{
+				mtl_dict.Add(hash, old_idx);
+
+				smat = mtl_tbl[old_idx] = loadMaterial(properties_idx, zwrite_idx, dblend_idx, cull_idx, bind_idx, combine_idx, light_idx);
+			}
+		}
+		// Set on every call, including cache hits, so a texture replaced in tex_tbl is picked up
+		// by the cached material.
+		if (bind_idx == 1)	smat.mainTexture = tex_tbl[tno];
+
+		return smat;
+	}
+	//2dオブジェクト削除
+	public void deleteGameObjectRec(int no)
+	{
+		// Only flags the object. Deletion happens where the flag is read.
+		if (GSYS.cobj_data_obj[no] != null)	cobj_data_del_flg[no] = true;
+	}
+	//テクスチャ削除
+	public void deleteTexRec(int no)
+	{
+		if (no >= 0 && tex_tbl[no] != null)
+		{
+			cobj_tex_del_flg[no] = true;
+		}
+	}
+	//2d用マテリアル削除(ゲーム終了時のみ使用予定)
+	private void deleteMaterial()
+	{
+		int i;
+
+		for (i = 0; i< 500; i++)
+		{
+			if (mtl_tbl[i] != null)
+			{
+				mtl_tbl[i] = null;
+			}
+		}
+	}
+	//描画リクエストをクリア
+	public void req_flush(int mode)
+	{
+		int i,j;
+
+		MeshRenderer	mr = gobj2d.GetComponent<MeshRenderer>();
+		MeshFilter		mf = gobj2d.GetComponent<MeshFilter>();
+		Mesh		mesh = mf.mesh;
+		Vector3[] vertices;
+		Vector2[] uv;
+		Color[] colors;
+		int[][] triangles;
+		Material[] materials;
+		int tvcnt = 0;
+		int ttcnt = 0;
+		int total_mtl = 0;
+
+		int bk_mtl = -1;
+		int vert_ofs = 0;
+		int tri_ofs = 0;
+		int[] 		sort_idx = new int[1];
+
+		//ダイナミック版
+		dynamic_font_pos_recalc();
+
+		mesh.Clear();
+
+		if (mode == 0)
+		{
+			sort_idx = new int[req_cnt];
+
+			//depthソート
+			for (i=0;i < req_cnt;i++)
+			{
+				int		dep;
+				// Sort key: bit 0x02000000 marks a request with any vertex alpha below 1 or
+				// additive blend, bit 0x01000000 marks a textured request, the texture number sits
+				// above them, and the request index fills the low 12 bits. Ascending order puts
+				// opaque untextured first, groups textured requests by texture, and draws
+				// translucent ones last.
+				int		req_type = (req_flg[i] & KEY_DIR_1);
+				int		blend_type = (req_flg[i] & 0xf0);
+
+				dep = 0;
+
+				for (j = 0; j < req_vcnt[i]; j++)
+				{
+					if (req_col[i][j].a != 1.0){
+						dep |= 0x02000000;
+						break;
+					}
+				}
+
+				if (blend_type == KEY_DIR_2)	dep |= 0x02000000;	//加算ﾌﾞﾚﾝﾄﾞ
+
+				if (req_type == 1)
+				{
+					dep |= 0x01000000;
+					dep |= (req_tno[i] << KEY_DIR_SC_UP);		//tnoをｿｰﾄﾃﾞｰﾀに含むように
+				}
+				// The index in the low bits keeps equal keys in submission order and is read back
+				// with mask 0xfff, so req_cnt must stay below 4096.
+				dep |= (i << 0);
+
+				sort_idx[i] = dep;
+			}
+			Array.Sort(sort_idx);
+		}
+
+		//メッシュ作成
+		for (i = 0; i < req_cnt; i++)
+		{
+			int			idx,nxt_idx;
+
+			//表示順別に取得
+			if (mode == 0)
+			{
+				idx = (sort_idx[i] & 0x00000fff) >> 0;		//0から1023はreq_cntのindex
+				if (i < req_cnt - 1)
+				{
+					nxt_idx = (sort_idx[i + 1] & 0x00000fff) >> 0;		//0から1023はreq_cntのindex
+				}
+				else
+				{
+					nxt_idx = 0;
+				}
+
+			}
+			//登録順に取得
+			else
+			{
+				idx = i;
+				nxt_idx = i + 1;
+			}
+			int req_type = (req_flg[idx] & KEY_DIR_1);
+			// Recorded before any split, so the request belongs to the submesh still being
+			// counted.
+			req_mtl[idx] = total_mtl;
+			tvcnt += req_vcnt[idx];
+			// A quad adds 6 triangle indices and a triangle adds 3, from (vcnt - 2) * 3.
+			ttcnt += (req_vcnt[idx] - 2) * 3;
+			if (i == req_cnt - 1)
+			{
+				mtl_tcnt[total_mtl] = ttcnt;
+				mtl_flg[total_mtl] = req_flg[idx];
+				mtl_tno[total_mtl] = req_tno[idx];
+                if (mode == 0)
+                {
+                    // Only the flag bits of the key are kept. They decide zwrite below.
+                    mtl_s[total_mtl] = (sort_idx[i] & 0x7f000000) >> 0;
+                }
+                else
+                {
+                    // Mode 1 always takes the translucent path, so zwrite is 1.
+                    mtl_s[total_mtl] = 0x02000000;
+                }
+                total_mtl++;
+				ttcnt = 0;
+			}
+			else
+			{
+				// A new submesh starts whenever flags change, or the texture changes for a
+				// textured request. In mode 0 the sort keeps like requests adjacent. In mode 1,
+				// alternating flags produce one submesh per request.
+				if (req_flg[idx] != req_flg[nxt_idx] || (req_type == 1 && req_tno[idx] != req_tno[nxt_idx]))
+				{
+					mtl_tcnt[total_mtl] = ttcnt;
+					mtl_flg[total_mtl] = req_flg[idx];
+					mtl_tno[total_mtl] = req_tno[idx];
+                    if (mode == 0)
+                    {
+                        mtl_s[total_mtl] = (sort_idx[i] & 0x7f000000) >> 0;
+                    }
+                    else
+                    {
+                        mtl_s[total_mtl] = 0x02000000;
+                    }
+                    total_mtl++;
+					ttcnt = 0;
+				}
+			}
+		}
+
+		mesh.subMeshCount = total_mtl;
+
+		vertices 	= new Vector3[tvcnt];
+		uv 			= new Vector2[tvcnt];
+		colors		= new Color[tvcnt];
+
+		triangles = new int[total_mtl][];
+		for (i = 0; i < total_mtl; i++)
+		{
+			triangles[i] = new int[mtl_tcnt[i]];
+		}
+
+		materials = new Material[total_mtl];
+
+		//多分想像以上に重い
+		for (i = 0; i < req_cnt; i++)
+		{
+			int			idx;
+
+			//表示順別に取得
+			if (mode == 0)
+			{
+				idx = (sort_idx[i] & 0x00000fff) >> 0;		//0から1023はreq_cntのindex
+			}
+			//登録順に取得
+			else
+			{
+				idx = i;
+			}
+
+			int req_type = (req_flg[idx] & KEY_DIR_1);
+			int blend_type = (req_flg[idx] & 0xf0);
+
+			// Offsets restart per submesh. This relies on this loop visiting requests in the same
+			// order as the counting loop.
+			if (bk_mtl != req_mtl[idx])
+			{
+				tri_ofs = 0;
+				bk_mtl = req_mtl[idx];
+			}
+			for (j = 0; j < req_vcnt[idx]; j++)
+			{
+				vertices[vert_ofs + j] = req_vert[idx][j];
+			}
+			if (req_type == 1)
+			{
+				for (j = 0; j < req_vcnt[idx]; j++)
+				{
+					uv[vert_ofs + j] = req_uv[idx][j];
+				}
+			}
+			for (j = 0; j < req_vcnt[idx]; j++)
+			{
+				colors[vert_ofs + j] = req_col[idx][j];
+			}
+
+			triangles[bk_mtl][tri_ofs + 0] = (vert_ofs + 0);
+			triangles[bk_mtl][tri_ofs + 1] = (vert_ofs + 1);
+			triangles[bk_mtl][tri_ofs + 2] = (vert_ofs + 2);
+			// A quad becomes triangles (0,1,2) and (2,3,0). A triangle uses only the first three
+			// vertices.
+			if (req_vcnt[idx] == 4)
+			{
+				triangles[bk_mtl][tri_ofs + 3] = (vert_ofs + 2);
+				triangles[bk_mtl][tri_ofs + 4] = (vert_ofs + 3);
+				triangles[bk_mtl][tri_ofs + 5] = (vert_ofs + 0);
+			}
+			vert_ofs += req_vcnt[idx];
+			tri_ofs += (req_vcnt[idx] - 2) * 3;
+		}
+		mesh.vertices 	= vertices;
+		mesh.uv 		= uv;
+		mesh.colors 	= colors;
+
+		for (i = 0; i < total_mtl; i++)
+		{
+			int			type = (mtl_flg[i] & KEY_DIR_1);
+			int			blend_type = (mtl_flg[i] & 0xf0);
+			int			dblend_idx = blend_type >> 4;
+			Material	mat = null;
+
+			int zwrite;
+			mesh.SetTriangles(triangles[i], i);
+
+            if ((mtl_s[i] & 0x02000000) == 0)
+            {
+                zwrite = 0;
+            }
+            else
+            {
+                zwrite = 1;
+            }
+			if (type == 1)
+			{
+				int		bind_w;
+				// Slot 299 holds the font texture (see text_font_reload), so the font material is
+				// built with combine 1.
+				if (mtl_tno[i] < 299)	bind_w = 0;
+				else					bind_w = 1;
+				mat = makeMaterial(0, zwrite, dblend_idx, 1, 1, bind_w, 0, mtl_tno[i], 0);		//UIテクスチャ
+			}
+			else
+			{
+				mat = makeMaterial(0, zwrite, dblend_idx, 1, 0, 0, 0, 0, 0);		//UIテクスチャ
+			}
+			materials[i] = mat;
+		}
+		mr.materials = materials;
+
+		//終了処理
+		if (req_cnt > 0 || g3d_req_cnt > 0)
+		{
+			req_cnt = 0;
+			g3d_req_cnt = 0;
+			cam_layer++;
+		}
+	}
+	/*
+	 * テクスチャ
+	 */
+	private int makeTexture(int no,string name, int type)
+	{
+		int rt = -1;
+
+		try
+		{
+
+			// The old texture is destroyed before loading, so a failed load leaves the slot empty
+			// and returns -1.
+			deleteTexture(no);
+
+			if (type == 0)
+			{
+				// The 4x4 size is a placeholder. LoadImage resizes the texture to the image.
+				tex_tbl[no] = new Texture2D(4, 4, TextureFormat.ARGB32, false);
+				tex_tbl[no].filterMode = FilterMode.Point;
+			}
+			else
+			{
+				tex_tbl[no] = new Texture2D(4, 4, TextureFormat.ARGB32, false);
+				tex_tbl[no].filterMode = FilterMode.Bilinear;
+			}
+
+			byte[] obj_buff;
+			int size;
+
+			obj_buff = sysFile.fread_buff(name,out size, japan);
+			tex_tbl[no].LoadImage(obj_buff);
+			rt = no;
+		}
+		catch (Exception e)
+		{
+		}
+
+		return rt;
+	}
+	//バッファからテクスチャ作成(png/jpg)
+	private int makeTexture(int no, byte[] buff, int type)
+	{
+		int rt = -1;
+
+		try
+		{
+
+			deleteTexture(no);
+
+			if (type == 0)
+			{
+				tex_tbl[no] = new Texture2D(4, 4, TextureFormat.ARGB32, false);
+				tex_tbl[no].filterMode = FilterMode.Point;
+			}
+			else
+			{
+				tex_tbl[no] = new Texture2D(4, 4, TextureFormat.ARGB32, false);
+				tex_tbl[no].filterMode = FilterMode.Bilinear;
+			}
+
+			tex_tbl[no].LoadImage(buff);
+
+			cobj_tex_del_flg[no] = false;	//新規作成物なのでリセットしておく
+
+			rt = no;
+		}
+		catch (Exception e)
+		{
+		}
+
+		return rt;
+	}
+	//マテリアルにセットするテクスチャを読み込み
+	private void makeTexture_png_sub(int obj_idx, int tex_idx, string tex_name, int dblend, int flg,int reset_mode)
+	{
+		int		i;
+		int		set_tex_idx = -1;
+
+		//既に同じテクスチャを使用しているかチェック
+		for (i = 0; i < 300; i++)
+		{
+			// Reuses any of the first 300 slots already loaded from the same name.
+			if (String.Compare(keep_read_tex_name[i], tex_name) == 0)
+			{
+				set_tex_idx = i;
+				break;
+			}
+		}
+
+		//同じテクスチャがなかった場合
+		if (set_tex_idx == -1)
+		{
+			makeTexture_png(tex_idx, tex_name, 1);
+			// The name is recorded under tex_idx so later calls reuse this slot.
+			keep_read_tex_name[tex_idx] = tex_name;
+			set_tex_idx = tex_idx;
+		}
+
+		GSYS.set_material(obj_idx, set_tex_idx, dblend, flg,reset_mode);
+	}
+	/*
+	 * テクスチャ
+	 */
+	private int makeTexture_png(int no, string name, int type)
+	{
+		int rt = -1;
+
+		try
+		{
+
+			deleteTexture2(no);
+
+			if (GSYS.assetBundleResources != null)
+			{
+				// Bundle assets are looked up with a ".png" suffix, while Resources.Load takes the
+				// name without an extension.
+				tex_tbl[no] = GSYS.assetBundleResources.LoadAsset(GSYS.getFileNameAssetBundleResources(name) + ".png") as Texture2D;
+			}
+			else
+			{
+				tex_tbl[no] = Resources.Load(name) as Texture2D;
+			}
+
+			// Not found returns -1 and leaves the slot null.
+			if (tex_tbl[no] == null)	return (-1);
+
+            cobj_tex_del_flg[no] = false;   //新規作成物なのでリセットしておく
+
+            rt = no;
+		}
+		catch (Exception e)
+		{
+		}
+
+		return rt;
+	}
+	//テクスチャ削除
+	public void deleteTexture(int no)
+	{
+		if (no >= 0 && tex_tbl[no] != null)
+		{
+			UnityEngine.Object.Destroy(tex_tbl[no]);
+			tex_tbl[no] = null;
+		}
+	}
+	public void deleteTexture2(int no)
+	{
+		if (no >= 0 && tex_tbl[no] != null)
+		{
+			// Loaded assets are released with UnloadAsset, unlike textures created by makeTexture,
+			// which deleteTexture destroys.
+			Resources.UnloadAsset(tex_tbl[no]);
+			tex_tbl[no] = null;
+		}
+	}
+	//テクスチャサイズ取得
+	private int tex_getWidth(int no)
+	{
+		if (no >= 0 && tex_tbl[no] != null)
+		{
+			return tex_tbl[no].width;
+		}
+		return 0;
+	}
+	private int tex_getHeight(int no)
+	{
+		if (no >= 0 && tex_tbl[no] != null)
+		{
+			return tex_tbl[no].height;
+		}
+		return 0;
+	}
+	private void set_pofs(float ofs)
+	{
+		pofs = ofs;
+	}
+	private void set_draw_ofs(float ofx, float ofy)
+	{
+		draw_ofx = ofx + G2dCameraOffsetX;
+		draw_ofy = ofy + G2dCameraOffsetY;
+	}
+	/*
+	 * フォント
+	 */
+	public void text_font_reload(int mode = 0)
+	{
+		if (mode != 0)
+		{
+			// A nonzero mode reloads only after the font has been started once.
+			if (text_font_start_flg == 0)	return;
+		}
+		font_reset_flg = 1;
+		text_font_start_flg = 1;
+		for (int i = 0; i < 1; i++)
+		{
+			tex_font_res[i] = null;
+			string tex_font_path;
+			tex_font_path = "font/ume-tgc5_" + i;
+			if (GSYS.assetBundleResources != null)
+			{
+				tex_font_res[i] = GSYS.assetBundleResources.LoadAsset(GSYS.getFileNameAssetBundleResources(tex_font_path)) as Font;
+
+				//マテリアル設定
+				GSYS.setMaterialAssetBundleResources(tex_font_res[i].material);
+			}
+			else
+			{
+				tex_font_res[i] = Resources.Load(tex_font_path) as Font;
+			}
+			// The font's texture occupies slot 299, which makes it drawable through tex_tbl.
+			tex_tbl[299 + i] = (Texture2D)tex_font_res[i].material.mainTexture;
+		}
+	}
+	//テクスチャフォント初期化(ゲーム起動時)
+	private void tex_font_init()
+	{
+		dynamic_font_tex_dict = new Dictionary<int, string>();
+		font_str_req_dict = new Dictionary<int, FontStrReqPos>();
+		tex_font_st = 0;
+		tex_font_ed = 0;
+
+		text_font_reload();
+
+		font_render_flg = 0;
+		for (int i = 0; i < 1; i++)
+		{
+			CharacterInfo info;
+			// If 'A' is already present, the font is treated as pre-rendered and per-character
+			// requests are skipped.
+			if (tex_font_res[i].GetCharacterInfo('A', out info))
+			{
+				font_render_flg = 1;
+				break;
+			}
+		}
+
+		font_reset_flg = 1;
+	}
+	//テクスチャの1文字描画
+	////////テクスチャフォント
+	private void tex_font_req(string str, float x, float y, Color col)
+	{
+		int i, j;
+		// Sizes are relative to a 28-pixel base. font_size 14 gives scale 0.5.
+		float scale = font_size / 28.0f;
+		float scale_offset;
+		if (japan) scale_offset = ((float)font_size + 2)/ 28.0f;
+		else scale_offset = ((float)font_size + 1)/ 28.0f;
+
+        y += 25 * scale_offset;         //y軸補正
+
+        for (i = 0; i < str.Length; i++)
+		{
+			if (font_render_flg == 0)
+			{
+				// With a dynamic font, each character must be requested into the font texture
+				// before its info can be read.
+				tex_font_res[0].RequestCharactersInTexture(str.Substring(i, 1));
+			}
+			for (j = 0; j < 1; j++)
+			{
+				CharacterInfo info;
+				if (tex_font_res[j].GetCharacterInfo(str[i], out info))
+				{
+					//全角スペースは全角幅にしておく
+					draw_dynamic_str_tex(299, x, y, scale, scale, col, 0, info, j);
+					if(str[i] == '　')
+					{
+						x += 28 * scale;
+					}
+					else
+					{
+						x += info.width * scale;
+					}
+					break;
+				}
+			}
+			//存在しない文字はズレないように補正
+			if (j >= 1)
+			{
+				x += 28 * scale;
+			}
+		}
+	}
+	//文字幅判定
+	private int str_getWidth(string str)
+	{
+		int i,j;
+		float scale = font_size / 28.0f;
+		float w=0;
+		float matrix;
+
+		for (i = 0; i < str.Length; i++)
+		{
+			if (font_render_flg == 0)
+			{
+				tex_font_res[0].RequestCharactersInTexture(str.Substring(i, 1));
+			}
+			for(j = 0; j < 1; j++)
+			{
+				CharacterInfo info;
+				if (tex_font_res[j].GetCharacterInfo(str[i], out info))
+				{
+					// Characters missing from the font add no width here, unlike in tex_font_req.
+					w += info.width;
+					break;
+				}
+			}
+		}
+		// Rounds half up. Example: w 50 at scale 0.5 gives 25.5 before the cast, so 25.
+		matrix = (w * scale + 0.5f);
+		return (int)(matrix);
+	}
+	//文字基本高さ判定
+	private int str_getHeight()
+	{
+		float scale = font_size / 28.0f;
+		return (int)(28 * scale + 0.5f);
+	}
+	//基本描画ルーチン
+	//座標セット
+	private void set_vert(Vector3[] vert, float x0, float y0, float x1, float y1, float x2, float y2, float x3, float y3)
+    {
+
+        vert[0] = new Vector3(x0+draw_ofx, y0+draw_ofy, float_req_cnt);
+        vert[1] = new Vector3(x1+draw_ofx, y1+draw_ofy, float_req_cnt);
+        vert[2] = new Vector3(x2+draw_ofx, y2+draw_ofy, float_req_cnt);
+        vert[3] = new Vector3(x3+draw_ofx, y3+draw_ofy, float_req_cnt);
+
+    }
+	//回転座標セット
+	private void roll_vert(Vector3[] vert, float roll, float rcx, float rcy)
+	{
+		int i;
+
+		rcx += draw_ofx;
+		rcy += draw_ofy;
+		for (i = 0;i < 4;i++)
+		{
+			 float dx = vert[i].x - rcx;
+			 float dy = vert[i].y - rcy;
+			 float x2 = (float)(rcx + dx * Math.Cos(toRadians(roll)) + dy * Math.Sin(toRadians(roll)));
+			 float y2 = (float)(rcy - dx * Math.Sin(toRadians(roll)) + dy * Math.Cos(toRadians(roll)));
+			 vert[i] = new Vector3(x2, y2, vert[i].z);
+		}
+	}
+	//uvセット
+	private void set_uv(Vector2[] uv,int tno, float x, float y, float w, float h, int hanten)
+	{
+		// UVs are inset by pofs on each edge. v is flipped because texture v runs bottom-up.
+		float u0 = (x + pofs) / tex_tbl[tno].width;
+		float v0 = 1.0f - (y + pofs) / tex_tbl[tno].height;
+		float u1 = (x + w - pofs) / tex_tbl[tno].width;
+		float v1 = 1.0f - (y + h - pofs) / tex_tbl[tno].height;
+
+		// hanten swaps u0 and u1 to mirror horizontally.
+		if (hanten == 0)
+		{
+			uv[0] = new Vector2(u0, v0);
+			uv[1] = new Vector2(u1, v0);
+			uv[2] = new Vector2(u1, v1);
+			uv[3] = new Vector2(u0, v1);
+		}
+		else
+		{
+			uv[0] = new Vector2(u1, v0);
+			uv[1] = new Vector2(u0, v0);
+			uv[2] = new Vector2(u0, v1);
+			uv[3] = new Vector2(u1, v1);
+		}
+	}
+	//指定拡大描画
+	private void drawImage(int tno, float x, float y, float u, float v, float w, float h, float sx, float sy, float roll, int rcx, int rcy, Color col0, Color col1, Color col2, Color col3, int flg, int hanten)
+	{
+		if (tex_tbl[tno] == null)	return;
+
+        // Pads the quad by draw_pofs on every side before clipping.
+        x -= draw_pofs;
+        y -= draw_pofs;
+        w += draw_pofs;
+        h += draw_pofs;
+
+        // Clipping applies only to unrotated images. Overshoot in screen pixels is divided by the
+        // scale to get texels. Example: x -10, clip_x 0 and sx 2 trim 5 texels from w and advance
+        // u by 5.
+        if (clip_enable_flg && roll == 0.0f) {
+			if (x < clip_x)
+			{
+				w -= (clip_x - x) / sx;
+				// When mirrored, trimming the left screen edge removes texels from the right of
+				// the source, so u stays put. The right-edge case moves u instead.
+				if (hanten == 0)	u += (clip_x - x) / sx;
+				x = clip_x;
+			}
+			if (y < clip_y)
+			{
+				h -= (clip_y - y) / sy;
+				v += (clip_y - y) / sy;
+				y = clip_y;
+			}
+			if (x + w * sx > clip_x + clip_w)
+			{
+				if (hanten != 0)	u += w - (clip_x + clip_w - x) / sx;
+				w = (clip_x + clip_w - x) / sx;
+			}
+			if (y + h * sy > clip_y + clip_h)
+			{
+				h = (clip_y + clip_h - y) / sy;
+			}
+			if (w <= 0 || h <= 0)	return;
+		}
+
+		float xw = x + w * sx;
+		float yh = y + h * sy;
+
+		req_tno[req_cnt] = tno;
+		set_vert(req_vert[req_cnt],x, y, xw, y, xw, yh, x, yh);
+		if (roll != 0)
+		{
+			// roll_vert turns the opposite way, so the angle is inverted here.
+			roll = 360 - roll;
+			roll_vert(req_vert[req_cnt],roll, x + rcx * sx, y + rcy * sy);
+		}
+        
+		set_uv(req_uv[req_cnt],tno, u, v, w, h, hanten);
+		req_col[req_cnt][0] = col0;
+		req_col[req_cnt][1] = col1;
+		req_col[req_cnt][2] = col2;
+		req_col[req_cnt][3] = col3;
+		req_vcnt[req_cnt] = 4;
+		req_flg[req_cnt] = (flg | 1);
+		req_cnt++;
+		// Each request gets a z 0.1 higher than the previous one, following submission order.
+		float_req_cnt += 0.1f;
+
+	}
+	//矩形塗りつぶし
+	private void fillRect(float x, float y, float w, float h, int flg, Color col0, Color col1, Color col2, Color col3)
+	{
+		if (clip_enable_flg)
+		{
+			if (x < clip_x)
+			{
+				w -= clip_x - x;
+				x = clip_x;
+			}
+			if (y < clip_y)
+			{
+				h -= clip_y - y;
+				y = clip_y;
+			}
+			if (x + w > clip_x + clip_w)
+			{
+				w = clip_x + clip_w - x;
+			}
+			if (y + h > clip_y + clip_h)
+			{
+				h = clip_y + clip_h - y;
+			}
+			if (w <= 0 || h <= 0)	return;
+		}
+
+		float		xw = x + w;
+		float		yh = y + h;
+
+		set_vert(req_vert[req_cnt],x, y, xw, y, xw, yh, x, yh);
+		req_col[req_cnt][0] = col0;
+		req_col[req_cnt][1] = col1;
+		req_col[req_cnt][2] = col2;
+		req_col[req_cnt][3] = col3;
+		req_vcnt[req_cnt] = 4;
+		req_flg[req_cnt] = (flg | 0);
+		req_cnt++;
+		float_req_cnt += 0.1f;
+	}
+	//矩形枠描画
+	private void drawRect(float x, float y, float w, float h, Color col)
+	{
+		drawLine(x, y, x + w, y, col);
+		drawLine(x, y + h, x + w, y + h, col);
+		drawLine(x, y, x, y + h, col);
+		drawLine(x + w, y, x + w, y + h, col);
+	}
+
+	private void fillTriangle(float x0, float y0, float x1, float y1, float x2, float y2, int flg, Color col0, Color col1, Color col2)
+	{
+		if (flg == Glb.Def.SPR_BLEND_ADD)	flg = KEY_DIR_2;
+
+		// The fourth vertex is filled but never used, since vcnt is 3.
+		set_vert(req_vert[req_cnt], x0, y0, x1, y1, x2, y2, 0, 0);
+		req_col[req_cnt][0] = col0;
+		req_col[req_cnt][1] = col1;
+		req_col[req_cnt][2] = col2;
+		req_vcnt[req_cnt] = 3;
+		req_flg[req_cnt] = (flg | 0);
+		req_cnt++;
+		float_req_cnt += 0.1f;
+	}
+	private void drawTriangle(float x0, float y0, float x1, float y1, float x2, float y2,int flg,Color col)
+	{
+		//これだと、若干拙いが、ラインでしょうがないでしょう.....
+		if (flg == Glb.Def.SPR_BLEND_ADD)	flg = KEY_DIR_2;
+
+		drawLine(x0, y0, x1, y1, col,1,flg);
+		drawLine(x1, y1, x2, y2, col,1,flg);
+		drawLine(x0, y0, x2, y2, col,1,flg);
+	}
+	private void drawLine(float x0, float y0, float x1, float y1, Color col,float h, int flg)
+	{
+		// Shifts y so a line of thickness h is centred on its endpoints. A line with h 1 is not
+		// moved.
+		y0 -= (h / 2 - 0.5f);
+		y1 -= (h / 2 - 0.5f);
+		int i;
+
+		// A line is drawn as a quad 1.4 longer than the segment, rotated about its start.
+		// 0.017453292519943295 is pi/180, so rol is in degrees.
+		float w = (float)Math.Sqrt((x1 - x0) * (x1 - x0) + (y1 - y0) * (y1 - y0)) + 1.4f;
+		float xw = x0 + w;
+		float yh = y0 + h;
+		float rol = (float) (Math.Atan2((y0 - y1), (x1 - x0)) / 0.017453292519943295);
+		set_vert(req_vert[req_cnt], x0, y0, xw, y0, xw, yh, x0, yh);
+		if (rol != 0)
+		{
+			roll_vert(req_vert[req_cnt],rol, x0 + 0.5f, y0 + h / 2);
+		}
+		for (i = 0; i < 4; i++)
+		{
+			req_col[req_cnt][i] = col;
+		}
+		req_vcnt[req_cnt] = 4;
+		req_flg[req_cnt] = (flg | 0);
+		req_cnt++;
+		float_req_cnt += 0.1f;
+	}
+	private void drawLine(float x0, float y0, float x1, float y1, Color col)
+	{
+		drawLine(x0, y0, x1, y1, col, 1.0f, 0);
+	}
+
+	private void setClip(int x, int y, int sx, int sy)
+	{
+		// Clamps the clip rectangle to the screen. setClip2 stores values without clamping.
+		if (x < -screen_ofx)
+		{
+			sx += x - (-screen_ofx);
+			x = -screen_ofx;
+		}
+		if (y < -screen_ofy)
+		{
+			sy += y - (-screen_ofy);
+			y = -screen_ofy;
+		}
+		if (x + sx > screen_width)
+		{
+			sx = screen_width - x;
+		}
+		if (y + sy > screen_height)
+		{
+			sy = screen_height - y;
+		}
+		clip_x = x;
+		clip_y = y;
+		clip_w = sx;
+		clip_h = sy;
+	}
+	//バトル用
+	private void setClip2(int x, int y, int sx, int sy)
+	{
+		clip_x = x;
+		clip_y = y;
+		clip_w = sx;
+		clip_h = sy;
+	}
+	private void setClipPush()
+	{
+		save_clip[save_clip_idx][0] = (int)clip_x;
+		save_clip[save_clip_idx][1] = (int)clip_y;
+		save_clip[save_clip_idx][2] = (int)clip_w;
+		save_clip[save_clip_idx][3] = (int)clip_h;
+		save_clip_idx++;
+	}
+	/// <summary>
+	/// Restoring goes through setClip, so a saved rectangle is clamped again and was truncated to
+	/// int on push.
+	/// </summary>
+	private void setClipPop()
+	{
+		save_clip_idx--;
+		setClip(save_clip[save_clip_idx][0], save_clip[save_clip_idx][1], save_clip[save_clip_idx][2], save_clip[save_clip_idx][3]);
+	}
+
+	//自分自身でカメラセットアップしたなら、終了時に呼ぶ
+	public void req_end()
+	{
+		int ll = cam_layer;
+		if (gameLibWork.btl_cam_obj_res != null)		ll = cam_layer + KEY_DIR_2 + 1 + 1;
+		if (ll > 1) ll--;
+		end_cam_layer = ll;
+	}
+	//イメージ描画
+	private void setColor(int rgb)
+	{
+		// Blue is the low byte and green the next. Alpha in the two-argument form is 0 to 255.
+		req_col2 = new Color((rgb >> KEY_DIR_2 & 0xff) / 255.0f, (rgb >> 8 & 0xff) / 255.0f, (rgb & 0xff) / 255.0f, 1.0f);
+	}
+	private void setColor(int rgb,int a)
+	{
+		req_col2 = new Color((rgb >> KEY_DIR_2 & 0xff) / 255.0f, (rgb >> 8 & 0xff) / 255.0f, (rgb & 0xff) / 255.0f, a / 255.0f);
+	}
+	private int ptn_getWidth(int num)
+	{
+		// Numbers of 200 and above select entry num - 200 in all_ptn, four ints per entry: x, y,
+		// w, h. Lower numbers are tex_tbl slots.
+		if (num >= 200)
+		{
+			num -= 200;
+			return gameLibWork.all_ptn[num * 4 + 2];
+		}
+		else
+		{
+			return tex_getWidth(num);
+		}
+	}
+	private int ptn_getHeight(int num)
+	{
+		if (num >= 200)
+		{
+			num -= 200;
+			return gameLibWork.all_ptn[num * 4 + 3];
+		}
+		else
+		{
+			return tex_getHeight(num);
+		}
+	}
+
+	private void _drawImage_f(int num, int x, int y, float perx, float pery, float alpha, float rgb_alpha)
+	{
+		int idx;
+		float w, h, x2, y2;
+
+		if (num >= 200)
+		{
+			num -= 200;
+			idx = shared_data.all_img[(int)gameLibWork.all_idx[num]];
+			w = gameLibWork.all_ptn[num * 4 + 2];
+			h = gameLibWork.all_ptn[num * 4 + 3];
+			x2 = gameLibWork.all_ptn[num * 4 + 0];
+			y2 = gameLibWork.all_ptn[num * 4 + 1];
+		}
+		else
+		{
+			idx = num;
+			w = ptn_getWidth(num);
+			h = ptn_getHeight(num);
+			x2 = 0;
+			y2 = 0;
+		}
+
+		Color col = new Color(rgb_alpha,rgb_alpha,rgb_alpha,alpha);
+		drawImage(idx, x, y, x2, y2, w, h, perx, pery, 0, 0, 0, col, col, col, col, 0, 0);
+	}
+	private void _drawImage(int num, int x, int y, int perx, int pery, int alpha, int rgb_alpha)
+	{
+		// Percentages become fractions, so 50 becomes 0.5.
+		_drawImage_f(num, x, y, perx / 100.0f, pery / 100.0f, alpha / 100.0f, rgb_alpha / 100.0f);
+	}
+	private void _drawImage(int num, int x, int y, int perx, int pery)
+	{
+		_drawImage(num, x, y, perx, pery, 100, 100);
+	}
+	private void _drawImage(int num, int x, int y)
+	{
+		_drawImage(num, x, y, 100, 100);
+	}
+	private void _drawImageCenter(int num, int x, int y)
+	{
+		// Centres horizontally only.
+		x = x - ptn_getWidth(num) / 2;
+		_drawImage(num, x, y);
+	}
+	//矩形塗りつぶし(基本は裏バッファへ。screen_bgの場合はmain wind対応)
+	private void fillRect(int x, int y, int w, int h, int flg)
+	{
+		fillRect(x, y, w, h, flg, req_col2, req_col2, req_col2, req_col2);
+	}
+	private void __fillRect(int x, int y, int w, int h)
+	{
+		fillRect(x, y, w, h, 0);
+	}
+	private void fillRect_half(int x, int y, int w, int h, int alpha)
+	{
+		// Alpha here is 0 to 100. fillRect_halfRGB takes 0 to 255.
+		Color col = new Color(req_col2.r, req_col2.g, req_col2.b, (float)alpha / 100);
+		fillRect(x, y, w, h, 0, col, col, col, col);
+	}
+	//矩形塗りつぶし(基本は裏バッファへ。screen_bgの場合はmain wind対応)色指定
+	private void fillRect_halfRGB(int x, int y, int w, int h, int rgb, int alpha, int blend)
+	{
+		float r = (rgb >> KEY_DIR_2 & 0xff) / 255.0f;
+		float g = (rgb >> 8 & 0xff) / 255.0f;
+		float b = (rgb & 0xff) / 255.0f;
+		Color col = new Color(r, g, b, (float)alpha / 255);
+
+		int flg = 0;
+		if (blend == Glb.Def.SPR_BLEND_ADD)	flg = KEY_DIR_2;
+
+		fillRect(x, y, w, h, flg, col, col, col, col);
+	}
+	//矩形塗りつぶし
+	private void fill_gradation(int x, int y, int w, int h, int rgb0, int rgb1, int alpha0, int alpha1, int blend, int vec)
+	{
+		Color col0 = new Color((rgb0 >> KEY_DIR_2 & 0xff) / 255.0f, (rgb0 >> 8 & 0xff) / 255.0f, (rgb0 & 0xff) / 255.0f, alpha0 / 100.0f);
+		Color col1 = new Color((rgb1 >> KEY_DIR_2 & 0xff) / 255.0f, (rgb1 >> 8 & 0xff) / 255.0f, (rgb1 & 0xff) / 255.0f, alpha1 / 100.0f);
+		int flg = 0;
+		if (blend == Glb.Def.SPR_BLEND_ADD)	flg = KEY_DIR_2;
+		// vec 0 gives col0 to the corners on the y edge and col1 to those on the y + h edge.
+		// Otherwise the gradient runs from x to x + w. Alpha is 0 to 100.
+		if (vec == 0)	fillRect(x, y, w, h, flg, col0, col0, col1, col1);
+		else			fillRect(x, y, w, h, flg, col0, col1, col1, col0);
+	}
+	//矩形枠描画(基本は裏バッファへ。screen_bgの場合はmain wind対応)
+	private void drawRect(int x, int y, int w, int h)
+	{
+		drawRect(x, y, w, h, req_col2);
+	}
+	private void drawLine(int x0, int y0, int x1, int y1)
+	{
+		drawLine(x0, y0, x1, y1, req_col2);
+	}
+	private void drawLineWidth(int x, int y, int w)
+	{
+		drawLine(x, y, x + w - 1, y);
+	}
+	private void drawLineHeight(int x, int y, int h)
+	{
+		drawLine(x, y, x, y + h - 1);
+	}
+
+	/*
+ * フォント
+ */
+	private void font_init()
+	{
+		set_font_type(0);
+	}
+}
