@@ -199,6 +199,9 @@ public class GSYS : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
+		// テキストテーブル読み込み
+		XmlUtil.LoadTextFromJsonObject(Path.Combine(Application.streamingAssetsPath, "text.json"));
+
 		Glb.Wk.sys_error_flg = 0;
 
 		fps = Glb.Wk.FPS;

@@ -4,6 +4,8 @@ using Project3D;
 
 public partial class gameSystem
 {
+	public int kp_3dcam_layer;
+
 	private int[] chr_emy_col_tbl;
 
 	public string[][][] btl_mon_tex_tbl;
@@ -14,7 +16,6 @@ public partial class gameSystem
 
 	private static readonly int SHADOW_TYPE_NOCAST;
 
-	private static int camera_offset_wait;
 
 	public static readonly string[] ModelNameList;
 

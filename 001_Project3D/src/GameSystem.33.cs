@@ -3,15 +3,11 @@ using System;
 
 public partial class gameSystem
 {
-	SHARED_DATA shared_data;
 	string[ , ] skill_add_setumei;
 	int[][] passive_skill_tbl;
 	int[][] passive_skill_num_tbl;
 	int[][] spe_job_get_board_tbl;
 	string[] job_str_tbl;
-	byte[] wep_tex_chg_tbl; /* 武器テクスチャ切り替えテーブル */
-	byte[] amr_tex_chg_tbl; /* アクセ img_t index 変更テーブル */
-	public static int[] player_model_tbl;
 
 	void menu_skill_ret(GameLib app)
 	{

@@ -5,9 +5,9 @@ using System.Xml.Serialization;
 using Random = System.Random;
 
 public partial class gameSystem {
+  int itemNumTbxTblMax;
 
-  int gchr_rinsetu_idx;
-  SHARED_DATA shared_data;
+
 
   short[] map_bgm_tbl;
 

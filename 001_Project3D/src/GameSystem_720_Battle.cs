@@ -118,7 +118,7 @@ public partial class gameSystem
 	    new short[]{ 105,1500,3,10000,10000,0,100,0,124,124,0,0,0,0,0,0,0 }//105
     };
     //アイテム名配列セット
-    static string[] item_nam_tbl = new string[] {
+    static string[] item_kouka_nam_tbl = new string[] {
 	    RENTALIN.TEXT.no2027,
 	    RENTALIN.TEXT.no2028,
 	    RENTALIN.TEXT.no2029,
@@ -333,8 +333,8 @@ public partial class gameSystem
     //---------------------------------------------------------------------
     void	item_kouka_msg_set(GameLib app, int item_no, int mode) {
         string str;
-        // item_no must be 0 to 10, the indexes of item_nam_tbl.
-        str = item_nam_tbl[item_no] + RENTALIN.TEXT.no1882;//"の効果が反映されました。"
+        // item_no must be 0 to 10, the indexes of item_kouka_nam_tbl.
+        str = item_kouka_nam_tbl[item_no] + RENTALIN.TEXT.no1882;//"の効果が反映されました。"
         // Non-zero mode logs one line; zero adds the second line.
         if (mode != 0) {
             btl_msg_log_set2(app, str, 28);

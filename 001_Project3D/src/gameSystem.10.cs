@@ -12,9 +12,13 @@
  */
 using UnityEngine;
 using Project3D;
-using Network;
 
 public partial class gameSystem {
+	int[] map_escape_ex_idx_tbl;		// extra escape targets; the data is not in the project (like map_escape_tbl)
+	short[][] map_escape_ex_tbl;
+	int scr_snd_memo;
+	int[,] sel_btn_pos_tbl;		// [choice layout, x/width/step]; the data is not in the project
+
 
 	/// <summary>
 	/// put_flg packs a button value in the low byte, a colour index in bits 8 to 11 and an

@@ -1,10 +1,12 @@
 public partial class gameSystem
 {
-	public float[] layer_zoom;
+	public Camera camera;
+	int flick_end_flg;
+	int zoom_tx;
+	int zoom_ty;
 
-	public gameSystem.GameLib gameLibWork;
 
-	private gameSystem.SHARED_DATA shared_data;
+
 
 	private int[] flick_start_x;
 
@@ -16,7 +18,6 @@ public partial class gameSystem
 
 	private int[] last_touch_pos_y;
 
-	private int[] drag_start_y;
 
 	private short[] bup00_ptn;
 
@@ -30,7 +31,6 @@ public partial class gameSystem
 
 	private short[] bup05_ptn;
 
-	public static bool japan;
 
 	private void touch_pos_chg_key(gameSystem.GameLib app, ref int mjoy, int spd)
 	{
@@ -246,7 +246,7 @@ public partial class gameSystem
 
 	private void ply_next_pos_init2(gameSystem.GameLib app)
 	{
-		this.route_move = 0;
+		route_move = 0;
 		app.ply_next_pos_before_x = -1;
 		app.ply_next_pos_before_y = -1;
 		app.ply_next_pos_x = -1;

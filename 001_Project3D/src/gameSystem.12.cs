@@ -2,6 +2,11 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	public float req_efe_delay;
+	public int req_efe_idx;
+	public int req_efe_idx2;
+	public float req_efe_size;
+
 	private int[][] anime_link_tbl;
 
 	void draw_2d_req(GameLib app, int efe_no, int x, int y, int wait = 0)

@@ -3,6 +3,8 @@ using System;
 
 // 課金/ステップガチャ
 public partial class gameSystem {
+	int[,] gatya_category_tbl = new int[2, 3];		// [row, page 0..2]; the data is not in the project
+
 //==========================================================================
 //  メニューコントロール
 //==========================================================================

@@ -4,11 +4,14 @@ using System;
 
 public partial class gameSystem
 {
+	bool clip_enable_flg;
+	static long game_q_save_flg;
+	bool kakin_point_henkou;
+	int zoom_normal_flg;
 
-public float[] layer_zoom;
 
 
-SHARED_DATA shared_data;
+
 
 short[][] map_zoom_limit_tbl;
 sbyte[] opt_idx_cnt;
@@ -21,8 +24,7 @@ int[,,] kumo2_ctrl_tbl;
 string[][] map_ptn_file_tbl;
 
 static int exp_event_req_flg;
-static long[] key_idx_flg_tbl;
-static int sys_ana_touch_set_flg;
+int sys_ana_touch_set_flg;
 
 
 

@@ -3,9 +3,6 @@ using System;
 
 public partial class gameSystem
 {
-	public float[] layer_zoom;
-	public gameSystem.GameLib gameLibWork;
-	private gameSystem.SHARED_DATA shared_data;
 	private short[] btbg00_ptn;
 	private short[,] world_ride_map_flg_idx_tbl;
 	private short[,] world_ride_pos_idx_tbl;
@@ -13,9 +10,7 @@ public partial class gameSystem
 	private short[][] map_floor_tbl;
 	private short[][] face_pos_tbl;
 	private short[] face_ptn_ofs_tbl;
-	private short[][] map_bit_tbl;
 	private int[][] mini_map_town_point;
-	private short[][] skill_data_tbl;
 	private short[][][] nuru_chk_tbl_base;
 	private byte[] wep_fbx_idx;
 	private byte[] wep_tex_chg_tbl;
@@ -23,9 +18,7 @@ public partial class gameSystem
 	private byte[] amr_tex_chg_tbl;
 	private byte[] ace_tex_chg_tbl;
 	private string[] ace_fbx_name;
-	private byte[][] ace_use_skill_type_tbl;
 	
-	private static readonly string[] mini_map_str;
 	
 	/// <summary>
 	/// Uses the party's owned healing skills until HP is full or no caster can pay, then does the

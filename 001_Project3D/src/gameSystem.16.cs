@@ -7,13 +7,17 @@ using System.Text;
 using UnityEngine.UI;
 
 public partial class gameSystem {
+    public int coroutine_make_flg;
+    public int coroutine_pha;
+    int twitter_req_mode;
+    int twitter_req_stat;
+    int twitter_req_time;
+    int twitter_sel_idx;
 
-    SHARED_DATA shared_data;
+
     short[][] map_escape_tbl;
     string[] gatya_rare_str_tbl;
-    public static bool japan;
     static string[] map_str;
-    static string[] item_nam_tbl;
 
     /// <summary>
     /// Returns 1 only on the frame the history view is opened; otherwise 0.

@@ -1,10 +1,15 @@
 using UnityEngine;
 
 public partial class gameSystem {
+	static long game_q_save_wait;
+	int kumo_stop;
+	int mini_map_posi;
+	int mini_map_wait;
+	int set_ofs_num;
+
 	public float[] layer_zoom = new float[] {1.0f, 1.0f, 1.0f, 1.0f, 1.0f};
 
 
-	private SHARED_DATA shared_data;
 
 	private int[][] map_scroll_space_tbl;
 	private short[][] kakusi_yuka_tbl;
@@ -66,7 +71,6 @@ public partial class gameSystem {
 	private short[] map_null_parts_idx_tbl;
 	private sbyte[] map_kabuse_start_tbl;
 
-	private static int mini_map_on_cnt;
 
 	//==============================================================================
 	//地図パターンテーブル取得処理

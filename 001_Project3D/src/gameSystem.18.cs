@@ -6,7 +6,13 @@ using Debug = UnityEngine.Debug;
 
 public partial class gameSystem
 {
-    private gameSystem.SHARED_DATA shared_data;
+    static int cel_move_cnt;
+    int move_time_cnter;
+    int move_time_cnter_w;
+    short[][][] nuru_chk_tbl;		// set from nuru_chk_tbl_base
+    int player_move_flg;
+    int player_old_mov;
+
 
     /// <summary>
     /// Moves character num one step in direction code and returns 0. Codes 0 to 3 are axis moves

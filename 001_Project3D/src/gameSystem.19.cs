@@ -2,9 +2,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    private SHARED_DATA shared_data;
 
-    private sbyte[][] move_point_tbl2;
     private sbyte[] ply_act_kyori_tbl;
 
     int squ_hit_chk(GameLib app, int num, int x, int y, int mod)

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using RENTALIN;
-using MYGAME;
 /*
  * system ゲームシステム処理 
  */

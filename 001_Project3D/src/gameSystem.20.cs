@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
-	private SHARED_DATA shared_data;
 
 	private int[][] ply_act_ach_tbl;
 

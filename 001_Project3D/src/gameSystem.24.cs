@@ -1,9 +1,8 @@
 using UnityEngine;
 using System;
 
-public partial class gameSystem : MonoBehaviour
+public partial class gameSystem
 {
-    public GameLib gameLibWork;
     static int last_quality;
     void set_game_quality(GameLib app, int mode = 0)
     {

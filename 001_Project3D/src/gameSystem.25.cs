@@ -3,6 +3,12 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	static int cntPlayMoveStop;
+	static int event_key_wait_cnt;
+	static long game_synch_timer;
+	static long game_synch_timer_old;
+	static int old_select_out_flg;
+
 	/// <summary>
 	/// Runs the player's per-frame control on the 3D field. Every exit returns 0.
 	/// </summary>
@@ -995,9 +1001,9 @@ public partial class gameSystem
 							}
 						}
 						// Analog stick directions are used only when no digital direction is held.
-						if ((app.joy & gameSystem.DEF_KEY_MOVE) == 0L && (gameSystem.chk_real_ana_key & gameSystem.DEF_KEY_MOVE) != 0L)
+						if ((app.joy & gameSystem.DEF_KEY_MOVE) == 0L && (chk_real_ana_key & gameSystem.DEF_KEY_MOVE) != 0L)
 						{
-							app.joy |= (gameSystem.chk_real_ana_key & gameSystem.DEF_KEY_MOVE);
+							app.joy |= (chk_real_ana_key & gameSystem.DEF_KEY_MOVE);
 						}
 						if (slipFlag == 0)
 						{

@@ -4,7 +4,7 @@ using Project3D;
 //! 前作の関数をまとめるクラス
 public partial class gameSystem
 {
-private int gchr_rinsetu_idx;
+private static int gchr_rinsetu_idx;
 
 /// <summary>
 /// Rows are {map_png_no, lowest hit pattern, highest hit pattern, value passed to map_ptn_no_get},

@@ -1,22 +1,21 @@
 using UnityEngine;
 
 public partial class gameSystem {
+	sbyte[] file_cash_buff;
+	int map_name_pos_y;
+	int spc_key_ed;
+	int spc_key_st;
+
 	private long[][] spc_key_buff;
 	public int[] file_cash_buff_size;
 	private int[][] vect_spd_tbl;
-	public gameSystem.GameLib gameLibWork;
-	private gameSystem.SHARED_DATA shared_data;
 	private int[] tbl_make_base;
 	private int[] tbl_make_makFlg;
-	private string[][] map_atr_file_table;
 	private string[][] map_png_name_tbl;
 	private short[][] bos_war_item_stat_tbl;
 	private short[][] map_floor_num_tbl;
 	private short[][] map_floor_num_sp_tbl;
 	private short[][][] map_floor_num_sp_data;
-	private int[][] item_dat_tbl;
-	public static bool japan;
-	private static string[] map_str;
 	private static string[] eng_map_str;
 
 	// 話しかけたキャラクタのイベントが発生するかのチェック
@@ -599,7 +598,7 @@ public partial class gameSystem {
 			w = get_str_width( str ) + 32;
 			h = 40;
 			x = ( screen_width - w ) / 2;
-			y = cock_draw_alpha - 100;
+			y = app.cock_draw_alpha - 100;
 			// Saves the bottom edge of the box for other drawing. The two end caps come from the
 			// same texture at rows 0 and 50, centred on the box edges.
 			map_name_pos_y = y + h;

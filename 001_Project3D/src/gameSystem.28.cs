@@ -6,16 +6,19 @@ using System;
 //
 //=============================================================================
 public partial class gameSystem {
+	int delegate_idx;
+	int menu_func_exec_idx;
+	int menu_ret_cancel_flg;
+	int menu_ret_req_flg;
+	int menu_ret_snd_cancel_flg;
 
-private SHARED_DATA shared_data;
+
 
 /// <summary>
 /// A stack of menus, each a [ctrl, draw, ret] delegate triple, with delegate_idx as the depth.
 /// </summary>
 private Delegate[][] menu_func_tbl;
 
-private short[][] face_pos_tbl;
-private short[] face_ptn_ofs_tbl;
 private int[] stat_bup_start_tbl;
 private int[] stat_hyoujyou_start_tbl;
 private int[,] stat_hyoujyou_ofs_tbl;
@@ -28,7 +31,6 @@ private int[] col_idx_tbl2;
 
 private static readonly short[][][][] gatya_box_item_tbl;
 private static readonly short[][][][] gatya_box_item_tbl2;
-private static string[] item_nam_tbl;
 
   //-----------------------------------------------------------------------------
   // ルート検索ループ（通常マップ用）

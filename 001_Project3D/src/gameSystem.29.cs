@@ -11,7 +11,6 @@ public partial class gameSystem
 	/// One row per weapon item id minus 100, holding the type and level pairs of its initial
 	/// effects.
 	/// </summary>
-	private sbyte[][] wep_fast_kouka_tbl;
 
 	//***************************************************
 	// 武器オプション効果値取得

@@ -8,15 +8,15 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 
 public partial class gameSystem {
+	int chr_draw_scale_half_flg;
+
 
 	/// <summary>
 	/// The length comes from the two-entry literal, so there are two slots. Index 1 drives the fade
 	/// of highlighted characters.
 	/// </summary>
-	public float[] layer_zoom = new float[new []{ 1.25f, 2.5f,}.Length];	// 拡縮描画の拡大率
 
     //---- 共通で使うデータ
-    SHARED_DATA shared_data;
 
     // 画像関数 
     short[] chr_ptn;					// キャラ画像動作パターン

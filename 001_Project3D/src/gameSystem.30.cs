@@ -6,7 +6,6 @@ public partial class gameSystem{
     private string[] wepSlotStr ;
     private string[] skill_lank ;
     private int[,] custom_data_tbl ;
-    private int[][] item_dat_tbl ;
     private sbyte[][] wep_yusen_kouka_tbl ;
     private int[] weapon_rank_tbl ;
     

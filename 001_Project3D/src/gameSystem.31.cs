@@ -2,6 +2,9 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+    sbyte menu_stat_img_set_flg;
+    int stat_view_type;
+
     /// <summary>
     /// Base offsets into scr_hensu, picked through soubi_tbl or soubi_tbl2. Adding the member id
     /// gives the equipped item's entry.
@@ -23,7 +26,7 @@ public partial class gameSystem
     /// Rows are indexed by skill number and run parallel to skill_type_tbl, so both must keep the
     /// same row count. Column 6 is matched against the middle ace column.
     /// </summary>
-    private short[][] skill_data_tbl = new short[][]
+    private short[][] ace_skill_data_tbl = new short[][]
 {
             new short[] { 24, 34, 9, 4, 2, 2, 2 },
             new short[] { 26, 36, 10, 4, 2, 2, 3 },
@@ -175,76 +178,10 @@ public partial class gameSystem
     new byte[] { 0, 3, 17 },
     new byte[] { 1, 3, 1 }
 };
-    public static bool japan;
     /// <summary>
     /// Indexed by member id and added to the model file text for the 3D view.
     /// </summary>
     public static int[] player_model_tbl = new int[] { 0, 4, 3, 7, 5, 8 };
-    private static string[] item_nam_tbl = new string[]
-{
-            RENTALIN.TEXT.no9968,
-            RENTALIN.TEXT.no9969,
-            RENTALIN.TEXT.no9970,
-            RENTALIN.TEXT.no9971,
-            RENTALIN.TEXT.no9972,
-            RENTALIN.TEXT.no9973,
-            RENTALIN.TEXT.no9974,
-            RENTALIN.TEXT.no9975,
-            RENTALIN.TEXT.no9976,
-            RENTALIN.TEXT.no9977,
-            RENTALIN.TEXT.no9978,
-            RENTALIN.TEXT.no9979,
-            RENTALIN.TEXT.no9980,
-            RENTALIN.TEXT.no9981,
-            RENTALIN.TEXT.no9982,
-            RENTALIN.TEXT.no9983,
-            RENTALIN.TEXT.no9984,
-            RENTALIN.TEXT.no9985,
-            RENTALIN.TEXT.no9986,
-            RENTALIN.TEXT.no9987,
-            RENTALIN.TEXT.no9988,
-            RENTALIN.TEXT.no9989,
-            RENTALIN.TEXT.no9990,
-            RENTALIN.TEXT.no9991,
-            RENTALIN.TEXT.no9992,
-            RENTALIN.TEXT.no9993,
-            RENTALIN.TEXT.no9994,
-            RENTALIN.TEXT.no9995,
-            RENTALIN.TEXT.no9996,
-            RENTALIN.TEXT.no9997,
-            RENTALIN.TEXT.no9998,
-            RENTALIN.TEXT.no9999,
-            RENTALIN.TEXT.no10000,
-            RENTALIN.TEXT.no10001,
-            RENTALIN.TEXT.no10002,
-            RENTALIN.TEXT.no10003,
-            RENTALIN.TEXT.no10004,
-            RENTALIN.TEXT.no10005,
-            RENTALIN.TEXT.no10006,
-            RENTALIN.TEXT.no10007,
-            RENTALIN.TEXT.no10008,
-            RENTALIN.TEXT.no10009,
-            RENTALIN.TEXT.no10010,
-            RENTALIN.TEXT.no10011,
-            RENTALIN.TEXT.no10012,
-            RENTALIN.TEXT.no10013,
-            RENTALIN.TEXT.no10014,
-            RENTALIN.TEXT.no10015,
-            RENTALIN.TEXT.no10016,
-            RENTALIN.TEXT.no10017,
-            RENTALIN.TEXT.no10018,
-            RENTALIN.TEXT.no10019,
-            RENTALIN.TEXT.no10020,
-            RENTALIN.TEXT.no10021,
-            RENTALIN.TEXT.no10022,
-            RENTALIN.TEXT.no10023,
-            RENTALIN.TEXT.no10024,
-            RENTALIN.TEXT.no10025,
-            RENTALIN.TEXT.no10026,
-            RENTALIN.TEXT.no10027,
-            RENTALIN.TEXT.no10028,
-            RENTALIN.TEXT.no10029
-};
     private void menu_stat_ctrl(GameLib app)
     {
         // show_chr is the party slot. tmp is the member id stored for that slot, and it indexes
@@ -1090,7 +1027,7 @@ public partial class gameSystem
                        j < skl_start_tbl[item_dat_tbl[ace_data][1]] + skl_max_tbl[item_dat_tbl[ace_data][1]];
                        ++j)
                     {
-                        if (skill_type_tbl[j] == ace_use_skill_type_tbl[ace_data - 400][i * 3 + 2] && skill_data_tbl[j][6] == ace_use_skill_type_tbl[ace_data - 400][i * 3 + 1])
+                        if (skill_type_tbl[j] == ace_use_skill_type_tbl[ace_data - 400][i * 3 + 2] && ace_skill_data_tbl[j][6] == ace_use_skill_type_tbl[ace_data - 400][i * 3 + 1])
                         {
                             app.have_item_list[app.have_item_list_max++] = (short)j;
                             flg = true;
@@ -1103,7 +1040,7 @@ public partial class gameSystem
                   j < skl_start_tbl[4 + app.scr_hensu[269 + app.show_chr]] + skl_max_tbl[4 + app.scr_hensu[269 + app.show_chr]];
                   ++j)
                     {
-                        if (skill_type_tbl[j] == ace_use_skill_type_tbl[ace_data - 400][i * 3 + 2] && skill_data_tbl[j][6] == ace_use_skill_type_tbl[ace_data - 400][i * 3 + 1])
+                        if (skill_type_tbl[j] == ace_use_skill_type_tbl[ace_data - 400][i * 3 + 2] && ace_skill_data_tbl[j][6] == ace_use_skill_type_tbl[ace_data - 400][i * 3 + 1])
                         {
                             // A member-group match is added to the list only while no item-group
                             // match has been found earlier in the loop. summon_applicable is set

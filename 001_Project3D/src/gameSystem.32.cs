@@ -1,7 +1,5 @@
 public partial class gameSystem {
-    public float[] layer_zoom;
     
-    private short[][] skill_data_tbl;
     /// <summary>
     /// Per reward, the scr_hensu index that marks it as claimed.
     /// </summary>
@@ -20,19 +18,14 @@ public partial class gameSystem {
     
     private string[]   rireki_str_tbl;
     private string[]   rireki_jyouken_str_tbl;
-    private string[][] menu_sel_str_tbl;
-    private string[][] menu_sel_ans_str_tbl;
     
     /// <summary>
     /// Changes how reward counts are worded.
     /// </summary>
-    public static bool japan;
 
-    private static string[] item_nam_tbl;
     /// <summary>
     /// Two description lines per item, at item*2 and item*2+1.
     /// </summary>
-    private static string[] item_setumei_tbl;
 
     private void menu_rireki_draw(GameLib app) {
         int i, j;

@@ -5,16 +5,22 @@ using UnityEngine;
  * メニューシステム
  */
 public partial class gameSystem {
+	bool actWaitGoKakinPointThread;
+	string codeNotifySaveNow;
+	int indexAutoSaveKakinShop;
+	bool isCheckKakinPoint;
+	bool isDrawButtonKakinPointShop;
+	bool isKoukokuClear;
+	int memoKakinPoint;
+	int memoPhaseKakinShop;
+	int retPhaGoKakinPointThread;
+	float timerNotifySaveNow;
+
 	LayoutItem[][] layoutItemButtonKakinPointShop;
 
-	SHARED_DATA shared_data;
 	byte touch_mode;
-	short[][] skill_data_tbl;
 	short[] skill_fp_tbl;
 	short[] fld_menu_idx_tbl;
-	string[][] menu_sel_str_tbl;
-	string[][] menu_sel_ans_str_tbl;
-	public static bool japan;
 	/**
 	 * 融合スキル自動選択
 	 */

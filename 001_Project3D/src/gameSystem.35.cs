@@ -4,7 +4,11 @@ using TEXT = RENTALIN.TEXT;
 
 public partial class gameSystem
 {
-	private gameSystem.LayoutItem[][] layoutItemButtonKakinPointShop;
+	string codeThanksDialog;
+	float timerThanksDialog;
+	public static string[] Scenario_Text;		// scenario titles for uGUI (13.cs, indexed by the point value); their text is not in the project
+	public static string[] Scenario_Text_Lock;		// the same while the scenario is locked; their text is not in the project
+
 
 	private void drawButtonKakinPointShop(GameLib app, bool active = false, int mode = 0)
 	{
@@ -218,13 +222,9 @@ public partial class gameSystem
 	{
 	}
 
-	private int[] soubi_idx_tbl;
 
-	private short[][] skill_data_tbl;
 
-	private short[] amr_def_tbl;
 
-	public gameSystem.GameLib gameLibWork;
 
 	private short[] sys03_ptn;
 
@@ -435,9 +435,7 @@ public partial class gameSystem
 		return GetSkillName(skill);
 	}
 
-	private static string[] item_nam_tbl;
 
-	private static string[] item_setumei_tbl;
 
 	private int RebornItemID;
 

@@ -3,19 +3,15 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	int[] touch_pos_x;
-	int[] touch_pos_y;
-	int[] last_touch_pos_x;
-	int[] last_touch_pos_y;
+	int page_window_touch_id;
+	int page_window_touch_idx;
+
 	int[] first_touch_pos_x;
 	int[] first_touch_pos_y;
-	byte touch_mode;
 	short[] sys02_ptn;//スタンプキーの画像Idxが入る
-	short[][] skill_data_tbl;//特技データ
 	//ダメージ計算テーブル
 	short[] skl_iryoku_tbl;
 	short[] mag_iryoku_tbl;
-	short[] amr_def_tbl;
 
 	public static int G2dCameraOffsetX = 0;//キャラ侵入用255限定オフセットx
 	public static int G2dCameraOffsetY = 0;//キャラ侵入用255限定オフセットy
@@ -374,7 +370,6 @@ public partial class gameSystem
 		RENTALIN.TEXT.no9884,
 		RENTALIN.TEXT.no9885,
 	};
-	static string[] item_nam_tbl;
 
 
 

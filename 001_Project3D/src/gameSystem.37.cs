@@ -1,9 +1,13 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using Mixin;
 public partial class gameSystem
 {
+	int last_accept_quest_no;
+	int[][] quest_chg_set;		// packed change words per quest; the data is not in the project
+	int[][] quest_make_tbl;		// packed list conditions per quest; the data is not in the project
+	string[] quest_name_tbl;		// quest names, indexed like quest_setumei_tbl; its data is not in the project
+
 	/////////////////////////////////////////////////////////////////
 	//農地
 	private void menu_farm_draw(GameLib app)

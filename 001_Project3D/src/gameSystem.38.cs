@@ -2,18 +2,6 @@ using System;
 using System.Text;
 using Project3D;
 using UnityEngine;
-using bgSystem = BGSYS.BGSystem;
-using RENTALIN = Glb.TEXT;
-using GSYS = Glb;
-using TEX = BGSYS.TEX;
-using stem = StemEditor.stem;
-using CORE = fmkTool.tool.core;
-using CONF = fmkTool.tool.CONF;
-using DIR = fmkTool.tool.DIR;
-using FILE = fmkTool.tool.FILE;
-using STR = fmkTool.tool.STR;
-using texSel = BGSYS.tex.texSel;
-using TOOL = fmkTool.tool.tl;
 
 public partial class gameSystem
 {
@@ -27,7 +15,6 @@ public partial class gameSystem
 	public byte[] cobj_ani_type;
 	public bool[] cobj_ani_loop_flg;
 
-	public gameSystem.GameLib gameLibWork;
 
 	/// <summary>
 	/// Indexed by btl_chr_img_no and added column by column in emy_pos_get_sub, so there must be a

@@ -3,8 +3,6 @@ using UnityEngine;
 public partial class gameSystem
 {
 	public Texture2D[]	tex_tbl;
-	private SHARED_DATA shared_data;
-	private short[][] skill_data_tbl;
 	private float[,] btl_cam_dat;									// [カメラ番号,[カメラポジション,視野角,カメラの向き,カメラのＴｏｗａｒｔｏ]]:3dカメラ情報
 	private int[][] chart_chk_tbl;									// チャート判定情報保管用
 	private static float spd_base;									// モーションスピード調整用（初期値）
@@ -17,7 +15,6 @@ public partial class gameSystem
 			new float[] { 1.425f,  1.5f, 0.6f },		// 真真
 			new float[] { 0f,      1.1f, 0.6f },		// 前下
 		};
-	public static int[] player_model_tbl;							// プレイヤーモデル番号下駄用
 
 	/****************************************************************/
 	/*	カメラ移動中の３Ｄ画像の透明度戻し							*/

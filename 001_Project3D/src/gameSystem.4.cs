@@ -6,7 +6,6 @@ public partial class gameSystem
     /// <summary>
     /// GameLib構造体
     /// </summary>
-    public GameLib gameLibWork = null;
 
     /// <summary>
     /// These fields are static, so every gameSystem shares one queue of five notices.

@@ -3,20 +3,11 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    public byte[] cobj_ani_type;
     private string[][] btl_chr_ani_file_tbl;
     private short[] emy_chr_img_tbl;
     private float[,] btl_atk_snd_req_tbl;
     private short[] revival_item_tbl;
-    public string[][][] btl_mon_tex_tbl;
-    private short[] item_base_tbl;
-    private byte[] wep_fbx_idx;
-    private byte[] wep_tex_chg_tbl;
-    private byte[] amr_fbx_idx;
-    private byte[] amr_tex_chg_tbl;
-    static float spd_base;
     public static int[,] btl_player_model_tbl;
-    public static readonly string[] ModelNameList;
     public static readonly string[] uno_parts_tex_name;
 
     private void btl_chr_fbx_road_idx(GameLib app, int mode, int idx, int read_mode)

@@ -1,5 +1,4 @@
 public partial class gameSystem {
-	private short[][] skill_data_tbl;
 	private int[] chr_brain_idx_tbl;
 	private sbyte[,] job_brain_tbl_sub;
 	private int[] ijyou_tbl;
@@ -19,7 +18,6 @@ public partial class gameSystem {
 	private int[] sta_ijyou_flg_tbl;
 	private int[] sta_ijyou_tim_flg_tbl;
 	private short[] jidou_non_use_skill_kouka_list;
-	private int[][] item_dat_tbl;
 	private int[][] item_effect_no_tbl;
 	private int[][] item_heal_hmp_add_tbl;
 

@@ -8,13 +8,10 @@ using UnityEngine;
 
 public partial class gameSystem {
 	private short[][] btl_mon_tap_aera_ofs_tbl;
-	private short[][] skill_data_tbl;
 	private short[] skl_hatudou_motion_type;
 	private int[] mon_zoku_icon_tbl;
 	private int[] b_chk_area;
 	private int[]  mon_icon_tbl;
-	private int[][] item_dat_tbl;
-	private int[][] item_effect_no_tbl;
 
 
 	// idx:敵の位置、mode エフェクトの比較　wait アニメーションスピード

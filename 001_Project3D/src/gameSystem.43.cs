@@ -9,7 +9,7 @@ public partial class gameSystem
 	{
 		if( GSYS.cobj_data_obj[KEY_DIR_7+chr*KEY_DIR_2]!=null ){
 			GSYS.gobj3d_tbl[KEY_DIR_7+chr*KEY_DIR_2]=null;
-			Destroy( GSYS.cobj_data_obj[KEY_DIR_7+chr*KEY_DIR_2] );
+			UnityEngine.Object.Destroy( GSYS.cobj_data_obj[KEY_DIR_7+chr*KEY_DIR_2] );
 			GSYS.cobj_data_obj[KEY_DIR_7+chr*KEY_DIR_2]=null;
 			GSYS.keep_read_fbx_name[KEY_DIR_7+chr*KEY_DIR_2]=RENTALIN.TEXT.no2090;
 		}
@@ -17,7 +17,7 @@ public partial class gameSystem
 		GameObject	m_obj	= GSYS.cobj_data_obj[KEY_DIR_8+chr*KEY_DIR_2];
 		if(m_obj ){
 			GSYS.gobj3d_tbl[KEY_DIR_8+chr*KEY_DIR_2]=null;
-			Destroy( GSYS.cobj_data_obj[KEY_DIR_8+chr*KEY_DIR_2] );
+			UnityEngine.Object.Destroy( GSYS.cobj_data_obj[KEY_DIR_8+chr*KEY_DIR_2] );
 			GSYS.cobj_data_obj[KEY_DIR_8+chr*KEY_DIR_2]=null;
 			GSYS.keep_read_fbx_name[KEY_DIR_8+chr*KEY_DIR_2]=RENTALIN.TEXT.no2091;
 		}
@@ -26,7 +26,7 @@ public partial class gameSystem
 		GSYS.obj_animator[chr]=null;
 		GSYS.obj_renderer[chr]=null;
 		GSYS.obj_color[chr]=Color.black;
-		Destroy( GSYS.cobj_data_obj[chr] );
+		UnityEngine.Object.Destroy( GSYS.cobj_data_obj[chr] );
 		GSYS.cobj_data_obj[chr]=null;
 		GSYS.keep_read_fbx_name[chr]=RENTALIN.TEXT.no2092;
 		GSYS.cobj_ply_motion_name[chr]=RENTALIN.TEXT.no2093;

@@ -1,42 +1,12 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using System.Runtime.Remoting.Messaging;
 
 public partial class gameSystem {
 
-	SHARED_DATA		shared_data;
 
-	int[,]		menu_face_tbl;
-	short[][]	skill_data_tbl;
-	int[][]		anime_link_tbl;
 	int[][]		b_key_tbl;
-	int[]		b_chk_area;
 	short[]		emy_tag_ptn_tbl;
-	int[][]		item_dat_tbl;
-	int[][]		item_effect_no_tbl;
 
-	static readonly string[] skill_name_tbl = {
-		RENTALIN.TEXT.no2234, RENTALIN.TEXT.no2235, RENTALIN.TEXT.no2236, RENTALIN.TEXT.no2237, RENTALIN.TEXT.no2238,
-		RENTALIN.TEXT.no2239, RENTALIN.TEXT.no2240, RENTALIN.TEXT.no2241, RENTALIN.TEXT.no2242, RENTALIN.TEXT.no2243,
-		RENTALIN.TEXT.no2244, RENTALIN.TEXT.no2245, RENTALIN.TEXT.no2246, RENTALIN.TEXT.no2247, RENTALIN.TEXT.no2248,
-		RENTALIN.TEXT.no2249, RENTALIN.TEXT.no2250, RENTALIN.TEXT.no2251, RENTALIN.TEXT.no2252, RENTALIN.TEXT.no2253,
-		RENTALIN.TEXT.no2254, RENTALIN.TEXT.no2255, RENTALIN.TEXT.no2256, RENTALIN.TEXT.no2257, RENTALIN.TEXT.no2258,
-		RENTALIN.TEXT.no2259, RENTALIN.TEXT.no2260, RENTALIN.TEXT.no2261, RENTALIN.TEXT.no2262, RENTALIN.TEXT.no2263,
-		RENTALIN.TEXT.no2264, RENTALIN.TEXT.no2265, RENTALIN.TEXT.no2266, RENTALIN.TEXT.no2267, RENTALIN.TEXT.no2268,
-		RENTALIN.TEXT.no2269, RENTALIN.TEXT.no2270, RENTALIN.TEXT.no2271, RENTALIN.TEXT.no2272, RENTALIN.TEXT.no2273,
-		RENTALIN.TEXT.no2274, RENTALIN.TEXT.no2275, RENTALIN.TEXT.no2276, RENTALIN.TEXT.no2277, RENTALIN.TEXT.no2278,
-		RENTALIN.TEXT.no2279, RENTALIN.TEXT.no2280, RENTALIN.TEXT.no2281, RENTALIN.TEXT.no2282, RENTALIN.TEXT.no2283,
-		RENTALIN.TEXT.no2284, RENTALIN.TEXT.no2285, RENTALIN.TEXT.no2286, RENTALIN.TEXT.no2287, RENTALIN.TEXT.no2288,
-		RENTALIN.TEXT.no2289, RENTALIN.TEXT.no2290, RENTALIN.TEXT.no2291, RENTALIN.TEXT.no2292, RENTALIN.TEXT.no2293,
-		RENTALIN.TEXT.no2294, RENTALIN.TEXT.no2295, RENTALIN.TEXT.no2296, RENTALIN.TEXT.no2297, RENTALIN.TEXT.no2298,
-		RENTALIN.TEXT.no2299, RENTALIN.TEXT.no2300, RENTALIN.TEXT.no2301, RENTALIN.TEXT.no2302, RENTALIN.TEXT.no2303,
-		RENTALIN.TEXT.no2304, RENTALIN.TEXT.no2305, RENTALIN.TEXT.no2306, RENTALIN.TEXT.no2307, RENTALIN.TEXT.no2308,
-		RENTALIN.TEXT.no2309, RENTALIN.TEXT.no2310, RENTALIN.TEXT.no2311, RENTALIN.TEXT.no2312, RENTALIN.TEXT.no2313,
-		RENTALIN.TEXT.no2314, RENTALIN.TEXT.no2315, RENTALIN.TEXT.no2316, RENTALIN.TEXT.no2317, RENTALIN.TEXT.no2318,
-		RENTALIN.TEXT.no2319, RENTALIN.TEXT.no2320, RENTALIN.TEXT.no2321, RENTALIN.TEXT.no2322, RENTALIN.TEXT.no2323,
-		RENTALIN.TEXT.no2324, RENTALIN.TEXT.no2325, RENTALIN.TEXT.no2326, RENTALIN.TEXT.no2327, RENTALIN.TEXT.no2328,
-		RENTALIN.TEXT.no2329, RENTALIN.TEXT.no2330, RENTALIN.TEXT.no2331, RENTALIN.TEXT.no2332, RENTALIN.TEXT.no2333
-	};
 
 	static string[]	ask_str2 = new string[] {
 		RENTALIN.TEXT.no2227,
@@ -123,57 +93,6 @@ public partial class gameSystem {
 		RENTALIN.TEXT.no2405,
 		RENTALIN.TEXT.no2406
 	};
-
-	/// <summary>
-	/// Queues one effect, or a chain of effects, at screen position x,y for draw_2d_req_draw to
-	/// spawn later. Slot columns are effect number (-1 = free), x, y and remaining delay.
-	/// </summary>
-	void	draw_2d_req(GameLib app, int efe_no, int x, int y)
-	{
-		int	idx;
-
-		// Numbers from 5100 up name a chain in anime_link_tbl (5100 is row 0, 5103 is row 3)
-		// instead of a single effect. Lower numbers are queued once with no delay.
-		if (efe_no >= 5100) {
-			int		i, n;
-
-			n = efe_no - 5100;
-			idx = 0;
-			// Each row of anime_link_tbl is a list of (effect, delay) pairs that ends at an effect
-			// value of -1. Any other negative effect number is queued as its absolute value.
-			while (anime_link_tbl[n][idx * 2] != -1) {
-				efe_no = anime_link_tbl[n][idx * 2];
-				if (efe_no < 0) {
-					efe_no *= -1;
-				}
-				// Each pair takes the first free slot of the ten. When all slots are taken, the
-				// pair is dropped without notice and req_efe_idx is not advanced.
-				for (i = 0; i < 10; i++) {
-					if (app.draw_2d_req_efe_tbl[i][0] == -1) {
-						app.draw_2d_req_efe_tbl[i][0] = efe_no;
-						app.draw_2d_req_efe_tbl[i][1] = x;
-						app.draw_2d_req_efe_tbl[i][2] = y;
-						app.draw_2d_req_efe_tbl[i][3] = anime_link_tbl[n][1 + idx * 2];
-						req_efe_idx++;
-						break;
-					}
-				}
-				idx++;
-			}
-		} else {
-			idx = 0;
-			while (idx < 10) {
-				if (app.draw_2d_req_efe_tbl[idx][0] == -1) {
-					app.draw_2d_req_efe_tbl[idx][0] = efe_no;
-					app.draw_2d_req_efe_tbl[idx][1] = x;
-					app.draw_2d_req_efe_tbl[idx][2] = y;
-					app.draw_2d_req_efe_tbl[idx][3] = 0;
-					break;
-				}
-				idx++;
-			}
-		}
-	}
 
 	/// <summary>
 	/// Marks all ten slots free and resets both counters.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using RENTALIN;
-using MYGAME;
 /*
  * system ゲームシステム処理 
  */
@@ -13,12 +12,10 @@ public partial class gameSystem {
 	/// (otherwise) for that counter, and 2 its cap.
 	/// </summary>
 	private short[,] sub_quest_mon_cnt;
-	private short[][] skill_data_tbl;
 	private int[] tag_idx;
 	/// <summary>
 	/// Indexed directly by item number in the steal result messages.
 	/// </summary>
-	private static string[] item_nam_tbl;
 
 	/// <summary>
 	/// One use of a steal skill on battler idx. Mode 2 takes a medal from slot 3; other modes steal

@@ -1,10 +1,15 @@
 using UnityEngine;
 
 public partial class gameSystem{
+    string del_motion_name;
+    public GameObject now_act_ply_obj;
+    public Vector3 now_act_ply_pos;
+    public Vector3 now_act_ply_scale;
+    string now_ply_motion_name;
+    public GameObject now_tag_obj;
+    public Vector3 now_tag_pos;
 
-    private SHARED_DATA     shared_data;
-    private short[][]	    skill_data_tbl;
-	private int[][]			item_effect_no_tbl;
+
 
     //**************************************
     //追撃を受けた順にタグへ攻撃要求する数値を作る

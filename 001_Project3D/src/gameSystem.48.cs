@@ -7,6 +7,39 @@ using UnityEngine;
 /// </summary>
 public partial class gameSystem
 {
+	public int cam_layer;
+	int clip_h;
+	int clip_w;
+	float clip_x;
+	float clip_y;
+	public bool[] cobj_tex_del_flg = new bool[300];		// one per tex_tbl slot (loops to 300)
+	float draw_ofx;
+	float draw_ofy;
+	float draw_pofs;
+	System.Collections.Generic.Dictionary<int, string> dynamic_font_tex_dict;
+	public int end_cam_layer;
+	float float_req_cnt;
+	int font_render_flg;
+	int font_reset_flg;
+	GameObject gobj2d;
+	System.Collections.Generic.Dictionary<long, int> mtl_dict = new System.Collections.Generic.Dictionary<long, int>();		// material hash -> mtl_tbl index
+	int[] mtl_flg = new int[1024];		// one per submesh, at most one per request (req index 0..1023)
+	int mtl_idx;
+	int[] mtl_s = new int[1024];		// one per submesh, at most one per request (req index 0..1023)
+	Material[] mtl_tbl = new Material[500];		// deleteMaterial clears 500
+	int[] mtl_tcnt = new int[1024];		// one per submesh, at most one per request (req index 0..1023)
+	int[] mtl_tno = new int[1024];		// one per submesh, at most one per request (req index 0..1023)
+	float pofs;
+	Color req_col2;
+	int[] req_mtl = new int[1024];		// one per request (req index 0..1023)
+	// clip rectangles pushed by setClipPush (x, y, w, h); no depth in the code: 8
+	int[][] save_clip = { new int[4], new int[4], new int[4], new int[4], new int[4], new int[4], new int[4], new int[4] };
+	int save_clip_idx;
+	int tex_font_ed;
+	int tex_font_st;
+	int text_font_start_flg;
+	float view_scale;
+
 	/*
 	 * 2Dオブジェクト描画準備 
 	 */

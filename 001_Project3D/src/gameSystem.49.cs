@@ -5,10 +5,28 @@ using System;
 
 public partial class gameSystem
 {
+    bool _disp_turn_flg;
+    int bold_col;
+    bool bold_flg;
+    int bold_type;
+    float btl_3d_camera_scale_factor;
+    public bool cam_shake_flg;
+    public int cam_shake_time;
+    int cam_shake_time2;
+    int font_size;
+    System.Collections.Generic.Dictionary<int, FontStrReqPos> font_str_req_dict;
+    int g3d_req_cnt;
+    GameObject gcam;
+    Camera gcam_cam;
+    int req_cnt;
+    public int screen_height;
+    int screen_ofx;
+    int screen_ofy;
+    public int screen_width;
+
     GameObject[] gcam_tbl;
     GameObject[] gobj2d_tbl;
     Camera[] gcam_cam_tbl;
-    public Texture2D[] tex_tbl;
     int[] req_tno;
     Vector3[][] req_vert;
     Vector2[][] req_uv;
@@ -21,11 +39,9 @@ public partial class gameSystem
     public short[] cobj_ani_st;
     public short[] cobj_ani_ed;
     public short[] cobj_ani_stop;
-    public bool[] cobj_ani_loop_flg;
     public int[] cobj_req_cnt;
     public int[] cobj_req_layer;
     float[][] btl_chr_amb_light_col_tbl;
-    public static bool japan;
 
     void set_font_type(int type)
     {

@@ -10,11 +10,7 @@ public partial class gameSystem
 //
 //	MainGame.c
 //***********************************************
-	private int gchr_rinsetu_idx;
-	public float[] layer_zoom;
-	public GameLib gameLibWork;
 
-	private SHARED_DATA shared_data;
 
 	private short[] sys00_ptn;
 	private short[] sys01_ptn;
@@ -27,16 +23,11 @@ public partial class gameSystem
 	private short[] kumo01_ptn;
 	private short[] kumo02_ptn;
 
-	private short[][] chr_ptn_idx_tbl;
-	private short[][] top_obj_make_area_tbl;
 
 	private	static int	scr_msg_not_flip;
 	public static int event_hit_flg;
 
-	private static int mini_map_on_cnt;
 	private static int chk_quality;
-	public static int G2dCameraOffsetX;
-	public static int G2dCameraOffsetY;
 
 	private void	run_scr_sub( GameLib app )
 	{

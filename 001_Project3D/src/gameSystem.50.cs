@@ -1,10 +1,57 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Ex_shader;
 
 public partial class gameSystem
 {
+	int calac_key_x;
+	int calac_key_y;
+	int call_touch_x;
+	int call_touch_y;
+	public Color[] cam_flush_col = new Color[3];		// star2 fills 3
+	public bool[] cam_flush_flg = new bool[3];
+	public byte[] cam_flush_num = new byte[3];
+	public int[] cam_flush_tim = new int[3];
+	public int cam_shake_set_id;
+	int canvas_rotate;
+	int canvas_scale = 1;		// divides touch positions (onTouchEventSub); no value in the code: 1, no scaling
+	public bool[] cobj_data_del_flg = new bool[300];		// one per GSYS.cobj_data_obj slot (300)
+	int disp_height = 640;		// gameSystem.48.cs flips y against 640 ("y = 640 - (y + h)")
+	int disp_width = 960;		// gameSystem.10.cs centres text at "480 - cur_msg_len / 2"
+	int kakin_ans_flg;
+	int kakin_cancel_flg;
+	int kakin_req_flg;
+	int[] key_flgp = new int[3];		// three touch slots
+	int[] key_newidx = new int[3];		// three touch slots
+	int[] key_newx = new int[3];		// three touch slots
+	int[] key_newy = new int[3];		// three touch slots
+	int last_mv_timer;
+	int last_mv_x;
+	int last_mv_y;
+	string model_name;
+	public int not_render_flg;
+	int old_ev_time;
+	float pinch_dist;
+	static int pinch_flg;
+	float pinch_old_dist;
+	float[] screen_key_newx = new float[3];		// three touch slots
+	float[] screen_key_newy = new float[3];		// three touch slots
+	int screen_rotate;
+	float screen_touch_pos_x;
+	float screen_touch_pos_y;
+	short sys_height;
+	int[,,] sys_touch_on_buff = new int[2, SYS_TOUCH_MAX, 3];		// [buffer 0/1 (sys_touch_swap), event, action/x/y]
+	int[] sys_touch_on_cnt = new int[2];		// per buffer (sys_touch_swap 0/1)
+	int sys_touch_swap;
+	short sys_width;
+	short touch_offheight;
+	short touch_offwidth;
+	public static int touch_req_flg;
+	short touch_screen_height;
+	short touch_screen_width;
+	int view_x;
+	int view_y;
+
 	public void onTouchEvent ()
 	{
 		//--------------------------------------

@@ -3,6 +3,30 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+	int SysScreenSizeX;
+	int SysScreenSizeY;
+	int[] ama_key = new int[13];		// pad button names are the prefix plus ama_key[no], no 0..12; the numbers are not in the project
+	string ama_key_str;
+	string ama_key_str_back;
+	int bk_screen_height;
+	int bk_screen_width;
+	public static Material btl_skybox_mat;
+	int disp_size_ofs;
+	long end_off_key;
+	long l2r2_flg;
+	public static Material map_skybox_mat;
+	int screen_banner_ofy;
+	public static Material skybox_mat;
+	long sys_key_buff_idx;
+	int sys_key_clr_time;
+	int sys_key_spd_x;
+	int sys_key_spd_y;
+	long[] sys_req_release_req = new long[KEY_ALL_WORK_IDX];		// one per key slot (sys_button_key rows)
+	bool sys_skybox_flg;
+	long touch_time;
+	int xplay_chk_cnt;
+	int xplay_flg;
+
 	private void set_screen_size()
 	{
 		float aspect;
@@ -667,8 +691,8 @@ public partial class gameSystem
 	public void sys_key_work_init()
 	{
 		this.touch_ctrl_init();
-		this.sys_touch_ana_off_time = 10;
-		this.sys_ana_touch_on_flg = 0;
+		sys_touch_ana_off_time = 10;
+		sys_ana_touch_on_flg = 0;
 		this.sys_ana_touch_on_time = 0;
 		this.sys_ana_touch_set_flg = 0;
 		this.sys_ana_touch_set_x = 0;
@@ -855,7 +879,7 @@ public partial class gameSystem
 				if (idx >= KEY_DIR_ANA_ALL && idx <= KEY_DIR_ANA_ALL4)
 				{
 					int gage_idx = idx - KEY_DIR_ANA_ALL;
-					this.gameWork.analog_gage_x = 0;
+					gameWork.analog_gage_x = 0;
 					this.shared_data.analog_gage_y = 0;
 					this.shared_data.analog_gage_x_w[gage_idx] = 0;
 					this.shared_data.analog_gage_y_w[gage_idx] = 0;

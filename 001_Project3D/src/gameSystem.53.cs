@@ -2,6 +2,49 @@ using UnityEngine;
 using System.Security.Cryptography;
 
 public partial class gameSystem {
+	long backKeyChk;
+	byte backKeyOnFlg;
+	byte backKeyPadFlg;
+	long backKeyTrg;
+	int back_enable_flg;
+	int[] drag_area_ht = new int[3];
+	int[] drag_area_ht2 = new int[3];
+	int[] drag_area_wh = new int[3];
+	int[] drag_area_wh2 = new int[3];
+	int[] drag_area_x = new int[3];
+	int[] drag_area_x2 = new int[3];
+	int[] drag_area_y = new int[3];
+	int[] drag_area_y2 = new int[3];
+	int[] drag_end_x = new int[3];		// drag areas 0..2 (drag_*_init loops to 3)
+	int[] drag_end_y = new int[3];
+	int[] drag_idx = new int[3];
+	int[] drag_key_area_addx = new int[3];
+	int[] drag_key_area_addy = new int[3];
+	int[] drag_key_area_height = new int[3];
+	int[] drag_key_area_max = new int[3];
+	int[] drag_key_area_ofx = new int[3];
+	int[] drag_key_area_ofy = new int[3];
+	int[] drag_key_area_width = new int[3];
+	int[] drag_key_area_xlen = new int[3];
+	int[] drag_reset_flg = new int[3];
+	int[] drag_sub_dist_x = new int[3];
+	int[] drag_sub_dist_y = new int[3];
+	int[] drag_time = new int[3];
+	int[] drag_wait = new int[3];
+	int key_ctrl_move_flg;
+	int key_reset_buff_idx;
+	DateTime key_start_on_time;
+	DateTime key_start_wait_time;
+	int key_up_down_flg;
+	long menuKeyTrg;
+	long old_key;
+	string[] sftKeyTbl = new string[5];		// soft-key labels [0..4]; their text is not in the project
+	static int sys_move_key_to_select_flg;
+	int sys_move_key_to_select_set;
+	static int sys_msg_key_wait;
+	int sys_touch_now_idx;
+	int[] sys_touch_off_cnt = new int[2];		// per buffer (sys_touch_swap 0/1)
+
 
 	public void key_on_proc_ana( int key_idx , int key_mode )
 	{

@@ -6,6 +6,8 @@ using UnityEngine.EventSystems;
 
 
 public partial class gameSystem {
+	bool double_touch_chk_flg;
+
 
 	public GameLib gameLibWork = new GameLib();
 
@@ -20,54 +22,15 @@ public partial class gameSystem {
 	//　共有データ
 	private SHARED_DATA shared_data = new SHARED_DATA();
 
-	private int[] flick_start_x;
 	private int[] flick_start_y;
 	private int[] flick_time;
-	private int[] touch_pos_x;
-	private int[] touch_pos_y;
-	private int[] last_touch_pos_x;
-	private int[] last_touch_pos_y;
 	private float[] double_touch_chk_time;
 	private byte[] double_touch_stat;
-	private int[] drag_set_flg;
-	private int[] drag_start_x;
-	private int[] drag_start_y;
-	private int[] drag_mode;
-	private int[] drag_btn_mode;
-	private int[] drag_btn_stat;
-	private int[] drag_btn_width;
-	private int[] drag_btn_height;
-	private int[] drag_btn_list_all_num;
-	private int[] drag_btn_retu;
-	private int[] drag_btn_gyo;
-	private int[] drag_btn_idx;
-	private int[] drag_btn_add_idx;
-	private int[] drag_btn_spdx;
-	private int[] drag_btn_spdy;
-	private int[] drag_btn_addx;
-	private int[] drag_btn_addy;
-	private int[] drag_btn_hoseix;
-	private int[] drag_btn_hoseiy;
-	private int[] drag_btn_hosei_addx;
-	private int[] drag_btn_hosei_addy;
-	private int[] drag_btn_add_posx;
-	private int[] drag_btn_add_posy;
-	private int[] drag_btn_select_idx;
-	private int[] drag_btn_select_roll_cnt;
-	private sbyte[] dram_roll_move_flg;
 
-	public static long[] sys_on_key_buff;
-	public static long[] sys_off_key_buff;
-	public static long[] last_sys_key_buff;
-	public static long[] up_sys_key_buff;
-	public static long[,] sys_button_key;
-	public static int[,] sys_key_ana;
-	public static int[] sys_button_set_idx;
-	public static int[,,] sys_button_set_move;
-	public static int[] sys_key_proc;
-	public static int[] sys_key_draw_proc;
-	public static long sys_key_old_cnt;
-	public static long sys_key_old_cnt_w;
+	public int[,] sys_key_ana;
+	public int[] sys_key_draw_proc;
+	public long sys_key_old_cnt;
+	public long sys_key_old_cnt_w;
 
 	/*=============================================================================*/
 	/*																			       */

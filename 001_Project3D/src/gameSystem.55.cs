@@ -1,7 +1,73 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-public partial class gameSystem : MonoBehaviour {
+public partial class gameSystem {
+    int battle_auto_cancel;
+    int battle_auto_trg;
+    int battle_auto_wait;
+    int battle_semi_auto_trg;
+    int battle_waza_trg;
+    int check_dim_key_csr_num;
+    int check_dim_key_csr_num_chg_wait;
+    int check_dim_key_csr_x;
+    int check_dim_key_csr_y;
+    int check_key_dim_min_idx;
+    int check_key_dim_min_x;
+    int check_key_dim_min_y;
+    int check_key_dim_sx;
+    int check_key_dim_sy;
+    int check_key_dim_x;
+    int check_key_dim_x_max;
+    int check_key_dim_y;
+    int check_key_dim_y_max;
+    bool code_escape_on;
+    bool code_menu_on;
+    int dim_key_flg;
+    long global_joy;
+    long global_trg;
+    int icade_btn_num;
+    int icade_btn_on_cnt;
+    int icade_cur_loop_typ;
+    int icade_cur_snd_ok;
+    sbyte[] icade_joy_act = new sbyte[KEY_DIR_SC_UP];		// one per pad button 0..KEY_DIR_SC_UP-1
+    sbyte[] icade_joy_act_chk = new sbyte[KEY_DIR_SC_UP];
+    sbyte[] icade_joy_data_idx = new sbyte[KEY_DIR_SC_UP];
+    long icade_joy_mem;
+    // rows 0..10 (icade_joy_data_idx is 0..3 or 4 + 0..6), column 0 read; the key bits are not in the project
+    long[][] icade_joy_tbl = { new long[1], new long[1], new long[1], new long[1], new long[1], new long[1], new long[1], new long[1], new long[1], new long[1], new long[1] };
+    int icade_not_flip_flg;
+    int icade_page_over;
+    int icade_page_over_x;
+    int icade_page_over_y;
+    int ios_btag_scut_flg;
+    int ios_save_scut_flg;
+    bool l_code_escape_on;
+    int map_trb_button_ret;
+    int menu_ok_wait;
+    long new_gpad_key;
+    int not_game_pad_time;
+    long old_gpad_key;
+    long real_ana_key;
+    long real_ana_key_old;
+    long real_ana_key_trg;
+    long reset_gpad_key;
+    int st_select_key;
+    int sys_key_flg;
+    int sys_key_req_num;
+    int sys_key_req_tag;
+    static int sys_key_wait;
+    int sys_menu_csr_add_x;
+    int sys_menu_csr_add_x_old;
+    int sys_menu_csr_add_y;
+    int sys_menu_csr_add_y_old;
+    int sys_menu_csr_select_idx;
+    int sys_move_key_timer;
+    int tag_typ_flg;
+    int trb_button_ret;
+    int zoom_down_flg;
+    int zoom_up_down_flg_old;
+    int zoom_up_flg;
+
     private void dim_key_move_ctrl()
     {
         int dim_key_flg_chk;

@@ -4,6 +4,16 @@ using UnityEngine.UI;
 
 public partial class gameSystem
 {
+	long chk_real_ana_key;
+	long chk_real_ana_key_old;
+	long chk_real_ana_key_trg;
+	bool icade_active;
+	int icade_btn_num_trg;
+	short icade_button_type_now;
+	int icade_opt_chg_btn;
+	int icade_opt_chg_num;
+	int sys_menu_csr_select;
+
 	/// <summary>
 	/// One entry per virtual button, 12 in all. icade_init writes all 12.
 	/// </summary>
@@ -14,9 +24,7 @@ public partial class gameSystem
 	/// </summary>
 	private short[] icade_button_type;
 
-	public gameSystem.GameLib gameLibWork;
 
-	private gameSystem.SHARED_DATA shared_data;
 
 	/// <summary>
 	/// Rows end at the first row whose column 0 is -1. Column 1 is 0 for press or other for
@@ -24,7 +32,6 @@ public partial class gameSystem
 	/// </summary>
 	private static short[][] icade_key_code_tbl;
 
-	private static readonly string[] skill_name_tbl;
 
 	private void icade_opt_chk(sbyte[] idx_cnt_tbl, sbyte[] syssave_idx_tbl, sbyte[] typ_tbl)
 	{

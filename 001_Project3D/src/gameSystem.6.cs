@@ -2,6 +2,10 @@ using UnityEngine;
 
 public partial class gameSystem
 {
+    int trppy_data_ana_ach_fidx;
+    int trppy_data_ana_ach_fmem;
+    int trppy_data_ana_ach_hidx;
+
     /// <summary>
     /// Per-map rows of (image, placement value, palette) triples, terminated by -1.
     /// </summary>
@@ -11,15 +15,12 @@ public partial class gameSystem
     /// Indexed by map_name_floor_flg, then by the stop area from map_stop_area_chk; holds floor
     /// codes.
     /// </summary>
-    private short[][] map_floor_tbl;
 
     /// <summary>
     /// Group boundaries: group g covers item numbers from item_base_tbl[g] up to item_base_tbl[g +
     /// 1].
     /// </summary>
-    private short[] item_base_tbl;
 
-    private int[][] item_dat_tbl;
 
     /// <summary>
     /// Entry i holds the item shown at display position i + 100.
@@ -36,9 +37,7 @@ public partial class gameSystem
     /// <summary>
     /// While either timer is positive the area-name banner is not drawn.
     /// </summary>
-    private static int screen_shot_timer;
 
-    private static int screen_shot_timer2;
 
     private static readonly string[] quest_map_str;
 

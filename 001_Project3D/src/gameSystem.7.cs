@@ -6,13 +6,7 @@ using System.Text;
 
 public partial class gameSystem
 {
-    private gameSystem.SHARED_DATA shared_data;
     private int[] name_flg_tbl;
-    private short[][] map_bit_tbl;
-    private short[][] map_pos_tbl;
-    private short[][] skill_data_tbl;
-    private int[] skl_start_tbl;
-    private int[] skl_max_tbl;
     public static int iphoneX;
     private static string[] chr_name_tbl;
     /// <summary>

@@ -4,11 +4,8 @@ using System;
 using System.Text;
 
 public partial class gameSystem{
-	private gameSystem.SHARED_DATA shared_data;
 	private int[] top_msg_col_tbl;
-	private short[][] skill_data_tbl;
 	private int[] stat_darw_list;
-	public static bool japan;
 
 	private void mini_map_write(gameSystem.GameLib app, int mode, int sx_base, int sy_base, int sizex, int sizey, ref int map_px, int map_py, int ofx, int ofy, int pos=-1)
 	{

@@ -1,10 +1,9 @@
-using MT_Lib;
-using MT_Lib.Debug;
 using UnityEngine;
 using uGUI;
 
 public partial class gameSystem {
-	private SHARED_DATA shared_data;
+	int twitter_button_flg;
+
 	//
 	private short[][] MyukaTbl=new short[][]{
 	new short[]{-1,3,1},//"​ｸﾞﾗﾌｨｯｸ無し"
@@ -246,10 +245,6 @@ public partial class gameSystem {
 		new short[]{2,3,4,15,13,11,12,40,41,39,46,45,44,42,43,38,14,7,37,35,36,2501,33,34,25,26,28,2502,94,90,76,92,97,2503,32,31,30,80,57,47,98,2504,101,128,127,133,131,134,132,130,135,139,137,140,141,136,138,142,143,144,129,126,124,148,149,145,147,146,120,121,122,119,116,115,113,177,120,99,104,109,111,166,118,114,112,164,169,167,172,163,150,158,162,151,103,163,155,157},
 		new short[]{103,155,157},
 	};
-	private short[][] skill_data_tbl;
-	private short[] fld_menu_idx_tbl;
-	private string[][] menu_sel_str_tbl;
-	private string[][] menu_sel_ans_str_tbl;
 	//
 	private void  menu_main_draw(GameLib app ,int mode ,int flg ){
 		int i=0,j,dat,xx,yy,tmp=0;

@@ -1,9 +1,6 @@
 using UnityEngine;
-using Resource;
-using CHAMCT;
 
 using System.Xml.Serialization;
-using FGMG;
 using Project3D;
 
 
@@ -13,15 +10,11 @@ partial class gameSystem {
         paint
     ================================================================*/
 
-	private GameObject[] gcam_tbl;
-	private Camera[] gcam_cam_tbl;
-	public float[] layer_zoom;
 
-	private SHARED_DATA shared_data;
 
 	public static int application_quit_flg = 0;
 	private static int black_draw_chk_flg = 0;
-	private static int never_sleep;
+	private int never_sleep;
 
 	/// <summary>
 	/// Runs one frame: quit countdown, suspend catch-up, end dialog, pause, normal or error

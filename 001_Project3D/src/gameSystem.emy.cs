@@ -3,11 +3,9 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	public GameLib gameLibWork;
 
 	private short[][][] btl_guild_tbl;
 
-	private short[] emy_chr_img_tbl;
 
 	private int[] map_ambient_col;
 

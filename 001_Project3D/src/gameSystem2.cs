@@ -1,18 +1,25 @@
 using UnityEngine;
-using IntGameLib;
-using IntMain;
-using Keys = IntMain.Keys;
-using SlipManager = IntMain.SlipManager;
-using IntentManager = IntMain.IntentManager;
-using GameSave = IntGameSave.GameSave;
-using Game3DEntryManager = IntEntryManager.Game3DEntryManager;
-using DataManager = IntDataManager.DataManager;
-using Dungeon;
 using Project3D;
-using Gs;
-using Nel.Screen;
 
 public partial class gameSystem {
+	public static float[] gim_jump2_tbl;
+	public static int[] gim_jump_length_tbl;
+	public static float[] gim_jump_tbl;
+	public static float[] gim_jump_time_tbl;
+	public static float[] gim_speed_tbl;		// gimmick tables indexed by script variables 166/167; their data is not in the project
+	int[] image_file_size = new int[3 * 2];		// width/height of system images 0..2
+	int[] monster_image_size;		// width/height pairs per monster image; the data is not in the project
+	Vector3 ply_next_pos_vec;
+	static int route_move;
+	// one bit per tap key: slot 14 + i sets 1L << (14 + i) (gameSystem.13.cs reads "joyTrg & 507904", slots 14..18, as index 0..4);
+	// 32 keys, as "joy & 70368744161280L" (bits 14..45) in gameSystem.25.cs.
+	long[] sc_key_tbl = {
+		1L << 14, 1L << 15, 1L << 16, 1L << 17, 1L << 18, 1L << 19, 1L << 20, 1L << 21,
+		1L << 22, 1L << 23, 1L << 24, 1L << 25, 1L << 26, 1L << 27, 1L << 28, 1L << 29,
+		1L << 30, 1L << 31, 1L << 32, 1L << 33, 1L << 34, 1L << 35, 1L << 36, 1L << 37,
+		1L << 38, 1L << 39, 1L << 40, 1L << 41, 1L << 42, 1L << 43, 1L << 44, 1L << 45,
+	};
+
 	void menu_ckpt_item_draw( gameSystem.GameLib app,int menu_item ,int x ,int y ,int menu_item_type ,int menu_item_sel,int key_req ) {
 	int[] menu_ckpt_ptn = new int [6] { -1,-1,-1,-1,-1,-1 };
 	int[][] menu_item_ptn_tbl = new int[][] {

@@ -1,10 +1,14 @@
-using UnityStandardAssets.CrossPlatformInput;
 using UnityEngine;
 using System;
 //場所、地形時計等
 
 public partial class gameSystem
 {
+	int back_draw_cnt;
+	public string pack_name;		// the package name (a URL suffix and the web view bundle name); not in the project
+	bool ticket_zero;
+	Gatya.Object GatyaObject;
+
 	short[][] top_obj_make_area_tbl = {
 		new short[] {20,  39, 43, 53},								// 0 ダミー
 
@@ -50,11 +54,7 @@ public partial class gameSystem
 
 	public static int kakin_point_add_req = 0;
 
-	public static int G2dCameraOffsetX;
-	public static int G2dCameraOffsetY;
 
-	private static readonly short[][][][] gatya_box_item_tbl;
-	private static readonly short[][][][] gatya_box_item_tbl2;
 
 	short[] gatya_price_tbl = {
 		 150, 150

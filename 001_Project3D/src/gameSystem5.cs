@@ -2,6 +2,13 @@ using UnityEngine;
 using UnityEngine.UI;
 
 	public partial class gameSystem {
+		public Vector3 _cam;
+		public Quaternion _rot;
+		public Vector3 def_cam_pos;
+		public Quaternion def_cam_rot = Quaternion.identity;		// never set in the code: no rotation
+		public float field_of_view;
+		public float ply_speed;
+
 
 		private static readonly float[][][] btl_cam_ofs_tbl;
 

@@ -4,12 +4,11 @@ using System;
 
 public partial class gameSystem
 {
- 	SHARED_DATA shared_data;
 	string[][] quest_setumei_tbl;
 	short[] worldmap_ptn;
 	int[][] map_jump_btn_pos;
 	int[] world_map_img_tbl;
-	short[][] map_monster_group_tbl;
+	static short[][] map_monster_group_tbl;
 	short[,] seisoku_point_tbl;
 	short[][] map_bit_tbl;
 	int[][] world_point_tbl;
@@ -19,7 +18,6 @@ public partial class gameSystem
 	string[] seisoku_point_name;
 	string[][] menu_sel_str_tbl;
 	string[][] menu_sel_ans_str_tbl;
-	int[][] item_dat_tbl;
 	static int efe_wait_set_wait;
 	static int last_encount_idx;
 	static readonly string[] mini_map_str;

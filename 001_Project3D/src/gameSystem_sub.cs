@@ -7,6 +7,42 @@ using System;
 
 public partial class gameSystem
 {
+	int app_date_ver_num;
+	int data_download_end_flg;
+	int data_download_hash_chk_flg;
+	int data_download_idx;
+	int data_download_max;
+	short data_download_progress_add;
+	float data_download_progress_keep;
+	int data_download_progress_time_out;
+	int[] data_download_tbl = new int[1];		// data_download_idx stays 0; the set numbers are not in the project
+	string dl_fname;
+	string[] download_file_ext_tbl = new string[1];		// indexed by the value of data_download_tbl[0]; the extensions are not in the project
+	string[] eng_icade_opt_btn_str = new string[8];		// labels of stored speeds 4..11; their text is not in the project
+	string[] eng_icade_opt_str = new string[3];		// three option rows; their text is not in the project
+	string[] icade_opt_btn_str = new string[8];		// labels of stored speeds 4..11; their text is not in the project
+	sbyte[] icade_opt_idx_cnt = new sbyte[3];		// three option rows; the data is not in the project
+	string[] icade_opt_str = new string[3];		// three option rows; their text is not in the project
+	sbyte[] icade_opt_syssave_idx = new sbyte[3];		// three option rows; the data is not in the project
+	sbyte[] icade_opt_typ_tbl = new sbyte[3];		// three option rows; the data is not in the project
+	public int map_img_set_cnt;
+	public int map_img_set_flg;
+	string mem_path;
+	DateTime photon_www_time_out;
+	string sdcard_path;
+	int storage_mode;
+	double[] ueki_syuukaku_time;		// hours per plant type; the data is not in the project
+	// one labelled line of the version text (ver_text_chk)
+	public class VER_DATA
+	{
+		public string label;
+		public int value_cnt;
+		public int[] value = new int[USER_KEY_BUTTON_MAX];		// ver_text_chk keeps at most USER_KEY_BUTTON_MAX values a line
+		public static VER_DATA[] Make(int n) { VER_DATA[] a = new VER_DATA[n]; for (int i = 0; i < n; i++) a[i] = new VER_DATA(); return a; }
+	}
+	VER_DATA[] ver_data = VER_DATA.Make(32);		// labelled lines of the version text; no bound in the code: 32
+	int www_load_size;
+
 	//ダウンロード
 	public System.Collections.IEnumerator coroutine_data_download(GameLib app){
 		// Fetches one data set as a header file plus parts 1 to 10. data_download_end_flg ends as

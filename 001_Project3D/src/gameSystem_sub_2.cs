@@ -1,16 +1,7 @@
 public partial class gameSystem {
     int[,] menu_face_tbl;
-    int[] soubi_idx_tbl;
-    int[] soubi_type_tbl;
-    int[] soubi_tbl;
-    int[] soubi_tbl2;
-    short[] item_base_tbl;
-    int[][] item_dat_tbl;
-    short[] amr_def_tbl;
     int[] ace_rank_tbl;
-    public static bool japan;
 
-    static string[] item_nam_tbl;
     static string[] item_setumei_tbl;
 
     void soubi_param_draw( GameLib app, int x, int y, int chr ) {

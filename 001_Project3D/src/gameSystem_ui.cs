@@ -2,7 +2,6 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    public GameLib gameLibWork;
 
     private int[] drag_set_flg;
     private int[] drag_start_x;

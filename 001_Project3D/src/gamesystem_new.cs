@@ -192,7 +192,7 @@ public partial class gameSystem
             int ch = 100;
             // While key 34 is held, the button is drawn shifted by 3 pixels as a pressed look, at
             // its normal scale.
-            if ((app.joy & gameSystem.key_idx_flg_tbl[34]) != 0L)
+            if ((app.joy & key_idx_flg_tbl[34]) != 0L)
                 num20 = 120;
             if (num20 != 100)
             {
@@ -624,17 +624,10 @@ public partial class gameSystem
         }
     }
 
-    private int[] soubi_idx_tbl;
-    private int[] soubi_type_tbl2;
-    private short[][] skill_data_tbl;
     private int[,] skill_icon_idx_tbl;
     private int[,] skill_icon_chg_tbl;
-    private string[][] menu_sel_ans_str_tbl;
-    private int[][] item_dat_tbl;
-    private short[] amr_def_tbl;
     public static int party_stat_draw_disable;
-    private static long[] key_idx_flg_tbl;
+    private long[] key_idx_flg_tbl;
     public static bool japan = false;
-    private static readonly string[] skill_name_tbl;
     private static readonly string[] skill_setumei_tbl;
 }

@@ -5,8 +5,7 @@ namespace Gatya
     using System.Collections.Generic;
     using System.Linq;
     using UnityEngine;
-    using Utility;
-    using gameSystem;
+    using static gameSystem;
     /// <summary>
     /// ガチャ演出オブジェクト
     /// <para>上に行くと左３つ下に行くと右3つ</para>

@@ -1,4 +1,3 @@
-using Field;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;

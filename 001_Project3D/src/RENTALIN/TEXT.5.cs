@@ -1,5 +1,3 @@
-using GF;
-using GF.GDATA;
 namespace RENTALIN
 {
 	public partial class TEXT

@@ -1,9 +1,8 @@
 using System;
 using Boomlagoon.TextFx.JSON;
-using gameSystem;
+using static gameSystem;
 using UnityEngine;
 using UnityEngine.UI;
-using gs_constants;
 namespace uGUI
 {
 

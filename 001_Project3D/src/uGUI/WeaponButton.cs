@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using gs_constants;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -1,6 +1,6 @@
 using uGUI;
 using Boomlagoon.TextFx.JSON;
-using gameSystem;
+using static gameSystem;
 
 using Project3D;
 using UnityEngine;
@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using System.Collections.Generic;
 
-using gs_constants;
 
 namespace uGUI
 {

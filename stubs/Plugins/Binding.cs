@@ -1,0 +1,60 @@
+// Stand-in for the device's native plug-in bridge (`Binding`): paths point at this machine, ads show nothing, and the
+// point shop never completes a purchase (no dialog, no points added).
+using System.IO;
+using System.Runtime.InteropServices;
+using UnityEngine;
+
+public static class Binding
+{
+	static int userPoint;
+
+	/// <summary>Open and close the bridge around a native query; there is nothing to open here.</summary>
+	public static void exe_plugin_init() { }
+	public static void exe_plugin_end() { }
+
+	/// <summary>The app's private storage folder, ending with a separator so that file names can be appended.</summary>
+	public static string mem_path
+	{
+		get
+		{
+			string dir = Application.persistentDataPath;
+			Directory.CreateDirectory(dir);
+			return dir.EndsWith("/") ? dir : dir + "/";
+		}
+	}
+
+	/// <summary>The app's package identifier.</summary>
+	public static string package_name { get { return "local.project3d"; } }
+
+	/// <summary>The device's model name: on this machine, its operating system.</summary>
+	public static string model_name_get() { return RuntimeInformation.OSDescription; }
+
+	/// <summary>Hides the offline banner ad; no ad is ever shown here.</summary>
+	public static void offline_bunner_view_off() { }
+
+	// Point shop (billing). Nothing is ever sold: no dialog opens, a purchase or check adds no points.
+
+	public static void priritec_plugin_init() { }
+	public static void priritec_plugin_end() { }
+
+	/// <summary>Sets the store's highest point balance; no store here.</summary>
+	public static void priritec_point_max_set(int max) { }
+
+	/// <summary>The state of the point dialog, -1 while none is open (always, here).</summary>
+	public static int priritec_point_dialog() { return -1; }
+
+	/// <summary>Asks to buy points; there is no store here, so the purchase does not happen.</summary>
+	public static void priritec_point_buy(int item, int mode) { }
+
+	/// <summary>Asks the store for purchases not yet delivered; there are none.</summary>
+	public static void priritec_point_chk() { }
+
+	/// <summary>Points added by purchases since the last call: none, as no purchase completes here.</summary>
+	public static int user_priritec_point_add_get(int reset) { return 0; }
+
+	/// <summary>The point balance as the game last gave it.</summary>
+	public static int user_priritec_point_get() { return userPoint; }
+
+	/// <summary>The game tells the bridge its current balance.</summary>
+	public static void user_priritec_point_update(int point) { userPoint = point; }
+}

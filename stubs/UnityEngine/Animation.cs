@@ -1,0 +1,322 @@
+// Stand-in for the engine's animation types (Animator, AnimatorStateInfo, RuntimeAnimatorController, StateMachineBehaviour, legacy Animation/AnimationState/AnimationClip, AnimationCurve): animators keep parameters and the state last played; nothing moves by itself.
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+	public enum AnimatorControllerParameterType
+	{
+		Float = 1,
+		Int = 3,
+		Bool = 4,
+		Trigger = 9,
+	}
+
+	public enum AnimatorCullingMode
+	{
+		AlwaysAnimate = 0,
+		CullUpdateTransforms = 1,
+		CullCompletely = 2,
+	}
+
+	public class RuntimeAnimatorController : Object
+	{
+		// Placeholder controller (as handed out for missing assets): no clips.
+		public RuntimeAnimatorController()
+		{
+		}
+	}
+
+	public abstract class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal int m_FullPath;
+		internal int m_ShortName;
+		internal float m_NormalizedTime;
+		internal float m_Length;
+
+		public int fullPathHash { get { return m_FullPath; } }
+		public int shortNameHash { get { return m_ShortName; } }
+		public float normalizedTime { get { return m_NormalizedTime; } }
+		public float length { get { return m_Length; } }
+
+		// name may be the state's own name or "Layer.State".
+		public bool IsName(string name)
+		{
+			int h = Animator.StringToHash(name);
+			return h == m_FullPath || h == m_ShortName;
+		}
+	}
+
+	// Parameters by name hash, of the type first set; the state per layer is the one last played, held at the
+	// time it was played at (no clip data: its length is 0).
+	public class Animator : Behaviour
+	{
+		struct Param
+		{
+			public AnimatorControllerParameterType type;
+			public float value;
+		}
+
+		class LayerState
+		{
+			public int shortName;
+			public int fullPath;
+			public float normalizedTime;
+		}
+
+		readonly Dictionary<int, Param> m_Params = new Dictionary<int, Param>();
+		readonly Dictionary<int, LayerState> m_Layers = new Dictionary<int, LayerState>();
+
+		public float speed = 1f;
+		public AnimatorCullingMode cullingMode = AnimatorCullingMode.AlwaysAnimate;
+		public RuntimeAnimatorController runtimeAnimatorController;
+
+		// CRC-32 of the UTF-8 name.
+		public static int StringToHash(string name)
+		{
+			uint crc = 0xFFFFFFFFu;
+			foreach (byte b in Encoding.UTF8.GetBytes(name ?? string.Empty))
+			{
+				crc ^= b;
+				for (int k = 0; k < 8; k++) crc = (crc & 1u) != 0 ? (crc >> 1) ^ 0xEDB88320u : crc >> 1;
+			}
+			return (int)~crc;
+		}
+
+		void Set(int id, AnimatorControllerParameterType type, float value)
+		{
+			Param p;
+			if (m_Params.TryGetValue(id, out p) && p.type != type)
+			{
+				Debug.LogWarning("Animator parameter " + id + " is a " + p.type + ", not a " + type);
+				return;
+			}
+			m_Params[id] = new Param { type = type, value = value };
+		}
+
+		float Get(int id, AnimatorControllerParameterType type)
+		{
+			Param p;
+			return m_Params.TryGetValue(id, out p) && p.type == type ? p.value : 0f;
+		}
+
+		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
+		public void SetBool(int id, bool value) { Set(id, AnimatorControllerParameterType.Bool, value ? 1f : 0f); }
+		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
+		// Also reads a trigger (set or not).
+		public bool GetBool(int id)
+		{
+			Param p;
+			return m_Params.TryGetValue(id, out p) && (p.type == AnimatorControllerParameterType.Bool || p.type == AnimatorControllerParameterType.Trigger) && p.value != 0f;
+		}
+
+		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
+		public void SetFloat(int id, float value) { Set(id, AnimatorControllerParameterType.Float, value); }
+		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
+		public float GetFloat(int id) { return Get(id, AnimatorControllerParameterType.Float); }
+
+		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
+		public void SetInteger(int id, int value) { Set(id, AnimatorControllerParameterType.Int, value); }
+		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
+		public int GetInteger(int id) { return (int)Get(id, AnimatorControllerParameterType.Int); }
+
+		// A trigger stays set (no transition here consumes it).
+		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+		public void SetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger, 1f); }
+
+		LayerState Layer(int layer)
+		{
+			if (layer < 0) layer = 0;
+			LayerState s;
+			if (!m_Layers.TryGetValue(layer, out s))
+			{
+				s = new LayerState();
+				m_Layers[layer] = s;
+			}
+			return s;
+		}
+
+		// A name may be "State" or "Layer.State"; layer -1 is the first layer.
+		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+		{
+			LayerState s = Layer(layer);
+			int dot = stateName.LastIndexOf('.');
+			s.shortName = StringToHash(dot >= 0 ? stateName.Substring(dot + 1) : stateName);
+			s.fullPath = StringToHash(dot >= 0 ? stateName : "Base Layer." + stateName);
+			s.normalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
+		}
+
+		// stateNameHash 0 is the current state; the time is in seconds (0 while no clip gives a length).
+		public void PlayInFixedTime(int stateNameHash, int layer = -1, float fixedTime = float.NegativeInfinity)
+		{
+			LayerState s = Layer(layer);
+			if (stateNameHash != 0)
+			{
+				s.shortName = stateNameHash;
+				s.fullPath = stateNameHash;
+			}
+			s.normalizedTime = 0f;
+		}
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			LayerState s = Layer(layerIndex);
+			AnimatorStateInfo info = new AnimatorStateInfo();
+			info.m_FullPath = s.fullPath;
+			info.m_ShortName = s.shortName;
+			info.m_NormalizedTime = s.normalizedTime;
+			info.m_Length = 0f;
+			return info;
+		}
+	}
+
+	public class AnimationClip : Object
+	{
+		// Placeholder clip (as handed out for missing assets): no keys.
+		public AnimationClip()
+		{
+		}
+
+		public float length { get; internal set; }
+	}
+
+	public sealed class AnimationState
+	{
+		internal AnimationState(AnimationClip clip, string name)
+		{
+			this.clip = clip;
+			this.name = name;
+			speed = 1f;
+		}
+
+		public AnimationClip clip { get; private set; }
+		public string name { get; private set; }
+		public float time;
+		public float speed;
+		public bool enabled;
+		public float length { get { return clip != null ? clip.length : 0f; } }
+	}
+
+	// Legacy animation: one state per clip (named as the clip); Play enables a state, Stop disables it.
+	public sealed class Animation : Behaviour
+	{
+		readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
+		AnimationClip m_Clip;
+
+		public AnimationClip clip
+		{
+			get { return m_Clip; }
+			set
+			{
+				m_Clip = value;
+				if (value != null && !m_States.ContainsKey(value.name)) m_States[value.name] = new AnimationState(value, value.name);
+			}
+		}
+
+		public AnimationState this[string name]
+		{
+			get
+			{
+				AnimationState s;
+				return m_States.TryGetValue(name, out s) ? s : null;
+			}
+		}
+
+		public bool isPlaying
+		{
+			get
+			{
+				foreach (AnimationState s in m_States.Values) if (s.enabled) return true;
+				return false;
+			}
+		}
+
+		public bool Play()
+		{
+			return m_Clip != null && Play(m_Clip.name);
+		}
+
+		public bool Play(string animation)
+		{
+			AnimationState s = this[animation];
+			if (s == null) return false;
+			foreach (AnimationState o in m_States.Values) o.enabled = false;
+			s.enabled = true;
+			s.time = 0f;
+			return true;
+		}
+
+		public bool IsPlaying(string name)
+		{
+			AnimationState s = this[name];
+			return s != null && s.enabled;
+		}
+
+		public void Stop()
+		{
+			foreach (AnimationState s in m_States.Values) { s.enabled = false; s.time = 0f; }
+		}
+
+		public void Stop(string name)
+		{
+			AnimationState s = this[name];
+			if (s != null) { s.enabled = false; s.time = 0f; }
+		}
+	}
+
+	public struct Keyframe
+	{
+		public float time;
+		public float value;
+		public float inTangent;
+		public float outTangent;
+
+		public Keyframe(float time, float value) : this(time, value, 0f, 0f)
+		{
+		}
+
+		public Keyframe(float time, float value, float inTangent, float outTangent)
+		{
+			this.time = time;
+			this.value = value;
+			this.inTangent = inTangent;
+			this.outTangent = outTangent;
+		}
+	}
+
+	// Keys joined by cubic Hermite segments; clamped before the first and after the last key.
+	[Serializable]
+	public class AnimationCurve
+	{
+		Keyframe[] m_Keys;
+
+		public AnimationCurve(params Keyframe[] keys)
+		{
+			m_Keys = keys != null ? (Keyframe[])keys.Clone() : new Keyframe[0];
+			Array.Sort(m_Keys, (a, b) => a.time.CompareTo(b.time));
+		}
+
+		public float Evaluate(float time)
+		{
+			if (m_Keys.Length == 0) return 0f;
+			if (time <= m_Keys[0].time) return m_Keys[0].value;
+			Keyframe last = m_Keys[m_Keys.Length - 1];
+			if (time >= last.time) return last.value;
+			int i = 1;
+			while (m_Keys[i].time < time) i++;
+			Keyframe k0 = m_Keys[i - 1], k1 = m_Keys[i];
+			float dt = k1.time - k0.time;
+			if (dt <= 0f) return k1.value;
+			float t = (time - k0.time) / dt, t2 = t * t, t3 = t2 * t;
+			float m0 = k0.outTangent * dt, m1 = k1.inTangent * dt;
+			if (float.IsInfinity(m0) || float.IsInfinity(m1)) return k0.value;
+			return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * m0 + (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * m1;
+		}
+	}
+}

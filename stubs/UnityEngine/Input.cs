@@ -1,0 +1,274 @@
+// Stand-in for UnityEngine.Input (keys, virtual buttons and axes, mouse, touches). It answers only what the host
+// or a test injects through InputFeed; injected events take effect at the start of the next EngineLoop.Step.
+// Positions are in screen pixels with the origin at the bottom left, as in the engine.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum KeyCode
+	{
+		None = 0,
+		Return = 13,
+		A = 97,
+		B = 98,
+		F = 102,
+		G = 103,
+		H = 104,
+		I = 105,
+		J = 106,
+		K = 107,
+		L = 108,
+		M = 109,
+		N = 110,
+		O = 111,
+		P = 112,
+		R = 114,
+		T = 116,
+		U = 117,
+		V = 118,
+		X = 120,
+		Y = 121,
+		UpArrow = 273,
+		DownArrow = 274,
+		RightArrow = 275,
+		LeftArrow = 276,
+		F1 = 282,
+		F2 = 283,
+		F3 = 284,
+		F4 = 285,
+		F5 = 286,
+		F6 = 287,
+		Menu = 319
+	}
+
+	public enum TouchPhase
+	{
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3,
+		Canceled = 4
+	}
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		// Movement since the previous frame.
+		public Vector2 deltaPosition { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	public class Input
+	{
+		enum Kind { KeyPress, KeyRelease, ButtonPress, ButtonRelease, Axis, MouseMove, MousePress, MouseRelease, TouchDown, TouchMove, TouchUp }
+
+		struct Event
+		{
+			public Kind kind;
+			public KeyCode key;
+			public string name;
+			public int index;
+			public Vector2 position;
+			public float value;
+
+			// Events that change a state (press/release, touch down/up) apply one per thing per frame.
+			public string Transition
+			{
+				get
+				{
+					switch (kind)
+					{
+						case Kind.KeyPress: case Kind.KeyRelease: return "k" + (int)key;
+						case Kind.ButtonPress: case Kind.ButtonRelease: return "b" + name;
+						case Kind.MousePress: case Kind.MouseRelease: return "m" + index;
+						case Kind.TouchDown: case Kind.TouchUp: return "t" + index;
+						default: return null;
+					}
+				}
+			}
+		}
+
+		static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> s_KeysUp = new HashSet<KeyCode>();
+		static readonly HashSet<string> s_Buttons = new HashSet<string>();
+		static readonly HashSet<string> s_ButtonsDown = new HashSet<string>();
+		static readonly HashSet<string> s_ButtonsUp = new HashSet<string>();
+		static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
+		static readonly bool[] s_Mouse = new bool[3];
+		static readonly bool[] s_MouseDown = new bool[3];
+		static readonly bool[] s_MouseUp = new bool[3];
+		static Vector3 s_MousePosition;
+		static readonly List<Touch> s_Touches = new List<Touch>();
+		static readonly List<Event> s_Pending = new List<Event>();
+
+		public static bool GetKey(KeyCode key) => s_Keys.Contains(key);
+		public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
+		public static bool GetKeyUp(KeyCode key) => s_KeysUp.Contains(key);
+
+		public static bool GetButton(string buttonName) => s_Buttons.Contains(buttonName);
+		public static bool GetButtonDown(string buttonName) => s_ButtonsDown.Contains(buttonName);
+		public static bool GetButtonUp(string buttonName) => s_ButtonsUp.Contains(buttonName);
+
+		// An axis nobody has set reads 0 (no device moves it).
+		public static float GetAxisRaw(string axisName) => s_Axes.TryGetValue(axisName, out float v) ? v : 0f;
+
+		public static Vector3 mousePosition => s_MousePosition;
+		public static bool GetMouseButton(int button) => button >= 0 && button < 3 && s_Mouse[button];
+		public static bool GetMouseButtonDown(int button) => button >= 0 && button < 3 && s_MouseDown[button];
+		public static bool GetMouseButtonUp(int button) => button >= 0 && button < 3 && s_MouseUp[button];
+
+		public static int touchCount => s_Touches.Count;
+		public static Touch GetTouch(int index) => s_Touches[index];
+
+		static void Post(Kind kind, KeyCode key = KeyCode.None, string name = null, int index = 0, Vector2 position = default(Vector2), float value = 0f)
+		{
+			s_Pending.Add(new Event { kind = kind, key = key, name = name, index = index, position = position, value = value });
+		}
+
+		internal static void PostKey(KeyCode key, bool press) => Post(press ? Kind.KeyPress : Kind.KeyRelease, key: key);
+		internal static void PostButton(string name, bool press) => Post(press ? Kind.ButtonPress : Kind.ButtonRelease, name: name);
+		internal static void PostAxis(string name, float value) => Post(Kind.Axis, name: name, value: value);
+		internal static void PostMouseMove(Vector2 position) => Post(Kind.MouseMove, position: position);
+		internal static void PostMouseButton(int button, bool press) => Post(press ? Kind.MousePress : Kind.MouseRelease, index: button);
+		internal static void PostTouchDown(int fingerId, Vector2 position) => Post(Kind.TouchDown, index: fingerId, position: position);
+		internal static void PostTouchMove(int fingerId, Vector2 position) => Post(Kind.TouchMove, index: fingerId, position: position);
+		internal static void PostTouchUp(int fingerId) => Post(Kind.TouchUp, index: fingerId);
+
+		// Applies the injected events in order. A second change of the same key, button or finger waits for the next
+		// frame (with everything after it), so a press and a release given together give a Down frame, then an Up frame.
+		internal static void BeginFrame()
+		{
+			s_KeysDown.Clear();
+			s_KeysUp.Clear();
+			s_ButtonsDown.Clear();
+			s_ButtonsUp.Clear();
+			for (int b = 0; b < 3; b++) s_MouseDown[b] = s_MouseUp[b] = false;
+			s_Touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
+			for (int i = 0; i < s_Touches.Count; i++)
+			{
+				Touch t = s_Touches[i];
+				t.phase = TouchPhase.Stationary;
+				t.deltaPosition = Vector2.zero;
+				s_Touches[i] = t;
+			}
+
+			var changed = new HashSet<string>();
+			int applied = 0;
+			for (; applied < s_Pending.Count; applied++)
+			{
+				Event e = s_Pending[applied];
+				string id = e.Transition;
+				if (id != null && !changed.Add(id)) break;
+				Apply(e);
+			}
+			s_Pending.RemoveRange(0, applied);
+		}
+
+		static void Apply(Event e)
+		{
+			switch (e.kind)
+			{
+				case Kind.KeyPress:
+					if (s_Keys.Add(e.key)) s_KeysDown.Add(e.key);
+					break;
+				case Kind.KeyRelease:
+					if (s_Keys.Remove(e.key)) s_KeysUp.Add(e.key);
+					break;
+				case Kind.ButtonPress:
+					if (s_Buttons.Add(e.name)) s_ButtonsDown.Add(e.name);
+					break;
+				case Kind.ButtonRelease:
+					if (s_Buttons.Remove(e.name)) s_ButtonsUp.Add(e.name);
+					break;
+				case Kind.Axis:
+					s_Axes[e.name] = e.value;
+					break;
+				case Kind.MouseMove:
+					s_MousePosition = new Vector3(e.position.x, e.position.y, 0f);
+					break;
+				case Kind.MousePress:
+					if (e.index >= 0 && e.index < 3 && !s_Mouse[e.index]) s_Mouse[e.index] = s_MouseDown[e.index] = true;
+					break;
+				case Kind.MouseRelease:
+					if (e.index >= 0 && e.index < 3 && s_Mouse[e.index])
+					{
+						s_Mouse[e.index] = false;
+						s_MouseUp[e.index] = true;
+					}
+					break;
+				case Kind.TouchDown:
+					if (FindTouch(e.index) >= 0) MoveTouch(e.index, e.position);
+					else s_Touches.Add(new Touch { fingerId = e.index, position = e.position, deltaPosition = Vector2.zero, phase = TouchPhase.Began });
+					break;
+				case Kind.TouchMove:
+					MoveTouch(e.index, e.position);
+					break;
+				case Kind.TouchUp:
+					int i = FindTouch(e.index);
+					if (i >= 0)
+					{
+						Touch t = s_Touches[i];
+						t.phase = TouchPhase.Ended;
+						s_Touches[i] = t;
+					}
+					break;
+			}
+		}
+
+		static int FindTouch(int fingerId) => s_Touches.FindIndex(t => t.fingerId == fingerId && t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled);
+
+		static void MoveTouch(int fingerId, Vector2 position)
+		{
+			int i = FindTouch(fingerId);
+			if (i < 0) return;
+			Touch t = s_Touches[i];
+			t.deltaPosition = t.deltaPosition + (position - t.position);
+			t.position = position;
+			if (t.phase == TouchPhase.Stationary) t.phase = TouchPhase.Moved;
+			s_Touches[i] = t;
+		}
+
+		internal static void ResetAll()
+		{
+			s_Pending.Clear();
+			s_Keys.Clear();
+			s_KeysDown.Clear();
+			s_KeysUp.Clear();
+			s_Buttons.Clear();
+			s_ButtonsDown.Clear();
+			s_ButtonsUp.Clear();
+			s_Axes.Clear();
+			for (int b = 0; b < 3; b++) s_Mouse[b] = s_MouseDown[b] = s_MouseUp[b] = false;
+			s_MousePosition = Vector3.zero;
+			s_Touches.Clear();
+		}
+	}
+
+	// Not an engine type: the host's and the tests' way to give the game input. Each call is queued and takes effect
+	// at the start of the next EngineLoop.Step; Down/Up edges last that one frame.
+	public static class InputFeed
+	{
+		public static void PressKey(KeyCode key) => Input.PostKey(key, true);
+		public static void ReleaseKey(KeyCode key) => Input.PostKey(key, false);
+
+		// Virtual buttons and axes by name (Input.GetButton*, Input.GetAxisRaw).
+		public static void PressButton(string buttonName) => Input.PostButton(buttonName, true);
+		public static void ReleaseButton(string buttonName) => Input.PostButton(buttonName, false);
+		public static void SetAxis(string axisName, float value) => Input.PostAxis(axisName, value);
+
+		// Mouse (buttons 0-2); the position holds until moved again.
+		public static void MoveMouse(Vector2 position) => Input.PostMouseMove(position);
+		public static void PressMouse(int button) => Input.PostMouseButton(button, true);
+		public static void ReleaseMouse(int button) => Input.PostMouseButton(button, false);
+
+		// Touches: Began on the frame of TouchDown, Moved/Stationary while held, Ended on the frame of TouchUp.
+		public static void TouchDown(int fingerId, Vector2 position) => Input.PostTouchDown(fingerId, position);
+		public static void TouchMove(int fingerId, Vector2 position) => Input.PostTouchMove(fingerId, position);
+		public static void TouchUp(int fingerId) => Input.PostTouchUp(fingerId);
+
+		// Drops queued events and releases everything at once (no Up edges).
+		public static void Clear() => Input.ResetAll();
+	}
+}

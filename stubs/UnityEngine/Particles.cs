@@ -1,0 +1,74 @@
+// Stand-in for the engine's particle system (ParticleSystem, its MainModule, ParticleSystemStopAction): it keeps its play state and settings and emits nothing.
+namespace UnityEngine
+{
+	public enum ParticleSystemStopAction
+	{
+		None = 0,
+		Disable = 1,
+		Destroy = 2,
+		Callback = 3,
+	}
+
+	// Playing from creation (playOnAwake, the engine's default) until Stop; alive while playing or paused.
+	// Stopping with stopAction Destroy destroys the object, Disable deactivates it.
+	public sealed class ParticleSystem : Component
+	{
+		bool m_Playing = true;
+		bool m_Paused;
+		ParticleSystemStopAction m_StopAction;
+
+		public float time;
+		public float playbackSpeed = 1f;
+		public float startSize = 1f;
+		public Color startColor = Color.white;
+
+		public struct MainModule
+		{
+			readonly ParticleSystem m_System;
+
+			internal MainModule(ParticleSystem system)
+			{
+				m_System = system;
+			}
+
+			public ParticleSystemStopAction stopAction
+			{
+				get { return m_System.m_StopAction; }
+				set { m_System.m_StopAction = value; }
+			}
+		}
+
+		public MainModule main { get { return new MainModule(this); } }
+
+		public bool isPlaying { get { return m_Playing; } }
+
+		public void Play()
+		{
+			m_Playing = true;
+			m_Paused = false;
+		}
+
+		public void Pause()
+		{
+			if (!m_Playing) return;
+			m_Playing = false;
+			m_Paused = true;
+		}
+
+		public void Stop()
+		{
+			bool wasRunning = m_Playing || m_Paused;
+			m_Playing = false;
+			m_Paused = false;
+			time = 0f;
+			if (!wasRunning) return;
+			if (m_StopAction == ParticleSystemStopAction.Destroy) Object.Destroy(gameObject);
+			else if (m_StopAction == ParticleSystemStopAction.Disable) gameObject.SetActive(false);
+		}
+
+		public bool IsAlive()
+		{
+			return m_Playing || m_Paused;
+		}
+	}
+}

@@ -1,0 +1,48 @@
+// Stand-in for UnityEngine.Time: a fixed-step clock that only EngineLoop moves (one EngineLoop.FrameDelta per frame,
+// 1/30 s by default); realtimeSinceStartup moves with it too, so runs are repeatable.
+namespace UnityEngine
+{
+	public class Time
+	{
+		internal static double s_Time;
+		internal static double s_UnscaledTime;
+		internal static double s_Realtime;
+		internal static int s_FrameCount;
+		static float s_TimeScale = 1f;
+		static float s_FixedDeltaTime = 0.02f;
+
+		public static float deltaTime => EngineLoop.FrameDelta * s_TimeScale;
+		public static float time => (float)s_Time;
+		public static float unscaledTime => (float)s_UnscaledTime;
+		public static float realtimeSinceStartup => (float)s_Realtime;
+		public static int frameCount => s_FrameCount;
+
+		public static float timeScale
+		{
+			get { return s_TimeScale; }
+			set { s_TimeScale = value < 0f ? 0f : value; }
+		}
+
+		public static float fixedDeltaTime
+		{
+			get { return s_FixedDeltaTime; }
+			set { s_FixedDeltaTime = value; }
+		}
+
+		internal static void Advance(float frame)
+		{
+			s_Time += frame * s_TimeScale;
+			s_UnscaledTime += frame;
+			s_Realtime += frame;
+			s_FrameCount++;
+		}
+
+		internal static void ResetAll()
+		{
+			s_Time = s_UnscaledTime = s_Realtime = 0;
+			s_FrameCount = 0;
+			s_TimeScale = 1f;
+			s_FixedDeltaTime = 0.02f;
+		}
+	}
+}

@@ -1,0 +1,2 @@
+// The engine stand-in keeps one scene and one clock for the process, as the engine does: tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
