@@ -1,6 +1,6 @@
 public partial class gameSystem
 {
-	public Camera camera;
+	public UnityEngine.Camera camera;
 	int flick_end_flg;
 	int zoom_tx;
 	int zoom_ty;

@@ -33,8 +33,8 @@ public partial class gameSystem {
 	int[] drag_wait = new int[3];
 	int key_ctrl_move_flg;
 	int key_reset_buff_idx;
-	DateTime key_start_on_time;
-	DateTime key_start_wait_time;
+	System.DateTime key_start_on_time;
+	System.DateTime key_start_wait_time;
 	int key_up_down_flg;
 	long menuKeyTrg;
 	long old_key;

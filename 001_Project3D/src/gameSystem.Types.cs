@@ -56,8 +56,8 @@ public partial class gameSystem
 
 		public SHARED_DATA()
 		{
-			// 画像番号の最大は KEY_DIR_ANA_ALL4 (image_ptn_set_name_png の画像番号、gameSystem_sub.cs map_img_set)
-			all_img = new int[KEY_DIR_ANA_ALL4 + 1];
+			// 画像番号の最大は 62 (image_ptn_set_name_png(app, name, 62, ...) が最大の画像番号)
+			all_img = new int[63];
 			for (int i = 0; i < all_img.Length; i++) {
 				all_img[i] = -1;
 			}

@@ -72,6 +72,12 @@ namespace uGUI
 
 		// 転生リセット用
 		Reset = 20,
+
+		// Ends of the skill range (POINTExtentions.isSkill). Evidence: isNotUse needs an element stone's node to be
+		// isSkill and isElement, Node.Reborn turns skill nodes into FIRE/WATER/WIND, and STR..MP, SCRIPT and ITEM
+		// take their own branches before the skill ones, so the skill types are FIRE..LIGHT.
+		FIRE_IF = FIRE,
+		SVITAL = LIGHT,
 	}
 
 	/// <summary>
