@@ -359,8 +359,8 @@ public partial class gameSystem
 			app.next_key_trg = -1L;
 			if (app.scr_hensu[299] <= 0)
 			{
-				app.scr_hensu[251] = (int)app.gchr_x[(int)app.plyIdx];
-				app.scr_hensu[252] = (int)app.gchr_y[(int)app.plyIdx];
+				app.scr_hensu[251] = (short)app.gchr_x[(int)app.plyIdx];
+				app.scr_hensu[252] = (short)app.gchr_y[(int)app.plyIdx];
 			}
 			if (app.ply_efe_cnt < 0)
 			{
@@ -481,10 +481,10 @@ public partial class gameSystem
 					}
 					else
 					{
-						app.scr_hensu[11] = (int)((short)app.plyIdx);
+						app.scr_hensu[11] = (short)((short)app.plyIdx);
 						if (app.gchr_move_type[talkIdx] == gameSystem.KEY_DIR_2)
 						{
-							app.scr_hensu[10] = (int)((short)talkIdx);
+							app.scr_hensu[10] = (short)((short)talkIdx);
 							app.scr_hensu[3] = 58;
 							app.scr_hensu[0] = 1;
 						}
@@ -769,7 +769,7 @@ public partial class gameSystem
 									this.menu_save_init(app);
 									app.sftKeyChg = 0;
 									app.menu_open_flg = 0;
-									gameSystem.sys_key_req_init();
+									this.sys_key_req_init();
 								}
 							}
 							else
@@ -829,7 +829,7 @@ public partial class gameSystem
 												}
 												gameSystem.gchr_rinsetu_idx = -1;
 											}
-											app.scr_hensu[11] = (int)((short)app.plyIdx);
+											app.scr_hensu[11] = (short)((short)app.plyIdx);
 											eventStarted = this.Scr_event_go_chk(app, (short)talkIdx);
 											if (eventStarted)
 											{
@@ -1342,7 +1342,7 @@ public partial class gameSystem
 							app.gchr_stp_cnt[(int)app.plyIdx] = 0;
 							app.ply_jmp_cnt = 0;
 						}
-						app.scr_hensu[92] = (int)app.gchr_muki[(int)app.plyIdx];
+						app.scr_hensu[92] = (short)app.gchr_muki[(int)app.plyIdx];
 						if (moveDir >= 0 || touchAngle != 9999)
 						{
 							if (touchAngle != 9999)
