@@ -210,7 +210,9 @@ public class GSYS : MonoBehaviour
 		Glb.Wk.GameMode = 0;
 
 		Glb.Wk.app_dir = Application.persistentDataPath + Path.DirectorySeparatorChar;
-		Glb.Wk.app_dir = "/storage/emulated/0/tfworldr2/";
+		// The shared-storage folder exists only on the device; elsewhere the app's own folder above is kept.
+		if (Application.platform == RuntimePlatform.Android)
+			Glb.Wk.app_dir = "/storage/emulated/0/tfworldr2/";
 
 		//共通カメラ
 		Glb.Wk.base_camera = GameObject.Find("Main Camera");

@@ -16,7 +16,9 @@ public partial class gameSystem {
 
   int[] ptn_top_tbl_s;
   int[] ptn_col_tbl;
-  string[] num_str_large;
+  // The large (full-width) digits ０..９ that draw_kazu_str_sub mode 1 and get_str_large_num draw;
+  // gameSystem_sub.cs turns the same characters (0xff10 + n) back into '0'..'9'.
+  string[] num_str_large = { "\uff10", "\uff11", "\uff12", "\uff13", "\uff14", "\uff15", "\uff16", "\uff17", "\uff18", "\uff19" };
 
   /// <summary>
   /// This is static, so every gameSystem instance shares it; gchr_init clears it.
@@ -137,6 +139,60 @@ public partial class gameSystem {
 		    x, y,	//　表示座標
 		    0, flg, scale);
     }
+  }
+
+  // Pattern ptn of the system images (all_ptn holds u, v, w, h per pattern, all_idx its image) at
+  // x, y. draw_ptn goes through draw_ptn_trans; the others take scale, alpha and colour.
+  void draw_ptn(GameLib app, int ptn, int x, int y) {
+    draw_ptn_trans(app, ptn, x, y, 0, 100);
+  }
+
+  // Scale in percent; the last argument counts tenths of transparency (0 opaque, 5 the
+  // half-transparent digits of draw_kazu_img_sub).
+  void draw_ptn_sub(GameLib app, int ptn, int x, int y, int sx, int sy, int alpha_lv) {
+    draw_ptn_sub2(app, ptn, x, y, sx, sy, 0, 100 - alpha_lv * 10, 100);
+  }
+
+  // draw_ptn_sub tinted with rgb (0xRRGGBB).
+  void draw_ptn_sub_rgb(GameLib app, int ptn, int x, int y, int sx, int sy, int alpha_lv, int rgb) {
+    Color col = new Color((rgb >> 16 & 0xff) / 255.0f, (rgb >> 8 & 0xff) / 255.0f, (rgb & 0xff) / 255.0f, 1.0f);
+    draw_ptn_col(app, ptn, x, y, sx / 100.0f, sy / 100.0f, 0, 100 - alpha_lv * 10, col, 0, 0, 0, 0, 0);
+  }
+
+  void draw_ptn_sub2(GameLib app, int ptn, int x, int y, int sx, int sy, int flg, int alpha, int rgb_alpha) {
+    draw_ptn_sub2(app, ptn, x, y, sx, sy, flg, alpha, rgb_alpha, 0, 0, 0, 0, 0, 0);
+  }
+
+  // (ptn, x, y, scale x %, scale y %, flag, alpha %, brightness %, u, v, w, h offsets of the cut,
+  // rotation, rotation). The flag is SprReqSub's; the cut offsets widen or move the cut
+  // (gameSystem.28.cs widens a portrait by ofs_w about its centre); the two rotations add up
+  // (gameSystem.44.cs turns its pointer by 270).
+  void draw_ptn_sub2(GameLib app, int ptn, int x, int y, int sx, int sy, int flg, int alpha, int rgb_alpha,
+		     int u_ofs, int v_ofs, int w_ofs, int h_ofs, int rot, int rot2) {
+    draw_ptn_sub2f(app, ptn, x, y, sx / 100.0f, sy / 100.0f, flg, alpha, rgb_alpha, u_ofs, v_ofs, w_ofs, h_ofs, rot, rot2);
+  }
+
+  // draw_ptn_sub2 with scale factors (1 = same size).
+  void draw_ptn_sub2f(GameLib app, int ptn, int x, int y, float sx, float sy, int flg, int alpha, int rgb_alpha,
+		      int u_ofs, int v_ofs, int w_ofs, int h_ofs, int rot, int rot2) {
+    float b = rgb_alpha / 100.0f;
+    draw_ptn_col(app, ptn, x, y, sx, sy, flg, alpha, new Color(b, b, b, 1.0f), u_ofs, v_ofs, w_ofs, h_ofs, rot + rot2);
+  }
+
+  void draw_ptn_col(GameLib app, int ptn, int x, int y, float sx, float sy, int flg, int alpha, Color col,
+		    int u_ofs, int v_ofs, int w_ofs, int h_ofs, int rot) {
+    int pd = ptn * 4;
+    int img;
+
+    if (ptn < 0 || pd + 3 >= app.all_ptn.Length || ptn >= app.all_idx.Length) return;
+    // A pattern without size is not loaded; a size of 0 would take the whole texture.
+    if (app.all_ptn[pd + 2] <= 0 || app.all_ptn[pd + 3] <= 0) return;
+    img = app.all_idx[ptn];
+    if (img < 0 || img >= shared_data.all_img.Length) return;
+    spr_req_core(shared_data.all_img[img], x, y,
+		 app.all_ptn[pd] + u_ofs, app.all_ptn[pd + 1] + v_ofs,
+		 app.all_ptn[pd + 2] + w_ofs, app.all_ptn[pd + 3] + h_ofs,
+		 0, rot, sx, sy, 0, flg, alpha, col);
   }
 
   void draw_kazu(GameLib app, long data, int zketa, int psX, int psY) {

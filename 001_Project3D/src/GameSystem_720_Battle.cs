@@ -551,4 +551,135 @@ public partial class gameSystem
     //---------------------------------------------------------------------
     void	btl_chr_wait_motion_reset(GameLib app, int idx) {
     }
+    //---------------------------------------------------------------------
+    // キャラフラグセット
+    //---------------------------------------------------------------------
+    /// <summary>
+    /// Raises the bits flg in btl_chr_flg of battler idx.
+    /// </summary>
+    void	btl_chr_flg_set(GameLib app, int idx, int flg) {
+        if (idx < 0 || idx >= app.btl_chr_max) {
+            return;
+        }
+        app.btl_chr_flg[idx] |= flg;
+    }
+    /// <summary>
+    /// Raises the bits flg in btl_chr_flg2 of battler idx.
+    /// </summary>
+    void	btl_chr_flg_set2(GameLib app, int idx, int flg) {
+        if (idx < 0 || idx >= app.btl_chr_max) {
+            return;
+        }
+        app.btl_chr_flg2[idx] |= flg;
+    }
+    //---------------------------------------------------------------------
+    // 生存キャラ数
+    //---------------------------------------------------------------------
+    /// <summary>
+    /// Number of battlers with HP above 0: side 0 counts the party (0 .. btl_ply_max-1), any other
+    /// side the enemies (btl_ply_max .. btl_chr_max-1).
+    /// </summary>
+    int		living_chr_get(GameLib app, int side) {
+        int st = 0, ed = app.btl_ply_max, cnt = 0;
+        if (side != 0) {
+            st = app.btl_ply_max;
+            ed = app.btl_chr_max;
+        }
+        for (int i = st; i < ed; i++) {
+            if (app.btl_chr_hp[i] > 0) {
+                cnt++;
+            }
+        }
+        return cnt;
+    }
+    //---------------------------------------------------------------------
+    // キャラ属性取得
+    //---------------------------------------------------------------------
+    /// <summary>
+    /// Element of battler idx. For a party member, mode 0..3 picks one of its four element slots
+    /// scr_hensu[864 + chr * 4 + mode] (the slots magic_list_set reads); an enemy has the single
+    /// element btl_mst_zoku. 0 means none.
+    /// </summary>
+    int		get_chr_zoku(GameLib app, int idx, int mode) {
+        if (idx < 0 || idx >= app.btl_chr_max) {
+            return 0;
+        }
+        if (idx >= app.btl_ply_max) {
+            return app.btl_mst_zoku[idx - app.btl_ply_max];
+        }
+        int chr = app.scr_hensu[269 + idx];
+        if (chr < 0 || mode < 0 || mode > 3) {
+            return 0;
+        }
+        return app.scr_hensu[864 + chr * 4 + mode];
+    }
+    //---------------------------------------------------------------------
+    // ダメージ算出
+    //---------------------------------------------------------------------
+    /// <summary>
+    /// Damage of an attack of idx on tag, before equipment effects (nor_atk_dam_chk_chk) and the
+    /// counter stop. mode 0 is physical: attack (btl_chr_str) against defence (btl_chr_def); any
+    /// other mode is spirit against spirit (btl_chr_mnd). Each side's btl_chr_add_* percent applies.
+    /// The base is attack - defence / 2, at least attack / 16, then 94..106 percent at random; a
+    /// skill (skl_no != 0) multiplies it by (10 + its power, column 7 through bskill_pw_get) / 10;
+    /// a critical (nor_atk_cri_flg[tag]) doubles it. A defence of -1 (metal) takes 1. At least 1.
+    /// </summary>
+    int		btl_damage_get(GameLib app, int idx, int tag, int skl_no, int mode) {
+        long atk, def, dam;
+
+        if (idx < 0 || idx >= app.btl_chr_max || tag < 0 || tag >= app.btl_chr_max) {
+            return 0;
+        }
+        if (mode == 0) {
+            if (app.btl_chr_def[tag] == -1) {
+                return 1;
+            }
+            atk = app.btl_chr_str[idx] + (long)app.btl_chr_str[idx] * app.btl_chr_add_str[idx] / 100;
+            def = app.btl_chr_def[tag] + (long)app.btl_chr_def[tag] * app.btl_chr_add_def[tag] / 100;
+        } else {
+            atk = app.btl_chr_mnd[idx] + (long)app.btl_chr_mnd[idx] * app.btl_chr_add_mnd[idx] / 100;
+            def = app.btl_chr_mnd[tag] + (long)app.btl_chr_mnd[tag] * app.btl_chr_add_mnd[tag] / 100;
+        }
+        dam = atk - def / 2;
+        if (dam < atk / 16) {
+            dam = atk / 16;
+        }
+        dam = dam * (94 + srnd(app) % 13) / 100;
+        if (skl_no > 0 && skl_no < skill_data_tbl.Length) {
+            int pw = skill_data_tbl[skl_no][7];
+            if (idx < app.btl_ply_max) {
+                pw = bskill_pw_get(app, app.scr_hensu[269 + idx], skl_no, pw, 0, 0);
+            }
+            dam = dam * (10 + pw) / 10;
+        }
+        if (app.nor_atk_cri_flg[tag]) {
+            dam *= 2;
+        }
+        if (dam > int.MaxValue) {
+            dam = int.MaxValue;
+        }
+        if (dam < 1) {
+            dam = 1;
+        }
+        return (int)dam;
+    }
+    //---------------------------------------------------------------------
+    // カウンターストップ
+    //---------------------------------------------------------------------
+    /// <summary>
+    /// Caps an amount at the counter stop: 9999, or 99999 when the limit is broken (dam_limit_flg,
+    /// or a mode other than 0). The sign is kept.
+    /// </summary>
+    int		damage_counter_stop(GameLib app, int damage, int mode) {
+        int max = 9999;
+        if (app.dam_limit_flg || mode != 0) {
+            max = 99999;
+        }
+        if (damage > max) {
+            damage = max;
+        } else if (damage < -max) {
+            damage = -max;
+        }
+        return damage;
+    }
 }

@@ -3292,4 +3292,149 @@ public partial class gameSystem {
 		return 0;
 	}
 
+
+	// Growth of a character per level, one row for every character (the plain form; the project
+	// holds no per-character table): HP at level 1 and per level, SP, then STR, VIT, MND, SPD.
+	static readonly short[][] lvup_dat_tbl = new short[][] {
+		new short[] { 40, 12, 10, 4, 8, 2, 8, 2, 8, 2, 8, 2 },
+	};
+
+	/// <summary>
+	/// Sets the base stats of character chr for its level (scr_hensu[738 + chr], 0 for level 1) from
+	/// lvup_dat_tbl: HP (402/1123 as two words, capped 9999), SP 418, STR 474, VIT 490, MND 498, SPD
+	/// 506 (capped 999), the first parts of the sums chr_para_get and skl_pw_data_get add. With bit
+	/// 2 of mode, HP and SP are then filled to their new maximum.
+	/// </summary>
+	void lvup_dat_set(GameLib app, int chr, int mode) {
+		int[] ofs_tbl = { 418, 474, 490, 498, 506 };
+		short[] dat;
+		int lv, val;
+
+		if (chr < 0 || chr >= 8) {
+			return;
+		}
+		dat = lvup_dat_tbl[chr % lvup_dat_tbl.Length];
+		lv = app.scr_hensu[738 + chr];
+		if (lv < 0) {
+			lv = 0;
+		}
+		val = dat[0] + dat[1] * lv;
+		if (val > 9999) {
+			val = 9999;
+		}
+		sint_set2(app, app.scr_hensu, 402 + chr, 1123 + chr, val);
+		for (int i = 0; i < ofs_tbl.Length; i++) {
+			val = dat[2 + i * 2] + dat[3 + i * 2] * lv;
+			if (val > ((i == 0) ? 9999 : 999)) {
+				val = (i == 0) ? 9999 : 999;
+			}
+			app.scr_hensu[ofs_tbl[i] + chr] = (short)val;
+		}
+		if ((mode & 2) != 0) {
+			sint_set2(app, app.scr_hensu, 394 + chr, 1115 + chr, chr_para_get(app, chr, 8, 0));
+			app.scr_hensu[410 + chr] = (short)(app.scr_hensu[418 + chr] + app.scr_hensu[554 + chr] + app.scr_hensu[730 + chr] + get_uno_para(app, chr, 9, 0));
+		}
+	}
+
+	/// <summary>
+	/// Skill check of the member in party slot idx (6 = not in the party: nothing to check): each
+	/// of its skills 0..105 is kept at or below GetSkillLevelMax, and with mode 1 every skill that
+	/// has a level is marked learned (the bits at 26409 + chr * 32 that use_skill_list_set reads).
+	/// </summary>
+	void bskill_master_chk(GameLib app, int idx, int mode) {
+		if (idx < 0 || idx >= 6) {
+			return;
+		}
+		int chr = app.scr_hensu[269 + idx];
+		if (chr < 0) {
+			return;
+		}
+		for (int s = 0; s < 106; s++) {
+			int lv = app.scr_hensu[25603 + chr * 200 + s];
+			if (lv > GetSkillLevelMax(s)) {
+				app.scr_hensu[25603 + chr * 200 + s] = (short)GetSkillLevelMax(s);
+			}
+			if (mode == 1 && lv > 0) {
+				sint_bit_set(app, app.scr_hensu, 26409 + chr * 32, 32, s + 1, 1);
+			}
+		}
+	}
+
+	// A run of plain characters of a message (code_string_draw is called for each run the
+	// interpreter above flushes). The message colours that %C and %i pick (colorIdx) have no values
+	// in the project, so a run keeps the colour the caller set; the chosen line of a choice (attr 2,
+	// set when app.sel_idx is the row) is drawn in the highlight yellow of the menus (0xFFFF00). btn
+	// only marks centred runs, which the interpreter has already placed. Texts carry the shadow.
+	private void code_string_draw(GameLib app, string str, int x, int y, int colorIdx, int btn, int attr) {
+		Color bk = req_col2;
+
+		if (attr == 2) {
+			setColor(0xffff00);
+		}
+		drawString_sub(app, str, x, y, 8);
+		req_col2 = bk;
+	}
+
+	// _code_drawString over the whole string, drawing it and running its codes (put_cnt 65535),
+	// with colour col, button btn and attribute attr packed into put_flg as _code_drawString unpacks
+	// them; bit 15 is set so that a button value centres the text on x (the battle log passes 480).
+	private void _code_drawString2(GameLib app, string str, int x, int y, int col, int btn, int attr) {
+		_code_drawString(app, str, 0, 0, x, y, 0x8000 | ((attr & 7) << KEY_DIR_SC_UP) | ((col & 15) << 8) | (btn & 255), 65535);
+	}
+
+	// Reads the number starting at idx (spaces and a quote mark before it are skipped; a sign and
+	// full-width digits are accepted), then takes the character after it as the separator: it is
+	// left in app.str_end_cod and app.str_num_idx moves past it. The end of the string counts as ')'
+	// so the list loops of %c and %j end. Without a digit def is returned (%Z puts str_num_idx back
+	// then). The separators are named by a text slot (delim); the read takes whichever character
+	// ends the number.
+	private int str_num_get(GameLib app, string str, int idx, string delim, int def) {
+		int i = idx;
+		int len = (str != null) ? str.Length : 0;
+		int num = 0;
+		bool neg = false;
+		bool digit = false;
+
+		while (i < len && (str[i] == ' ' || str[i] == (char)39)) i++;
+		if (i < len && (str[i] == '-' || str[i] == '+')) {
+			neg = (str[i] == '-');
+			i++;
+		}
+		while (i < len) {
+			char c = str[i];
+			if (c >= '0' && c <= '9') {
+				num = num * 10 + (c - '0');
+			} else if (c >= (char)0xff10 && c <= (char)0xff19) {
+				num = num * 10 + (c - 0xff10);
+			} else {
+				break;
+			}
+			digit = true;
+			i++;
+		}
+		if (i < len) {
+			app.str_end_cod = str[i];
+			i++;
+		} else {
+			app.str_end_cod = ')';
+		}
+		app.str_num_idx = i;
+		if (!digit) {
+			return def;
+		}
+		return neg ? -num : num;
+	}
+
+	// num in decimal with at least keta digits (0 pads nothing; gameSystem.33.cs asks 2 for "05").
+	private string NumKeta(GameLib app, int num, int keta) {
+		return get_str_small_num(app, num, keta);
+	}
+
+	// str right-aligned in keta characters (0 leaves it as it is).
+	private string StrKeta(GameLib app, string str, int keta) {
+		if (str == null) {
+			return "";
+		}
+		return (keta > 0) ? str.PadLeft(keta) : str;
+	}
 }

@@ -416,6 +416,36 @@ public partial class gameSystem
 		return this.chk_input_string(str) != null;
 	}
 
+	/// <summary>
+	/// The entered name as it is stored, or null when it cannot be a name: empty once the blanks
+	/// (half- and full-width) around it are cut, holding a control character, or longer than the
+	/// 127 UTF-8 bytes that name_data_set's one length byte can read back.
+	/// </summary>
+	private string chk_input_string(string str)
+	{
+		if (str == null)
+		{
+			return null;
+		}
+		str = str.Trim(' ', '\u3000', '\t', '\r', '\n');
+		if (str.Length == 0)
+		{
+			return null;
+		}
+		foreach (char c in str)
+		{
+			if (char.IsControl(c))
+			{
+				return null;
+			}
+		}
+		if (System.Text.Encoding.UTF8.GetByteCount(str) > 127)
+		{
+			return null;
+		}
+		return str;
+	}
+
 	public void SetName(int chr, string name)
 	{
 		gameSystem.GameLib gameLibWork = Glb.Wk.game_system.gameLibWork;

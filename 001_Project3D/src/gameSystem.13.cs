@@ -6,6 +6,31 @@ public partial class gameSystem {
 	int[,] gatya_category_tbl = new int[2, 3];		// [row, page 0..2]; the data is not in the project
 
 //==========================================================================
+//  Web ビュー (GSYS の webView* を通す)
+//==========================================================================
+//!< url を画面の (x, y, w, h) に開く。GSYS には端末ピクセルの余白 (左, 上, 右, 下) で渡す
+private void web_view_req(string url, int x, int y, int w, int h){
+	float sx = (float)Screen.width / screen_width;
+	float sy = (float)Screen.height / screen_height;
+	GSYS.webViewReq(url, (int)(x * sx), (int)(y * sy),
+		(int)((screen_width - (x + w)) * sx), (int)((screen_height - (y + h)) * sy));
+}
+
+//!< 毎フレーム: 戻るキーで閉じる。閉じたら 0 以外
+private int web_view_ctrl(GameLib app){
+	if((app.joyTrg & _KEY_DIR_SOFT1) != 0){
+		GSYS.webViewExit();
+		return 1;
+	}
+	return 0;
+}
+
+//!< お知らせ (Web ビュー) を閉じる (中断時)
+public void news_window_release(){
+	GSYS.webViewExit();
+}
+
+//==========================================================================
 //  メニューコントロール
 //==========================================================================
 private void kakin_chk_ctrl(gameSystem.GameLib app){

@@ -901,6 +901,203 @@ int quick_save_chk(GameLib app)
 }
 
 
+//--------------------------------------------------------------
+// セーブレコード
+//   レコード idx は app_dir の string.Format(RENTALIN.TEXT.no1426, idx) (quick_save_chk と同じ名前)。
+//   0: sys_save (256 byte), 2+n: ゲームデータ (62312 byte), 6: kakin_hensu。
+//--------------------------------------------------------------
+string data_idx_fname(int idx)
+{
+	string fname = string.Format(RENTALIN.TEXT.no1426, idx);
+	// sysFile.fwrite adds ".bmp" to a name without a dot, so the reader must look for the same name.
+	if( fname.IndexOf(".") == -1 ){
+		fname = fname + ".bmp";
+	}
+	return fname;
+}
+
+int data_idx_write(byte[] buf, int idx, int size)
+{
+	if( !string.IsNullOrEmpty(Glb.Wk.app_dir) ){
+		System.IO.Directory.CreateDirectory(Glb.Wk.app_dir);
+	}
+	// sysFile.fwrite always returns 0 and tells a failure only through err_msg.
+	sysFile.err_msg = null;
+	sysFile.fwrite(string.Format(RENTALIN.TEXT.no1426, idx), buf, size);
+	if( sysFile.err_msg != null ){
+		return -1;
+	}
+	return size;
+}
+
+//!< sbyte バッファ buf[ofs .. ofs+len) をレコード idx に保存。戻り値 = 書いたバイト数 (失敗 -1)
+int data_idx_save(GameLib app, sbyte[] buf, int idx, int ofs, int len)
+{
+	if( len > buf.Length - ofs ){
+		len = buf.Length - ofs;
+	}
+	byte[] data = new byte[len];
+	Buffer.BlockCopy(buf, ofs, data, 0, len);
+	return data_idx_write(data, idx, len);
+}
+
+//!< short バッファ buf[ofs .. ofs+len) をレコード idx に保存 (下位バイトが先)
+int data_idx_save_short(GameLib app, short[] buf, int idx, int ofs, int len)
+{
+	if( len > buf.Length - ofs ){
+		len = buf.Length - ofs;
+	}
+	byte[] data = new byte[len * 2];
+	for( int i=0; i<len; i++ ){
+		data[i*2]   = (byte)(buf[ofs+i] & 0xff);
+		data[i*2+1] = (byte)((buf[ofs+i] >> 8) & 0xff);
+	}
+	return data_idx_write(data, idx, len * 2);
+}
+
+//!< レコード idx を buf の先頭から最大 size バイト読む。戻り値 = 読んだバイト数 (無い時 0、失敗 -1)
+int data_idx_load(GameLib app, sbyte[] buf, int idx, int size)
+{
+	string path = Glb.Wk.app_dir + data_idx_fname(idx);
+	if( !System.IO.File.Exists(path) ){
+		return 0;
+	}
+	try{
+		byte[] data = System.IO.File.ReadAllBytes(path);
+		int len = Math.Min(Math.Min(size, data.Length), buf.Length);
+		Buffer.BlockCopy(data, 0, buf, 0, len);
+		return len;
+	}catch(Exception e){
+		sysFile.err_msg = e.ToString();
+		return -1;
+	}
+}
+
+//!< バイト列のコピー (dst, src, dst 先頭, src 先頭, バイト数)
+void data_move_byte2byte(sbyte[] dst, sbyte[] src, int dst_ofs, int src_ofs, int len)
+{
+	Buffer.BlockCopy(src, src_ofs, dst, dst_ofs, len);
+}
+
+//!< short 列 src[src_ofs..] を dst[dst_ofs..] に 2 バイトずつ (下位バイトが先) 並べる
+void data_move_short2byte(sbyte[] dst, short[] src, int dst_ofs, int src_ofs, int cnt)
+{
+	for( int i=0; i<cnt; i++ ){
+		dst[dst_ofs + i*2]     = (sbyte)(src[src_ofs+i] & 0xff);
+		dst[dst_ofs + i*2 + 1] = (sbyte)((src[src_ofs+i] >> 8) & 0xff);
+	}
+}
+
+//!< data_move_short2byte の逆 (dst, src, dst 先頭, src 先頭, short の数)
+void data_move_byte2short(short[] dst, sbyte[] src, int dst_ofs, int src_ofs, int cnt)
+{
+	for( int i=0; i<cnt; i++ ){
+		dst[dst_ofs+i] = (short)((src[src_ofs + i*2] & 0xff) | ((src[src_ofs + i*2 + 1] & 0xff) << 8));
+	}
+}
+
+//!< クイックセーブ地点: プレイヤー位置を保存用ワーク mem_hensu に記録する
+void q_save(GameLib app, Vector3 pos, float muki)
+{
+	player_pos_hensu_set(app, app.mem_hensu, pos, muki);
+}
+
+void q_save(GameLib app, int x, int y, int muki)
+{
+	player_pos_hensu_set(app, app.mem_hensu, (short)x, (short)y, (short)muki);
+}
+
+//!< ロードしたワーク (scr_flg / scr_hensu) から実行中の状態を戻す。quick はクイックセーブ (スロット3) のロード
+void load_set(GameLib app, bool quick)
+{
+	app.startGameTime = currentTimeMillis();
+	app.suspendTime = 0;
+	app.q_save_flg = false;
+	app.continue_flg = 0;
+	app.mnuFlg = 0;
+	menu_work_init();
+
+	//!< 持ち物リストと武器ワークの整合
+	if( have_item_list_err_chk(app) != 0 ){
+		have_item_list_init(app);
+	}
+	have_item_list_reset(app);
+	wep_work_err_chk(app);
+
+	//!< シンボル敵と畑の時間
+	emy_data_load(app);
+	syuukaku_time_err_chk(app);
+
+	if( quick ){
+		//!< クイックセーブは保存時の位置そのまま (game_save が mem_hensu にも書いている)
+		app.clr_save_flg = 0;
+	}
+}
+
+//!< ファイル読み込み: name を buf[ofs..max) に読む。mode 0: 通常 (アセットバンドル優先), 1: Resources から。戻り値 = 読んだバイト数
+int file_read(string name, sbyte[] buf, int ofs, int max, int mode)
+{
+	int len;
+	byte[] data = sysFile.fread_buff(name, out len, japan, mode);
+	if( len <= 0 ){
+		return 0;
+	}
+	if( len > max - ofs ){
+		len = max - ofs;
+	}
+	if( len > buf.Length - ofs ){
+		len = buf.Length - ofs;
+	}
+	if( len <= 0 ){
+		return 0;
+	}
+	Buffer.BlockCopy(data, 0, buf, ofs, len);
+	return len;
+}
+
+//!< 名前付きレコード (韓国語データ) の読み込み: レコード名のファイルを Resources から読む
+int getRecordName(GameLib app, string name, sbyte[] buf, int max, int ofs)
+{
+	return file_read(name, buf, ofs, max, 1);
+}
+
+//!< セーブ一覧: スロット 0-4 の中身の要約を sav_tmp_dat に作る
+//!< [0] 1=あり [1] 時間 [2] 分 [3] 先頭キャラのレベル [4] マップ番号
+void save_item_make(GameLib app)
+{
+	int[] tbl = new int[2] {0, 5};
+	for( int i=0; i<app.sav_tmp_dat.Length; i++ ){
+		int tbl_idx = (i <= 3) ? (tbl[0] + i) : (tbl[1] + (i-3-1));
+		int[] dat = app.sav_tmp_dat[i];
+		for( int j=0; j<dat.Length; j++ ){
+			dat[j] = 0;
+		}
+		if( data_idx_load(app, app.any_buff, 2+tbl_idx, 62312) < 62312 ){
+			continue;
+		}
+		//!< scr_hensu[n] はバッファの 7000 + n*2 から
+		short[] hen = new short[1];
+		data_move_byte2short(hen, app.any_buff, 0, 7000 + 284*2, 1);
+		int hour = hen[0];
+		data_move_byte2short(hen, app.any_buff, 0, 7000 + 285*2, 1);
+		int sec = hen[0];
+		data_move_byte2short(hen, app.any_buff, 0, 7000 + 269*2, 1);
+		int top = hen[0];
+		int lv = 0;
+		if( top >= 0 ){
+			data_move_byte2short(hen, app.any_buff, 0, 7000 + (738+top)*2, 1);
+			lv = hen[0] + 1;
+		}
+		data_move_byte2short(hen, app.any_buff, 0, 7000 + 299*2, 1);
+		dat[0] = 1;
+		dat[1] = hour;
+		dat[2] = sec / 60;
+		dat[3] = lv;
+		dat[4] = hen[0];
+	}
+}
+
+
 void cock_half_wait_init(GameLib app)
 {
 	if( sys_ana_touch_set_flg != 0 || shared_data.key_deg != -1  || icade_move_key_on()){

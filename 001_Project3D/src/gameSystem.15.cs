@@ -1165,4 +1165,55 @@ public partial class gameSystem
 		}
 		return ret;
 	}
+
+	/// <summary>
+	/// SP of character chr (scr_hensu[410 + chr]).
+	/// </summary>
+	int get_chr_sp(GameLib app, int chr) {
+		if(chr < 0) {
+			return 0;
+		}
+		return app.scr_hensu[410 + chr];
+	}
+
+	/// <summary>
+	/// Adds add (negative to spend) to the SP of character chr, kept within 0 and its full SP: the
+	/// three stored parts plus the bonus, the sum the full recovery of message code no717 sets.
+	/// </summary>
+	void add_chr_sp(GameLib app, int chr, int add) {
+		if(chr < 0) {
+			return;
+		}
+		int max = app.scr_hensu[418 + chr] + app.scr_hensu[554 + chr] + app.scr_hensu[730 + chr] + get_uno_para(app, chr, 9, 0);
+		int sp = app.scr_hensu[410 + chr] + add;
+		if(sp > max) {
+			sp = max;
+		}
+		if(sp < 0) {
+			sp = 0;
+		}
+		app.scr_hensu[410 + chr] = (short)sp;
+	}
+
+	/// <summary>
+	/// One use of skill skl_no by the member in party slot idx: the skill's level
+	/// (scr_hensu[25603 + chr * 200 + skill], GetSkillLevel) may rise by one, with a chance of
+	/// 1 in (10 + level), up to GetSkillLevelMax. Unlearned skills (level 0) do not grow.
+	/// </summary>
+	void bskill_exp_add(GameLib app, int idx, int skl_no) {
+		if(idx < 0 || idx >= 6 || skl_no < 0 || skl_no >= 200) {
+			return;
+		}
+		int chr = app.scr_hensu[269 + idx];
+		if(chr < 0) {
+			return;
+		}
+		int lv = app.scr_hensu[25603 + chr * 200 + skl_no];
+		if(lv <= 0 || lv >= GetSkillLevelMax(skl_no)) {
+			return;
+		}
+		if(srnd(app) % (10 + lv) == 0) {
+			app.scr_hensu[25603 + chr * 200 + skl_no] = (short)(lv + 1);
+		}
+	}
 }

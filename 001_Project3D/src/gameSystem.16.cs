@@ -869,4 +869,36 @@ public partial class gameSystem {
 			app.scr_hensu[1096] = 0;
 		}
     }
+
+    /// <summary>
+    /// On entering a map: the per-battler delays of follow-up hits (btl_req_wait_time and their
+    /// marks) and the command menu slide are cleared, so no battle wait carries over.
+    /// </summary>
+    void btl_wait_jyoken_reset(GameLib app)
+    {
+        for (int i = 0; i < app.btl_req_wait_time.Length; i++)
+        {
+            app.btl_req_wait_time[i] = 0;
+            app.btl_req_wait_time_chk[i] = false;
+        }
+        app.btl_menu_move_time = 0;
+        app.btl_menu_move_set_time = 0;
+        app.btl_menu_move_set_flg = false;
+    }
+
+    /// <summary>
+    /// On entering a map: the work of a battle started by an event is cleared (surprise state of a
+    /// symbol encounter, retry, result and end marks, conversation), so the next battle
+    /// starts clean.
+    /// </summary>
+    void btl_eve_work_init(GameLib app)
+    {
+        app.symbol_sensei_flg = 0;
+        app.btl_retry_flg = 0;
+        app.btl_result_flg = false;
+        app.result_start_flg = false;
+        app.btl_end_flg = false;
+        app.btl_start_mov = false;
+        app.kaiwa_flg = false;
+    }
 }

@@ -252,4 +252,206 @@ public partial class gameSystem {
 			app.btl_req_wait_time[ii]  =  0;
 		}
 	}
+
+	///============================
+	///行動対象の設定 (btl_tag_set_tbl / tag_set_idx_max)
+	///============================
+	/// <summary>
+	/// Empties the target list of the current action: every slot -1, count 0.
+	/// </summary>
+	void btl_target_reset( GameLib app ) {
+		for( int i = 0; i < app.btl_tag_set_tbl.Length; i++ ) {
+			app.btl_tag_set_tbl[i] = -1;
+		}
+		app.tag_set_idx_max = 0;
+	}
+
+	/// <summary>
+	/// Adds one battler to the target list. An index outside the battlers, one already listed or a
+	/// full list adds nothing. Dead battlers are accepted (revive effects aim at them).
+	/// </summary>
+	void btl_target_set( GameLib app, int idx ) {
+		if( idx < 0 || idx >= app.btl_chr_max ) {
+			return;
+		}
+		for( int i = 0; i < app.tag_set_idx_max; i++ ) {
+			if( app.btl_tag_set_tbl[i] == idx ) {
+				return;
+			}
+		}
+		if( app.tag_set_idx_max < app.btl_tag_set_tbl.Length ) {
+			app.btl_tag_set_tbl[ app.tag_set_idx_max++ ] = idx;
+		}
+	}
+
+	/// <summary>
+	/// Sets the targets of a skill (or of a normal attack widened by equipment) from the chosen
+	/// battler tag and the target type. The targets are taken on tag's side: players 0 to
+	/// btl_ply_max-1, enemies btl_ply_max up. Type 2 is the actor itself; 7 is tag's row (same
+	/// btl_chr_pos); 10 is tag's column (same (area-5)%3, as the column test of gameSystem.39.cs);
+	/// 1, 3, 8, 11, 12, 13 and 15 are the whole side; every other type (0, 4, 5, 6 ...) is tag alone.
+	/// Widened ranges take only living battlers; tag itself is always listed first.
+	/// </summary>
+	void skl_target_set( GameLib app, int tag, int type ) {
+		int st, ed;
+
+		if( type == 2 ) {
+			btl_target_set( app, app.btl_act_que_tbl[0] );
+			return;
+		}
+		if( tag < 0 || tag >= app.btl_chr_max ) {
+			return;
+		}
+		btl_target_set( app, tag );
+
+		st = 0;
+		ed = app.btl_ply_max;
+		if( tag >= app.btl_ply_max ) {
+			st = app.btl_ply_max;
+			ed = app.btl_chr_max;
+		}
+		for( int i = st; i < ed; i++ ) {
+			if( i == tag || app.btl_chr_hp[i] <= 0 ) {
+				continue;
+			}
+			bool add = false;
+			switch( type ) {
+				case 7:		//横一列
+					add = app.btl_chr_pos[i] == app.btl_chr_pos[tag];
+					break;
+				case 10:	//縦一列
+					add = ( app.btl_chr_area[i] - 5 ) % 3 == ( app.btl_chr_area[tag] - 5 ) % 3;
+					break;
+				case 1:
+				case 3:
+				case 8:
+				case 11:
+				case 12:
+				case 13:
+				case 15:	//全体
+					add = true;
+					break;
+			}
+			if( add ) {
+				btl_target_set( app, i );
+			}
+		}
+	}
+
+	/// <summary>
+	/// Keeps tag when it can still be aimed at, otherwise picks the next one on the same side,
+	/// scanning forward from tag and wrapping: enemies from btl_ply_max up, players from 0. A
+	/// battler can be aimed at while its HP is above 0; mode 1 (confusion) also skips enemies with
+	/// flag bit 17 and allies with flag bits 24 or 19. With nobody left, tag comes back unchanged.
+	/// </summary>
+	short target_reset( GameLib app, int tag, int mode ) {
+		int st = 0, num = app.btl_ply_max;
+
+		if( tag >= app.btl_ply_max ) {
+			st = app.btl_ply_max;
+			num = app.btl_chr_max - app.btl_ply_max;
+		}
+		if( num <= 0 ) {
+			return (short)tag;
+		}
+		int ofs = tag - st;
+		if( ofs < 0 || ofs >= num ) {
+			ofs = 0;
+		}
+		for( int i = 0; i < num; i++ ) {
+			int idx = st + ( ofs + i ) % num;
+			if( app.btl_chr_hp[idx] <= 0 ) {
+				continue;
+			}
+			if( mode == 1 ) {
+				if( idx >= app.btl_ply_max && ( app.btl_chr_flg[idx] & ( 1 << 17 ) ) != 0 ) {
+					continue;
+				}
+				if( idx < app.btl_ply_max && ( app.btl_chr_flg[idx] & ( ( 1 << 24 ) | ( 1 << 19 ) ) ) != 0 ) {
+					continue;
+				}
+			}
+			return (short)idx;
+		}
+		return (short)tag;
+	}
+
+	/// <summary>
+	/// Hit roll of an attack of act on tag; the result is left in attack_hit_flg (and a critical in
+	/// nor_atk_cri_flg[tag] / atk_critical_flg). kind 0 is a normal attack. A dead target is missed.
+	/// The chance is 95% moved by half the speed difference (speed with its btl_chr_add_agl percent),
+	/// kept within 20..100; a target with flag bit 18 (guarding) lowers it by 10. One hit in 32 is
+	/// critical.
+	/// </summary>
+	void atk_hit_chk( GameLib app, int act, int tag, int kind ) {
+		app.attack_hit_flg = false;
+		if( tag < 0 || tag >= app.btl_chr_max || app.btl_chr_hp[tag] <= 0 ) {
+			return;
+		}
+		int agl_a = app.btl_chr_agl[act] + app.btl_chr_agl[act] * app.btl_chr_add_agl[act] / 100;
+		int agl_t = app.btl_chr_agl[tag] + app.btl_chr_agl[tag] * app.btl_chr_add_agl[tag] / 100;
+		int rate = 95 + ( agl_a - agl_t ) / 2;
+		if( kind == 0 && ( app.btl_chr_flg[tag] & ( 1 << 18 ) ) != 0 ) {
+			rate -= 10;
+		}
+		if( rate > 100 ) {
+			rate = 100;
+		} else if( rate < 20 ) {
+			rate = 20;
+		}
+		if( srnd( app ) % 100 < rate ) {
+			app.attack_hit_flg = true;
+			if( kind == 0 && srnd( app ) % 32 == 0 ) {
+				app.nor_atk_cri_flg[tag] = true;
+				app.atk_critical_flg = true;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Requests the hit effect of a normal attack of act on battler tag_no - 1 (tag_no is 1-based
+	/// like the effect's owner argument) and returns the effect handle. wait delays it; each earlier
+	/// shown target (cnt) adds 6 frames; ofs moves the end point.
+	/// </summary>
+	int btl_nor_atk_efe_set( GameLib app, int act, int tag_no, int wait, Vector3 ofs, int cnt ) {
+		int tag = tag_no - 1;
+		int efe_no;
+
+		if( act < app.btl_ply_max ) {
+			efe_no = get_btl_atk_efe_no( app, get_wep_type( app, app.scr_hensu[269 + act], 0 ) );
+		} else {
+			efe_no = get_btl_atk_efe_no( app, -1 );
+		}
+		efe_pos_set( app, tag, 0 );
+		return effect_request( efe_no
+				, app.efe_pos[0], app.efe_pos[1], app.efe_pos[2]
+				, tag_no, wait + cnt * 6
+				, btl_efe_size_get( app, tag ), tag_pos_vec_get( app, act ), tag_pos_vec_get( app, tag ) + ofs );
+	}
+
+	/// <summary>
+	/// Hit effect of a weapon type (chr_soubi_wep_tbl values 0..15); -1 or an unknown type gives the
+	/// bare-hand / monster hit. The effect numbers are this project's own choice: the slash, blunt and
+	/// pierce hits 1, 2 and 3 by type group.
+	/// </summary>
+	int get_btl_atk_efe_no( GameLib app, int wep_type ) {
+		int[] efe_tbl = { 0, 1, 1, 2, 2, 3, 3, 1, 1, 2, 2, 3, 3, 1, 2, 3 };
+		if( wep_type < 0 || wep_type >= efe_tbl.Length ) {
+			return 0;
+		}
+		return efe_tbl[ wep_type ];
+	}
+
+	/// <summary>
+	/// Range change of the normal attack by equipment of battler idx. kind 1 asks for the whole side
+	/// (effect 190), kind 0 for the row (effect 191), kind 2 for the column (effect 192); the value
+	/// is soubi_kouka_chk's, 0 when that equipment is absent. Enemies carry no equipment.
+	/// </summary>
+	int atk_hani_chg_soubi_chk( GameLib app, int idx, int kind ) {
+		if( idx < 0 || idx >= app.btl_ply_max || kind < 0 || kind > 2 ) {
+			return 0;
+		}
+		int[] kouka_tbl = { 191, 190, 192 };
+		return soubi_kouka_chk( app, idx, kouka_tbl[ kind ] );
+	}
 }

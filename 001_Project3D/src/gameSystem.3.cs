@@ -903,4 +903,76 @@ public partial class gameSystem {
         }
         return 0;
     }
+
+    // 上層(マップと全キャラの上)に描くキャラの要求: top_draw_chr_req が積み、cock_disp の最初に
+    // top_draw_chr_flush が描く。gchr_disp は1キャラにつき影と本体の2件まで積むので、16件で足りる。
+    int top_chr_req_cnt;
+    int[][] top_chr_req = new int[16][];
+
+    /**
+     * キャラを描画 (chr_ptn のパターン、アルファ・明るさ 100)
+     */
+    void draw_chr(GameLib app, int idx, int x, int y, short pat, int kage, int kage_ofy){
+        draw_chr_alpha(app, idx, x, y, pat, 100, 100, kage, kage_ofy);
+    }
+
+    /**
+     * キャラを描画: chr_ptn[pat*6..] = u, v, w, h, 基準点 x, y (fukidasi_draw reads [3] as the
+     * height). alpha and rgb_alpha are percent; app.trans_mode turns or mirrors the image and
+     * chr_draw_scale_half_flg draws it at half size. kage puts the ground shadow (pattern 119,
+     * "カゲ" in gchr_disp) under the feet; kage_ofy is the height above ground minus 1, so a lifted
+     * character (0 or more) casts none.
+     */
+    void draw_chr_alpha(GameLib app, int idx, int x, int y, short pat, int alpha, int rgb_alpha, int kage, int kage_ofy){
+        int pd = pat * 6;
+        int scale = (chr_draw_scale_half_flg != 0) ? 50 : 100;
+        int w, h, dx, dy;
+        float b;
+
+        if(chr_ptn == null || pd < 0 || pd + 5 >= chr_ptn.Length) return;
+        if(idx < 0 || idx >= shared_data.all_img.Length) return;
+        w = chr_ptn[pd + 2] * scale / 100;
+        h = chr_ptn[pd + 3] * scale / 100;
+        dx = x - chr_ptn[pd + 4] * scale / 100;
+        dy = y - chr_ptn[pd + 5] * scale / 100;
+
+        if(kage != 0 && kage_ofy < 0){
+            draw_ptn_sub2(app, 119, dx + (w - get_ptn_width(app, 119)) / 2, dy + h - get_ptn_height(app, 119) / 2,
+                          100, 100, 0, 70 * alpha / 100, 100, 0, 0, 0, 0, 0, 0);
+        }
+        b = rgb_alpha / 100.0f;
+        tex_trans_draw(app, shared_data.all_img[idx], dx, dy, chr_ptn[pd], chr_ptn[pd + 1], chr_ptn[pd + 2], chr_ptn[pd + 3],
+                       scale / 100.0f, alpha, new Color(b, b, b, 1.0f));
+    }
+
+    /**
+     * 上層に描くキャラを要求 (gchr_disp: 高く飛ぶ乗り物と潜水艦). mode 1 is a shadow: pat is a
+     * pattern of the system images drawn like draw_ptn_sub2 (idx, kage unused); mode 0 and 2 are
+     * character patterns, 0 at half size (gchr_disp passes 0 while chr_draw_scale_half_flg is set).
+     * app.trans_mode is kept with the request.
+     */
+    void top_draw_chr_req(GameLib app, int idx, int x, int y, short pat, int alpha, int rgb_alpha, int kage, int mode){
+        if(top_chr_req_cnt >= top_chr_req.Length) return;
+        top_chr_req[top_chr_req_cnt++] = new int[]{ idx, x, y, pat, alpha, rgb_alpha, kage, mode, app.trans_mode };
+    }
+
+    void top_draw_chr_flush(GameLib app){
+        int i;
+        short trans_bk = app.trans_mode;
+        int half_bk = chr_draw_scale_half_flg;
+
+        for(i = 0; i < top_chr_req_cnt; i++){
+            int[] r = top_chr_req[i];
+            if(r[7] == 1){
+                draw_ptn_sub2(app, r[3], r[1], r[2], 100, 100, 0, r[4], r[5], 0, 0, 0, 0, 0, 0);
+            }else{
+                app.trans_mode = (short)r[8];
+                chr_draw_scale_half_flg = (r[7] == 0) ? 1 : 0;
+                draw_chr_alpha(app, r[0], r[1], r[2], (short)r[3], r[4], r[5], r[6], 0);
+            }
+        }
+        top_chr_req_cnt = 0;
+        app.trans_mode = trans_bk;
+        chr_draw_scale_half_flg = half_bk;
+    }
 }

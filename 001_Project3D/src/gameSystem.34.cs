@@ -1155,6 +1155,51 @@ public partial class gameSystem {
 		fillRectRGB( bctrl.pos.x, bctrl.pos.y, bctrl.sca.x, bctrl.sca.y, bctrl.GetRGBA(),0,1);
 	}
 
+	/// <summary>
+	/// ガチャチケットの枚数 (ストアのアカウントにあり、Binding を通して読む)
+	/// </summary>
+	int GetTicket(GameLib app) {
+		return Binding.user_ticket_get();
+	}
+
+	/// <summary>
+	/// チケットを n 枚増やす (使う時は負)
+	/// </summary>
+	void AddTicket(GameLib app, int n) {
+		Binding.user_ticket_add(n);
+	}
+
+	// checkLockJoy が取っておいた入力 (returnLockJoy で戻す)
+	bool lock_joy_flg;
+	long lock_joy_bk;
+	long lock_joy_trg_bk;
+	long lock_joy_cnt_bk;
+
+	/// <summary>
+	/// lock の間はこのフレームの入力を消す (ポイント購入待ち・お礼ダイアログ中)
+	/// </summary>
+	void checkLockJoy(GameLib app, bool lockFlg) {
+		lock_joy_flg = lockFlg;
+		if (lockFlg) {
+			lock_joy_bk = app.joy;
+			lock_joy_trg_bk = app.joyTrg;
+			lock_joy_cnt_bk = app.joyCnt;
+			app.joy = app.joyTrg = app.joyCnt = 0;
+		}
+	}
+
+	/// <summary>
+	/// checkLockJoy で消した入力を戻す
+	/// </summary>
+	void returnLockJoy(GameLib app) {
+		if (lock_joy_flg) {
+			app.joy = lock_joy_bk;
+			app.joyTrg = lock_joy_trg_bk;
+			app.joyCnt = lock_joy_cnt_bk;
+			lock_joy_flg = false;
+		}
+	}
+
 	void requestDrawButtonKakinPointShop(GameLib app, int mode) {
 		isDrawButtonKakinPointShop = true;
 		// The point shop button works only while the balance is below 15000.

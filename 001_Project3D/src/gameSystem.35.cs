@@ -270,6 +270,146 @@ public partial class gameSystem
 		return gameLib.scr_flg[86 + chr] != 0;
 	}
 
+	/// <summary>
+	/// How far the growth-board area (scr_hensu[6000..25601], 9 boards of 2178) has been filled, kept in
+	/// scr_hensu[2178] (gameSystem.10.cs creates boards while it is below 19602).
+	/// </summary>
+	public int GetBoardNum(gameSystem.GameLib app)
+	{
+		return app.scr_hensu[2178];
+	}
+
+	/// <summary>
+	/// Script command: lays out growth board id from the board asset (uGUI.GrowthBoardData) in its save
+	/// slot (the layout of SetBoardData / GetBoardData) and counts it in scr_hensu[2178]. With open set the
+	/// growth-board screen is shown.
+	/// </summary>
+	public void CreateGrowthBoard(gameSystem.GameLib app, int id, bool open)
+	{
+		const int board_size = 2178;
+		if (id < 0 || (id + 1) * board_size > 19602)
+		{
+			return;
+		}
+		short[] data = uGUI.GrowthBoardData.InitData();
+		for (int i = 0; i < board_size && id * board_size + i < data.Length; i++)
+		{
+			app.scr_hensu[6000 + id * board_size + i] = data[id * board_size + i];
+		}
+		int used = app.scr_hensu[2178] + board_size;
+		app.scr_hensu[2178] = (short)((used > 19602) ? 19602 : used);
+		if (open && uGUI.uGUIMenu.ActiveFlag)
+		{
+			uGUI.uGUIMenu.ChangeMenu(uGUI.MenuID.GrowthBoard_TOP);
+		}
+	}
+
+	public string GetItemName(int item)
+	{
+		return item_nam_tbl[item];
+	}
+
+	/// <summary>
+	/// Icon of an item for the uGUI screens (pattern number less 500, as GetSkillIconID).
+	/// </summary>
+	public int GetItemIconID(int item)
+	{
+		return get_item_icon(item) - 500;
+	}
+
+	/// <summary>
+	/// Icon of the empty equipment slot num of character chr (as drawn by gameSystem.31.cs): the
+	/// character's base weapon icon for slot 0, the armour icons for the others.
+	/// </summary>
+	public int GetItemIconID(int chr, int num)
+	{
+		int icon = get_item_icon(item_base_tbl[9 + chr]);
+		if (num != 0)
+		{
+			if (num < soubi_type_tbl2.Length && (soubi_type_tbl2[num] == 1 || soubi_type_tbl2[num] == 2))
+			{
+				icon = 502;
+			}
+			else if (num >= 3)
+			{
+				icon = 503;
+			}
+		}
+		if (icon == 557)
+		{
+			icon = 542;
+		}
+		return icon - 500;
+	}
+
+	public string GetSkillName(int skill)
+	{
+		return skill_name_tbl[skill];
+	}
+
+	/// <summary>
+	/// The two description lines of a skill (skill_setumei_tbl[skill * 2 + n]) with the character's
+	/// values filled in.
+	/// </summary>
+	public string GetSkillText(int chr, int skill)
+	{
+		gameSystem.GameLib gameLib = Glb.Wk.game_system.gameLibWork;
+		return skl_setumei_chk(gameLib, chr, skill_setumei_tbl[skill * 2], skill) + "\n" + skl_setumei_chk(gameLib, chr, skill_setumei_tbl[skill * 2 + 1], skill);
+	}
+
+	public int GetSkillMP(int chr, int skill)
+	{
+		return GetSkillMP(chr, GetSkillLevel2(chr, skill), skill);
+	}
+
+	/// <summary>
+	/// SP cost of a skill at a level: the table cost (skill_data_tbl column 0), adjusted for a party
+	/// member as in battle (ace_shouhi_sp_get).
+	/// </summary>
+	public int GetSkillMP(int chr, int level, int skill)
+	{
+		gameSystem.GameLib gameLib = Glb.Wk.game_system.gameLibWork;
+		if (skill < 0 || skill >= skill_data_tbl.Length)
+		{
+			return 0;
+		}
+		int sp = skill_data_tbl[skill][0];
+		for (int i = 0; i < 6; i++)
+		{
+			if (gameLib.scr_hensu[269 + i] == chr)
+			{
+				return ace_shouhi_sp_get(gameLib, i, sp, skill, level);
+			}
+		}
+		return sp;
+	}
+
+	/// <summary>
+	/// Support (type 11) skill: the type that gameSystem.41.cs gathers as support skills.
+	/// </summary>
+	public bool IsSupportSkill(int skill)
+	{
+		return skill >= 0 && skill < skill_data_tbl.Length && skill_data_tbl[skill][2] == 11;
+	}
+
+	/// <summary>
+	/// Character chr learns skill: its learnt bit is set and it goes to the end of the character's skill
+	/// order (as the learn command of gameSystem.10.cs).
+	/// </summary>
+	public void SetSkill(int chr, int skill)
+	{
+		gameSystem.GameLib gameLib = Glb.Wk.game_system.gameLibWork;
+		if (skill < 0 || skill >= 110)
+		{
+			return;
+		}
+		if (sint_bit_get(gameLib, gameLib.scr_hensu, 26409 + chr * KEY_DIR_18, KEY_DIR_18, skill + 1) == 0)
+		{
+			gameLib.scr_hensu[26665 + chr * 110 + skill] = (short)(get_skill_num(gameLib, chr) + 1);
+			sint_bit_set(gameLib, gameLib.scr_hensu, 26409 + chr * KEY_DIR_18, KEY_DIR_18, skill + 1, 1);
+		}
+	}
+
 	public void SetBoardData(int chr, int id, short[] data)
 	{
 		gameSystem.GameLib gameLib = Glb.Wk.game_system.gameLibWork;

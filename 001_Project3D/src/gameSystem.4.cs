@@ -869,6 +869,29 @@ public partial class gameSystem
         return (pos);
     }
 
+    // ローカル通知: notify_req で積み、notify_ctrl が毎フレーム端末の通知プラグインへ渡す
+    System.Collections.Generic.Queue<string[]> notify_que = new System.Collections.Generic.Queue<string[]>();
+
+    void notify_ctrl_init()
+    {
+        notify_que.Clear();
+        FirebaseMessaging.topicOn();
+    }
+
+    void notify_req(string title, string msg)
+    {
+        notify_que.Enqueue(new string[] { title, msg });
+    }
+
+    void notify_ctrl()
+    {
+        while (notify_que.Count > 0)
+        {
+            string[] n = notify_que.Dequeue();
+            LocalNotification.Show(n[0], n[1]);
+        }
+    }
+
     void story_notify_init(GameLib app)
     {
         story_notify_cnt = 0;

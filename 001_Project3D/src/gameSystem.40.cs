@@ -817,4 +817,163 @@ public partial class gameSystem
             }
         }
     }
+
+    /// <summary>
+    /// Normal attack of the acting battler: command 1 (the normal attack in get_fast_chr_idx and
+    /// btl_pha_com_sel_emy_set), skill row 0 (通常攻撃), one blow, hit and critical marks cleared.
+    /// </summary>
+    private void btl_attack_dat_set(GameLib app)
+    {
+        int act = app.btl_act_que_tbl[0];
+        app.btl_com_dat = 1;
+        app.selBtl = 0;
+        app.skillIdxSta = 0;
+        app.k_skl_idx = 0;
+        app.nor_atk_num = 1;
+        app.atk_critical_flg = false;
+        nor_atk_flg_reset(app);
+        if (act >= 0 && act < app.btl_chr_max)
+            app.btl_chr_skill[act] = 0;
+    }
+
+    /// <summary>
+    /// Defend for the acting battler: no target but itself, and flag bit 18 (guard, the bit the
+    /// defence-up of rand_ijyou_set raises) until its next turn.
+    /// </summary>
+    private void def_action_set(GameLib app)
+    {
+        int act = app.btl_act_que_tbl[0];
+        app.btl_com_dat = 0;
+        app.skillIdxSta = 0;
+        app.k_skl_idx = 0;
+        btl_target_reset(app);
+        if (act < 0 || act >= app.btl_chr_max)
+            return;
+        btl_target_set(app, act);
+        app.btl_chr_flg[act] |= 1 << 18;
+    }
+
+    /// <summary>
+    /// Charge of battler idx (defend charges by 10): the amount goes into its gauge through
+    /// tr_gauge_add.
+    /// </summary>
+    private void ply_charge(GameLib app, int idx, int num)
+    {
+        tr_gauge_add(app, num, idx);
+    }
+
+    /// <summary>
+    /// Auto battle skill choice: tries the first num entries of bh_item_list (strongest or support
+    /// first, as the caller sorted them). Each is taken with the chance sakusen_num_chg_get gives
+    /// for it (100 for the best-skill pick, use_best) and only when koudou_ply_chk accepts it for
+    /// action; it then gets its targets (allies for column 2 of 10 or 11, else enemies) and its use
+    /// data. Without a choice skillIdxSta and k_skl_idx stay -1.
+    /// </summary>
+    private void chk_use_auto_skill(GameLib app, int num, int chr_idx, bool use_best, int action)
+    {
+        if (num > app.bh_item_list_max)
+            num = app.bh_item_list_max;
+        for (int i = 0; i < num; i++)
+        {
+            int list_idx = app.bh_item_list[i];
+            int skill = app.have_item_list[list_idx];
+            int rate = use_best ? 100 : sakusen_num_chg_get(app, i, 0, chr_idx);
+            if (srnd(app) % 100 >= rate)
+                continue;
+            app.k_skl_idx = skill;
+            app.skillIdxSta = skill;
+            app.btl_com_dat = btl_com_dat_get(app, skill);
+            if (koudou_ply_chk(app, action, app.Attack_Target, chr_idx) != 0)
+            {
+                if (skill_data_tbl[skill][2] == 10 || skill_data_tbl[skill][2] == 11)
+                    fast_tag_set(app, 0);
+                else
+                    fast_tag_set(app, 1);
+                if (app.tag_set_idx_max > 0)
+                    app.Attack_Target = (short)app.btl_tag_set_tbl[0];
+                btl_skill_use_dat_set(app, list_idx, app.Attack_Target);
+                return;
+            }
+        }
+        app.k_skl_idx = -1;
+        app.skillIdxSta = -1;
+    }
+
+    /// <summary>
+    /// Battle item list: held items below item_max (item_get above 0); mode 1 keeps only items
+    /// usable in battle (item_dat_tbl column 0 bit 128, the test of semi_auto_msg_get). At most
+    /// list_max entries.
+    /// </summary>
+    private void btl_item_list_set(GameLib app, int item_max, int mode, int list_max)
+    {
+        app.have_item_list_max = 0;
+        if (item_max > item_dat_tbl.Length)
+            item_max = item_dat_tbl.Length;
+        for (int i = 0; i < item_max && app.have_item_list_max < list_max && app.have_item_list_max < app.have_item_list.Length; i++)
+        {
+            if (item_get(app, i) <= 0)
+                continue;
+            if (mode == 1 && (item_dat_tbl[i][0] & 128) == 0)
+                continue;
+            app.have_item_list[app.have_item_list_max++] = (short)i;
+        }
+    }
+
+    /// <summary>
+    /// Item use by the acting battler: entry list_idx of have_item_list, num of them, on tag
+    /// (command 3, the item command).
+    /// </summary>
+    private void btl_item_use_dat_set(GameLib app, int list_idx, int num, short tag)
+    {
+        app.itemIdx = list_idx;
+        app.use_item_num = app.have_item_list[list_idx];
+        app.btl_item_use_cnt = num;
+        app.btl_com_dat = 3;
+        app.selBtl = 3;
+        app.Attack_Target = tag;
+    }
+
+    /// <summary>
+    /// Skill use by the acting battler: entry list_idx of have_item_list on tag. The command comes
+    /// from btl_com_dat_get and the skill is kept in btl_chr_skill.
+    /// </summary>
+    private void btl_skill_use_dat_set(GameLib app, int list_idx, short tag)
+    {
+        int act = app.btl_act_que_tbl[0];
+        int skill = app.have_item_list[list_idx];
+        app.itemIdx = list_idx;
+        app.skillIdxSta = skill;
+        app.k_skl_idx = skill;
+        app.btl_com_dat = btl_com_dat_get(app, skill);
+        app.selBtl = 1;
+        app.Attack_Target = tag;
+        if (act >= 0 && act < app.btl_chr_max)
+            app.btl_chr_skill[act] = (short)skill;
+    }
+
+    /// <summary>
+    /// Skill groups (zoku, the ranges of skl_start_tbl / skl_max_tbl) that character chr can use:
+    /// group 0 (総合) always first, then each other group holding a skill chr has learned (the
+    /// learned bits at 26409 + chr * 32). mode 2 (battle) counts only skills usable in battle,
+    /// column 2 below 12. The list is use_zoku_tbl[0 .. use_zoku_max-1].
+    /// </summary>
+    private void use_zoku_set(GameLib app, int chr, int mode)
+    {
+        app.use_zoku_max = 0;
+        app.use_zoku_tbl[app.use_zoku_max++] = 0;
+        if (chr < 0)
+            return;
+        for (int z = 1; z < skl_start_tbl.Length && app.use_zoku_max < app.use_zoku_tbl.Length; z++)
+        {
+            for (int s = skl_start_tbl[z]; s < skl_start_tbl[z] + skl_max_tbl[z] && s < skill_data_tbl.Length; s++)
+            {
+                if (sint_bit_get(app, app.scr_hensu, 26409 + chr * 32, 32, s + 1) == 0)
+                    continue;
+                if (mode == 2 && skill_data_tbl[s][2] >= 12)
+                    continue;
+                app.use_zoku_tbl[app.use_zoku_max++] = (short)z;
+                break;
+            }
+        }
+    }
 }

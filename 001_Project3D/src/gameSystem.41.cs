@@ -872,4 +872,97 @@ public partial class gameSystem {
 		}
 		return ret_val;
 	}
+
+	/// <summary>
+	/// SP shown for battler idx (btl_chr_sp_write, the value counted towards btl_chr_sp); 0 outside
+	/// the battlers.
+	/// </summary>
+	private int get_btl_chr_sp_write(GameLib app, int idx){
+		if (idx < 0 || idx >= app.btl_chr_max) {
+			return 0;
+		}
+		return app.btl_chr_sp_write [idx];
+	}
+
+	/// <summary>
+	/// Command kind of a skill: 2 for skills below KEY_DIR_SHARP (spells), 9 for KEY_DIR_SHARP to 105
+	/// (techniques, rated with skl_iryoku_tbl in skl_star_num_get), 10 from 106 up (transformations
+	/// and weapon skills).
+	/// </summary>
+	private int btl_com_dat_get(GameLib app, int skl_no){
+		if (skl_no < KEY_DIR_SHARP) {
+			return 2;
+		}
+		if (skl_no < 106) {
+			return 9;
+		}
+		return 10;
+	}
+
+	/// <summary>
+	/// 0 when character chr (character number) can use skill skl_no with sp SP left, else why not:
+	/// 1 no such skill, 2 too little SP (cost from ace_shouhi_sp_get), 3 sealed (status bit 15, the
+	/// bit that greys the skill command), 4 not usable here (in battle, mode 1, column 2 must be
+	/// below 12; in the field, mode 0, it must be 10 or 12 as use_skill_list_set's field list).
+	/// </summary>
+	private int skill_use_chk(GameLib app, int chr, int skl_no, int sp, int mode){
+		if (skl_no < 0 || skl_no >= skill_data_tbl.Length || chr < 0) {
+			return 1;
+		}
+		int slot = btl_narabi_idx_get (app, chr);
+		if (mode == 1) {
+			if (skill_data_tbl [skl_no] [2] >= 12) {
+				return 4;
+			}
+			if (slot < app.btl_ply_max && (app.btl_chr_stat [slot] & 0x8000) != 0) {
+				return 3;
+			}
+		} else {
+			if (skill_data_tbl [skl_no] [2] != 10 && skill_data_tbl [skl_no] [2] != 12) {
+				return 4;
+			}
+		}
+		if (sp < ace_shouhi_sp_get (app, slot, btl_skl_sp_get (app, skl_no), skl_no, 0)) {
+			return 2;
+		}
+		return 0;
+	}
+
+	/// <summary>
+	/// Number of hits of skill skl_no for battler chr_idx: column KEY_DIR_SC_DN, at least 1. A skill
+	/// with a random count (column 2 of 1) averages (n + 1) / 2 unless mode 2 asks for the most. A
+	/// battler without HP (hp_w 0) makes none; sp_w is not needed.
+	/// </summary>
+	private int skl_atk_num_get(GameLib app, int skl_no, int hp_w, int sp_w, int mode, int chr_idx){
+		if (hp_w <= 0) {
+			return 0;
+		}
+		int num = skill_data_tbl [skl_no] [KEY_DIR_SC_DN];
+		if (num < 1) {
+			num = 1;
+		}
+		if (skill_data_tbl [skl_no] [2] == 1 && mode != 2) {
+			num = (num + 1) / 2;
+		}
+		return num;
+	}
+
+	/// <summary>
+	/// Fallen battlers on a side (0 the party, else the enemies) that cannot be revived or aimed at:
+	/// HP 0 with flag bit 24 or 19 (the bits fast_tag_set_sub never picks). living_chr_get plus
+	/// this equals the side's size when no one is left to revive.
+	/// </summary>
+	private int jyogai_chk(GameLib app, int side){
+		int st = 0, ed = app.btl_ply_max, cnt = 0;
+		if (side != 0) {
+			st = app.btl_ply_max;
+			ed = app.btl_chr_max;
+		}
+		for (int i = st; i < ed; i++) {
+			if (app.btl_chr_hp [i] <= 0 && (app.btl_chr_flg [i] & ((1 << 24) | (1 << 19))) != 0) {
+				cnt++;
+			}
+		}
+		return cnt;
+	}
 }

@@ -10,7 +10,9 @@ public partial class gameSystem {
 	private short[][] btl_mon_tap_aera_ofs_tbl;
 	private short[] skl_hatudou_motion_type;
 	private int[] mon_zoku_icon_tbl;
-	private int[] b_chk_area;
+	// The four enemy areas shown on the HUD: the first two columns of the top two rows of the 3x3
+	// enemy table (areas 5 up, j%3 column, j/3 row), the right column first.
+	private int[] b_chk_area = { 5, 8, 6, 9 };
 	private int[]  mon_icon_tbl;
 
 
@@ -841,5 +843,162 @@ public partial class gameSystem {
 
 		GSYS.keep_read_fbx_name[chr] = RENTALIN.TEXT.no2088;
 		GSYS.cobj_ply_motion_name[chr] = RENTALIN.TEXT.no2089;
+	}
+
+	// ■---------------------------------------------■
+	// ■  戦闘キャラの画面位置
+	// ■---------------------------------------------■
+	// The object of battler idx: a player's model is GSYS.cobj_data_obj[chr], an enemy's is
+	// 9 + its enemy slot (as btl_fuyuu_pos_reset uses them). null when there is none.
+	private GameObject btl_chr_obj_get(gameSystem.GameLib app, int idx)
+	{
+		int ix;
+		if(idx < 0 || idx >= app.btl_chr_max){
+			return null;
+		}
+		if(idx < app.btl_ply_max){
+			ix	= app.scr_hensu[269+idx];
+		}
+		else{
+			ix	= 9+(idx-app.btl_ply_max);
+		}
+		if(ix < 0 || ix >= GSYS.cobj_data_obj.Length){
+			return null;
+		}
+		return GSYS.cobj_data_obj[ix];
+	}
+
+	/// <summary>
+	/// Screen x (960 wide layout) of the feet of battler idx, from its model through the main
+	/// camera; kept in btl_chr_down_x for the drawings that read it directly. Without a model or a
+	/// camera, or behind the camera, x comes back unchanged.
+	/// </summary>
+	private int pos_x_get(gameSystem.GameLib app, int idx, int x)
+	{
+		GameObject obj	= btl_chr_obj_get(app, idx);
+		Camera cam		= Camera.main;
+		if(obj == null || cam == null || Screen.width <= 0){
+			return x;
+		}
+		Vector3 p	= cam.WorldToScreenPoint(obj.transform.position);
+		if(p.z < 0){
+			return x;
+		}
+		x	= (int)(p.x * 960 / Screen.width);
+		app.btl_chr_down_x[idx]	= x;
+		return x;
+	}
+
+	/// <summary>
+	/// Screen y (640 high layout, 0 at the top) of the feet of battler idx, as pos_x_get; kept in
+	/// btl_chr_down_y.
+	/// </summary>
+	private int pos_y_get(gameSystem.GameLib app, int idx, int y)
+	{
+		GameObject obj	= btl_chr_obj_get(app, idx);
+		Camera cam		= Camera.main;
+		if(obj == null || cam == null || Screen.height <= 0){
+			return y;
+		}
+		Vector3 p	= cam.WorldToScreenPoint(obj.transform.position);
+		if(p.z < 0){
+			return y;
+		}
+		y	= 640 - (int)(p.y * 640 / Screen.height);
+		app.btl_chr_down_y[idx]	= y;
+		return y;
+	}
+
+	// ■---------------------------------------------■
+	// ■  ゲージ
+	// ■---------------------------------------------■
+	// Gauge colours by col: 0 HP (green), 1 SP (blue), 2 just damaged (red), 3 and up yellow.
+	static readonly int[] stat_gage_col_tbl = { 0x30d040, 0x3080f0, 0xf03030, 0xf0d030 };
+
+	private void stat_gage_draw_sub(gameSystem.GameLib app, int num, int num_max, int x, int y, int col, int w, int h, int alpha)
+	{
+		int fill = 0;
+		if(num_max > 0 && num > 0){
+			fill	= (int)((long)w * num / num_max);
+			if(fill <= 0){
+				fill	= 1;		// a remainder shows at least one pixel
+			}
+			if(fill > w){
+				fill	= w;
+			}
+		}
+		if(col < 0){
+			col	= 0;
+		}
+		if(col >= stat_gage_col_tbl.Length){
+			col	= stat_gage_col_tbl.Length - 1;
+		}
+		alpha	= alpha * 255 / 100;
+		fillRect_halfRGB(x, y, w, h, 0x202020, alpha, 0);
+		if(fill > 0){
+			fillRect_halfRGB(x, y, fill, h, stat_gage_col_tbl[col], alpha, 0);
+		}
+	}
+
+	/// <summary>
+	/// Small gauge, 100 x 8 at (x, y): num of num_max in colour col, alpha percent.
+	/// </summary>
+	private void stat_gage_draw2(gameSystem.GameLib app, int num, int num_max, int x, int y, int col, int alpha)
+	{
+		stat_gage_draw_sub(app, num, num_max, x, y, col, 100, 8, alpha);
+	}
+
+	/// <summary>
+	/// Gauge w x h at (x, y): num of num_max in colour col (0 HP, 1 SP, 2 damage), opaque.
+	/// </summary>
+	private void stat_gage_draw3(gameSystem.GameLib app, int num, int num_max, int x, int y, int col, int w, int h)
+	{
+		stat_gage_draw_sub(app, num, num_max, x, y, col, w, h, 100);
+	}
+
+	// ■---------------------------------------------■
+	// ■  状態表示
+	// ■---------------------------------------------■
+	/// <summary>
+	/// Status marks of battler idx in a row from (x, y), 12 x 12 each, 14 apart: one per raised
+	/// (red) or lowered (blue) parameter of stat, as st_icon_draw_num_get counts them, then one per
+	/// other status bit 8 up (purple; the status ups red). Returns how many were drawn.
+	/// </summary>
+	private int btl_stat_ptn_draw(gameSystem.GameLib app, int idx, int x, int y, int stat)
+	{
+		int cnt	= 0;
+		for(int p = 0; p < 4; p++){
+			if((stat & (1<<p)) != 0){
+				fillRect_halfRGB(x + cnt*14, y, 12, 12, 0xe04040, 255, 0);
+				cnt++;
+			}
+			else if((stat & (1<<(p+4))) != 0){
+				fillRect_halfRGB(x + cnt*14, y, 12, 12, 0x4060e0, 255, 0);
+				cnt++;
+			}
+		}
+		for(int b = 8; b < 32; b++){
+			if((stat & (1<<b)) != 0){
+				// The status ups of btl_chr_status_up_get (9, 10, 11, KEY_DIR_1) are red like
+				// the raised parameters.
+				int rgb	= (b == 9 || b == 10 || b == 11 || b == KEY_DIR_1) ? 0xe04040 : 0xa040c0;
+				fillRect_halfRGB(x + cnt*14, y, 12, 12, rgb, 255, 0);
+				cnt++;
+			}
+		}
+		return cnt;
+	}
+
+	/// <summary>
+	/// 1 when battler idx is in the target list of the action being chosen, else 0.
+	/// </summary>
+	private int target_set_chk(gameSystem.GameLib app, int idx)
+	{
+		for(int i = 0; i < app.tag_set_idx_max; i++){
+			if(app.btl_tag_set_tbl[i] == idx){
+				return 1;
+			}
+		}
+		return 0;
 	}
 }

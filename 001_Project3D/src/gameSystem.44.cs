@@ -740,4 +740,81 @@ public partial class gameSystem {
 			}
 		}
 	}
+
+	/// <summary>
+	/// Name of battler idx: a party member's name, an enemy's display name.
+	/// </summary>
+	string btl_chr_name_get(GameLib app, int idx)
+	{
+		if (idx < app.btl_ply_max) {
+			return get_chr_name(app, app.scr_hensu[269 + idx]);
+		}
+		return emy_name_get(app, idx);
+	}
+
+	/// <summary>
+	/// Names of the targets of the action being chosen, centred near the top, one line each (24
+	/// apart). With target type 2 (the actor itself) only the actor is named.
+	/// </summary>
+	void skill_target_name_draw(GameLib app, int type)
+	{
+		int y = 84;
+		setColor(0xffffff);
+		if (type == 2) {
+			_drawStringCenter(btl_chr_name_get(app, app.btl_act_que_tbl[0]), 480, y);
+			return;
+		}
+		for (int i = 0; i < app.tag_set_idx_max; i++) {
+			int idx = app.btl_tag_set_tbl[i];
+			if (idx < 0 || idx >= app.btl_chr_max) {
+				continue;
+			}
+			_drawStringCenter(btl_chr_name_get(app, idx), 480, y);
+			y += KEY_DIR_10;
+		}
+	}
+
+	/// <summary>
+	/// Party status panel from (x, y): one row per member, KEY_DIR_19 high (the row pitch of the
+	/// actor marker in btl_cock_draw): name, HP gauge (red while just damaged) and SP gauge; with
+	/// mode 1 also the HP and SP numbers. A fallen member's name is grey.
+	/// </summary>
+	void ply_stat_one_draw_sub(GameLib app, int x, int y, int mode)
+	{
+		for (int i = 0; i < app.btl_ply_max; i++) {
+			int ry = y + i * KEY_DIR_19;
+			int col = 0;
+			if (app.btl_chr_dam_gauge_cnt[i, 0] > 0) {
+				col = 2;
+				app.btl_chr_dam_gauge_cnt[i, 0]--;
+			}
+			setColor(app.btl_chr_hp[i] > 0 ? 0xffffff : 0x949494);
+			drawString(btl_chr_name_get(app, i), x + 8, ry + 4);
+			stat_gage_draw3(app, app.btl_chr_hp_write[i], app.btl_chr_hp_max[i], x + 150, ry + 8, col, 120, 8);
+			stat_gage_draw3(app, get_btl_chr_sp_write(app, i), app.btl_chr_sp_max[i], x + 290, ry + 8, 1, 120, 8);
+			if (mode == 1) {
+				draw_kazu_str_sub(app, app.btl_chr_hp_write[i], 1, x + 150 + 120, ry + 18, 0, 8, KEY_DIR_SC_UP);
+				draw_kazu_str_sub(app, get_btl_chr_sp_write(app, i), 1, x + 290 + 120, ry + 18, 0, 8, KEY_DIR_SC_UP);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Turn order along the top right: one mark per queued battler (btl_act_que_tbl, -1 = empty),
+	/// the next to act first and largest; party blue, enemies red.
+	/// </summary>
+	void que_tbl_move_draw(GameLib app)
+	{
+		int x = 960 - 40 + screen_ofx;
+		for (int i = 0; i < app.btl_act_que_tbl.Length; i++) {
+			int idx = app.btl_act_que_tbl[i];
+			if (idx < 0 || idx >= app.btl_chr_max || app.btl_chr_hp[idx] <= 0) {
+				continue;
+			}
+			int size = (i == 0) ? 32 : 24;
+			int rgb = (idx < app.btl_ply_max) ? 0x3080f0 : 0xf03030;
+			fillRect_halfRGB(x - size, 8, size, size, rgb, 200, 0);
+			x -= size + 6;
+		}
+	}
 }

@@ -3,15 +3,60 @@ using UnityEngine;
 public partial class gameSystem
 {
     int map_not_set_monster_tbl_cnt;
-    int[] monster_life_tbl;		// life override per monster, 0xFFFF in the low bits = none; the data is not in the project
+    int[] monster_life_tbl = monster_life_tbl_make();		// life override per monster, 0xFFFF in the low bits = none; the data is not in the project
+
+    // Plain form: no monster has a life override.
+    static int[] monster_life_tbl_make()
+    {
+        int[] tbl = new int[monster_name_tbl.Length];
+        for (int i = 0; i < tbl.Length; i++)
+        {
+            tbl[i] = 0xFFFF;
+        }
+        return tbl;
+    }
 
     private int[] map_not_set_monster_tbl;
 
 
     private short[][] monster_skill_tbl;
-    private short[][] monster_group_tbl;
-    private short[][] monster_dat_tbl2;
-    private short[][] monster_stat_tbl;
+    // Plain forms (the project holds none of these tables): one enemy group of one monster.
+    // Group row: candidates 0-3, minimum and maximum count 4-5, capped monster and cap 6-7
+    // (now_monster_set); group 0 is monster 0 alone.
+    private short[][] monster_group_tbl = new short[][] {
+        new short[] { 0, 0, 0, 0, 1, 1, -1, -1 },
+    };
+    // One row per monster of monster_name_tbl, columns 0-5 copied into monster_dat_tbl; column 3
+    // is the level (1 for monster 0), the rest 0.
+    private short[][] monster_dat_tbl2 = monster_dat_tbl2_make();
+    // Rows are level - 1 (0..98, monster_set caps at 98), one percent per scaled stat; 100 keeps
+    // the file values. 13 columns: monster_dat_tbl holds 19, six of them before the stats.
+    private short[][] monster_stat_tbl = monster_stat_tbl_make();
+
+    static short[][] monster_dat_tbl2_make()
+    {
+        short[][] tbl = new short[monster_name_tbl.Length][];
+        for (int i = 0; i < tbl.Length; i++)
+        {
+            tbl[i] = new short[6];
+        }
+        tbl[0][3] = 1;
+        return tbl;
+    }
+
+    static short[][] monster_stat_tbl_make()
+    {
+        short[][] tbl = new short[99][];
+        for (int i = 0; i < tbl.Length; i++)
+        {
+            tbl[i] = new short[13];
+            for (int j = 0; j < tbl[i].Length; j++)
+            {
+                tbl[i][j] = 100;
+            }
+        }
+        return tbl;
+    }
     private short[][] ran_dam_draw_wait;
     private float[] fuyuu_pos_ofs;
     private string[] hako_name_tbl;
@@ -1078,5 +1123,82 @@ public partial class gameSystem
         }
 
         return tag;
+    }
+
+
+    /// <summary>
+    /// Level a monster fights at, from its table level (monster_dat_tbl2 column 3): at least 1,
+    /// so that level - 1 always picks a row of monster_stat_tbl, and at most 999.
+    /// </summary>
+    private int monster_lv_hosei(GameLib app, int lv)
+    {
+        if (lv < 1)
+        {
+            lv = 1;
+        }
+        else if (lv > 999)
+        {
+            lv = 999;
+        }
+        return lv;
+    }
+
+    /// <summary>
+    /// Level check of the encounter of map cell data cell (the map group it names, as
+    /// monster_group_get reads it): 1 when the strongest monster of any group there is at least at
+    /// the level of the party's highest member (scr_hensu[738 + chr] + 1), 0 when all are weaker,
+    /// which cancels the encounter. A cell without groups gives 0.
+    /// </summary>
+    private int monster_lv_chk(GameLib app, int cell)
+    {
+        int k = cell - 1;
+        int ply_lv = 0;
+        int mon_lv = 0;
+
+        if (k < 0 || k >= map_monster_group_tbl.Length)
+        {
+            return 0;
+        }
+        for (int i = 0; i < 6; i++)
+        {
+            int chr = app.scr_hensu[269 + i];
+            if (chr >= 0 && app.scr_hensu[738 + chr] + 1 > ply_lv)
+            {
+                ply_lv = app.scr_hensu[738 + chr] + 1;
+            }
+        }
+        foreach (short grp in map_monster_group_tbl[k])
+        {
+            if (grp < 0 || grp >= monster_group_tbl.Length)
+            {
+                continue;
+            }
+            for (int j = 0; j < 4; j++)
+            {
+                int mon = monster_group_tbl[grp][j];
+                if (mon >= 0 && mon < monster_dat_tbl2.Length)
+                {
+                    int lv = monster_lv_hosei(app, monster_dat_tbl2[mon][3]);
+                    if (lv > mon_lv)
+                    {
+                        mon_lv = lv;
+                    }
+                }
+            }
+        }
+        return (mon_lv >= ply_lv) ? 1 : 0;
+    }
+
+    /// <summary>
+    /// 1 for an enemy that stays on the field when its HP runs out (flag KEY_DIR_18, the enemies
+    /// btl_cock_draw keeps showing at 0 HP), so its colour and alpha are restored with the living.
+    /// </summary>
+    private int non_jaaku_mon_chk(GameLib app, int idx)
+    {
+        if (idx < app.btl_ply_max || idx >= app.btl_chr_max)
+        {
+            return 0;
+        }
+        return ((app.btl_chr_flg[idx] & KEY_DIR_18) != 0) ? 1 : 0;
     }
 }

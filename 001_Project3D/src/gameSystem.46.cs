@@ -531,4 +531,83 @@ public partial class gameSystem {
 			}
 		}
 	}
+
+	///============================
+	///ドロップ・盗みの表示エフェクト
+	///============================
+	// Effect numbers of the item pop-ups, this project's own numbering after the shade effects
+	// 437-440: an item of tier 0, 1, 2 (441-443), a weapon (444), a medal or material (445), the
+	// empty pop of a slot with nothing left (446).
+	const int DROP_EFE_ITEM = 441;
+	const int DROP_EFE_WEP = 444;
+	const int DROP_EFE_MEDAL = 445;
+	const int DROP_EFE_EMPTY = 446;
+
+	/// <summary>
+	/// Pop-up effect of item_no coming out of an enemy at tier (0 common, 1 rare, 2 rarest). -1
+	/// (nothing) gives the empty pop.
+	/// </summary>
+	int drop_item_efe_no_get( GameLib app, int item_no, int tier ) {
+		if( item_no < 0 ) {
+			return DROP_EFE_EMPTY;
+		}
+		if( item_no >= 100 && item_no < 220 ) {
+			return DROP_EFE_WEP;
+		}
+		if( item_no == 96 || item_no == 97 || item_no == 93 || item_no == 94 ) {
+			return DROP_EFE_MEDAL;
+		}
+		if( tier < 0 ) {
+			tier = 0;
+		} else if( tier > 2 ) {
+			tier = 2;
+		}
+		return DROP_EFE_ITEM + tier;
+	}
+
+	/// <summary>
+	/// Effect of a steal attempt aimed at item_no: mode 0 shows that item (as a tier 0 drop), mode
+	/// 1 the empty pop of a slot already taken or holding nothing.
+	/// </summary>
+	int steal_item_efe_no_get( GameLib app, int item_no, int mode ) {
+		if( mode != 0 ) {
+			return DROP_EFE_EMPTY;
+		}
+		return drop_item_efe_no_get( app, item_no, 0 );
+	}
+
+	/// <summary>
+	/// Random drop of encounter group grp at tier: one of the fixed tier items (monster_dat_tbl
+	/// column 16 + tier) of the enemies of this battle, picked at random; -1 when none has one, for a
+	/// tier outside 0..2 or without a group.
+	/// </summary>
+	int drop_item_randam_get( GameLib app, short grp, int tier ) {
+		int[] cand = new int[4];
+		int num = 0;
+		if( grp < 0 || tier < 0 || tier > 2 ) {
+			return -1;
+		}
+		for( int i = 0; i < app.btl_emy_max && i < app.monster_dat_tbl.Length && num < cand.Length; i++ ) {
+			if( app.monster_dat_tbl[i] != null && app.monster_dat_tbl[i][16 + tier] != -1 ) {
+				cand[num++] = app.monster_dat_tbl[i][16 + tier];
+			}
+		}
+		if( num == 0 ) {
+			return -1;
+		}
+		return cand[ srnd( app ) % num ];
+	}
+
+	/// <summary>
+	/// Puts weapon item_no won in battle into the weapon list through add_have_wep_item, at the
+	/// level of the enemy it came from plus the tier (0..2). Returns its list index, -1 when the
+	/// list is full.
+	/// </summary>
+	int btl_wep_get( GameLib app, short item_no, int lv, int tier ) {
+		int wep_lv = lv + tier;
+		if( wep_lv < 1 ) {
+			wep_lv = 1;
+		}
+		return add_have_wep_item( app, item_no, 0, (short)wep_lv );
+	}
 }

@@ -936,4 +936,316 @@ public partial class gameSystem{
         btl_stat_flg_set( app , idx , 64 , 1 );
 		btl_stat_flg_set( app , idx , 128 , 1 );
     }
+
+    //************************************************************
+    //ダメージ表示要求テーブル
+    //************************************************************
+    // One damage/heal number waiting to be shown. Requests of one action are kept in
+    // dam_draw_req_tbl[0 .. dam_draw_num-1]; btl_data_ini clears dam_draw_num for the next action.
+    public class DAM_DRAW_REQ
+    {
+        public int idx;         // battler
+        public int dam;         // negative = damage, positive = recovery, 0 = miss / no effect
+        public int kind;        // display kind (the dam_flg of dam_draw_req_sub, 20 = ally 1/20 ...)
+        public int col;         // colour set
+        public int wait;        // frames before it appears
+        public int pos;         // dam_draw_position (0..6) when requested
+    }
+    // 64 = 16 hits (ran_dam / plu_hit) x 4 targets, the most one action queues in the code.
+    const int DAM_DRAW_REQ_MAX = 64;
+    public DAM_DRAW_REQ[] dam_draw_req_tbl = new DAM_DRAW_REQ[DAM_DRAW_REQ_MAX];
+
+    //************************************************************
+    //ダメージ表示要求
+    //************************************************************
+    /// <summary>
+    /// Queues the number dam over battler idx (kind, colour col, after wait frames) and returns the
+    /// value queued, which callers add to their damage totals. The HP gauge of a damaged battler
+    /// shows the damage colour for 30 draws (btl_chr_dam_gauge_cnt[idx, 0]). HP itself is not
+    /// changed here. An index outside the battlers queues nothing and returns 0; a full table
+    /// still returns dam so the totals stay right.
+    /// </summary>
+    int dam_draw_req( GameLib app , int idx , int dam , int kind , int col , int wait )
+    {
+        if( idx < 0 || idx >= app.btl_chr_max )
+        {
+            return 0;
+        }
+        if( app.dam_draw_num < DAM_DRAW_REQ_MAX )
+        {
+            if( dam_draw_req_tbl[ app.dam_draw_num ] == null )
+            {
+                dam_draw_req_tbl[ app.dam_draw_num ] = new DAM_DRAW_REQ();
+            }
+            DAM_DRAW_REQ req = dam_draw_req_tbl[ app.dam_draw_num ];
+            req.idx = idx;
+            req.dam = dam;
+            req.kind = kind;
+            req.col = col;
+            req.wait = wait + app.btl_req_wait_time[ idx ];
+            req.pos = app.dam_draw_position;
+            app.dam_draw_num++;
+        }
+        if( dam < 0 )
+        {
+            app.btl_chr_dam_gauge_cnt[ idx , 0 ] = 30;
+        }
+        return dam;
+    }
+
+    //************************************************************
+    //ステータス付与
+    //************************************************************
+    /// <summary>
+    /// Gives status kind (bit 1 &lt;&lt; kind of btl_chr_stat) to battler idx with a chance of rnd
+    /// percent (100 or more always lands) and reports the result in attack_hit_flg. A dead battler
+    /// or a kind outside 0..31 never takes it.
+    /// </summary>
+    void btl_status_set( GameLib app , int idx , int kind , int rnd )
+    {
+        app.attack_hit_flg = false;
+        if( idx < 0 || idx >= app.btl_chr_max || kind < 0 || kind >= 32 || app.btl_chr_hp[ idx ] <= 0 )
+        {
+            return;
+        }
+        if( ( srnd( app ) % 100 ) < rnd )
+        {
+            app.btl_chr_stat[ idx ] |= ( 1 << kind );
+            app.attack_hit_flg = true;
+        }
+    }
+
+    /// <summary>
+    /// Sets how many turns counter kind of battler idx runs: cnt_min, or a random count from cnt_min
+    /// to cnt_max when cnt_max is larger (5, 8 gives 5 to 8).
+    /// </summary>
+    void stat_counter_set( GameLib app , int idx , int kind , int cnt_min , int cnt_max )
+    {
+        if( idx < 0 || idx >= app.btl_chr_max || kind < 0 || kind >= app.btl_chr_stat_counter[ idx ].Length )
+        {
+            return;
+        }
+        int cnt = cnt_min;
+        if( cnt_max > cnt_min )
+        {
+            cnt += srnd( app ) % ( cnt_max - cnt_min + 1 );
+        }
+        app.btl_chr_stat_counter[ idx ][ kind ] = cnt;
+    }
+
+    /// <summary>
+    /// Sets (mode 0) or clears (any other mode) the bits flg of btl_chr_stat of battler idx. The
+    /// parameter change bits 16, 32, 64 and 128 are the down marks that bad_stat_del clears.
+    /// </summary>
+    void btl_stat_flg_set( GameLib app , int idx , int flg , int mode )
+    {
+        if( idx < 0 || idx >= app.btl_chr_max )
+        {
+            return;
+        }
+        if( mode == 0 )
+        {
+            app.btl_chr_stat[ idx ] |= flg;
+        }
+        else
+        {
+            app.btl_chr_stat[ idx ] &= ~flg;
+        }
+    }
+
+    //************************************************************
+    //パラメータ変化
+    //************************************************************
+    /// <summary>
+    /// Changes a battle parameter of battler idx by dat percent. para 0..3 raise and 4..7 lower
+    /// defence, attack, spirit and evasion (para % 4: btl_chr_add_def, _str, _mnd, _agl, the order of
+    /// para_all_up_set). The total stays within lim (25 up, -25 down in every call). Bits 0..3 of
+    /// btl_chr_stat mark a raised parameter and bits 4..7 a lowered one, the pairs 0x11, 0x22,
+    /// 0x44, 0x88 that st_icon_draw_num_get counts. Counter cnt_no runs cnt_min..cnt_max turns.
+    /// With disp 1 the change is queued as a number (kind cnt_no) after wait frames.
+    /// </summary>
+    void para_chg_dat_set( GameLib app , int idx , int dat , int wait , int para , int cnt_min , int cnt_max , int cnt_no , int lim , int disp )
+    {
+        if( idx < 0 || idx >= app.btl_chr_max || app.btl_chr_hp[ idx ] <= 0 || para < 0 || para > 7 )
+        {
+            return;
+        }
+        int[][] add_tbl = { app.btl_chr_add_def , app.btl_chr_add_str , app.btl_chr_add_mnd , app.btl_chr_add_agl };
+        int p = para % 4;
+        int val = add_tbl[ p ][ idx ] + dat;
+
+        if( lim > 0 && val > lim )
+        {
+            val = lim;
+        }
+        else if( lim < 0 && val < lim )
+        {
+            val = lim;
+        }
+        add_tbl[ p ][ idx ] = val;
+
+        app.btl_chr_stat[ idx ] &= ~( ( 1 << p ) | ( 1 << ( p + 4 ) ) );
+        if( val > 0 )
+        {
+            app.btl_chr_stat[ idx ] |= ( 1 << p );
+        }
+        else if( val < 0 )
+        {
+            app.btl_chr_stat[ idx ] |= ( 1 << ( p + 4 ) );
+        }
+        stat_counter_set( app , idx , cnt_no , cnt_min , cnt_max );
+
+        if( disp == 1 )
+        {
+            dam_draw_req( app , idx , dat , cnt_no , 20 , wait );
+        }
+    }
+
+    /// <summary>
+    /// Status ups shown as icons: kind 0 attack (status 10, counter 2), 1 defence (11, 4), 2 evasion
+    /// (9, 1), 3 resistance (KEY_DIR_1, KEY_DIR_24), the pairs rand_ijyou_set gives. Returns the
+    /// turns left while the status is on, at least 1, else 0. mode -1, the only one used, asks for
+    /// that count.
+    /// </summary>
+    int btl_chr_status_up_get( GameLib app , int idx , int kind , int mode )
+    {
+        int[] stat_tbl = { 10 , 11 , 9 , KEY_DIR_1 };
+        int[] cnt_tbl = { 2 , 4 , 1 , KEY_DIR_24 };
+
+        if( idx < 0 || idx >= app.btl_chr_max || kind < 0 || kind >= stat_tbl.Length )
+        {
+            return 0;
+        }
+        if( ( app.btl_chr_stat[ idx ] & ( 1 << stat_tbl[ kind ] ) ) == 0 )
+        {
+            return 0;
+        }
+        int cnt = app.btl_chr_stat_counter[ idx ][ cnt_tbl[ kind ] ];
+        return ( cnt > 0 ) ? cnt : 1;
+    }
+
+    //************************************************************
+    //トラストゲージ (BP) 加算
+    //************************************************************
+    /// <summary>
+    /// Adds add to the gauge (btl_chr_bp_write) of player battler idx, kept within 0 and the
+    /// character's maximum scr_hensu[792 + chr] (the value a full recovery copies into 800 + chr).
+    /// Enemies have no gauge.
+    /// </summary>
+    void tr_gauge_add( GameLib app , int add , int idx )
+    {
+        if( idx < 0 || idx >= app.btl_ply_max )
+        {
+            return;
+        }
+        int chr = app.scr_hensu[ 269 + idx ];
+        if( chr < 0 )
+        {
+            return;
+        }
+        int max = app.scr_hensu[ 792 + chr ];
+        int bp = app.btl_chr_bp_write[ idx ] + add;
+        if( bp > max )
+        {
+            bp = max;
+        }
+        if( bp < 0 )
+        {
+            bp = 0;
+        }
+        app.btl_chr_bp_write[ idx ] = bp;
+    }
+
+    /// <summary>
+    /// After btl_auto_flg changed: every party animator runs at the auto battle speed 2 or at
+    /// ply_speed (the speeds btl_atk_snd_flg_set reckons with), and each living member's looping
+    /// motion is requested again.
+    /// </summary>
+    void btl_auto_motion_chg( GameLib app )
+    {
+        float speed = 1f * ply_speed;
+        if( app.btl_auto_flg )
+        {
+            speed = 2f;
+        }
+        for( int i = 0 ; i < app.btl_ply_max ; i++ )
+        {
+            int chr = app.scr_hensu[ 269 + i ];
+            if( chr < 0 || chr >= GSYS.obj_animator.Length )
+            {
+                continue;
+            }
+            if( GSYS.obj_animator[ chr ] != null )
+            {
+                foreach( Animator ani in GSYS.obj_animator[ chr ] )
+                {
+                    if( ani != null )
+                    {
+                        ani.speed = speed;
+                    }
+                }
+            }
+            if( app.btl_chr_hp[ i ] > 0 && GSYS.cobj_data_obj[ chr ] != null )
+            {
+                btl_animation_req( chr , cobj_ani_type[ chr ] , 0.0f , 0 );
+            }
+        }
+    }
+
+    //************************************************************
+    //コマンドボタンと戦闘コマンドの対応
+    //************************************************************
+    // Command of each button: column 0 (right) and column 1 (left), top to bottom, as the
+    // commandTables of btl_cock_draw place them.
+    static readonly int[][] btl_com_btn_tbl = {
+        new int[] { 3 , 2 , 1 , 0 , 4 },
+        new int[] { 5 , 6 , 7 , 8 , 9 },
+    };
+
+    /// <summary>
+    /// Command of a button. mode 0: idx is a button of the column in use (btl_com_pha); mode 1: idx
+    /// counts through both columns (5 + button for column 1); mode 2: idx is a button of column 1.
+    /// -1 for a button that does not exist.
+    /// </summary>
+    int get_btl_idx_to_com( GameLib app , int idx , int mode )
+    {
+        int col = 0;
+        if( mode == 0 )
+        {
+            col = app.btl_com_pha;
+        }
+        else if( mode == 1 )
+        {
+            col = idx / 5;
+            idx %= 5;
+        }
+        else if( mode == 2 )
+        {
+            col = 1;
+        }
+        if( col < 0 || col >= btl_com_btn_tbl.Length || idx < 0 || idx >= btl_com_btn_tbl[ col ].Length )
+        {
+            return -1;
+        }
+        return btl_com_btn_tbl[ col ][ idx ];
+    }
+
+    /// <summary>
+    /// Button of command com: mode 0 gives the button inside its column, mode 1 counts through both
+    /// columns (5 + button for column 1). -1 for an unknown command.
+    /// </summary>
+    int get_btl_com_to_idx( GameLib app , int com , int mode )
+    {
+        for( int col = 0 ; col < btl_com_btn_tbl.Length ; col++ )
+        {
+            for( int i = 0 ; i < btl_com_btn_tbl[ col ].Length ; i++ )
+            {
+                if( btl_com_btn_tbl[ col ][ i ] == com )
+                {
+                    return ( mode == 1 ) ? col * 5 + i : i;
+                }
+            }
+        }
+        return -1;
+    }
 }

@@ -1191,4 +1191,280 @@ public partial class gameSystem
 	{
 		set_font_type(0);
 	}
+
+	/*
+	 * 描画要求: フレーム開始、全画面の2D準備、色、矩形、スプライト要求
+	 */
+	// SprReqSort asks the next SprReqTrans to hand over the queue sorted (req_flush mode 0).
+	bool spr_req_sort_flg;
+
+	// Start of a frame's drawing, before g2d_req_init (GSYS.Update): the queue is empty, the layers
+	// restart at 0, every layer set up last frame is switched off until g2d_req_init takes it again,
+	// and the clip is the whole screen.
+	public void req_init()
+	{
+		int i;
+
+		req_cnt = 0;
+		g3d_req_cnt = 0;
+		float_req_cnt = 0;
+		cam_layer = 0;
+		shared_data.spr_req_cnt = 0;
+		spr_req_sort_flg = false;
+		if (font_str_req_dict != null) font_str_req_dict.Clear();
+		if (gcam_tbl != null)
+		{
+			for (i = 0; i < gcam_tbl.Length; i++)
+			{
+				if (gcam_tbl[i] != null) gcam_tbl[i].SetActive(false);
+				if (gobj2d_tbl[i] != null) gobj2d_tbl[i].SetActive(false);
+			}
+		}
+		save_clip_idx = 0;
+		setClip(-screen_ofx, -screen_ofy, screen_width, screen_height);
+	}
+
+	// The whole 960x640 canvas, centred on (480, 320) as paint_scr places the 2D camera.
+	public void g2d_req_init(float zoom, int layer_add)
+	{
+		g2d_req_init(zoom, 0, 0, disp_width, disp_height, disp_width / 2, disp_height / 2, layer_add);
+	}
+
+	// Current colour for fills, lines and text (0xRRGGBB); shared_data.now_col keeps it for the
+	// callers that save and restore it (gameSystem.28.cs wep_name_draw).
+	void __setColor(GameLib app, int rgb)
+	{
+		shared_data.now_col = rgb;
+		setColor(rgb);
+	}
+
+	void _fillRect(int x, int y, int w, int h)
+	{
+		__fillRect(x, y, w, h);
+	}
+
+	// argb carries the alpha in its top byte (0x7F000000 is half-transparent black, -16777216
+	// opaque black). blend Glb.Def.SPR_BLEND_ADD adds, as does shared_data.alpha_mode set to it by
+	// top_half_draw's table; alpha_on 0 ignores the alpha byte (every caller passes 1).
+	public void fillRectRGB(int x, int y, int w, int h, int argb, int blend, int alpha_on)
+	{
+		int alpha = (argb >> 24) & 0xff;
+
+		if (alpha_on == 0) alpha = 255;
+		if (shared_data.alpha_mode == Glb.Def.SPR_BLEND_ADD) blend = Glb.Def.SPR_BLEND_ADD;
+		fillRect_halfRGB(x, y, w, h, argb & 0xffffff, alpha, blend);
+	}
+
+	// Alphas in percent; vec 0 runs the gradient from the top edge down, otherwise left to right.
+	void fillRectGradationRGB(int x, int y, int w, int h, int rgb0, int rgb1, int alpha0, int alpha1, int vec)
+	{
+		fill_gradation(x, y, w, h, rgb0, rgb1, alpha0, alpha1, 0, vec);
+	}
+
+	// Pads every quad drawn by drawImage by ofs pixels (gctrl_scr_map_write sets it around the map
+	// and puts it back to 0 on every exit).
+	void set_draw_pofs(int ofs)
+	{
+		draw_pofs = ofs;
+	}
+
+	// Insets the UVs by ofs texels (0.91 while map tiles are drawn, so neighbouring tiles do not bleed).
+	void set_tex_pofs(float ofs)
+	{
+		set_pofs(ofs);
+	}
+
+	// Common part of the sprite requests. tex is a tex_tbl slot. u or v below 0 start at the texture
+	// edge and w or h of 0 or less take the rest of the texture (the title passes -1 for "whole").
+	// turn mirrors, as do flag 4096 and shared_data.sprite_hanten_flg; flag 8192 flips upside down
+	// (mirror and half turn); flag 0x08 adds (blend); rot and rot2 turn clockwise in degrees about the
+	// sprite centre; sx, sy are scale factors; alpha is 0..100 and col the tint.
+	void spr_req_core(int tex, float x, float y, int u, int v, int w, int h, int turn, int rot, float sx, float sy, int rot2, int flg, int alpha, Color col)
+	{
+		int hanten;
+		int blend = 0;
+		float roll;
+
+		if (tex_tbl == null || tex < 0 || tex >= tex_tbl.Length || tex_tbl[tex] == null) return;
+		if (alpha <= 0) return;
+		if (u < 0) u = 0;
+		if (v < 0) v = 0;
+		if (w <= 0) w = tex_tbl[tex].width - u;
+		if (h <= 0) h = tex_tbl[tex].height - v;
+		if (w <= 0 || h <= 0) return;
+
+		hanten = (turn != 0 || (flg & 4096) != 0 || shared_data.sprite_hanten_flg != 0) ? 1 : 0;
+		roll = rot + rot2;
+		if ((flg & 8192) != 0)
+		{
+			hanten ^= 1;
+			roll += 180;
+		}
+		roll %= 360;
+		if (roll < 0) roll += 360;
+		if ((flg & 0x08) != 0) blend = KEY_DIR_2;
+		if (alpha > 100) alpha = 100;
+		col.a = alpha / 100.0f;
+		drawImage(tex, x, y, u, v, w, h, sx, sy, roll, w / 2, h / 2, col, col, col, col, blend, hanten);
+		shared_data.spr_req_cnt++;
+	}
+
+	// Sprite request: (tex, x, y, u, v, w, h, turn, rot, scale x %, scale y %, rot2, mono, flag,
+	// alpha %, brightness %). mono is -1 at every call and selects nothing.
+	void SprReqSub(int tex, int x, int y, int u, int v, int w, int h, int turn, int rot, int sx, int sy, int rot2, int mono, int flg, int alpha, int bri)
+	{
+		SprReqSubF(tex, x, y, u, v, w, h, turn, rot, sx / 100.0f, sy / 100.0f, rot2, mono, flg, alpha, bri);
+	}
+
+	// SprReqSub with scale factors (1 = same size).
+	void SprReqSubF(int tex, int x, int y, int u, int v, int w, int h, int turn, int rot, float sx, float sy, int rot2, int mono, int flg, int alpha, int bri)
+	{
+		float b = bri / 100.0f;
+
+		spr_req_core(tex, x, y, u, v, w, h, turn, rot, sx, sy, rot2, flg, alpha, new Color(b, b, b, 1.0f));
+	}
+
+	// SprReqSubF with a tint colour 0xRRGGBB in place of the brightness.
+	void SprReqSubRGB(int tex, int x, int y, int u, int v, int w, int h, int turn, int rot, float sx, float sy, int rot2, int mono, int flg, int alpha, int rgb)
+	{
+		Color col = new Color((rgb >> 16 & 0xff) / 255.0f, (rgb >> 8 & 0xff) / 255.0f, (rgb & 0xff) / 255.0f, 1.0f);
+
+		spr_req_core(tex, x, y, u, v, w, h, turn, rot, sx, sy, rot2, flg, alpha, col);
+	}
+
+	// SprReqSub at full alpha and brightness.
+	void SprReq(int tex, int x, int y, int u, int v, int w, int h, int turn, int rot, int sx, int sy, int rot2, int mono, int flg)
+	{
+		SprReqSub(tex, x, y, u, v, w, h, turn, rot, sx, sy, rot2, mono, flg, 100, 100);
+	}
+
+	// The requests are already queued in drawing order; sorting means handing them to req_flush in
+	// mode 0 (opaque first, grouped by texture, translucent last) at the next SprReqTrans.
+	void SprReqSort(int layer, int cnt)
+	{
+		if (cnt > 0) spr_req_sort_flg = true;
+	}
+
+	// Hands the queued sprites to the current layer and starts the next one with the same zoom.
+	void SprReqTrans(int layer, int cnt, int mode)
+	{
+		if (req_cnt > 0)
+		{
+			req_flush(spr_req_sort_flg ? 0 : 1);
+			g2d_req_init(layer_zoom[cam_layer < layer_zoom.Length ? cam_layer : layer_zoom.Length - 1], -1);
+		}
+		spr_req_sort_flg = false;
+		shared_data.spr_req_cnt = 0;
+	}
+
+	// A cut (u, v, w, h) of image img (shared_data.all_img) at x, y.
+	void IdrawImageNumCut(int img, int x, int y, int u, int v, int w, int h)
+	{
+		if (img < 0 || img >= shared_data.all_img.Length) return;
+		SprReqSub(shared_data.all_img[img], x, y, u, v, w, h, 0, 0, 100, 100, 0, -1, 0, 100, 100);
+	}
+
+	// Draws a cut of tex turned as app.trans_mode asks: 1..3 turn by 90, 180, 270 degrees, 4..7
+	// mirror and turn by 0, 90, 180, 270 (the mapping of draw_ptn_img_scale).
+	void tex_trans_draw(GameLib app, int tex, int x, int y, int u, int v, int w, int h, float scale, int alpha, Color col)
+	{
+		int mode = app.trans_mode;
+		int turn = 0;
+		int rot = 0;
+
+		if (mode >= 4 && mode <= 7)
+		{
+			turn = 1;
+			mode -= 4;
+			rot = mode * 90;
+		}
+		else if (mode >= 1 && mode <= 3)
+		{
+			rot = mode * 90;
+		}
+		spr_req_core(tex, x, y, u, v, w, h, turn, rot, scale, scale, 0, 0, alpha, col);
+	}
+
+	// Cut (cut[0..3] = u, v, w, h) of image img through the texture path: alpha_lv counts tenths of
+	// transparency (0 opaque), flg is the blend flag of SprReqSub and scale a factor (1 = same size).
+	void drawTex_cut(GameLib app, int img, int x, int y, int alpha_lv, int flg, int scale, int[] cut)
+	{
+		int alpha = 100 - alpha_lv * 10;
+
+		if (img < 0 || img >= shared_data.all_img.Length || cut == null || cut.Length < 4) return;
+		if (scale <= 0) scale = 1;
+		if ((flg & 0x08) != 0)
+		{
+			SprReqSub(shared_data.all_img[img], x, y, cut[0], cut[1], cut[2], cut[3], 0, 0, scale * 100, scale * 100, 0, -1, flg, alpha, 100);
+			return;
+		}
+		tex_trans_draw(app, shared_data.all_img[img], x, y, cut[0], cut[1], cut[2], cut[3], scale, alpha, Color.white);
+	}
+
+	// Pattern ptn (all_ptn) of image img through the texture path, turned by app.trans_mode; alpha
+	// in percent (0 draws opaque, as draw_ptn_img passes it for a plain draw), scale in percent.
+	void drawTex3D_img(GameLib app, int img, int ptn, int x, int y, int rot, int alpha, int scale)
+	{
+		int pd = ptn * 4;
+
+		if (img < 0 || img >= shared_data.all_img.Length || pd < 0 || pd + 3 >= app.all_ptn.Length) return;
+		if (alpha <= 0 || alpha > 100) alpha = 100;
+		tex_trans_draw(app, shared_data.all_img[img], x, y, app.all_ptn[pd], app.all_ptn[pd + 1], app.all_ptn[pd + 2], app.all_ptn[pd + 3], scale / 100.0f, alpha, Color.white);
+	}
+
+	// The whole of image img at x, y (the version image of the title).
+	void _drawImageNum(GameLib app, int img, int x, int y)
+	{
+		if (img < 0 || img >= shared_data.all_img.Length) return;
+		SprReqSub(shared_data.all_img[img], x, y, 0, 0, 0, 0, 0, 0, 100, 100, 0, -1, 0, 100, 100);
+	}
+
+	// Map tiles are 60x60 cells of the map parts image, which gctrl_map_png_set loads into image
+	// KEY_DIR_ANA_ALL (map_atr_file_table[][1]); tiles run left to right, then down. The cell part
+	// (ofx, ofy, w, h) is drawn at x, y; a tile of -1 fills the part with the current colour.
+	void draw_map_tile(GameLib app, int num, int x, int y, int ofx, int ofy, int w, int h, int scale)
+	{
+		int tex = shared_data.all_img[KEY_DIR_ANA_ALL];
+		int cols = tex_getWidth(tex) / 60;
+
+		if (num < 0)
+		{
+			__fillRect(x, y, w * scale / 100, h * scale / 100);
+			return;
+		}
+		if (cols <= 0) return;
+		SprReqSub(tex, x, y, (num % cols) * 60 + ofx, (num / cols) * 60 + ofy, w, h, 0, 0, scale, scale, 0, -1, 0, 100, 100);
+	}
+
+	void drawImageMap(GameLib app, int num, int x, int y, int ofx, int ofy, int w, int h)
+	{
+		draw_map_tile(app, num, x, y, ofx, ofy, w, h, 100);
+	}
+
+	// The mini map draws the same tiles reduced by app.mini_map_zoom.
+	void drawImageMapSml(GameLib app, int num, int x, int y, int ofx, int ofy, int w, int h)
+	{
+		int zoom = app.mini_map_zoom > 0 ? app.mini_map_zoom : 1;
+
+		draw_map_tile(app, num, x, y, ofx, ofy, w, h, 100 / zoom);
+	}
+
+	// Upper (kabuse) tiles come from map_ex_data and are never -1 here (gctrl_map_write skips them).
+	void drawImageMapUP(GameLib app, int num, int x, int y, int ofx, int ofy, int w, int h)
+	{
+		if (num < 0) return;
+		draw_map_tile(app, num, x, y, ofx, ofy, w, h, 100);
+	}
+
+	// Drops the capture redraw requests of cptDrw (map 0x1, warp 0x2, effect 0x8 and portraits 0x0200)
+	// when the message history opens over a message; with bup_not_clr set the portrait redraw
+	// (0x0201, set with a portrait change in gameSystem.10.cs) stays.
+	void cptDraw_clr(GameLib app, int bup_not_clr)
+	{
+		int mask = 0x1 | 0x2 | 0x8 | 0x0200;
+
+		if (bup_not_clr != 0) mask &= ~0x0201;
+		app.cptDrw &= ~mask;
+		app.map_rewrite_flg = 1;
+	}
 }

@@ -1223,4 +1223,129 @@ public partial class gameSystem
         }
         return shadow_use_flg;
     }
+
+    /*
+     * 文字: フォント、色、描画
+     */
+    // Colour of the shadow that drawString_sub (GameLib overload) puts under a text with type bit 8.
+    int shadow_col;
+    // Shift_JIS (code page 932) for the game's byte strings, made ready by sjis_tbl_set.
+    System.Text.Encoding sjis_enc;
+
+    // Face 0 is the only font; size is the pixel size (font_size, 28 = the font's own size). Returns
+    // the size before the call so it can be put back; 999 only reads it (gameSystem.11.cs).
+    int setFont(int face, int size)
+    {
+        int old = font_size;
+
+        if (size != 999 && size > 0)
+        {
+            font_size = size;
+            gameLibWork.fontHeight = str_getHeight();
+        }
+        return old;
+    }
+
+    void setShadowColor(GameLib app, int rgb)
+    {
+        shadow_col = rgb;
+    }
+
+    // Outline (縁) colour; app.huti_col is saved and restored by its callers (gameSystem.28.cs).
+    void setHutiColor(GameLib app, int rgb)
+    {
+        app.huti_col = rgb;
+    }
+
+    int get_str_width(string str)
+    {
+        if (str == null) return 0;
+        return str_getWidth(str);
+    }
+
+    void _drawString(string str, int x, int y)
+    {
+        drawString(str, x, y);
+    }
+
+    // drawString with the two extra arguments of drawString_sub(str, x, y, write_flg, moji_max):
+    // at most moji_max characters (a negative count has no limit), drawn when write is nonzero.
+    void drawString(string str, int x, int y, int moji_max, int write)
+    {
+        drawString_sub(str, x, y, write != 0, moji_max < 0 ? int.MaxValue : moji_max);
+    }
+
+    // Text in the current colour. type bits: 1 centres the text on x (draw_kazu_str_sub clears it
+    // after centring itself), 2 ends it at x, 4 outlines it in app.huti_col, 8 puts a shadow 2 pixels
+    // down and right in the setShadowColor colour.
+    void drawString_sub(GameLib app, string str, int x, int y, int type)
+    {
+        Color bk;
+
+        if (string.IsNullOrEmpty(str)) return;
+        if ((type & 1) != 0)
+        {
+            x -= str_getWidth(str) / 2;
+        }
+        else if ((type & 2) != 0)
+        {
+            x -= str_getWidth(str);
+        }
+        if ((type & 8) != 0)
+        {
+            bk = req_col2;
+            setColor(shadow_col);
+            req_col2.a = bk.a;
+            drawString_sub(str, x + 2, y + 2, true, int.MaxValue);
+            req_col2 = bk;
+        }
+        bold_flg = (type & 4) != 0;
+        bold_type = 1;
+        bold_col = app.huti_col;
+        drawString_sub(str, x, y, true, int.MaxValue);
+        bold_flg = false;
+    }
+
+    // The label of a button registered under key (draw_button, draw_win_cur_area): while the key is
+    // held but not newly pressed the label moves 3 pixels with its button, as draw_win_cur_area and
+    // window_draw_key move the window. A key of 0 draws it in place.
+    void drawString_sub_key(GameLib app, string str, int x, int y, int type, long key)
+    {
+        if (key > 0 && key < 64 && ((1L << (int)key) & app.joyTrg) == 0 && ((1L << (int)key) & app.joy) != 0)
+        {
+            x += 3;
+            y += 3;
+        }
+        drawString_sub(app, str, x, y, type);
+    }
+
+    // Numbers as text for the message and shop strings. mode is the least number of digits (the
+    // callers pass 1). small: ASCII digits; large: the full-width digits of num_str_large.
+    string get_str_small_num(GameLib app, int num, int mode)
+    {
+        string str = System.Math.Abs((long)num).ToString().PadLeft(mode > 0 ? mode : 1, '0');
+
+        return num < 0 ? "-" + str : str;
+    }
+
+    string get_str_large_num(GameLib app, int num, int mode)
+    {
+        string str = System.Math.Abs((long)num).ToString().PadLeft(mode > 0 ? mode : 1, '0');
+        System.Text.StringBuilder sb = new System.Text.StringBuilder();
+
+        if (num < 0) sb.Append(RENTALIN.TEXT.no104);	// the large minus sign (draw_kazu_str_sub kaigyo[1])
+        foreach (char c in str)
+        {
+            sb.Append(num_str_large[c - '0']);
+        }
+        return sb.ToString();
+    }
+
+    // Shift_JIS conversion: .NET keeps code page 932 in the code-pages provider, which is registered
+    // once here (game_sys_init) so the game's byte strings can be turned into text.
+    void sjis_tbl_set()
+    {
+        System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+        sjis_enc = System.Text.Encoding.GetEncoding(932);
+    }
 }

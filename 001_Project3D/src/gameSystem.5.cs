@@ -786,4 +786,120 @@ public partial class gameSystem
 		window_draw(app, x, y, wh, ht, mode, col_num, rgb_alpha );
 	}
 
+	// 窓の描画. The window art (the pattern set each mode bit picks) is not in the project, so every
+	// window is drawn from fills: the body in the dark blue of the world map labels (0x1a1034,
+	// gameSystem_dq5.cs) at 85 %, a lighter band along its top and a 2-pixel white border. The
+	// eighth argument is the opacity in percent (draw_win_cur_area passes its alpha there).
+	private void window_draw( GameLib app, int x, int y, int wh, int ht, int mode, int col_num, int rgb_alpha )
+	{
+		int a = rgb_alpha;
+		Color bk = req_col2;
+
+		if( wh <= 0 || ht <= 0 || a <= 0 ) return;
+		if( a > 100 ) a = 100;
+		fillRect_halfRGB( x, y, wh, ht, 0x1a1034, 217 * a / 100, 0 );
+		fill_gradation( x + 2, y + 2, wh - 4, ht / 3, 0x4a4a8c, 0x1a1034, 40 * a / 100, 0, 0, 0 );
+		fillRect_halfRGB( x, y, wh, 2, 0xffffff, 255 * a / 100, 0 );
+		fillRect_halfRGB( x, y + ht - 2, wh, 2, 0xffffff, 255 * a / 100, 0 );
+		fillRect_halfRGB( x, y + 2, 2, ht - 4, 0xffffff, 255 * a / 100, 0 );
+		fillRect_halfRGB( x + wh - 2, y + 2, 2, ht - 4, 0xffffff, 255 * a / 100, 0 );
+		req_col2 = bk;
+	}
+
+	private void window_draw( GameLib app, int x, int y, int wh, int ht, int mode )
+	{
+		window_draw( app, x, y, wh, ht, mode, 0, 100 );
+	}
+
+	private void window_draw( GameLib app, int x, int y, int wh, int ht )
+	{
+		window_draw( app, x, y, wh, ht, 1, 0, 100 );
+	}
+
+	// 窓3 (draw_win_cur_area, the pad setting screen): the same frame at full opacity.
+	private void window_draw3( GameLib app, int x, int y, int wh, int ht, int mode )
+	{
+		window_draw( app, x, y, wh, ht, mode, 0, 100 );
+	}
+
+	// The soft-key frame over a full-screen view (the message history, gameSystem.11.cs): the
+	// cockpit item menu_item in the lower corner that sys_save[149] picks, as twitter_draw places it.
+	private void cock_waku_draw( GameLib app, int menu_item )
+	{
+		menu_ckpt_item_draw( app, menu_item, (int)app.sys_save[149] * 864, 542, 2, 0, 8 );
+	}
+
+	// フィールドのコックピット: what the field shows over the map (paint_scr). The requests for the
+	// top layer come first (over map and characters); an open menu (mnuFlg bit 0x10, the menu stack of
+	// gameSystem.28.cs) is drawn in place of the rest, which is: speech balloons, the map name banner,
+	// the floor label, the top messages, the mini map, the soft keys and, where game_exec registers
+	// key 11, the select button.
+	private void cock_disp( GameLib app )
+	{
+		int typ;
+
+		top_draw_chr_flush( app );
+		if( ( app.mnuFlg & 0x10 ) != 0 )
+		{
+			menu_exec( app, 1 );
+			return;
+		}
+		fukidasi_draw( app );
+		map_name_ctrl( app );
+		map_floor_num_draw( app );
+		top_msg_draw( app );
+		mini_map_draw( app );
+		if( app.sub_cock_draw_cancel_flg != 0 || Scr_lock_chk( app ) ) return;
+		cock_waku_draw( app, 0 );
+		typ = select_btn_typ_get( app );
+		if( typ != 0 && app.sys_save[KEY_DIR_14] <= 1 )
+		{
+			select_btn_draw( app, typ, 726 + disp_size_ofs, 448 + screen_ofy, app.cock_draw_alpha );
+		}
+	}
+
+	/// <summary>
+	/// Permanent bonus of character chr: kind 0 HP, 1 SP, 2 STR, 3 VIT, 4 MND, 5 SPD (the order of
+	/// SetCharaStatus), kept in the third part of each stat (HP 722/1139 as two words, SP 730, STR
+	/// 936, VIT 944, MND 960, SPD 952 + chr), the parts chr_para_get and skl_pw_data_get add up.
+	/// mode 1 adds val, mode 0 sets it. A bonus stays within 0 and 9999 (HP and SP) or 999. flg
+	/// (always 0) is not needed.
+	/// </summary>
+	private void	stat_add_set( GameLib app,int chr,int kind,int val,int mode,int flg )
+	{
+		int[] ofs_tbl = { 722, 730, 936, 944, 960, 952 };
+		int max;
+		int now;
+
+		if( chr < 0 || chr >= 8 || kind < 0 || kind >= ofs_tbl.Length )
+		{
+			return;
+		}
+		max = ( kind <= 1 ) ? 9999 : 999;
+		if( kind == 0 )
+		{
+			now = sint_get2( app,app.scr_hensu,722 + chr,1139 + chr );
+		}
+		else
+		{
+			now = app.scr_hensu[ofs_tbl[kind] + chr];
+		}
+		now = ( mode == 0 ) ? val : now + val;
+		if( now > max )
+		{
+			now = max;
+		}
+		if( now < 0 )
+		{
+			now = 0;
+		}
+		if( kind == 0 )
+		{
+			sint_set2( app,app.scr_hensu,722 + chr,1139 + chr,now );
+		}
+		else
+		{
+			app.scr_hensu[ofs_tbl[kind] + chr] = (short)now;
+		}
+	}
 }

@@ -981,6 +981,13 @@ public partial class gameSystem
 		
 	}//----Mainloop end----
 
+	/// <summary>
+	/// 改造チェック: ストアが正規のインストールと認めたときだけ 0 (認められないときは 1)
+	/// </summary>
+	private int crack_chk(){
+		return Binding.install_chk() != 0 ? 1 : 0;
+	}
+
 	public void not_flip_cnt_ctrl(){
 	  not_render_flg = 0;
 
@@ -1057,6 +1064,77 @@ public partial class gameSystem
 		menu_init ();
 		
 		pinch_flg = 0;
+	}
+
+	// Number of 2D layers: a layer is a camera and a mesh object on the engine layer of the same
+	// number (gobj2d.layer = cam_layer, cullingMask = 1 << cam_layer), so at most 32.
+	const int G2D_LAYER_MAX = 32;
+	// Request slots: req_flush keeps a request index in the low 12 bits of its sort key and the
+	// material tables hold one entry per request ("req index 0..1023", gameSystem.48.cs).
+	const int G2D_REQ_MAX = 1024;
+
+	/// <summary>
+	/// The app's canvas (game_sys_init): the logical screen, the viewport of the 960x640 area in the
+	/// camera, one 2D camera and mesh object per layer (switched on by g2d_req_init), the request and
+	/// texture tables and the text font. When it is ready app._init_flg lets paint draw.
+	/// </summary>
+	public void appCanvas(GameLib app)
+	{
+		int i;
+		UnityEngine.Rect rect;
+
+		set_screen_size();
+		rect = GetCameraRect();
+		view_x = (int)(rect.x * camera.pixelWidth);
+		view_y = (int)(rect.y * camera.pixelHeight);
+
+		gcam_tbl = new GameObject[G2D_LAYER_MAX];
+		gcam_cam_tbl = new Camera[G2D_LAYER_MAX];
+		gobj2d_tbl = new GameObject[G2D_LAYER_MAX];
+		for (i = 0; i < G2D_LAYER_MAX; i++)
+		{
+			gcam_tbl[i] = new GameObject("g2d_camera" + i);
+			gcam_cam_tbl[i] = gcam_tbl[i].AddComponent<Camera>();
+			gcam_cam_tbl[i].clearFlags = CameraClearFlags.Depth;
+			gcam_cam_tbl[i].orthographic = true;
+			gcam_cam_tbl[i].depth = i;
+			gcam_cam_tbl[i].cullingMask = 1 << i;
+			gobj2d_tbl[i] = new GameObject("g2d_mesh" + i);
+			gobj2d_tbl[i].AddComponent<MeshFilter>();
+			gobj2d_tbl[i].AddComponent<MeshRenderer>();
+			gobj2d_tbl[i].layer = i;
+			gcam_tbl[i].SetActive(false);
+			gobj2d_tbl[i].SetActive(false);
+		}
+		gcam = gcam_tbl[0];
+		gcam_cam = gcam_cam_tbl[0];
+		gobj2d = gobj2d_tbl[0];
+
+		req_tno = new int[G2D_REQ_MAX];
+		req_vcnt = new int[G2D_REQ_MAX];
+		req_flg = new int[G2D_REQ_MAX];
+		req_vert = new Vector3[G2D_REQ_MAX][];
+		req_uv = new Vector2[G2D_REQ_MAX][];
+		req_col = new Color[G2D_REQ_MAX][];
+		for (i = 0; i < G2D_REQ_MAX; i++)
+		{
+			req_vert[i] = new Vector3[4];
+			req_uv[i] = new Vector2[4];
+			req_col[i] = new Color[4];
+		}
+
+		// Slots 0..298 are images; 299 holds the font texture (text_font_reload).
+		if (tex_tbl == null) tex_tbl = new Texture2D[300];
+		if (keep_read_tex_name == null) keep_read_tex_name = new string[300];
+		keep_read_tex_name_reset();
+		if (tex_font_res == null) tex_font_res = new Font[1];
+		tex_font_init();
+		font_init();
+		gameLibWork.fontHeight = str_getHeight();
+
+		clip_enable_flg = true;
+		req_init();
+		app._init_flg = 1;
 	}
 
 	//--------------------------------------------

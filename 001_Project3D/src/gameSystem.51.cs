@@ -102,6 +102,11 @@ public partial class gameSystem
 	public int get_banner_height()
 	{
 		int height = 0;
+		// The banner is an Android view: elsewhere there is none, and no Java VM to ask.
+		if (Application.platform != RuntimePlatform.Android)
+		{
+			return height;
+		}
 		using (AndroidJavaClass player_class = new AndroidJavaClass(RENTALIN.TEXT.no3048))
 		{
 			using (AndroidJavaObject static_obj = player_class.GetStatic<AndroidJavaObject>(RENTALIN.TEXT.no3049))
@@ -120,6 +125,22 @@ public partial class gameSystem
 			}
 		}
 		return height;
+	}
+
+	/// <summary>
+	/// スライド式ゲームパッドのある端末か (端末ブリッジに聞く)
+	/// </summary>
+	private int xplay_chk()
+	{
+		return Binding.xplay_chk();
+	}
+
+	/// <summary>
+	/// スライド式ゲームパッドが開いているか
+	/// </summary>
+	private int xplay_key_chk()
+	{
+		return Binding.xplay_key_chk();
 	}
 
 	private void xplay_ctrl_init()

@@ -1071,4 +1071,23 @@ public partial class gameSystem
     private void tropy_data_analytics_achivement_exec(GameLib app, int mode)
     {
     }
+
+    /// <summary>
+    /// Full recovery of the party (slots 0 to 5): HP to its maximum, SP to its full value, every
+    /// ailment bit of scr_hensu[1040 + chr] cleared except 0x4000, and the gauge (800 + chr) to its
+    /// maximum (792 + chr), as message code no717 recovers members.
+    /// </summary>
+    private void all_ply_kaifuku(GameLib app)
+    {
+        for (int n = 0; n < 6; n++)
+        {
+            int chr = app.scr_hensu[269 + n];
+            if (chr < 0)
+                continue;
+            sint_set2(app, app.scr_hensu, 394 + chr, 1115 + chr, chr_para_get(app, chr, 8, 0));
+            app.scr_hensu[410 + chr] = (short)(app.scr_hensu[418 + chr] + app.scr_hensu[554 + chr] + app.scr_hensu[730 + chr] + get_uno_para(app, chr, 9, 0));
+            app.scr_hensu[1040 + chr] &= 0x4000;
+            app.scr_hensu[800 + chr] = app.scr_hensu[792 + chr];
+        }
+    }
 }

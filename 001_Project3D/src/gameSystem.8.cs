@@ -472,6 +472,33 @@ public partial class gameSystem{
 		return hit;
 	}
 
+	// 装備欄 (キャラ番号を足して使う): 右手, 左手, 防具, アクセサリ, エース装備
+	static readonly int[] chr_soubi_idx_tbl = { 514, 1744, 522, 3392, 530, 466, 594, 1219, 1227, 1235, 1278, 1286 };
+
+	//パーティー idx 番目のキャラが装備している item_no の数
+	private int chr_soubi_chk(gameSystem.GameLib app, int idx, int item_no)
+	{
+		int hit = 0;
+		int chr = app.scr_hensu[269+idx];
+		if(chr < 0) return 0;
+		for(int i = 0; i < chr_soubi_idx_tbl.Length; i++) {
+			if(app.scr_hensu[chr_soubi_idx_tbl[i]+chr] == item_no) hit++;
+		}
+		return hit;
+	}
+
+	//キャラ chr 以外のパーティーメンバーが装備している item_no の数 (0 ならだれも装備していない)
+	private int chr_soubi_chk2(gameSystem.GameLib app, int chr, int item_no)
+	{
+		int hit = 0;
+		for(int i = 0; i < 6; i++) {
+			int c = app.scr_hensu[269+i];
+			if(c < 0) break;
+			if(c != chr) hit += chr_soubi_chk(app, i, item_no);
+		}
+		return hit;
+	}
+
 	//ストーリー用エースが装備している装備の数を調べる
 	private int ace_soubi_chk(gameSystem.GameLib app, int idx, int item_no)
 	{
@@ -892,5 +919,38 @@ public partial class gameSystem{
 		}
 		sb.Replace(RENTALIN.TEXT.no523, string.Format(RENTALIN.TEXT.no524,total_damage));
 		return sb.ToString();
+	}
+
+	/// <summary>
+	/// Skill value of character chr for skill skl_no grown with the skill's level: the higher of the
+	/// character's own level of the skill (GetSkillLevel) and, for its weapon skill
+	/// (get_bskill_num), the weapon skill level (get_bskill_lv); a positive lv given by the caller
+	/// replaces both. mode 0 (power) adds 5% of val per level above 1; mode 3 (SP cost) takes 2% off
+	/// per level above 1, down to half. Other modes and level 1 or less leave val.
+	/// </summary>
+	private int bskill_pw_get(gameSystem.GameLib app, int chr, int skl_no, int val, int mode, int lv)
+	{
+		if(lv <= 0) {
+			if(chr < 0 || skl_no < 0 || skl_no >= 200) {
+				return val;
+			}
+			lv = GetSkillLevel(chr, skl_no);
+			if(skl_no == get_bskill_num(app, chr) && get_bskill_lv(app, chr) > lv) {
+				lv = get_bskill_lv(app, chr);
+			}
+		}
+		if(lv <= 1) {
+			return val;
+		}
+		if(mode == 0) {
+			val += val * (lv - 1) * 5 / 100;
+		} else if(mode == 3) {
+			int down = val * (lv - 1) * 2 / 100;
+			if(down > val / 2) {
+				down = val / 2;
+			}
+			val -= down;
+		}
+		return val;
 	}
 }

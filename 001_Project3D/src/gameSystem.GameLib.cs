@@ -1384,7 +1384,7 @@ public partial class gameSystem
 			btl_chr_sp_max = new int[BTL_WORK];
 			btl_chr_sp_write = new int[BTL_WORK];
 			btl_chr_stat = new int[BTL_WORK];
-			btl_chr_stat_counter = Jag<int>(BTL_WORK, 32);		// [chr][status kind]; no size in the code
+			btl_chr_stat_counter = Jag<int>(BTL_WORK, 39);		// [chr][status kind]; counters up to KEY_DIR_24 (38): stat_counter_set in gameSystem.42.cs/47.cs
 			btl_chr_str = new int[BTL_WORK];
 			btl_chr_str3 = new short[BTL_WORK];
 			btl_chr_trans_req = new short[30, 6];
@@ -1679,7 +1679,7 @@ public partial class gameSystem
 			renzoku_wep_idx_save = new int[11];		// gacha_renzoku_max_get() = 11
 			renzoku_wep_rare_save = new short[11];		// gacha_renzoku_max_get() = 11
 			ret_btl_pha = new int[16];		// return stack; no size in the code
-			sav_tmp_dat = Jag<int>(5, 1);
+			sav_tmp_dat = Jag<int>(5, 5);		// 5 save slots (gameSystem.34.cs i < 5); save_item_make keeps 5 values a slot
 			save_now_scr_msg = new string[11];
 			scr_data = new sbyte[524288];		// same read cap as any_buff (no size in the code)
 			scr_flg = new sbyte[7000];
@@ -1722,7 +1722,7 @@ public partial class gameSystem
 			tuigeki_chk_flg = new bool[BTL_WORK];
 			tuigeki_tag_keep = new int[BTL_WORK];
 			uin_posi = Jag<short>(16, 4);		// [uin_cnt / 2][4]
-			use_zoku_tbl = new short[2];		// use_zoku_max ends at 0, 1 or 2
+			use_zoku_tbl = new short[4];		// use_zoku_set lists group 0 and each of groups 1-3 of skl_start_tbl; the ace list in gameSystem.31.cs ends at 0, 1 or 2
 			v2_mini_scr_x = new int[2];
 			v2_mini_scr_y = new int[2];
 			v2_scr_max_x = new int[2];

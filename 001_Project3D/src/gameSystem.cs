@@ -248,4 +248,271 @@ partial class gameSystem {
 
 		clip_enable_flg = true;
 	}
+
+	/*===============================================================
+        paint_sub: 画面ごとの処理
+    ================================================================*/
+
+	// Phase run by the last paint_sub; a different app.gamPha on the next call is an entry.
+	private int paint_sub_pha_old = -1;
+
+	/// <summary>
+	/// Runs the screen of app.gamPha once per frame (called by paint). The boot and title numbers are
+	/// not written anywhere else in the code; the others are the values the code sets and tests:
+	///   0           boot: asks GSYS for the system images (map_img_set_flg; GSYS loads them before the
+	///               next frame runs) and goes to the title.
+	///   5           back to the title (set by the system menu's quit, gameSystem.34.cs, and the message
+	///               code %d): closes the menus and starts the title (draw_title_init).
+	///   6           title while the logo comes in (draw_title counts logo_cnt up to -1); a tap skips it.
+	///   7           title waiting for a tap (it keeps a cursor, see onKeyEventBack): with a save the save
+	///               list opened from the title follows (25, menu_save_init with title_jump), without one
+	///               the name entry (39). 6 and 7 keep their screen when nothing is requested (paint).
+	///   39          name entry (name_input_init/ctrl/draw); once the name is set the game goes to the field.
+	///   25          save list opened from the title (menu_save_ctrl/draw; its return restores bk_gamPha).
+	///   13          field: run_scr and paint_scr. Entered from the title side, the map is read first
+	///               (coroutine_make_flg: GSYS runs coroutine_map_res_read) and the loading screen shows
+	///               until the read ends (coroutine_pha 0).
+	///   10          as the field; after a pause its BGM is started again (pause_bgm_flg, set by paint).
+	///   11, 32      set when a screen effect of the field ends (run_scr_sub): back to the field, whose
+	///               script takes the warp they set up (worp*, scr_hensu[6]).
+	///   12          continue: ply_main_chg finishes the change of players (continue_flg), then the field.
+	///   17          left the pad setting (icade_config_ctrl): back to the screen the system menu was opened
+	///               from (bk_gamPha, saved by menu_sys_init).
+	///   34, 55, 56  battle: its HUD and message log (btl_cock_draw, btl_moji_disp).
+	///   41          world map (world_map_show; map_img_set loads its images for this phase).
+	/// A frame on which the phase changes ends black (black_draw_chk); the new screen draws from the
+	/// next frame.
+	/// </summary>
+	public void paint_sub(GameLib app) {
+		int pha = app.gamPha;
+		int old = paint_sub_pha_old;
+		bool entry = (pha != old);
+		int i;
+
+		app.sysTim++;
+
+		switch (pha) {
+		case 0:
+			map_img_set_flg = 1;
+			map_img_set_cnt = 0;
+			app.gamPha = 5;
+			break;
+
+		case 5:
+			kill_menu_all();
+			app.mnuFlg = 0;
+			app.ret_title = 0;
+			app.title_jump = 0;
+			app.logo_cnt = 0;
+			draw_title_init(app);
+			app.gamPha = 6;
+			break;
+
+		case 6:
+			draw_title(app);
+			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
+			if (app.logo_cnt == -1 || (app.joyTrg & 0x00004800) != 0) {
+				app.logo_cnt = -1;
+				app.gamPha = 7;
+			}
+			break;
+
+		case 7:
+			draw_title(app);
+			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
+			// Decide key (2048) or a tap on the screen (key 14), as the chart popup of gameSystem.39.cs.
+			if (!entry && (app.joyTrg & 0x00004800) != 0) {
+				bool save_flg = false;
+
+				snd_req_sub(app, KEY_DIR_11, 1);
+				save_item_make(app);
+				for (i = 0; i < app.sav_tmp_dat.Length; i++) {
+					if (app.sav_tmp_dat[i][0] != 0) {
+						save_flg = true;
+					}
+				}
+				if (save_flg) {
+					app.title_jump = 1;
+					app.bk_gamPha = pha;
+					app.bk_bgm = shared_data.bgm_no;
+					menu_save_init(app);
+				} else {
+					app.gamPha = KEY_DIR_25;
+				}
+			}
+			break;
+
+		case KEY_DIR_25:
+			if (entry) {
+				name_input_init(app, 0);
+			}
+			name_input_ctrl(app, 0);
+			name_input_draw(app, 0);
+			if (app.selGrp == 2) {
+				app.gamPha = KEY_DIR_SC_DN;
+			}
+			break;
+
+		case KEY_DIR_11:
+			menu_save_ctrl(app);
+			menu_save_draw(app);
+			break;
+
+		case 10:
+			if (app.pause_bgm_flg != 0) {
+				app.pause_bgm_flg = 0;
+				bgm_req(app, shared_data.bgm_no, 0, 0, 1);
+			}
+			goto case KEY_DIR_SC_DN;
+
+		case KEY_DIR_SC_DN:
+			if (entry && (old == 0 || old == 5 || old == 6 || old == 7 || old == KEY_DIR_11 || old == KEY_DIR_25)) {
+				coroutine_make_flg = 1;
+			}
+			if (coroutine_make_flg != 0 || coroutine_pha != 0) {
+				draw_now_loading(app, app.sysTim, 100);
+				break;
+			}
+			run_scr(app);
+			paint_scr(app);
+			break;
+
+		case 11:
+		case KEY_DIR_18:
+			app.gamPha = KEY_DIR_SC_DN;
+			break;
+
+		case 12:
+			ply_main_chg(app);
+			app.gamPha = KEY_DIR_SC_DN;
+			break;
+
+		case KEY_DIR_3:
+			app.gamPha = (app.bk_gamPha != KEY_DIR_3) ? app.bk_gamPha : KEY_DIR_SC_DN;
+			break;
+
+		case KEY_DIR_20:
+		case KEY_DIR_ALL:
+		case KEY_DIR_MAX:
+			btl_cock_draw(app);
+			btl_moji_disp(app);
+			break;
+
+		case KEY_DIR_27:
+			if (entry) {
+				world_map_show_init(app);
+			}
+			world_map_show(app);
+			break;
+		}
+
+		sys_dialog_ctrl(app);
+
+		paint_sub_pha_old = pha;
+		if (app.gamPha != pha) {
+			black_draw_chk_flg = 1;
+		}
+	}
+
+	/// <summary>
+	/// Ends a frame on which paint_sub changed the phase in black.
+	/// </summary>
+	private void black_draw_chk(GameLib app) {
+		if (black_draw_chk_flg == 0) {
+			return;
+		}
+		black_draw_chk_flg = 0;
+		__setColor(app, 0);
+		_fillRect(-screen_ofx, -screen_ofy, screen_width, screen_height);
+	}
+
+	// Cursor of the quit dialog: 0 quits, 1 goes back.
+	private int end_dialog_sel;
+
+	/// <summary>
+	/// The quit dialog that the back key opens (game_end_flg 1: paint darkens the screen and hides
+	/// the 3D view; 2: first frame here; 3: open; 4: cancelled; 5: quitting). It asks the system
+	/// menu's quit question (menu_sel_str_tbl[4], answers menu_sel_ans_str_tbl[4], the first one
+	/// quits). Key 14 and 15 are the two answers; the cursor keys move between them, the decide key
+	/// takes the highlighted one and the back key cancels (onKeyEventBack sets 4).
+	/// </summary>
+	private void draw_end_dialog(GameLib app) {
+		int i, x, y, w;
+		string[] ask = (menu_sel_str_tbl != null && menu_sel_str_tbl.Length > 4) ? menu_sel_str_tbl[4] : null;
+		string[] ans = (menu_sel_ans_str_tbl != null && menu_sel_ans_str_tbl.Length > 4) ? menu_sel_ans_str_tbl[4] : null;
+
+		switch (app.game_end_flg) {
+		case 2:
+			end_dialog_sel = 1;
+			app.game_end_flg = 3;
+			break;
+		case 4:
+			app.game_end_flg = 0;
+			app.joy_wait = 3;
+			return;
+		case 5:
+			return;
+		}
+
+		if ((app.joyTrg & (1L << 14)) != 0) {
+			end_dialog_sel = 0;
+			app.joyTrg |= _KEY_DIR_SELECT;
+		} else if ((app.joyTrg & (1L << 15)) != 0) {
+			end_dialog_sel = 1;
+			app.joyTrg |= _KEY_DIR_SELECT;
+		} else if ((app.joyTrg & 0x00000009L) != 0) {
+			end_dialog_sel ^= 1;
+		}
+		if ((app.joyTrg & _KEY_DIR_SELECT) != 0) {
+			if (end_dialog_sel == 0) {
+				application_quit_flg = 1;
+				app.game_end_flg = 5;
+			} else {
+				// Puts back what paint hid when the dialog opened, as onKeyEventBack does.
+				if (app.gamPha == KEY_DIR_SC_DN && app.scr_hensu[299] > 0) {
+					FieldManager.CameraSetPosFlg(true, 1, (Vector3?)app.bk_camera_pos, (Quaternion?)app.bk_camera_rot);
+					obj_set_active(app, true);
+				} else if (app.gamPha == KEY_DIR_20) {
+					btl_camera_compo_active(app, true);
+				}
+				app.game_end_flg = 4;
+			}
+			return;
+		}
+
+		window_draw(app, 146, 140, 668, 300);
+		__setColor(app, 0xffffff);
+		if (ask != null) {
+			for (i = 0; i < ask.Length; i++) {
+				drawString_sub(app, ask[i], 480, 180 + i * 30, 9);
+			}
+		}
+		for (i = 0; i < 2; i++) {
+			x = 214 + i * 276;
+			y = 350;
+			w = 256;
+			window_draw(app, x, y, w, 60, 1, 0, (i == end_dialog_sel) ? 100 : 60);
+			sys_key_req(14 + i, x, y, w, 60, 1, 2);
+			__setColor(app, (i == end_dialog_sel) ? 0xffff00 : 0xffffff);
+			if (ans != null && i < ans.Length) {
+				drawString_sub_key(app, ans[i], x + w / 2, y + (60 - font_size) / 2, 9, 14 + i);
+			}
+		}
+		__setColor(app, 0xffffff);
+	}
+
+	/// <summary>
+	/// Loading screen while app.draw_gage_flg is set: the loading display of draw_now_loading and a
+	/// gauge of len percent along the bottom.
+	/// </summary>
+	private void draw_gage(GameLib app, int len) {
+		if (len < 0) {
+			len = 0;
+		} else if (len > 100) {
+			len = 100;
+		}
+		draw_now_loading(app, app.sysTim, 100);
+		fillRectRGB(180, 560 + screen_ofy, 600, 12, unchecked((int)0xff303030), 0, 1);
+		fillRectRGB(180, 560 + screen_ofy, 600 * len / 100, 12, unchecked((int)0xffffffff), 0, 1);
+	}
 }

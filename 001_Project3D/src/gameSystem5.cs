@@ -869,4 +869,100 @@ using UnityEngine.UI;
 			return 1.0f;
 		}
 
+		//===============================================================
+		/// <summary>
+		/// Battler standing in area: areas 0 to 4 are the party's (the player whose btl_chr_area is
+		/// the area), areas 5 up are the 3x3 enemy table area_emy_idx_tbl[area - 5]. -1 when the area
+		/// is empty or does not exist.
+		/// </summary>
+		//===============================================================
+		int area_emy_idx_get( GameLib app , int area ) {
+			if (area < 0) {
+				return -1;
+			}
+			if (area < 5) {
+				for (int i = 0;i < app.btl_ply_max;i++) {
+					if (app.btl_chr_area[i] == area) {
+						return i;
+					}
+				}
+				return -1;
+			}
+			if (area - 5 >= app.area_emy_idx_tbl.Length) {
+				return -1;
+			}
+			return app.area_emy_idx_tbl[area - 5];
+		}
+
+		//===============================================================
+		/// <summary>
+		/// Like area_emy_idx_get, but only a battler that is still alive counts (-1 otherwise).
+		/// </summary>
+		//===============================================================
+		int area_chr_idx_get( GameLib app , int area ) {
+			int idx = area_emy_idx_get( app , area );
+			if (idx < 0 || idx >= app.btl_chr_max || app.btl_chr_hp[idx] <= 0) {
+				return -1;
+			}
+			return idx;
+		}
+
+		//===============================================================
+		/// <summary>
+		/// 1 when area is taken, 0 when it is free. mode 1 (placing enemies) counts every entry of the
+		/// area table; mode 0 counts only a living battler. An area that does not exist counts as
+		/// taken, so nothing is placed there.
+		/// </summary>
+		//===============================================================
+		int area_chr_chk( GameLib app , int area , int mode ) {
+			if (area < 5 || area - 5 >= app.area_emy_idx_tbl.Length) {
+				if (area >= 0 && area < 5) {
+					return (area_emy_idx_get( app , area ) != -1) ? 1 : 0;
+				}
+				return 1;
+			}
+			if (mode == 1) {
+				return (app.area_emy_idx_tbl[area - 5] != -1) ? 1 : 0;
+			}
+			return (area_chr_idx_get( app , area ) != -1) ? 1 : 0;
+		}
+
+		//===============================================================
+		/// <summary>
+		/// Target highlight of battler idx while a target is being chosen: its own colour pulsing
+		/// between 60% and 100% brightness over 32 frames (sysTim).
+		/// </summary>
+		//===============================================================
+		void btl_chr_tag_sel_col_fade( GameLib app , int idx ) {
+			if (idx < 0 || idx >= app.btl_chr_max) {
+				return;
+			}
+			int t = app.sysTim & 31;
+			if (t >= 16) {
+				t = 31 - t;
+			}
+			float rate = 0.6f + 0.4f * t / 15.0f;
+			g3d_col_set_chr( app , idx , app.btl_chr_col[idx , 0] * rate , app.btl_chr_col[idx , 1] * rate , app.btl_chr_col[idx , 2] * rate , app.btl_chr_alpha_now[idx] , 0 );
+		}
+
+		//===============================================================
+		/// <summary>
+		/// Ends the target highlight of battler idx: its pending colour requests are dropped and its
+		/// own colour is set again.
+		/// </summary>
+		//===============================================================
+		void btl_chr_tag_sel_col_reset( GameLib app , int idx ) {
+			if (idx < 0 || idx >= app.btl_chr_max) {
+				return;
+			}
+			for (int i = 0;i < KEY_DIR_16;i++) {
+				if (app.btl_chr_color_req[i , 0] == idx) {
+					for (int j = 0;j < 6;j++) {
+						app.btl_chr_color_req[i , j] = -1;
+					}
+					app.btl_chr_color_req[i , 6] = 0;
+				}
+			}
+			g3d_col_set_chr( app , idx , app.btl_chr_col[idx , 0] , app.btl_chr_col[idx , 1] , app.btl_chr_col[idx , 2] , app.btl_chr_alpha_now[idx] , 0 );
+		}
 	}		// gameSystem

@@ -8,7 +8,8 @@ public partial class gameSystem
 	short[] worldmap_ptn;
 	int[][] map_jump_btn_pos;
 	int[] world_map_img_tbl;
-	static short[][] map_monster_group_tbl;
+	// Plain form: map group 0 (map_emy_data 1) meets encounter group 0 (monster_group_tbl).
+	static short[][] map_monster_group_tbl = new short[][] { new short[] { 0 } };
 	short[,] seisoku_point_tbl;
 	short[][] map_bit_tbl;
 	int[][] world_point_tbl;
@@ -21,6 +22,84 @@ public partial class gameSystem
 	static int efe_wait_set_wait;
 	static int last_encount_idx;
 	static readonly string[] mini_map_str;
+
+	// 持ち物の個数は scr_hensu[ITEM_NUM_HENSU + アイテム番号]。武器 (100..219) は所持武器リスト (scr_hensu[1750..]) で数える
+	const int ITEM_NUM_HENSU = 4300;		// no code reads the item counts from scr_hensu; 4270..4899 lies unused between the symbol-enemy blocks (4000 + 15 * 16 + 29 and 4900, gameSystem.emy.cs)
+	const int ITEM_NUM_MAX = 581;		// item numbers 0..580 (have_item_list_err_chk)
+	const int ITEM_STOCK_MAX = 9999;		// a count must fit the short slot; the 99 stack limit is checked by the callers (gameSystem.36.cs, 46.cs)
+
+	//!< 持っている数 (装備中のものは含まない)
+	int item_get(GameLib app, int item_no){
+		if(item_no < 0 || item_no >= ITEM_NUM_MAX){
+			return 0;
+		}
+		if(item_no >= 100 && item_no < 220){
+			return get_have_wep_num(app, item_no, 1);
+		}
+		return app.scr_hensu[ITEM_NUM_HENSU + item_no];
+	}
+
+	//!< 個数を num 増やす (負で減らす)。0 から持つようになったものは持ち物リストに足し、0 になったものはリストから外す
+	void item_add(GameLib app, int item_no, int num){
+		if(item_no < 0 || item_no >= ITEM_NUM_MAX || (item_no >= 100 && item_no < 220)){
+			return;
+		}
+		int old = app.scr_hensu[ITEM_NUM_HENSU + item_no];
+		int now = old + num;
+		if(now < 0) now = 0;
+		if(now > ITEM_STOCK_MAX) now = ITEM_STOCK_MAX;
+		app.scr_hensu[ITEM_NUM_HENSU + item_no] = (short)now;
+		if(old == 0 && now > 0){
+			if(item_no >= 500 || (item_no < item_dat_tbl.Length && (item_dat_tbl[item_no][0] & 176) != 0)){
+				if(have_item_list_chk(app, item_no) == 0){
+					have_item_list_add(app, item_no);
+				}
+			}
+		}else if(old > 0 && now == 0){
+			have_item_list_reset(app);
+		}
+	}
+
+	//!< mode 1: item_chk_cnt 個 (0 なら 1 個) 手に入れる / mode 0: 減らす。全部できたら 1、できなかったら 0
+	int item_chk(GameLib app, int item_no, int mode){
+		int num = (app.item_chk_cnt > 0) ? app.item_chk_cnt : 1;
+		int have;
+		int i;
+		app.item_chk_cnt = 0;
+		if(item_no < 0 || item_no >= ITEM_NUM_MAX){
+			return 0;
+		}
+		have = item_get(app, item_no);
+		if(item_no >= 100 && item_no < 220){
+			//!< 武器は 1 本ずつ所持武器リストへ
+			if(mode != 0){
+				for(i = 0; i < num; i++){
+					if(add_have_wep_item(app, item_no, 0) < 0){
+						return 0;
+					}
+				}
+				return 1;
+			}
+			for(i = 0; i < num && i < have; i++){
+				del_have_wep_item2(app, item_no);
+			}
+			return (have >= num) ? 1 : 0;
+		}
+		if(mode != 0){
+			item_add(app, item_no, num);
+			return (have + num <= ITEM_STOCK_MAX) ? 1 : 0;
+		}
+		item_add(app, item_no, -num);
+		return (have >= num) ? 1 : 0;
+	}
+
+	//!< 個数を num にする (ロード時にチケットの枚数を写すなど)
+	void item_dat_set2(GameLib app, int item_no, int num){
+		if(item_no < 0 || item_no >= ITEM_NUM_MAX || (item_no >= 100 && item_no < 220)){
+			return;
+		}
+		item_add(app, item_no, num - app.scr_hensu[ITEM_NUM_HENSU + item_no]);
+	}
 
 	int get_have_item_num(GameLib app, int item_no, int flg, int mode = 0){
 		int item_num;
@@ -937,4 +1016,41 @@ public partial class gameSystem
 		}
 	}
 
+
+	// Quest encounters: {quest number, map (-1 any), group replaced (-1 any), new group}. A row
+	// applies while its quest is accepted and not finished (scr_flg[400 + quest] == 1, the state
+	// quest_accept sets). No quest of the project changes an encounter, so the table is empty.
+	static readonly short[][] emy_group_quest_chg_tbl = new short[][] {
+	};
+
+	/// <summary>
+	/// Encounter group after quest changes: the new group of the first row of
+	/// emy_group_quest_chg_tbl that applies to map_no and grp, else grp.
+	/// </summary>
+	int emy_group_quest_chg(GameLib app, int map_no, int grp){
+		foreach(short[] row in emy_group_quest_chg_tbl){
+			if(app.scr_flg[400 + row[0]] != 1){
+				continue;
+			}
+			if((row[1] == -1 || row[1] == map_no) && (row[2] == -1 || row[2] == grp)){
+				return row[3];
+			}
+		}
+		return grp;
+	}
+
+	/// <summary>
+	/// Map group (row of map_monster_group_tbl) of the encounters in map cell (x, y): the cell's
+	/// map_emy_data value minus 1; -1 when the cell has none (0), names no row, or lies off the map.
+	/// </summary>
+	int monster_group_get(GameLib app, int x, int y){
+		if(x < 0 || y < 0 || x >= app.map_emy_data.Length || app.map_emy_data[x] == null || y >= app.map_emy_data[x].Length){
+			return -1;
+		}
+		int k = app.map_emy_data[x][y] - 1;
+		if(k < 0 || k >= map_monster_group_tbl.Length || map_monster_group_tbl[k].Length == 0){
+			return -1;
+		}
+		return k;
+	}
 }

@@ -27,7 +27,7 @@ public partial class gameSystem
 	sbyte[] icade_opt_typ_tbl = new sbyte[3];		// three option rows; the data is not in the project
 	public int map_img_set_cnt;
 	public int map_img_set_flg;
-	string mem_path;
+	string mem_path = Glb.Wk.app_dir;		// the save folder (quick_save_chk looks here for the files data_idx_save writes through sysFile into app_dir)
 	DateTime photon_www_time_out;
 	string sdcard_path;
 	int storage_mode;

@@ -496,6 +496,326 @@ public partial class gameSystem
         }
     }
 
+    //==========================================================================
+    // 装備・能力値
+    //==========================================================================
+
+    /// <summary>
+    /// Parameter p of character chr: 0 attack, 1 defence, 2 STR, 3 VIT, 4 INT, 5 SPD, 6 HP, 7 MP, 8 max HP,
+    /// 9 max MP (gameSystem.35.cs GetCharaStatus / uGUI StatusDrawer, gameSystem.34.cs "2 レベル"... "4 知性").
+    /// Each stat is the base plus the two bonus blocks (8 shorts a block, one per character) plus the
+    /// uno bonus; para_flg 1 leaves the uno bonus out (get_uno_para reads chr_para_get with it).
+    /// </summary>
+    private int chr_para_get(gameSystem.GameLib app, int chr, int p, int para_flg = 0)
+    {
+        int v;
+        if (chr < 0)
+            return 0;
+        switch (p)
+        {
+            case 0:
+                return get_equ_wep_atk(app, chr, 0, para_flg, 0);
+            case 1:
+                v = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr] + app.scr_hensu[976 + chr];
+                if (app.scr_hensu[522 + chr] >= 220 && app.scr_hensu[522 + chr] - 220 < amr_def_tbl.Length)
+                    v += amr_def_tbl[app.scr_hensu[522 + chr] - 220];
+                if (app.scr_hensu[3392 + chr] >= 294 && app.scr_hensu[3392 + chr] - 220 < amr_def_tbl.Length)
+                    v += amr_def_tbl[app.scr_hensu[3392 + chr] - 220];
+                break;
+            case 2:
+                v = app.scr_hensu[474 + chr] + app.scr_hensu[562 + chr] + app.scr_hensu[936 + chr];
+                break;
+            case 3:
+                v = app.scr_hensu[490 + chr] + app.scr_hensu[570 + chr] + app.scr_hensu[944 + chr];
+                break;
+            case 4:
+                v = app.scr_hensu[498 + chr] + app.scr_hensu[586 + chr] + app.scr_hensu[960 + chr];
+                break;
+            case 5:
+                v = app.scr_hensu[506 + chr] + app.scr_hensu[578 + chr] + app.scr_hensu[952 + chr];
+                break;
+            case 6:
+                return this.sint_get2(app, app.scr_hensu, 394 + chr, 1115 + chr);
+            case 7:
+                return app.scr_hensu[410 + chr];
+            case 8:
+                v = this.sint_get2(app, app.scr_hensu, 402 + chr, 1123 + chr) + this.sint_get2(app, app.scr_hensu, 546 + chr, 1131 + chr) + this.sint_get2(app, app.scr_hensu, 722 + chr, 1139 + chr);
+                v += get_uno_para(app, chr, 8, para_flg);
+                return (v > 99999) ? 99999 : v;
+            case 9:
+                v = app.scr_hensu[418 + chr] + app.scr_hensu[554 + chr] + app.scr_hensu[730 + chr];
+                v += get_uno_para(app, chr, 9, para_flg);
+                return (v > 9999) ? 9999 : v;
+            default:
+                return 0;
+        }
+        v += get_uno_para(app, chr, p, para_flg);
+        return (v > 9999) ? 9999 : v;
+    }
+
+    /// <summary>
+    /// Rebuilds what follows from the stats of character chr (after an equipment or bonus change): HP
+    /// and MP are brought down to the new maximum.
+    /// </summary>
+    private void all_stat_add(gameSystem.GameLib app, int chr, int mode)
+    {
+        if (chr < 0 || chr >= 8)
+            return;
+        int hp_max = this.chr_para_get(app, chr, 8, 0);
+        if (this.chr_para_get(app, chr, 6, 0) > hp_max)
+            this.sint_set2(app, app.scr_hensu, 394 + chr, 1115 + chr, hp_max);
+        int mp_max = this.chr_para_get(app, chr, 9, 0);
+        if (app.scr_hensu[410 + chr] > mp_max)
+            app.scr_hensu[410 + chr] = (short)mp_max;
+    }
+
+    /// <summary>
+    /// Equipment slot base of an item, from its equip bits in item_dat_tbl (the same map as
+    /// get_have_item_num); -1 when it has none.
+    /// </summary>
+    private int soubi_set_idx_get(int item_no)
+    {
+        if (item_no < 0 || item_no >= this.item_dat_tbl.Length)
+            return -1;
+        int flg = this.item_dat_tbl[item_no][0];
+        if ((flg & 2) != 0) return 522;
+        if ((flg & 4) != 0) return 3392;
+        if ((flg & 8) != 0) return 530;
+        if ((flg & SYS_KEY_BUTTON_ON) != 0) return 466;
+        if ((flg & SYS_KEY_BUTTON_OFF) != 0) return 594;
+        if ((flg & SYS_KEY_BUTTON_MOVE_END) != 0) return 1219;
+        if ((flg & 1) != 0) return 514;
+        return -1;
+    }
+
+    /// <summary>
+    /// True when character chr may equip item_no: column 3 of item_dat_tbl is a mask of characters
+    /// (gameSystem.30.cs wep_list_set); items without that column are open to everyone.
+    /// </summary>
+    private bool soubi_chr_ok(int item_no, int chr)
+    {
+        if (item_no < 0 || item_no >= this.item_dat_tbl.Length)
+            return false;
+        if (this.item_dat_tbl[item_no].Length <= 3)
+            return true;
+        return (this.item_dat_tbl[item_no][3] & (1 << chr)) != 0;
+    }
+
+    /// <summary>
+    /// Puts item i_idx into slot mode of character chr without touching the bag (trial equips and
+    /// their undo). Weapons (modes 0 and 9) take the packed form (record &lt;&lt; 16 | item); 9999 or a
+    /// negative item empties the slot. Other slots are scr_hensu[soubi_idx_tbl[mode] + chr].
+    /// </summary>
+    private void item_soubi_sub(gameSystem.GameLib app, int mode, int i_idx, int chr, int i_idx2, int a, int b, bool flg)
+    {
+        if (i_idx == -1)
+            i_idx = i_idx2;
+        bool empty = i_idx < 0 || i_idx == 9999;
+        if (mode == 0 || mode == 9)
+        {
+            int wep = mode == 0 ? 514 : 1744;
+            int rec = mode == 0 ? 1732 : 1738;
+            app.scr_hensu[wep + chr] = empty ? (short)-1 : (short)(i_idx & 0xffff);
+            app.scr_hensu[rec + chr] = empty ? (short)0 : (short)((i_idx >> 16) & 0xff);
+        }
+        else if (mode >= 0 && mode < this.soubi_idx_tbl.Length)
+        {
+            app.scr_hensu[this.soubi_idx_tbl[mode] + chr] = empty ? (short)-1 : (short)i_idx;
+        }
+    }
+
+    /// <summary>
+    /// Equips i_idx (or item_no when i_idx is -1) in slot mode of character chr: the new item leaves
+    /// the bag and the old one goes back into it. Weapons come as a weapon-list index or in the packed
+    /// form (record &lt;&lt; 16 | item); 9999 unequips.
+    /// </summary>
+    private void item_soubi(gameSystem.GameLib app, int mode, int i_idx, int chr, int item_no, int flg)
+    {
+        if (i_idx == -1)
+            i_idx = item_no;
+        bool empty = i_idx < 0 || i_idx == 9999;
+        if (mode == 0 || mode == 9)
+        {
+            int old_item = app.scr_hensu[(mode == 0 ? 514 : 1744) + chr];
+            int old_rec = app.scr_hensu[(mode == 0 ? 1732 : 1738) + chr];
+            int wno = 0, rec = 0, list_idx = -1;
+            if (!empty)
+            {
+                if ((i_idx & 0xffff) < 100)
+                {
+                    // a weapon-list index
+                    list_idx = i_idx & 0xffff;
+                    wno = (app.scr_hensu[1750 + list_idx] & 0xff) + 100;
+                    rec = (app.scr_hensu[1750 + list_idx] >> 8) & 0xff;
+                }
+                else
+                {
+                    wno = i_idx & 0xffff;
+                    rec = (i_idx >> 16) & 0xff;
+                    for (int i = 0; i < 150 && app.scr_hensu[1750 + i] != -1; i++)
+                    {
+                        if ((app.scr_hensu[1750 + i] & 0xff) == wno - 100 && (rec == 0 || ((app.scr_hensu[1750 + i] >> 8) & 0xff) == rec))
+                        {
+                            list_idx = i;
+                            rec = (app.scr_hensu[1750 + i] >> 8) & 0xff;
+                            break;
+                        }
+                    }
+                }
+                if (list_idx >= 0)
+                    this.del_have_wep_item(app, list_idx, 1);
+            }
+            this.item_soubi_sub(app, mode, empty ? 9999 : (rec << 16 | wno), chr, -1, 1, 1, false);
+            if (old_item >= 100 && old_item < 220)
+            {
+                if (old_rec > 0)
+                    this.add_have_wep_item(app, (old_rec << KEY_DIR_2) | old_item, 1);
+                else
+                    this.add_have_wep_item(app, old_item, 0);
+            }
+        }
+        else if (mode >= 0 && mode < this.soubi_idx_tbl.Length)
+        {
+            int old = app.scr_hensu[this.soubi_idx_tbl[mode] + chr];
+            if (!empty && this.item_get(app, i_idx) > 0)
+                this.item_add(app, i_idx, -1);
+            this.item_soubi_sub(app, mode, i_idx, chr, -1, 1, 1, false);
+            if (old >= 0 && old != 9999)
+                this.item_add(app, old, 1);
+        }
+        this.all_stat_add(app, chr, 0);
+    }
+
+    /// <summary>
+    /// Fills have_item_list with what character chr can put in slot mode: first 9999 (nothing), then
+    /// weapon-list indices for the weapon slots (0, 9) or item numbers held in the bag for the others.
+    /// </summary>
+    private void soubi_list_set_sub(gameSystem.GameLib app, int chr, int mode)
+    {
+        app.have_item_list_max = 0;
+        app.have_item_list[app.have_item_list_max++] = 9999;
+        if (mode == 0 || mode == 9)
+        {
+            for (int i = 0; i < 150; i++)
+            {
+                if (app.scr_hensu[1750 + i] == -1)
+                    break;
+                if (this.soubi_chr_ok((app.scr_hensu[1750 + i] & 0xff) + 100, chr))
+                    app.have_item_list[app.have_item_list_max++] = (short)i;
+            }
+            return;
+        }
+        if (mode < 0 || mode >= this.soubi_idx_tbl.Length)
+            return;
+        int base_idx = this.soubi_idx_tbl[mode];
+        for (int item = 0; item < ITEM_NUM_MAX; item++)
+        {
+            if (item >= 100 && item < 220)
+                continue;
+            if (this.item_get(app, item) > 0 && this.soubi_set_idx_get(item) == base_idx && this.soubi_chr_ok(item, chr))
+                app.have_item_list[app.have_item_list_max++] = (short)item;
+        }
+    }
+
+    /// <summary>
+    /// Builds the candidate list of slot mode for character chr and keeps the list cursor inside it.
+    /// </summary>
+    private void soubi_list_set(gameSystem.GameLib app, int chr, int mode)
+    {
+        this.soubi_list_set_sub(app, chr, mode);
+        if (app.itemIdx >= app.have_item_list_max)
+            app.itemIdx = app.have_item_list_max - 1;
+        if (app.itemIdx < 0)
+            app.itemIdx = 0;
+        if (app.itemIdxSta > app.itemIdx)
+            app.itemIdxSta = app.itemIdx;
+    }
+
+    /// <summary>
+    /// Score of a non-weapon item for the best-equipment choice: its defence (amr_def_tbl from item 220).
+    /// </summary>
+    private int get_soubi_dat_chr(gameSystem.GameLib app, int chr, int item_no)
+    {
+        if (item_no < 220 || item_no == 9999 || item_no - 220 >= this.amr_def_tbl.Length)
+            return 0;
+        return this.amr_def_tbl[item_no - 220];
+    }
+
+    // 装備品の効果: アイテムごとに (効果の種類, 値) の組。データはプロジェクトに無い (武器はオプションの種類とレベル)
+    private short[][] soubi_kouka_tbl = new short[0][];
+
+    /// <summary>
+    /// Sum of the values of equipment effect kind of battle/party member idx (-1: whole party): the
+    /// option slots of both weapons (type in param 10+k, level in 2+k) and the effects of the other
+    /// equipped items (soubi_kouka_tbl).
+    /// </summary>
+    private int soubi_kouka_chk(gameSystem.GameLib app, int idx, int kind)
+    {
+        int ret = 0;
+        if (idx < 0)
+        {
+            int max = app.battle_flg ? app.btl_ply_max : this.player_num_get(app);
+            for (int i = 0; i < max && i < 6; i++)
+                ret += this.soubi_kouka_chk(app, i, kind);
+            return ret;
+        }
+        if (idx >= 6)
+            return 0;
+        int chr = app.scr_hensu[269 + idx];
+        if (chr < 0)
+            return 0;
+        int[] rec_tbl = { app.scr_hensu[1732 + chr], app.scr_hensu[1738 + chr] };
+        foreach (int rec in rec_tbl)
+        {
+            if (rec <= 0)
+                continue;
+            for (int k = 0; k < 4; k++)
+            {
+                if (this.get_wep_param(app, rec, 10 + k) == kind)
+                {
+                    int lv = this.get_wep_param(app, rec, 2 + k);
+                    if (lv > 0)
+                        ret += lv;
+                }
+            }
+        }
+        foreach (int slot in chr_soubi_idx_tbl)
+        {
+            int item = app.scr_hensu[slot + chr];
+            if (slot == 514 || slot == 1744 || item < 0 || item >= this.soubi_kouka_tbl.Length || this.soubi_kouka_tbl[item] == null)
+                continue;
+            for (int k = 0; k + 1 < this.soubi_kouka_tbl[item].Length; k += 2)
+            {
+                if (this.soubi_kouka_tbl[item][k] == kind)
+                    ret += this.soubi_kouka_tbl[item][k + 1];
+            }
+        }
+        return ret;
+    }
+
+    /// <summary>
+    /// Level of skill skill_no of character chr (level 0 shows as 1; GetSkillLevel2).
+    /// </summary>
+    private int skill_lv_get(gameSystem.GameLib app, int chr, int skill_no)
+    {
+        return this.GetSkillLevel2(chr, skill_no);
+    }
+
+    /// <summary>
+    /// Number of skills character chr has learnt: the set bits of its learnt-skill field
+    /// (scr_hensu[26409 + chr * KEY_DIR_18], one bit per order-table entry, gameSystem.10.cs).
+    /// </summary>
+    private int get_skill_num(gameSystem.GameLib app, int chr)
+    {
+        int n = 0;
+        for (int e = 0; e < 110; e++)
+        {
+            if (this.sint_bit_get(app, app.scr_hensu, 26409 + chr * KEY_DIR_18, KEY_DIR_18, e + 1) != 0)
+                n++;
+        }
+        return n;
+    }
+
     private void saikyou_soubi_set(gameSystem.GameLib app, int chr, int mode)
     {
         int index1 = 3;

@@ -57,4 +57,23 @@ public static class Binding
 
 	/// <summary>The game tells the bridge its current balance.</summary>
 	public static void user_priritec_point_update(int point) { userPoint = point; }
+
+	// Gacha tickets are held on the store account like the points; none are ever bought here.
+	static int userTicket;
+
+	/// <summary>The tickets the store account holds.</summary>
+	public static int user_ticket_get() { return userTicket; }
+
+	/// <summary>Uses (n below 0) or adds tickets; the balance never goes below 0.</summary>
+	public static void user_ticket_add(int n) { userTicket = System.Math.Max(0, userTicket + n); }
+
+	/// <summary>The store's check that this copy is a genuine install: there is no store here to vouch for it,
+	/// so the copy counts as not verified (1).</summary>
+	public static int install_chk() { return 1; }
+
+	/// <summary>Whether the device has a slide-out game pad: none here (0).</summary>
+	public static int xplay_chk() { return 0; }
+
+	/// <summary>Whether the slide-out game pad is open: none here (0).</summary>
+	public static int xplay_key_chk() { return 0; }
 }

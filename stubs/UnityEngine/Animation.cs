@@ -294,7 +294,13 @@ namespace UnityEngine
 	[Serializable]
 	public class AnimationCurve
 	{
+		// Serialized, so a curve can be read from an asset file (a ScriptableObject's JSON).
+		[SerializeField]
 		Keyframe[] m_Keys;
+
+		public AnimationCurve() : this(new Keyframe[0])
+		{
+		}
 
 		public AnimationCurve(params Keyframe[] keys)
 		{

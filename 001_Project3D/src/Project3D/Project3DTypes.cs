@@ -116,6 +116,22 @@ namespace Project3D
 		Object = 16,
 		JumpWall = 32,
 		Enemy = 64,
+		// Rope (cloud) side walls while its switch is off (RopeObject.SetMode).
+		Rope = 128,
+		// Slope and bridge edges, where a held block may not be put down (PlayerObject.OffHoldMove).
+		Slope = 256,
+		Bridge = 512,
+		// Ceiling faces that stop a jump (FieldManager.GetCeil).
+		Ceil = 1024,
+		// What a moving block runs into besides walls (MoveObject probes): the boxes of plain objects.
+		MoveObject = 2048,
+		// Masks. A lift (TalkEventObject) uses one type for its walls and its top, so it blocks and carries.
+		Lift = Collision | Ground,
+		// A rock is stopped by walls and rolls on ground; 4096 marks walls that only rocks see.
+		RollingRock = Collision | Ground | 4096,
+		// What a person walks into and stands on; the top of a moving block is "Human | Object",
+		// so ground queries (Ground) find it (FieldManager.GetMoveGround).
+		Human = Collision | Ground | Object | JumpWall | Rope,
 	}
 
 	public enum MoveMode

@@ -1,3 +1,5 @@
+// The callers (BoardObject) name the type in lower case.
+#pragma warning disable CS8981
 namespace uGUI
 {
 	/// <summary>
