@@ -1054,6 +1054,267 @@ public partial class gameSystem
 		}
 	}
 
+	// 作戦の数: 作戦 0..10 (btl_brain_set が 10 まで見る; auto_brain_set の 3, 4, 6, 9, 10)
+	const int SAKUSEN_MAX = 11;
+
+	/// <summary>
+	/// 並びの確認: 仲間の列 (scr_hensu[538 + キャラ]) を 0 か 1 にし、全員が後ろ (1) なら先頭を前へ
+	/// </summary>
+	void narabi_chk(GameLib app)
+	{
+		int i, chr, front = 0, first = -1;
+		for (i = 0; i < app.player_max && i < 6; i++)
+		{
+			chr = app.scr_hensu[269 + i];
+			if (chr < 0)
+			{
+				continue;
+			}
+			if (app.scr_hensu[538 + chr] < 0 || app.scr_hensu[538 + chr] > 1)
+			{
+				app.scr_hensu[538 + chr] = 0;
+			}
+			if (app.scr_hensu[538 + chr] == 0)
+			{
+				front++;
+			}
+			if (first < 0)
+			{
+				first = chr;
+			}
+		}
+		if (front == 0 && first >= 0)
+		{
+			app.scr_hensu[538 + first] = 0;
+		}
+	}
+
+	/// <summary>
+	/// 戦術の頁: 仲間ごとの作戦 (scr_hensu[1013 + キャラ], 0..SAKUSEN_MAX-1)。上下で仲間、左右で作戦
+	/// </summary>
+	void menu_tactics_init(GameLib app)
+	{
+		app.sftKeyChg = 3;
+		app.selPos = 0;
+		app.selUse = 0;
+		app.genCnt = 0;
+		app.genFlg = 0;
+		sel_ctrl_sub_init(app, 0, app.selPos, app.player_max, 1, 1);
+	}
+
+	void menu_tactics_ctrl(GameLib app)
+	{
+		int chr;
+		if ((app.joyCnt & 0x8C9L) == 0 && (app.joyTrg & (0x3fL << 14)) != 0)
+		{
+			int i = get_sc_key_idx(app.joyTrg & (0x3fL << 14));
+			if (i >= 0 && i < app.player_max && i != app.selPos)
+			{
+				snd_req_sub(app, KEY_DIR_10, 1);
+				app.selPos = (short)i;
+				sel_ctrl_sub_init(app, 0, app.selPos, app.player_max, 1, 1);
+			}
+		}
+		else if ((app.joyCnt & 9) != 0)
+		{
+			app.selPos = (short)sel_ctrl(app);
+		}
+		chr = app.scr_hensu[269 + app.selPos];
+		if (chr < 0)
+		{
+			return;
+		}
+		if ((app.joyCnt & 0xC0) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0)
+		{
+			int v = app.scr_hensu[1013 + chr] + (((app.joyCnt & 128) != 0) ? -1 : 1);
+			app.scr_hensu[1013 + chr] = (short)((v + SAKUSEN_MAX) % SAKUSEN_MAX);
+			snd_req_sub(app, KEY_DIR_10, 1);
+			if (app.battle_flg)
+			{
+				btl_brain_set(app);
+			}
+		}
+	}
+
+	void menu_tactics_draw(GameLib app)
+	{
+		int y = 110;
+		window_draw(app, KEY_DIR_18, 80, 896, 402, 1, 0, 100);
+		setFont(0, 20);
+		for (int i = 0; i < app.player_max && i < 6; i++)
+		{
+			int chr = app.scr_hensu[269 + i];
+			if (chr < 0)
+			{
+				continue;
+			}
+			bool cur = (i == app.selPos && app.selOptSta != 0);
+			window_draw(app, 64, y, 832, 56, cur ? 16384 : 1, 0, 100);
+			__setColor(app, cur ? 0xffff00 : 0xffffff);
+			drawString_sub(app, get_chr_name(app, chr), 90, y + 16, 8);
+			draw_kazu_str_sub(app, app.scr_hensu[1013 + chr] + 1, 1, 860, y + 16, 0, 8, 10);
+			if (app.selOptSta != 0)
+			{
+				sys_key_req(14 + i, 64, y, 832, 56, 1, 2);
+			}
+			y += 62;
+		}
+		__setColor(app, 0xffffff);
+	}
+
+	/// <summary>
+	/// 戦術の頁から戻る: メニューを閉じる (selOptSta 0)
+	/// </summary>
+	void menu_tactics_ret(GameLib app)
+	{
+		app.selOptSta = 0;
+	}
+
+	// 融合スキルの候補: (キャラ << KEY_DIR_SC_UP) | スキル
+	short[] fusion_cand_list = new short[424];
+	int fusion_cand_max;
+
+	/// <summary>
+	/// 合体の頁: 6 枠 (scr_hensu[3491..3496]) を選び (selUse 0)、隊列の仲間のスキルから入れる (selUse 1)
+	/// </summary>
+	void menu_fusion_ctrl(GameLib app)
+	{
+		int sel_flg = 0;
+		if (app.selUse == 0)
+		{
+			if ((app.joyCnt & 0x8C9L) == 0 && (app.joyTrg & (0x3fL << 14)) != 0)
+			{
+				int i = get_sc_key_idx(app.joyTrg & (0x3fL << 14));
+				if (i == app.selPos)
+				{
+					sel_flg = 1;
+				}
+				else if (i >= 0 && i < 6)
+				{
+					snd_req_sub(app, KEY_DIR_10, 1);
+					app.selPos = (short)i;
+					sel_ctrl_sub_init(app, 2, app.selPos, 6, 2, 1);
+				}
+			}
+			else
+			{
+				app.selPos = (short)sel_ctrl(app);
+			}
+			if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || sel_flg != 0)
+			{
+				if (app.selPos >= fusion_skill_set_max(app))
+				{
+					snd_req_sub(app, KEY_DIR_10, 1);
+					return;
+				}
+				snd_req_sub(app, KEY_DIR_11, 1);
+				fusion_cand_max = 0;
+				fusion_cand_list[fusion_cand_max++] = -1;
+				for (int i = 0; i < 6; i++)
+				{
+					int chr = app.scr_hensu[269 + i];
+					if (chr < 0 || btl_narabi_idx_get2(app, chr) == -1)
+					{
+						continue;
+					}
+					use_skill_list_set(app, 0, chr, 4);
+					for (int j = 0; j < app.have_item_list_max && fusion_cand_max < fusion_cand_list.Length; j++)
+					{
+						int skill = app.have_item_list[j];
+						if (fusion_skill_non_set_chk(app, skill) == 0)
+						{
+							fusion_cand_list[fusion_cand_max++] = (short)((chr << KEY_DIR_SC_UP) | (skill & 0x0fff));
+						}
+					}
+				}
+				app.itemIdx = app.itemIdxSta = 0;
+				app.selUse = 1;
+			}
+		}
+		else
+		{
+			if ((app.joyCnt & 0x8C9L) == 0 && (app.joyTrg & (0x3fL << 14)) != 0)
+			{
+				int i = get_sc_key_idx(app.joyTrg & (0x3fL << 14)) + app.itemIdxSta;
+				if (i == app.itemIdx)
+				{
+					sel_flg = 1;
+				}
+				else if (i < fusion_cand_max)
+				{
+					snd_req_sub(app, KEY_DIR_10, 1);
+					app.itemIdx = i;
+				}
+			}
+			else
+			{
+				item_csr_ctrl3(app, 3, fusion_cand_max, 2, ref app.itemIdx, ref app.itemIdxSta);
+			}
+			if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || sel_flg != 0)
+			{
+				snd_req_sub(app, KEY_DIR_11, 1);
+				app.scr_hensu[3491 + app.selPos] = fusion_cand_list[app.itemIdx];
+				app.scr_hensu[3497] = app.selPos;
+				app.selUse = 0;
+			}
+		}
+	}
+
+	void menu_fusion_draw(GameLib app)
+	{
+		int max = fusion_skill_set_max(app);
+		window_draw(app, KEY_DIR_18, 80, 896, 402, 1, 0, 100);
+		setFont(0, 20);
+		if (app.selUse == 0)
+		{
+			for (int i = 0; i < 6; i++)
+			{
+				int x = 64 + (i % 2) * 420;
+				int y = 110 + (i / 2) * 110;
+				int v = app.scr_hensu[3491 + i];
+				bool cur = (i == app.selPos && app.selOptSta != 0);
+				window_draw(app, x, y, 400, 96, cur ? 16384 : 1, 0, (i < max) ? 100 : KEY_DIR_ANA_ALL);
+				__setColor(app, cur ? 0xffff00 : 0xffffff);
+				if (v >= 0)
+				{
+					drawString_sub(app, get_chr_name(app, (v >> KEY_DIR_SC_UP) & KEY_DIR_1), x + 20, y + 16, 8);
+					drawString_sub(app, skill_name_tbl[v & 0x0fff], x + 20, y + 52, 8);
+				}
+				if (app.selOptSta != 0)
+				{
+					sys_key_req(14 + i, x, y, 400, 96, 1, 2);
+				}
+			}
+		}
+		else
+		{
+			int[] skills = new int[fusion_cand_max];
+			for (int i = 0; i < fusion_cand_max; i++)
+			{
+				skills[i] = (fusion_cand_list[i] < 0) ? 9999 : (fusion_cand_list[i] & 0x0fff);
+			}
+			item_list_draw2(app, 94, 110, 376, 72, 390, 80, skills, skill_name_tbl, app.itemIdxSta, 6, fusion_cand_max, 2, app.itemIdx, 0, 0, 0, 14, 0);
+		}
+		__setColor(app, 0xffffff);
+	}
+
+	/// <summary>
+	/// 合体の頁から戻る: スキル選びの中なら枠選びへ (selOptSta 2: 頁に残る)、枠選びならメニューを閉じる
+	/// </summary>
+	void menu_fusion_ret(GameLib app)
+	{
+		if (app.selUse != 0)
+		{
+			app.selUse = 0;
+			app.selOptSta = 2;
+		}
+		else
+		{
+			app.scr_hensu[3497] = app.selPos;
+			app.selOptSta = 0;
+		}
+	}
+
 	void menu_fusion_init(GameLib app)
 	{
 		app.sftKeyChg = 3;

@@ -952,4 +952,92 @@ public partial class gameSystem {
     app.tbox_wep_idx = 0;
     app.scr_flg[66] = 0;	// メインメニューキー禁止 0
   }
+
+  /*
+   * 乱数・時間・距離・角度
+   */
+  // The game's random numbers: xorshift128 over the four 32-bit words kept in srnd_x..srnd_w[0] (the
+  // title screen saves and restores them). A state never seeded (all zero) starts from the
+  // generator's usual seeds. The result is never negative.
+  int srnd(GameLib app) {
+    if ((app.srnd_x[0] | app.srnd_y[0] | app.srnd_z[0] | app.srnd_w[0]) == 0) {
+      app.srnd_x[0] = 123456789;
+      app.srnd_y[0] = 362436069;
+      app.srnd_z[0] = 521288629;
+      app.srnd_w[0] = 88675123;
+    }
+    uint x = (uint)app.srnd_x[0];
+    uint w = (uint)app.srnd_w[0];
+    uint t = x ^ (x << 11);
+    app.srnd_x[0] = app.srnd_y[0];
+    app.srnd_y[0] = app.srnd_z[0];
+    app.srnd_z[0] = w;
+    w = (w ^ (w >> 19)) ^ (t ^ (t >> 8));
+    app.srnd_w[0] = w;
+    return (int)(w & 0x7fffffff);
+  }
+  // A random number from min to max, both included.
+  int srnd_i(GameLib app, int min, int max) {
+    if (max <= min) {
+      return min;
+    }
+    return min + srnd(app) % (max - min + 1);
+  }
+  // Milliseconds since 1970-01-01 UTC (what GSYS keeps in suspendTime).
+  public long currentTimeMillis() {
+    return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+  }
+  int get_distance(int x1, int y1, int x2, int y2) {
+    long dx = x2 - x1;
+    long dy = y2 - y1;
+    return (int)Math.Sqrt(dx * dx + dy * dy);
+  }
+  int sub_dis_get(GameLib app, int x1, int y1, int x2, int y2) {
+    return get_distance(x1, y1, x2, y2);
+  }
+  int sub_dis_get_light(GameLib app, int x1, int y1, int x2, int y2) {
+    return get_distance(x1, y1, x2, y2);
+  }
+  // Angle in degrees (0..359) from (x1, y1) to (x2, y2) on the map, counter-clockwise from +x with y
+  // growing downward: 90 points up. ((deg / KEY_DIR_31 + 1) & 7) / 2 turns it into a facing (0 x+,
+  // 1 y-, 2 x-, 3 y+ as muki_pos_get moves).
+  short sub_deg_get(GameLib app, int x1, int y1, int x2, int y2) {
+    int deg = (int)Math.Round(Math.Atan2(y1 - y2, x2 - x1) * 180.0 / Math.PI);
+    if (deg < 0) {
+      deg += 360;
+    }
+    return (short)(deg % 360);
+  }
+  // Facing from (x1, y1) toward (x2, y2); the same point keeps muki.
+  int pos_vec_get(int x1, int y1, int x2, int y2, int muki) {
+    if (x1 == x2 && y1 == y2) {
+      return muki;
+    }
+    return ((sub_deg_get(gameLibWork, x1, y1, x2, y2) / KEY_DIR_31 + 1) & 7) / 2;
+  }
+  // Angle 0..4095 of (x1, y1) seen from (x2, y2) in screen units: 0 is +x and it turns toward +y
+  // (gameSystem.53.cs: a touch right of the pad centre gives the right key).
+  int search_deg4096(int x1, int y1, int x2, int y2, int mode) {
+    int deg = (int)Math.Round(Math.Atan2(y1 - y2, x1 - x2) * 2048.0 / Math.PI);
+    while (deg < 0) {
+      deg += 4096;
+    }
+    return deg % 4096;
+  }
+  float absf(float v) {
+    return Math.Abs(v);
+  }
+  double toRadians(double deg) {
+    return deg * Math.PI / 180.0;
+  }
+  // A script variable holds one short (scr_hensu), so %A sums are kept within its range.
+  int hensu_min_max_chk(int idx, int val) {
+    if (val > short.MaxValue) {
+      return short.MaxValue;
+    }
+    if (val < short.MinValue) {
+      return short.MinValue;
+    }
+    return val;
+  }
 }

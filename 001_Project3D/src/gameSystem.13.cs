@@ -6,6 +6,125 @@ public partial class gameSystem {
 	int[,] gatya_category_tbl = new int[2, 3];		// [row, page 0..2]; the data is not in the project
 
 //==========================================================================
+//  ショップの品物
+//==========================================================================
+// カテゴリごとの品物: (アイテム番号, 値段) の組。9 は課金ポイントで買う品物。品ぞろえのデータはプロジェクトに無い
+short[][] shop_tbl = new short[10][] {
+	new short[0], new short[0], new short[0], new short[0], new short[0],
+	new short[0], new short[0], new short[0], new short[0], new short[0],
+};
+
+//!< カテゴリ cat の品ぞろえ: shop_item_list にアイテム, shop_price_list に値段, shop_buy_num_list に買う数 (1)。
+//!< mode 0 は頭から、それ以外はカーソルをそのまま
+private void shop_menu_make(GameLib app, int cat, int mode){
+	app.have_item_list_max = 0;
+	if(cat >= 0 && cat < shop_tbl.Length){
+		for(int i = 0; i + 1 < shop_tbl[cat].Length; i += 2){
+			app.shop_item_list[app.have_item_list_max] = shop_tbl[cat][i];
+			app.shop_price_list[app.have_item_list_max] = shop_tbl[cat][i + 1];
+			app.shop_buy_num_list[app.have_item_list_max] = 1;
+			app.have_item_list[app.have_item_list_max] = shop_tbl[cat][i];
+			app.have_item_list_max++;
+		}
+	}
+	if(mode == 0 || app.itemIdx >= app.have_item_list_max){
+		app.itemIdx = 0;
+		app.itemIdxSta = 0;
+	}
+	app.shop_sel_flg = 0;
+}
+
+//!< 品物を選んで買う (selItm 2: 一覧, 3: 確かめ)。カテゴリ 9 は課金ポイント (kakin_hensu)、ほかはお金 (scr_hensu[308], time_gold_draw) で払う。
+//!< 買い終わりと戻るは selItm 1 (もう一度買うか) へ
+private void select_shop_item(GameLib app, short cat){
+	int sel_flg = 0;
+	int w1;
+	if(app.selItm == 2){
+		app.shop_sel_flg = 0;
+		if((app.joyTrg & _KEY_DIR_SOFT1) != 0){
+			snd_req_sub(app, KEY_DIR_11, 1);
+			app.selItm = 1;
+			app.selAsk = 1;
+			return;
+		}
+		if(app.have_item_list_max > 0){
+			if((app.joyCnt & 2249) == 0 && (app.joyTrg & (0x3fL << 14)) != 0){
+				w1 = get_sc_key_idx(app.joyTrg & (0x3fL << 14)) + app.itemIdxSta;
+				if(w1 == app.itemIdx){
+					sel_flg = 1;
+				}else if(w1 < app.have_item_list_max){
+					snd_req_sub(app, KEY_DIR_10, 1);
+					app.itemIdx = w1;
+				}
+			}else{
+				item_csr_ctrl3(app, 3, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);
+			}
+			if((app.joyTrg & _KEY_DIR_SELECT) != 0 || sel_flg != 0){
+				int price = app.shop_price_list[app.itemIdx] * app.shop_buy_num_list[app.itemIdx];
+				int have = (cat == 9) ? sint_get(app, app.kakin_hensu, 0) : sint_get(app, app.scr_hensu, 308);
+				if(price > have){
+					app.dialogFlg = 2;
+					dialog(app, item_nam_tbl[app.shop_item_list[app.itemIdx]]);
+					snd_req_sub(app, KEY_DIR_10, 1);
+				}else{
+					snd_req_sub(app, KEY_DIR_11, 1);
+					app.selItm = 3;
+					app.selAsk = 0;
+					app.shop_sel_flg = 1;
+				}
+			}
+		}
+		item_list_draw2(app, 94, 206, 376, 72, 390, 80, app.have_item_list, item_nam_tbl, app.itemIdxSta, 6,
+			app.have_item_list_max, 2, app.itemIdx, 0, 0, 0, 14, 0);
+		for(w1 = 0; w1 < 6 && app.itemIdxSta + w1 < app.have_item_list_max; w1++){
+			draw_kazu_str_sub(app, app.shop_price_list[app.itemIdxSta + w1], 1, 94 + (w1 % 2) * 390 + 360, 206 + (w1 / 2) * 80 + 46, 0, 8, 10);
+		}
+	}else if(app.selItm == 3){
+		app.shop_sel_flg = 1;
+		if((app.joyCnt & 2249) == 0 && (app.joyTrg & 49152) != 0){
+			w1 = get_sc_key_idx(app.joyTrg & 49152);
+			if(app.selAsk != w1){
+				app.selAsk = w1;
+				snd_req_sub(app, KEY_DIR_10, 1);
+			}else{
+				sel_flg = 1;
+			}
+		}else if((app.joyTrg & 9) != 0){
+			snd_req_sub(app, KEY_DIR_10, 1);
+			app.selAsk = (1 + app.selAsk) & 1;
+		}
+		if((app.joyTrg & _KEY_DIR_SOFT1) != 0){
+			snd_req_sub(app, KEY_DIR_11, 1);
+			app.selItm = 2;
+		}else if((app.joyTrg & _KEY_DIR_SELECT) != 0 || sel_flg != 0){
+			snd_req_sub(app, KEY_DIR_11, 1);
+			if(app.selAsk == 0){
+				int price = app.shop_price_list[app.itemIdx] * app.shop_buy_num_list[app.itemIdx];
+				if(cat == 9){
+					sint_add(app, app.kakin_hensu, 0, -price);
+					data_idx_save_short(app, app.kakin_hensu, 6, 0, app.kakin_hensu.Length);
+					kakin_point_update(app);
+				}else{
+					sint_add(app, app.scr_hensu, 308, -price);
+				}
+				app.item_chk_cnt = app.shop_buy_num_list[app.itemIdx];
+				item_chk(app, app.shop_item_list[app.itemIdx], 1);
+				app.selItm = 4;
+			}else{
+				app.selItm = 2;
+			}
+		}
+		string[] ans = (menu_sel_ans_str_tbl != null && menu_sel_ans_str_tbl.Length > 4) ? menu_sel_ans_str_tbl[4] : null;
+		sel_window_draw(app, 146, 140, new string[] { item_nam_tbl[app.shop_item_list[app.itemIdx]] }, ans, 2, app.selAsk, 14, 0, 0);
+	}else if(app.selItm == 4){
+		//!< 買い終わり: もう一度買うかを聞く
+		app.shop_sel_flg = 0;
+		app.selItm = 1;
+		app.selAsk = 0;
+	}
+}
+
+//==========================================================================
 //  Web ビュー (GSYS の webView* を通す)
 //==========================================================================
 //!< url を画面の (x, y, w, h) に開く。GSYS には端末ピクセルの余白 (左, 上, 右, 下) で渡す

@@ -14,7 +14,7 @@ public partial class gameSystem
 
 
 short[][] map_zoom_limit_tbl;
-sbyte[] opt_idx_cnt;
+sbyte[] opt_idx_cnt = { 0, 0, 0, 0, 7 };		// values per option row; only row 4 is known: the pad type sys_save[0x1c] 0..6 (pad_ptn_tbl has 7 entries, pad_chg_chk)
 short[] title_bg_y_tbl;
 int[] title_bg_spd_tbl;
 int[][] top_half_area_tbl;

@@ -850,6 +850,131 @@ public partial class gameSystem
 
 	}
 	
+	/*
+	 * 会話の立ち絵 (bust-up portraits): positions 0..2 of the message screen. bupOldNum[pos] is the
+	 * portrait standing there (0 = none), face_type / mouth_type / tere_type ... its expression, and
+	 * bup_name_cod[pos] the speaker (name code) it belongs to; msg_bup_draw draws one of them.
+	 */
+	int[] bup_name_cod = { -1, -1, -1 };
+
+	// Position codes above 3 stand for (code - 4) % 3, as the %h and %l codes use them; 3 means all.
+	private int bup_pos_get(int pos)
+	{
+		if (pos > 3)	pos = (pos - 4) % 3;
+		return pos;
+	}
+
+	// Puts portrait no at position pos; no 0 or 99 takes it away. Position 3 takes away every
+	// portrait, or only the one at clr_pos when clr_pos is not -1.
+	private void bup_set(gameSystem.GameLib app, int no, int pos, int clr_pos) {
+		pos = bup_pos_get(pos);
+		if(pos < 0 || pos == 3) {
+			for(int i = 0; i < 3; i++) {
+				if(clr_pos == -1 || bup_pos_get(clr_pos) == i) {
+					bup_clr(app, i);
+				}
+			}
+			app.bupOldNum[3] = 0;
+		}
+		else if(no == 0 || no == 99) {
+			bup_clr(app, pos);
+		}
+		else {
+			// A new portrait belongs to no speaker until req_name_bust_up names one.
+			if(app.bupOldNum[pos] != no) {
+				bup_name_cod[pos] = -1;
+			}
+			app.bupOldNum[pos] = no;
+			// As for a repeated %h: a portrait numbered below KEY_DIR_11 becomes the active one.
+			if(no < KEY_DIR_11) {
+				app.bup_active_pos = (short)pos;
+			}
+		}
+		// Redraw marker, as the callers set it when the portrait stays.
+		app.cptDrw |= 0x0201;
+	}
+
+	private void bup_clr(gameSystem.GameLib app, int pos) {
+		app.bupOldNum[pos] = 0;
+		bup_name_cod[pos] = -1;
+		if(app.bup_active_pos == pos) {
+			app.bup_active_pos = -1;
+		}
+	}
+
+	// Every clear of the portraits also drops the highlight of the active speaker.
+	private void clearUpdateBustupPosition() {
+		gameLibWork.bup_active_pos = -1;
+		gameLibWork.bup_active_on = 0;
+		gameLibWork.bup_active_alpha = 0;
+	}
+
+	// Reads the position digit at i and the two-digit portrait number after it ("%h112": position 1,
+	// portrait 12). pos and no keep what the caller gave (-1) when those characters are not digits.
+	// mode is 1 for the codes of alt_mode; the layout is the same.
+	private void changeBustupPosition(gameSystem.GameLib app, string str, int i, ref int pos, ref int no, int mode) {
+		if(i < str.Length && str[i] >= '0' && str[i] <= '9') {
+			pos = str[i] - '0';
+		}
+		if(i + 2 < str.Length && str[i + 1] >= '0' && str[i + 1] <= '9' && str[i + 2] >= '0' && str[i + 2] <= '9') {
+			no = (str[i + 1] - '0') * 10 + (str[i + 2] - '0');
+		}
+	}
+
+	// Portrait no at position pos for speaker name_code with its expression (-1 keeps a value). The
+	// bup2_ values (a second face laid over the first) reach no drawing code and are not kept.
+	private void req_name_bust_up(gameSystem.GameLib app, int name_code, int no, int pos, int face, int mouth, int tere, int face_sub, int mouth_sub,
+		int bup2_face, int bup2_ofs_x, int bup2_ofs_y, int bup2_mouth, int bup2_draw_x, int bup2_draw_y) {
+		pos = bup_pos_get(pos);
+		if(pos < 0 || pos > 2) {
+			return;
+		}
+		if(face != -1)		app.face_type[pos] = (sbyte)face;
+		if(mouth != -1)		app.mouth_type[pos] = (sbyte)mouth;
+		if(tere != -1)		app.tere_type[pos] = (sbyte)tere;
+		if(face_sub != -1)	app.face_sub_type[pos] = (sbyte)face_sub;
+		if(mouth_sub != -1)	app.mouth_sub_type[pos] = (sbyte)mouth_sub;
+		if(app.bupOldNum[pos] != no) {
+			bup_set(app, no, pos, -1);
+		}
+		bup_name_cod[pos] = name_code;
+	}
+
+	// 1 when a portrait of speaker name_code stands at pos (any position for -1 or 3), else 0.
+	private int chk_name_bust_up(gameSystem.GameLib app, int name_code, int pos) {
+		pos = bup_pos_get(pos);
+		for(int i = 0; i < 3; i++) {
+			if((pos == -1 || pos == 3 || pos == i) && app.bupOldNum[i] != 0 && bup_name_cod[i] == name_code) {
+				return 1;
+			}
+		}
+		return 0;
+	}
+
+	// The speaker's portrait for %N. With no == -1 the speaker's portrait already standing becomes the
+	// active one (2), or nothing happens (0); otherwise portrait no is put at pos for the speaker (1).
+	private int set_name_bust_up(gameSystem.GameLib app, int name_code, int no, int pos) {
+		int i;
+		if(no == -1) {
+			for(i = 0; i < 3; i++) {
+				if(app.bupOldNum[i] != 0 && bup_name_cod[i] == name_code) {
+					app.bup_active_pos = (short)i;
+					app.bup_active_on = 1;
+					return 2;
+				}
+			}
+			return 0;
+		}
+		i = bup_pos_get(pos);
+		if(i < 0 || i > 2) {
+			return 0;
+		}
+		req_name_bust_up(app, name_code, no, i, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1, -1);
+		app.bup_active_pos = (short)i;
+		app.bup_active_on = 1;
+		return 1;
+	}
+
 	private int get_now_world(gameSystem.GameLib app) {
 		int[] init_world_tbl = new int[KEY_DIR_27];
 		

@@ -300,6 +300,493 @@ private static readonly short[][][][] gatya_box_item_tbl2;
     app.sftKeyChg2 = 0;
   }
 
+  //-----------------------------------------------------------------------------
+  //                                                メニューの共通部品
+  //-----------------------------------------------------------------------------
+
+  //-----------------------------------------------------------------------------
+  // ダイアログを開く: str (空なら diaStr のまま) を出し、決定・戻る・画面タップで閉じる (dialog_ctrl)。
+  // dialogFlg は呼び出し側が決める (2: 通常, 4: 終了); 0 のままなら 2。
+  private void dialog(GameLib app, string str)
+  {
+    if (!string.IsNullOrEmpty(str))
+    {
+      app.diaStr = str;
+    }
+    if (app.dialogFlg == 0)
+    {
+      app.dialogFlg = 2;
+    }
+    app.diaTim = 0;
+  }
+
+  //-----------------------------------------------------------------------------
+  // 開いているダイアログの入力 (毎フレーム)。閉じたフレームの入力は下に流さない
+  private void dialog_ctrl(GameLib app)
+  {
+    if (app.dialogFlg == 0)
+    {
+      return;
+    }
+    app.diaTim++;
+    // A few frames pass before the dialog takes a key, so the press that opened it does not close it.
+    if (app.diaTim > 4 && (app.joyTrg & (_KEY_DIR_SELECT | _KEY_DIR_SOFT1 | _KEY_DIR_0)) != 0)
+    {
+      snd_req_sub(app, KEY_DIR_11, 1);
+      app.dialogFlg = 0;
+      app.diaStr = "";
+      app.diaSubStr = null;
+      app.dia_sub_str[0] = null;
+      app.joyTrg = 0;
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+  // 開いているダイアログの描画: 画面を暗くして窓に diaStr / diaSubStr / dia_sub_str[0]。画面全体がキー 14
+  private void dialog_draw(GameLib app)
+  {
+    if (app.dialogFlg == 0)
+    {
+      return;
+    }
+    int y = 236;
+    fillRectRGB(0, 0, 960, 640, 0x7f000000, 0, 1);
+    window_draw(app, 146, 200, 668, 240, 1, 0, 100);
+    setFont(0, 20);
+    __setColor(app, 0xffffff);
+    string[] lines = { app.diaStr, app.diaSubStr, app.dia_sub_str[0] };
+    foreach (string s in lines)
+    {
+      if (string.IsNullOrEmpty(s))
+      {
+        continue;
+      }
+      foreach (string l in s.Split('\n'))
+      {
+        drawString_sub(app, l, 480, y, 1);
+        y += 30;
+      }
+    }
+    sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
+  }
+
+  //-----------------------------------------------------------------------------
+  // メニュー (mnuFlg) の 1 フレーム: ダイアログ中はダイアログ、戻るキーは一番上の ret、ほかは ctrl。
+  // 積んだメニューが無いときはメインメニュー。そのあと一番上を描く
+  private void menu_ctrl(GameLib app)
+  {
+    if (app.dialogFlg != 0)
+    {
+      dialog_ctrl(app);
+    }
+    else if (delegate_idx > 0)
+    {
+      if ((app.joyTrg & _KEY_DIR_SOFT1) != 0)
+      {
+        menu_ret_snd_cancel_flg = 0;
+        menu_exec(app, 2);
+        if (menu_ret_snd_cancel_flg == 0)
+        {
+          snd_req_sub(app, KEY_DIR_11, 1);
+        }
+        menu_ret_snd_cancel_flg = 0;
+      }
+      else
+      {
+        menu_exec(app, 0);
+      }
+    }
+    else
+    {
+      menu_main_ctrl(app);
+    }
+
+    if (app.mnuFlg == 0)
+    {
+      return;
+    }
+    if (delegate_idx > 0)
+    {
+      menu_exec(app, 1);
+    }
+    else
+    {
+      menu_main_draw(app, 0, 0);
+    }
+    dialog_draw(app);
+  }
+
+  //-----------------------------------------------------------------------------
+  // メインメニュー (12 アイコン, selMnu) の入力。開くアニメ (menu_act_time < 0) の間は待つ。
+  // 6: 戦略 (GameSystem.33.cs が戻り先を 6 にする), 8: システム (システムの下の画面が戻り先を 8 にする)
+  private void menu_main_ctrl(GameLib app)
+  {
+    if (app.menu_act_time < 0)
+    {
+      app.menu_act_time++;
+      return;
+    }
+    if ((app.joyTrg & _KEY_DIR_SOFT1) != 0)
+    {
+      snd_req_sub(app, KEY_DIR_11, 1);
+      kill_menu_all();
+      app.mnuFlg = 0;
+      app.map_rewrite_flg = 1;
+      app.sftKeyChg = 0;
+      app.sftKeyChg2 = 0;
+      app.scr_hensu[7] = 0;
+      Project3D.FieldManager.UpdateFlag = true;
+      return;
+    }
+    int sel_flg = 0;
+    // The icons are screen keys 14..25 (0x14.. with the character select), as menu_main_draw registers them.
+    if ((app.joyCnt & 0x8C9L) == 0 && (app.joyTrg & (0xfffL << 14)) != 0)
+    {
+      int idx = get_sc_key_idx(app.joyTrg & (0xfffL << 14));
+      if (idx == app.selMnu)
+      {
+        sel_flg = 1;
+      }
+      else if (idx >= 0)
+      {
+        snd_req_sub(app, KEY_DIR_10, 1);
+        app.selMnu = idx;
+        sel_ctrl_sub_init(app, 2, app.selMnu, KEY_DIR_SC_UP, 6, 1);
+      }
+    }
+    else
+    {
+      app.selMnu = sel_ctrl(app);
+    }
+    if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || sel_flg != 0)
+    {
+      if (main_menu_lock_chk(app, app.selMnu) == 0 || (shared_data.crack_flg != 0 && app.selMnu == 11))
+      {
+        snd_req_sub(app, KEY_DIR_10, 1);
+        return;
+      }
+      switch (app.selMnu)
+      {
+      case 6:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        menu_senryaku_init(app);
+        break;
+      case 8:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        menu_sys_init(app);
+        break;
+      default:
+        // Which screen the other icons open is not in the project (menu_main_draw only draws them).
+        snd_req_sub(app, KEY_DIR_10, 1);
+        break;
+      }
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+  // カーソル選択の初期化: vec 0 縦, 1 横, 2 xlen 列の格子; max 個, loop 0 以外で端から反対へ
+  private void sel_ctrl_init(GameLib app, int vec, int num, int max)
+  {
+    sel_ctrl_sub_init(app, vec, num, max, 1, 1);
+  }
+
+  private void sel_ctrl_sub_init(GameLib app, int vec, int num, int max, int xlen, int loop)
+  {
+    app.selVec = vec;
+    app.selNum = num;
+    app.selMax = max;
+    app.selXlen = (xlen < 1) ? 1 : xlen;
+    app.selLoopMode = loop;
+  }
+
+  //-----------------------------------------------------------------------------
+  // カーソル選択: 方向キー (joyCnt: 1 上, 8 下, 128 左, 64 右) で selNum を動かして返す
+  private int sel_ctrl(GameLib app)
+  {
+    int num = app.selNum;
+    int max = app.selMax;
+    int dx = 0, dy = 0, step = 0;
+
+    if (max <= 0)
+    {
+      return num;
+    }
+    if ((app.joyCnt & 1) != 0) dy = -1;
+    else if ((app.joyCnt & 8) != 0) dy = 1;
+    if ((app.joyCnt & 128) != 0) dx = -1;
+    else if ((app.joyCnt & 64) != 0) dx = 1;
+
+    if (app.selVec == 0) step = dy;
+    else if (app.selVec == 1) step = dx;
+    else step = dx + dy * app.selXlen;
+
+    if (step != 0)
+    {
+      int n = num + step;
+      if (app.selLoopMode != 0)
+      {
+        n = ((n % max) + max) % max;
+      }
+      else if (n < 0 || n >= max)
+      {
+        n = num;
+      }
+      if (n != num)
+      {
+        snd_req_sub(app, KEY_DIR_10, 1);
+        app.selNum = n;
+      }
+    }
+    if (app.selNum >= max)
+    {
+      app.selNum = max - 1;
+    }
+    return app.selNum;
+  }
+
+  //-----------------------------------------------------------------------------
+  // 一覧のカーソル: rows 行 x cols 列の頁, max 個。上下は 1 行, 左右は 1 個。端では動かない (頁送りは呼び出し側)。
+  // idx が頁 (sta から rows*cols 個) から出たら sta を 1 行ずらす
+  private void item_csr_ctrl3(GameLib app, int rows, int max, int cols, ref int idx, ref int sta)
+  {
+    int n = idx;
+    if (max <= 0)
+    {
+      idx = sta = 0;
+      return;
+    }
+    if (cols < 1) cols = 1;
+    if (rows < 1) rows = 1;
+    if ((app.joyCnt & 1) != 0) n -= cols;
+    else if ((app.joyCnt & 8) != 0) n += cols;
+    else if (cols > 1 && (app.joyCnt & 128) != 0) n--;
+    else if (cols > 1 && (app.joyCnt & 64) != 0) n++;
+    if (n >= 0 && n < max && n != idx)
+    {
+      snd_req_sub(app, KEY_DIR_10, 1);
+      idx = n;
+    }
+    if (idx >= max) idx = max - 1;
+    if (idx < sta) sta -= ((sta - idx + cols - 1) / cols) * cols;
+    if (idx >= sta + rows * cols) sta += ((idx - (sta + rows * cols)) / cols + 1) * cols;
+    if (sta < 0) sta = 0;
+  }
+
+  //-----------------------------------------------------------------------------
+  // 画面のタイトル: (x, y) に看板とアイコン ptn (負なら無し) と title (null なら menu_title)
+  private void menu_title_draw(GameLib app, int x, int y, string title, int ptn)
+  {
+    int tx = x + 24;
+    sub_window_draw(app, x, y + 16, 400, 0);
+    if (ptn >= 0)
+    {
+      draw_ptn(app, ptn, x + 8, y + 8);
+      tx = x + 8 + get_ptn_width(app, ptn) + 8;
+    }
+    if (title == null)
+    {
+      title = app.menu_title;
+    }
+    if (!string.IsNullOrEmpty(title))
+    {
+      setFont(0, 20);
+      __setColor(app, 0xffffff);
+      drawString_sub(app, title, tx, y + 28, 8);
+    }
+  }
+
+  // 見出しを画像の並び (パターン番号) で渡す形: menu_title (strs が null のとき) かパターンを並べる
+  private void menu_title_draw(GameLib app, int x, int y, int[] strs, int ptn, int line = 0)
+  {
+    if (strs == null)
+    {
+      menu_title_draw(app, x, y, (string)null, ptn);
+      return;
+    }
+    menu_title_draw(app, x, y, "", ptn);
+    int tx = x + 8 + ((ptn >= 0) ? get_ptn_width(app, ptn) + 8 : 16);
+    for (int i = line; i < strs.Length; i++)
+    {
+      if (strs[i] >= 0)
+      {
+        draw_ptn(app, strs[i], tx, y + 24);
+        tx += get_ptn_width(app, strs[i]);
+      }
+    }
+  }
+
+  //-----------------------------------------------------------------------------
+  // 質問の窓: strs の行と、n 個の答え ans を横に並べる。cur が光る。答え i はキー key_base + i (負なら無し)
+  private void sel_window_draw(GameLib app, int x, int y, string[] strs, string[] ans, int n, int cur, int key_base, int mode, int flg)
+  {
+    sel_window_draw_sub(app, x, y, strs, ans, null, n, (sbyte)cur, key_base, mode, flg, 0, 0);
+  }
+
+  // 見出し caption つきの質問の窓 (n 個の答えを 2 列まで)
+  private void sel_window_draw_sub(GameLib app, int x, int y, string[] strs, string[] ans, string caption, int n, sbyte cur, int key_base, int mode, int flg, int ofx, int ofy)
+  {
+    int w = 960 - x * 2;
+    int lines = (strs != null) ? strs.Length : 0;
+    int cols = (n > 2) ? 2 : ((n < 1) ? 1 : n);
+    int rows = (n + cols - 1) / cols;
+    int h = 40 + lines * 30 + rows * 70 + ((caption != null) ? 30 : 0);
+    int ty = y + ofy + 24;
+
+    x += ofx;
+    window_draw(app, x, y + ofy, w, h, 1, 0, 100);
+    setFont(0, 20);
+    __setColor(app, 0xffffff);
+    if (caption != null)
+    {
+      drawString_sub(app, caption, 480 + ofx, ty, 1);
+      ty += 30;
+    }
+    for (int i = 0; i < lines; i++)
+    {
+      if (!string.IsNullOrEmpty(strs[i]))
+      {
+        drawString_sub(app, strs[i], 480 + ofx, ty, 1);
+      }
+      ty += 30;
+    }
+    int bw = (w - 40) / cols;
+    for (int i = 0; i < n; i++)
+    {
+      int bx = x + 20 + (i % cols) * bw;
+      int by = ty + 10 + (i / cols) * 70;
+      window_draw(app, bx, by, bw - 10, 60, (i == cur) ? 16384 : 1, 0, 100);
+      __setColor(app, (i == cur) ? 0xffff00 : 0xffffff);
+      if (ans != null && i < ans.Length && ans[i] != null)
+      {
+        drawString_sub(app, ans[i], bx + (bw - 10) / 2, by + 18, 1);
+      }
+      if (key_base >= 0)
+      {
+        sys_key_req(key_base + i, bx, by, bw - 10, 60, 1, 2);
+      }
+    }
+    __setColor(app, 0xffffff);
+  }
+
+  //-----------------------------------------------------------------------------
+  // 一覧の描画: list[sta ..] を cols 列で disp 個まで (x, y から px, py おき, 1 枠 w x h)。
+  // 名前は names[list[i]] (9999 = 「なし」は名前なし)。アイテム名ならアイコンと数、スキル名ならアイコン。
+  // state 0: カーソル表示, 1: 選択していない, 2: カーソル無し。枠 i はキー key_base + i (負なら無し)
+  private void item_list_draw2(GameLib app, int x, int y, int w, int h, int px, int py, short[] list, string[] names, int sta, int disp, int max, int cols, int idx, int state, int kind, int sub, int key_base, int ofs)
+  {
+    int[] l = new int[(list != null) ? list.Length : 0];
+    for (int i = 0; i < l.Length; i++) l[i] = list[i];
+    item_list_draw2(app, x, y, w, h, px, py, l, names, sta, disp, max, cols, idx, state, kind, sub, key_base, ofs);
+  }
+
+  private void item_list_draw2(GameLib app, int x, int y, int w, int h, int px, int py, int[] list, string[] names, int sta, int disp, int max, int cols, int idx, int state, int kind, int sub, int key_base, int ofs)
+  {
+    if (cols < 1) cols = 1;
+    setFont(0, 20);
+    for (int pos = 0; pos < disp && sta + pos < max; pos++)
+    {
+      int i = sta + pos;
+      int ex = x + (pos % cols) * px + ofs;
+      int ey = y + (pos / cols) * py;
+      int no = list[i];
+      bool cur = (i == idx && state == 0);
+      window_draw(app, ex, ey, w, h, cur ? 16384 : 1, 0, (state == 1 && i != idx) ? KEY_DIR_ANA_ALL : 100);
+      __setColor(app, cur ? 0xffff00 : 0xffffff);
+      int tx = ex + 16;
+      if (no >= 0 && no != 9999 && names != null && no < names.Length)
+      {
+        int icon = -1;
+        if (names == item_nam_tbl)
+        {
+          icon = get_item_icon(no);
+        }
+        else if (names == skill_name_tbl)
+        {
+          icon = get_skill_icon(no);
+        }
+        if (icon >= 0)
+        {
+          draw_ptn_sub2(app, icon, ex + 10, ey + (h - 48) / 2, 75, 75, 0, 100, 100, 0, 0, 0, 0, 0, 0);
+          tx = ex + 60;
+        }
+        drawString_sub(app, names[no], tx, ey + (h - 20) / 2, 8);
+        if (names == item_nam_tbl && (no < 100 || no >= 220))
+        {
+          draw_kazu_str_sub(app, get_have_item_num(app, no, 1, 0), 1, ex + w - 16, ey + (h - 20) / 2, 0, 8, 10);
+        }
+      }
+      if (key_base >= 0 && state != 2)
+      {
+        sys_key_req(key_base + pos, ex, ey, w, h, 1, 2);
+      }
+    }
+    __setColor(app, 0xffffff);
+  }
+
+  //-----------------------------------------------------------------------------
+  // パーティーの状態: 仲間ごとに HP/SP の帯。sel が光り (99 は全員)、chosen に印。y は下からの高さ (ofs_y)
+  private void party_stat_draw(GameLib app, int sel, int chosen, int ofs_x, int ofs_y, int slide, int zoom)
+  {
+    int max = player_num_get(app);
+    int w = 150;
+    int x0 = 480 - (max * w) / 2 + ofs_x;
+    int y0 = 520 + ofs_y + slide;
+    setFont(0, 18);
+    for (int i = 0; i < max && i < 6; i++)
+    {
+      int chr = app.scr_hensu[269 + i];
+      if (chr < 0)
+      {
+        continue;
+      }
+      int x = x0 + i * w;
+      bool on = (sel == i || sel == 99);
+      window_draw(app, x, y0, w - 6, 112, on ? 16384 : 1, 0, 100);
+      __setColor(app, on ? 0xffff00 : 0xffffff);
+      drawString_sub(app, get_chr_name(app, chr), x + 10, y0 + 8, 8);
+      __setColor(app, 0xffffff);
+      draw_kazu_str_sub(app, chr_para_get(app, chr, 6, 0), 1, x + w - 20, y0 + 40, 0, 8, 10);
+      draw_kazu_str_sub(app, chr_para_get(app, chr, 7, 0), 1, x + w - 20, y0 + 70, 0, 8, 10);
+      if (chosen == i)
+      {
+        draw_ptn(app, 117, x + w - 30, y0 - 10);
+      }
+    }
+    __setColor(app, 0xffffff);
+    setFont(0, 20);
+  }
+
+  //-----------------------------------------------------------------------------
+  // キャラクター画面の見出しタブ: 仲間ごとの名前タブ。show_chr が光る (active: タブに選択がある)。
+  // タブ i はキー key_base + i
+  private void draw_chara_tab(GameLib app, bool active, int key_base)
+  {
+    int max = app.player_max;
+    setFont(0, 18);
+    for (int i = 0; i < max && i < 6; i++)
+    {
+      int chr = app.scr_hensu[269 + i];
+      if (chr < 0)
+      {
+        continue;
+      }
+      int x = 300 + i * 106;
+      bool on = (i == app.show_chr);
+      draw_ptn(app, on ? 1508 : 1509, x, 0);
+      int col = 100;
+      if (on && active && app.sys_save[KEY_DIR_17] != 0)
+      {
+        col = icade_col_par_get();
+      }
+      __setColor(app, on ? 0xffff00 : 0xffffff);
+      drawString_sub(app, get_chr_name(app, chr), x + 51, 46, 1);
+      draw_ptn_sub2(app, get_item_icon(item_base_tbl[9 + chr]), x + 34, 8, 60, 60, 0, 100, col, 0, 0, 0, 0, 0, 0);
+      sys_key_req(key_base + i, x, 0, 102, 72, 1, 2);
+    }
+    __setColor(app, 0xffffff);
+    setFont(0, 20);
+  }
+
 
 
   //-----------------------------------------------------------------------------

@@ -1059,6 +1059,162 @@ private void title_menu_back_end( GameLib app )
 {
 }
 
+//!< セーブ画面の行 e (0..selEqu-1) のセーブ番号: 0-2 はそのまま, 3 は 4 (sys_save[4] は 4 を 3 と記録する), 4 は 3 (自動セーブ, ロードだけ)
+private int save_menu_no_get( int e )
+{
+	if( e < 3 ) {
+		return e ;
+	}
+	return ( e == 3 ) ? 4 : 3 ;
+}
+
+//!< セーブ / ロード画面 (title_jump 0 以外はタイトルからのロード)。行はキー 14 から、確認は 0: はい 1: いいえ
+private void menu_save_ctrl( GameLib app )
+{
+	int max = ( app.title_jump != 0 ) ? app.selEqu : 4 ;
+	int sel_flg = 0 ;
+
+	if( app.dialogFlg != 0 ) {
+		dialog_ctrl( app ) ;
+		return ;
+	}
+	//!< タイトルからのときはメニューに積まれていないので戻るキーもここで見る
+	if( app.title_jump != 0 && ( app.joyTrg & _KEY_DIR_SOFT1 ) != 0 ) {
+		snd_req_sub( app, KEY_DIR_11, 1 ) ;
+		menu_save_ret( app ) ;
+		return ;
+	}
+	if( app.genCnt == 0 ) {
+		if( ( app.joyCnt & 0x8C9L ) == 0 && ( app.joyTrg & ( 0x1fL << 14 ) ) != 0 ) {
+			int idx = get_sc_key_idx( app.joyTrg & ( 0x1fL << 14 ) ) ;
+			if( idx == app.menu_csr ) {
+				sel_flg = 1 ;
+			} else if( idx >= 0 && idx < max ) {
+				snd_req_sub( app, KEY_DIR_10, 1 ) ;
+				app.menu_csr = idx ;
+			}
+		} else if( ( app.joyCnt & 1 ) != 0 && app.menu_csr > 0 ) {
+			snd_req_sub( app, KEY_DIR_10, 1 ) ;
+			app.menu_csr-- ;
+		} else if( ( app.joyCnt & 8 ) != 0 && app.menu_csr < max - 1 ) {
+			snd_req_sub( app, KEY_DIR_10, 1 ) ;
+			app.menu_csr++ ;
+		}
+		if( ( app.joyTrg & _KEY_DIR_SELECT ) != 0 || sel_flg != 0 ) {
+			int no = save_menu_no_get( app.menu_csr ) ;
+			//!< ロードはデータのある行だけ
+			if( app.title_jump != 0 && app.sav_tmp_dat[ no ][ 0 ] == 0 ) {
+				snd_req_sub( app, KEY_DIR_10, 1 ) ;
+			} else {
+				snd_req_sub( app, KEY_DIR_11, 1 ) ;
+				app.selAsk = 0 ;
+				app.genCnt = 1 ;
+			}
+		}
+	} else {
+		if( ( app.joyCnt & 0x8C9L ) == 0 && ( app.joyTrg & 0xC000L ) != 0 ) {
+			int idx = get_sc_key_idx( app.joyTrg & 0xC000L ) ;
+			if( idx == app.selAsk ) {
+				sel_flg = 1 ;
+			} else {
+				snd_req_sub( app, KEY_DIR_10, 1 ) ;
+				app.selAsk = idx ;
+			}
+		} else if( ( app.joyCnt & 0xC9L ) != 0 ) {
+			snd_req_sub( app, KEY_DIR_10, 1 ) ;
+			app.selAsk = ( app.selAsk + 1 ) & 1 ;
+		}
+		if( ( app.joyTrg & _KEY_DIR_SELECT ) != 0 || sel_flg != 0 ) {
+			snd_req_sub( app, KEY_DIR_11, 1 ) ;
+			app.genCnt = 0 ;
+			if( app.selAsk == 0 ) {
+				int no = save_menu_no_get( app.menu_csr ) ;
+				if( app.title_jump != 0 ) {
+					//!< ロードしてフィールドへ
+					game_load( app, no ) ;
+					app.title_jump = 0 ;
+					app.sftKeyChg = 0 ;
+					app.sftKeyChg2 = 0 ;
+					app.mnuFlg = 0 ;
+					kill_menu_all() ;
+					app.gamPha = KEY_DIR_SC_DN ;
+				} else {
+					//!< セーブして控え (スロット 3) も取る
+					long use_time = now_get_game_time( app ) ;
+					int res = game_save( app, use_time, no ) ;
+					game_save( app, use_time, 3 ) ;
+					save_item_make( app ) ;
+					if( res > 0 ) {
+						requestNotifySaveNow( app, true ) ;
+					} else {
+						app.dialogFlg = 2 ;
+						dialog( app, sysFile.err_msg ?? "" ) ;
+					}
+				}
+			}
+		}
+	}
+}
+
+//!< セーブ / ロード画面の描画: 行ごとにレベルとプレイ時間 (save_item_make の sav_tmp_dat)
+private void menu_save_draw( GameLib app )
+{
+	int max = ( app.title_jump != 0 ) ? app.selEqu : 4 ;
+	int x = KEY_DIR_18 ;
+	int y = 80 ;
+
+	if( app.title_jump != 0 ) {
+		draw_menu_back( app ) ;
+	}
+	menu_title_draw( app, KEY_DIR_4, 0, app.menu_title, 521 ) ;
+	setFont( 0, 20 ) ;
+	for( int e = 0 ; e < max ; e++ ) {
+		int no = save_menu_no_get( e ) ;
+		int[] dat = app.sav_tmp_dat[ no ] ;
+		int ey = y + e * 92 ;
+		bool cur = ( e == app.menu_csr ) ;
+		window_draw( app, x, ey, 896, 84, cur ? 16384 : 1, 0, ( app.title_jump != 0 && dat[ 0 ] == 0 ) ? KEY_DIR_ANA_ALL : 100 ) ;
+		__setColor( app, cur ? 0xffff00 : 0xffffff ) ;
+		draw_kazu_str_sub( app, e + 1, 1, x + 40, ey + 30, 0, 8, 10 ) ;
+		if( dat[ 0 ] != 0 ) {
+			//!< レベル, 時間:分
+			draw_kazu_str_sub( app, dat[ 3 ], 1, x + 300, ey + 30, 0, 8, 10 ) ;
+			draw_kazu_str_sub( app, dat[ 1 ], 1, x + 700, ey + 30, 0, 8, 10 ) ;
+			drawString_sub( app, ":", x + 712, ey + 30, 8 ) ;
+			draw_kazu_str_sub( app, dat[ 2 ], 2, x + 760, ey + 30, 0, 8, 10 ) ;
+		}
+		if( app.genCnt == 0 && app.dialogFlg == 0 ) {
+			sys_key_req( 14 + e, x, ey, 896, 84, 1, 2 ) ;
+		}
+	}
+	__setColor( app, 0xffffff ) ;
+	if( app.genCnt != 0 ) {
+		string[] ans = ( menu_sel_ans_str_tbl != null && menu_sel_ans_str_tbl.Length > 4 ) ? menu_sel_ans_str_tbl[ 4 ] : null ;
+		fillRectRGB( 0, 0, 960, 640, 0x7f000000, 0, 1 ) ;
+		sel_window_draw( app, 146, 140, new string[] { app.menu_title }, ans, 2, app.selAsk, 14, 0, 0 ) ;
+	}
+	dialog_draw( app ) ;
+}
+
+//!< 戻る: 確認中は確認を閉じる。タイトルからならタイトルへ、メニューからなら元のカーソルに戻して閉じる
+private void menu_save_ret( GameLib app )
+{
+	if( app.genCnt != 0 ) {
+		app.genCnt = 0 ;
+		return ;
+	}
+	app.sys_menu_pha = 0 ;
+	if( app.title_jump != 0 ) {
+		app.title_jump = 0 ;
+		app.sftKeyChg = 0 ;
+		app.gamPha = app.bk_gamPha ;
+	} else {
+		sel_ctrl_sub_init( app, app.bk_selVec, app.bk_selNum, app.bk_selMax, app.bk_selXlen, app.bk_selLoopMode ) ;
+		app.sub_cock_draw_cancel_flg = 0 ;
+		kill_menu() ;
+	}
+}
+
 private void menu_save_init( GameLib app )
 {
 	//スキームからウィンドウ表示で複数シーンで利用されるため、まとめる

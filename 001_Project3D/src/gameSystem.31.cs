@@ -1077,4 +1077,69 @@ public partial class gameSystem
 
         add_menu(new Delegate(menu_stat_skill_ctrl), new Delegate(menu_stat_skill_draw), new Delegate(menu_stat_skill_ret));
     }
+
+    /// <summary>
+    /// Skill list of the status screen: the group tabs (selGrp, screen keys 14 onward) and the list
+    /// (itemIdx, 2 columns, 8 a page); selPos 1 while the list holds entries.
+    /// </summary>
+    private void menu_stat_skill_ctrl(GameLib app)
+    {
+        int chr = app.scr_hensu[269 + app.show_chr];
+        int old_grp = app.selGrp;
+        int i;
+
+        if (app.selSys == 0 && app.use_zoku_max > 1)
+        {
+            if ((app.joyCnt & 0x8C9L) == 0 && (app.joyTrg & (0x3fL << 14)) != 0)
+            {
+                i = get_sc_key_idx(app.joyTrg & (0x3fL << 14));
+                if (i >= 0 && i < app.use_zoku_max)
+                {
+                    app.selGrp = i;
+                }
+            }
+            else if (Input_GetButtonDown(Input_Button.Left) || Input_GetButtonDown(Input_Button.Right))
+            {
+                app.selNum = app.selGrp;
+                app.selGrp = sel_ctrl(app);
+            }
+            if (app.selGrp != old_grp)
+            {
+                snd_req_sub(app, KEY_DIR_10, 1);
+                app.itemIdx = app.itemIdxSta = 0;
+                use_skill_list_set(app, 0, chr, 4);
+                sel_ctrl_init(app, 1, app.selGrp, app.use_zoku_max);
+            }
+        }
+        app.selPos = (short)((app.have_item_list_max > 0) ? 1 : 0);
+        if (app.have_item_list_max > 0)
+        {
+            item_csr_ctrl3(app, 4, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);
+        }
+    }
+
+    private void menu_stat_skill_draw(GameLib app)
+    {
+        chr_skill_draw(app, 14);
+    }
+
+    /// <summary>
+    /// Back to the status screen: the cursor, group and list that menu_stat_skill_init kept come back.
+    /// </summary>
+    private void menu_stat_skill_ret(GameLib app)
+    {
+        app.selGrp = app.selEqu;
+        if (app.selSys == 1 || app.selSys >= 3)
+        {
+            app.selEqu = app.bcombo_work_bk[0];
+            app.itemIdx = app.itemIdxKeep;
+            app.itemIdxSta = app.itemIdxStaKeep;
+        }
+        else
+        {
+            app.itemIdx = app.itemIdxSta = 0;
+        }
+        app.show_chr = (sbyte)app.selOpt;
+        kill_menu();
+    }
 }

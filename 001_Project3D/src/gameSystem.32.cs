@@ -172,6 +172,185 @@ public partial class gameSystem {
         }
     }
     
+    
+    /// <summary>
+    /// 履歴 (ごほうび) 画面: 一覧は have_item_list のごほうび番号, 6 個で 1 頁 (selUse = 頁数)。
+    /// </summary>
+    private void menu_rireki_init(GameLib app) {
+        int max = (trophy_housyuu_data_tbl != null) ? trophy_housyuu_data_tbl.GetLength(0) : 0;
+        app.sftKeyChg = 3;
+        app.sub_cock_draw_cancel_flg = 1;
+        app.have_item_list_max = 0;
+        for (int i = 0; i < max; i++) {
+            app.have_item_list[app.have_item_list_max++] = (short)i;
+        }
+        app.itemIdx = app.itemIdxSta = 0;
+        app.selUse = (app.have_item_list_max + 5) / 6;
+        app.selOptSta = 0;
+        app.selOpt = 0;
+        app.selAsk = 0;
+        menu_flick_init(app);
+        page_window_touch_init(app);
+        add_menu(new Delegate(menu_rireki_ctrl), new Delegate(menu_rireki_draw), new Delegate(menu_rireki_ret));
+    }
+
+    /// <summary>
+    /// 一覧のカーソル (キー 14..19) と、条件を満たしたごほうびの受け取り (selOptSta 1: はい / いいえ)。
+    /// 受け取ると印を付けて保存し、品物 (98 は課金ポイント) を渡す。
+    /// </summary>
+    private void menu_rireki_ctrl(GameLib app) {
+        int sel_flg = 0;
+        if (app.have_item_list_max <= 0) {
+            return;
+        }
+        if (app.selOptSta == 0) {
+            if ((app.joyCnt & 0x8C9L) == 0 && (app.joyTrg & (0x3fL << 14)) != 0) {
+                int idx = get_sc_key_idx(app.joyTrg & (0x3fL << 14)) + app.itemIdxSta;
+                if (idx == app.itemIdx) {
+                    sel_flg = 1;
+                } else if (idx < app.have_item_list_max) {
+                    snd_req_sub(app, KEY_DIR_10, 1);
+                    app.itemIdx = idx;
+                }
+            } else {
+                item_csr_ctrl3(app, 3, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta);
+            }
+            if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || sel_flg != 0) {
+                int st = trophy_jyouken_clear_chk(app, app.have_item_list[app.itemIdx]);
+                if (st == 1) {
+                    snd_req_sub(app, KEY_DIR_11, 1);
+                    app.selOptSta = 1;
+                    app.selAsk = 0;
+                } else {
+                    snd_req_sub(app, KEY_DIR_10, 1);
+                }
+            }
+        } else {
+            if ((app.joyCnt & 0x8C9L) == 0 && (app.joyTrg & 0xC000L) != 0) {
+                int idx = get_sc_key_idx(app.joyTrg & 0xC000L);
+                if (idx == app.selAsk) {
+                    sel_flg = 1;
+                } else {
+                    snd_req_sub(app, KEY_DIR_10, 1);
+                    app.selAsk = idx;
+                }
+            } else if ((app.joyCnt & 0xC9L) != 0) {
+                snd_req_sub(app, KEY_DIR_10, 1);
+                app.selAsk = (app.selAsk + 1) & 1;
+            }
+            if ((app.joyTrg & _KEY_DIR_SELECT) != 0 || sel_flg != 0) {
+                snd_req_sub(app, KEY_DIR_11, 1);
+                int idx = app.have_item_list[app.itemIdx];
+                if (app.selOptSta == 1 && app.selAsk == 0 && trophy_jyouken_clear_chk(app, idx) == 1) {
+                    rireki_trophy_housyuu_add(app, idx);
+                    if (trophy_housyuu_data_tbl[idx, 1] == 98) {
+                        sint_add(app, app.kakin_hensu, 0, trophy_housyuu_data_tbl[idx, 2]);
+                        data_idx_save_short(app, app.kakin_hensu, 6, 0, app.kakin_hensu.Length);
+                        kakin_point_update(app);
+                    } else {
+                        app.item_chk_cnt = trophy_housyuu_data_tbl[idx, 2];
+                        item_chk(app, trophy_housyuu_data_tbl[idx, 1], 1);
+                    }
+                }
+                app.selOptSta = 0;
+            }
+        }
+    }
+
+    
+    Delegate warp_bg_draw;
+
+    /// <summary>
+    /// ワープ (道具・特技) の行き先: 行ったことのある町 (warp_list_make, shop_item_list / menu_one_page_data) を
+    /// 拡大ワールドマップ (mnuFlg 1048576, world_map_show) の上のボタン (キー 14..) で選ぶ。draw は下の画面の描画
+    /// </summary>
+    private void menu_item_warp_init(GameLib app, Delegate draw) {
+        warp_bg_draw = draw;
+        app.mnuMax = warp_list_make(app, app.shop_item_list, 0);
+        app.menu_csr = 0;
+        app.genFlg = 0;
+        app.selOdr = (short)((app.mnuMax > 0) ? 0 : -1);
+        app.mnuFlg |= 1048576;
+        add_menu(new Delegate(menu_item_warp_ctrl), new Delegate(menu_item_warp_draw), new Delegate(menu_item_warp_ret));
+    }
+
+    private void menu_item_warp_ctrl(GameLib app) {
+        int sel_flg = 0;
+        if (app.mnuMax <= 0) {
+            return;
+        }
+        if ((app.joyCnt & 0x8C9L) == 0 && (app.joyTrg & (0xffffL << 14)) != 0) {
+            int idx = get_sc_key_idx(app.joyTrg & (0xffffL << 14));
+            if (idx == app.menu_csr) {
+                sel_flg = 1;
+            } else if (idx >= 0 && idx < app.mnuMax && app.genFlg == 0) {
+                snd_req_sub(app, KEY_DIR_10, 1);
+                app.menu_csr = idx;
+            }
+        } else if (app.genFlg == 0 && (app.joyCnt & 9) != 0) {
+            int n = app.menu_csr + (((app.joyCnt & 1) != 0) ? -1 : 1);
+            if (n >= 0 && n < app.mnuMax) {
+                snd_req_sub(app, KEY_DIR_10, 1);
+                app.menu_csr = n;
+            }
+        }
+        if ((app.joyTrg & _KEY_DIR_SELECT) == 0 && sel_flg == 0) {
+            return;
+        }
+        snd_req_sub(app, KEY_DIR_11, 1);
+        if (app.genFlg == 0) {
+            app.genFlg = 1;
+            return;
+        }
+        //!< 払う: 特技 (item_use_mode 5) は SP、道具はその道具 1 個
+        if (app.item_use_mode == 5) {
+            int chr = app.use_item_chr;
+            if (chr >= 0) {
+                int sp = app.scr_hensu[410 + chr] - GetSkillMP(chr, app.use_item_num);
+                app.scr_hensu[410 + chr] = (short)((sp < 0) ? 0 : sp);
+            }
+        } else if (app.use_item_num >= 0) {
+            item_chk(app, app.use_item_num, 0);
+        }
+        //!< 行き先の町のマップ (map_bit_tbl の最初のマップ) へ飛ぶ
+        int point = app.shop_item_list[app.menu_csr];
+        app.worpMap = map_bit_tbl[point][0];
+        app.worpFlg = 2;
+        app.worpMuki = 3;
+        app.worpPosX = -1;
+        app.worpPosY = -1;
+        app.scr_hensu[6] = 6;
+        app.genFlg = 0;
+        app.item_use_mode = 0;
+        app.use_item_num = -1;
+        kill_menu_all();
+        app.mnuFlg = 0;
+        app.gamPha = 11;
+    }
+
+    private void menu_item_warp_draw(GameLib app) {
+        if (warp_bg_draw != null) {
+            app.mnuFlg &= ~1048576;
+            warp_bg_draw(app);
+            app.mnuFlg |= 1048576;
+        }
+        world_map_show(app);
+    }
+
+    /// <summary>
+    /// 戻る: 確かめ中なら確かめをやめる。でなければ地図を閉じて下の画面へ
+    /// </summary>
+    private void menu_item_warp_ret(GameLib app) {
+        if (app.genFlg != 0) {
+            app.genFlg = 0;
+            return;
+        }
+        app.mnuFlg &= ~1048576;
+        app.item_use_mode = 0;
+        app.use_item_num = -1;
+        kill_menu();
+    }
+
     /// <summary>
     /// Back closes an open dialog first; only a second back leaves the screen.
     /// </summary>

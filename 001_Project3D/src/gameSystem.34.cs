@@ -16,7 +16,12 @@ public partial class gameSystem {
 	int retPhaGoKakinPointThread;
 	float timerNotifySaveNow;
 
-	LayoutItem[][] layoutItemButtonKakinPointShop;
+	// ポイントショップへのボタン (sys_save[149] が 0 以外なら 0, でなければ 1)。配置のデータはプロジェクトに無いので、
+	// どちらも 1 つのボタン: 画面キー 40 (ショップの画面キー 14..18 と重ならない), 絵はショップで読む sys03 の先頭 465 (gameSystem.35.cs)
+	LayoutItem[][] layoutItemButtonKakinPointShop = {
+		new LayoutItem[] { new LayoutItem(40, 465, 0, 0) },
+		new LayoutItem[] { new LayoutItem(40, 465, 0, 0) },
+	};
 
 	byte touch_mode;
 	short[] skill_fp_tbl;
@@ -754,6 +759,240 @@ public partial class gameSystem {
 		}
 	}
 
+	//==========================================================================
+	// システムの下の画面: ヘルプ・図鑑・オプション (履歴は gameSystem.32.cs)
+	//==========================================================================
+
+	// ヘルプの頁: 頁ごとの行。文面はプロジェクトに無い
+	string[][] help_str_tbl = new string[0][];
+
+	/**
+	 * ヘルプ: 頁 (selOpt) を左右で送る
+	 */
+	void menu_help_init( GameLib app ) {
+		app.sftKeyChg = 3;
+		app.selOpt = 0;
+		app.sub_cock_draw_cancel_flg = 1;
+		add_menu( menu_help_ctrl, menu_help_draw, menu_sys_sub_ret );
+	}
+
+	void menu_help_ctrl( GameLib app ) {
+		int max = help_str_tbl.Length;
+		if( max <= 1 ) {
+			return;
+		}
+		if( ( app.joyCnt & 128 ) != 0 || Input_GetButtonDown( Input_Button.Left ) ) {
+			snd_req_sub( app, KEY_DIR_10, 1 );
+			app.selOpt = ( app.selOpt + max - 1 ) % max;
+		} else if( ( app.joyCnt & 64 ) != 0 || Input_GetButtonDown( Input_Button.Right ) ) {
+			snd_req_sub( app, KEY_DIR_10, 1 );
+			app.selOpt = ( app.selOpt + 1 ) % max;
+		}
+	}
+
+	void menu_help_draw( GameLib app ) {
+		window_draw( app, KEY_DIR_18, 80, 896, 402, 1, 0, 100 );
+		menu_title_draw( app, KEY_DIR_4, 0, (string)null, fld_menu_idx_tbl != null && fld_menu_idx_tbl.Length > KEY_DIR_SC_UP ? fld_menu_idx_tbl[ KEY_DIR_SC_UP ] : -1 );
+		if( app.selOpt < help_str_tbl.Length ) {
+			setFont( 0, 20 );
+			__setColor( app, 0xffffff );
+			for( int i = 0; i < help_str_tbl[ app.selOpt ].Length; i++ ) {
+				drawString_sub( app, help_str_tbl[ app.selOpt ][ i ], 64, 110 + i * 30, 8 );
+			}
+			if( help_str_tbl.Length > 1 ) {
+				page_window_draw( app, 480, 500, KEY_DIR_10, KEY_DIR_26, help_str_tbl.Length, app.selOpt, 0, 960, 1 );
+			}
+		}
+	}
+
+	/**
+	 * システムの下の画面から戻る (システムのアイコン 8 に戻る)
+	 */
+	void menu_sys_sub_ret( GameLib app ) {
+		app.sub_cock_draw_cancel_flg = 0;
+		app.genCnt = 0;
+		app.selMnu = 8;
+		app.zukan_jump_flg = 0;
+		kill_menu();
+	}
+
+	// 図鑑: 会ったモンスターの印 (1 体 1 ビット, monster_name_tbl の番号 + 1)
+	const int ZUKAN_HENSU = 4881;		// no code uses scr_hensu[4881..4899] (the item counts end at 4880, the symbol enemies start at 4900)
+	const int ZUKAN_WORDS = 19;		// 19 * 16 = 304 bits, more than the monsters of monster_name_tbl
+	int monster_zukan_cnt;
+
+	/**
+	 * 図鑑の数え直し (ロードの後)
+	 */
+	void monster_zukan_ctrl_all_init() {
+		GameLib app = gameLibWork;
+		monster_zukan_cnt = 0;
+		for( int i = 0; i < monster_name_tbl.Length && i < ZUKAN_WORDS * 16; i++ ) {
+			if( sint_bit_get( app, app.scr_hensu, ZUKAN_HENSU, ZUKAN_WORDS, i + 1 ) != 0 ) {
+				monster_zukan_cnt++;
+			}
+		}
+	}
+
+	/**
+	 * 出会った敵の群れ (now_monster_group_tbl) を図鑑に付ける (毎フレーム)
+	 */
+	void monster_zukan_info_set_ctrl( GameLib app ) {
+		for( int i = 0; i < app.now_monster_group_tbl.Length; i++ ) {
+			int no = app.now_monster_group_tbl[ i ];
+			if( no < 0 || no >= monster_name_tbl.Length || no >= ZUKAN_WORDS * 16 ) {
+				continue;
+			}
+			if( sint_bit_get( app, app.scr_hensu, ZUKAN_HENSU, ZUKAN_WORDS, no + 1 ) == 0 ) {
+				sint_bit_set( app, app.scr_hensu, ZUKAN_HENSU, ZUKAN_WORDS, no + 1, 1 );
+				monster_zukan_cnt++;
+			}
+		}
+	}
+
+	/**
+	 * 図鑑: 会ったモンスターの一覧 (2 列 8 個で 1 頁)。決定でその能力 (zukan_monster_dat_tbl) と住む所の地図
+	 */
+	void menu_zukan_init( GameLib app ) {
+		app.sftKeyChg = 3;
+		app.sub_cock_draw_cancel_flg = 1;
+		app.zukan_jump_flg = 0;
+		app.have_item_list_max = 0;
+		for( int i = 0; i < monster_name_tbl.Length && i < ZUKAN_WORDS * 16; i++ ) {
+			if( sint_bit_get( app, app.scr_hensu, ZUKAN_HENSU, ZUKAN_WORDS, i + 1 ) != 0 ) {
+				app.have_item_list[ app.have_item_list_max++ ] = (short)i;
+			}
+		}
+		app.itemIdx = app.itemIdxSta = 0;
+		menu_flick_init( app );
+		page_window_touch_init( app );
+		add_menu( menu_zukan_ctrl, menu_zukan_draw, menu_zukan_ret );
+	}
+
+	void menu_zukan_ctrl( GameLib app ) {
+		int sel_flg = 0;
+		if( app.zukan_jump_flg != 0 || app.have_item_list_max <= 0 ) {
+			return;
+		}
+		if( ( app.joyCnt & 0x8C9L ) == 0 && ( app.joyTrg & ( 0xffL << 14 ) ) != 0 ) {
+			int idx = get_sc_key_idx( app.joyTrg & ( 0xffL << 14 ) ) + app.itemIdxSta;
+			if( idx == app.itemIdx ) {
+				sel_flg = 1;
+			} else if( idx < app.have_item_list_max ) {
+				snd_req_sub( app, KEY_DIR_10, 1 );
+				app.itemIdx = idx;
+			}
+		} else {
+			item_csr_ctrl3( app, 4, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta );
+		}
+		if( ( app.joyTrg & _KEY_DIR_SELECT ) != 0 || sel_flg != 0 ) {
+			snd_req_sub( app, KEY_DIR_11, 1 );
+			int no = app.have_item_list[ app.itemIdx ];
+			for( int i = 0; i < app.zukan_monster_dat_tbl.Length && i < monster_dat_tbl2[ no ].Length; i++ ) {
+				app.zukan_monster_dat_tbl[ i ] = monster_dat_tbl2[ no ][ i ];
+			}
+			app.zukan_jump_flg = get_now_world( app ) + 1;
+		}
+	}
+
+	void menu_zukan_draw( GameLib app ) {
+		if( app.zukan_jump_flg != 0 ) {
+			world_map_show( app );
+			return;
+		}
+		window_draw( app, KEY_DIR_18, 80, 896, 402, 1, 0, 100 );
+		menu_title_draw( app, KEY_DIR_4, 0, (string)null, fld_menu_idx_tbl != null && fld_menu_idx_tbl.Length > KEY_DIR_SC_UP + 1 ? fld_menu_idx_tbl[ KEY_DIR_SC_UP + 1 ] : -1 );
+		item_list_draw2( app, 94, 110, 376, 72, 390, 80, app.have_item_list, monster_name_tbl, app.itemIdxSta, 8, app.have_item_list_max, 2, app.itemIdx, 0, 0, 0, 14, 0 );
+		setFont( 0, 20 );
+		__setColor( app, 0xffffff );
+		draw_kazu_str_sub( app, monster_zukan_cnt, 1, 880, 450, 0, 8, 10 );
+		if( app.have_item_list_max > 8 ) {
+			page_window_draw( app, 480, 500, KEY_DIR_10, KEY_DIR_26, ( app.have_item_list_max + 7 ) / 8, app.itemIdxSta / 8, app.menu_pos_add_x, 960, 1 );
+		}
+	}
+
+	void menu_zukan_ret( GameLib app ) {
+		// Back from the habitat map returns to the list; from the list it leaves the book.
+		if( app.zukan_jump_flg != 0 ) {
+			app.zukan_jump_flg = 0;
+		} else {
+			menu_sys_sub_ret( app );
+		}
+	}
+
+	// オプションの行ごとの sys_save の番号 (-1: 無い行)。行 4 はパッドの種類 (gameSystem.14.cs pad_chg_chk)
+	short[] opt_syssave_idx = { -1, -1, -1, -1, 0x1c };
+
+	/**
+	 * オプション: 行 (selOpt) を上下で選び、値 (sys_save) を左右で変えて保存する
+	 */
+	void menu_option_init( GameLib app ) {
+		app.sftKeyChg = 3;
+		app.sub_cock_draw_cancel_flg = 1;
+		app.selOpt = 0;
+		while( app.selOpt < opt_syssave_idx.Length && ( opt_syssave_idx[ app.selOpt ] < 0 || opt_idx_cnt[ app.selOpt ] <= 0 ) ) {
+			app.selOpt++;
+		}
+		add_menu( menu_option_ctrl, menu_option_draw, menu_sys_sub_ret );
+	}
+
+	void menu_option_ctrl( GameLib app ) {
+		int n = opt_syssave_idx.Length;
+		int row = app.selOpt;
+		if( row >= n ) {
+			return;
+		}
+		if( ( app.joyCnt & 9 ) != 0 ) {
+			int step = ( ( app.joyCnt & 1 ) != 0 ) ? -1 : 1;
+			for( int r = row + step; r >= 0 && r < n; r += step ) {
+				if( opt_syssave_idx[ r ] >= 0 && opt_idx_cnt[ r ] > 0 ) {
+					snd_req_sub( app, KEY_DIR_10, 1 );
+					app.selOpt = r;
+					break;
+				}
+			}
+		} else if( ( app.joyCnt & 0xC0 ) != 0 ) {
+			int idx = opt_syssave_idx[ row ];
+			int cnt = opt_idx_cnt[ row ];
+			int v = app.sys_save[ idx ] + ( ( ( app.joyCnt & 128 ) != 0 ) ? -1 : 1 );
+			v = ( v + cnt ) % cnt;
+			snd_req_sub( app, KEY_DIR_10, 1 );
+			app.sys_save[ idx ] = (sbyte)v;
+			data_idx_save( app, app.sys_save, 0, 0, SYS_KEY_BUTTON_ON );
+		}
+	}
+
+	void menu_option_draw( GameLib app ) {
+		int y = 110;
+		window_draw( app, KEY_DIR_18, 80, 896, 402, 1, 0, 100 );
+		menu_title_draw( app, KEY_DIR_4, 0, (string)null, fld_menu_idx_tbl != null && fld_menu_idx_tbl.Length > KEY_DIR_SC_UP + 3 ? fld_menu_idx_tbl[ KEY_DIR_SC_UP + 3 ] : -1 );
+		setFont( 0, 20 );
+		for( int r = 0; r < opt_syssave_idx.Length; r++ ) {
+			if( opt_syssave_idx[ r ] < 0 || opt_idx_cnt[ r ] <= 0 ) {
+				continue;
+			}
+			window_draw( app, 64, y, 832, 60, ( r == app.selOpt ) ? 16384 : 1, 0, 100 );
+			__setColor( app, ( r == app.selOpt ) ? 0xffff00 : 0xffffff );
+			draw_kazu_str_sub( app, r + 1, 1, 100, y + 18, 0, 8, 10 );
+			draw_kazu_str_sub( app, app.sys_save[ opt_syssave_idx[ r ] ], 1, 820, y + 18, 0, 8, 10 );
+			y += 70;
+		}
+		__setColor( app, 0xffffff );
+	}
+
+	/**
+	 * 融合スキルを入れられる数: 隊列にいる仲間の数 (btl_narabi_idx_get2)
+	 */
+	int fusion_skill_set_max( GameLib app ) {
+		int cnt = 0;
+		for( int i = 0; i < 6; i++ ) {
+			if( btl_narabi_idx_get2( app, i ) != -1 ) {
+				cnt++;
+			}
+		}
+		return cnt;
+	}
+
 	/// <summary>
 	/// 広告クリア後保存の保留処理用
 	/// </summary>
@@ -1200,6 +1439,42 @@ public partial class gameSystem {
 		}
 	}
 
+	/// <summary>
+	/// ボタン群を (x, y) を基準に描く。alpha は透明度 (%), rgb は色。disactive のときはキーを置かない。flip_x / flip_y で配置を左右・上下に返す
+	/// </summary>
+	void drawLayoutItem(GameLib app, LayoutItem[] items, bool disactive, int x, int y, int alpha, int rgb, int ofx, int ofy, bool flip_x, bool flip_y) {
+		if (items == null) {
+			return;
+		}
+		__setColor(app, rgb);
+		foreach (LayoutItem it in items) {
+			int w = get_ptn_width(app, it.ptn);
+			int h = get_ptn_height(app, it.ptn);
+			int px = x + ofx + (flip_x ? -it.x - w : it.x);
+			int py = y + ofy + (flip_y ? -it.y - h : it.y);
+			draw_ptn_sub2(app, it.ptn, px, py, 100, 100, 0, alpha, 100, 0, 0, 0, 0, 0, 0);
+			if (!disactive) {
+				sys_key_req(it.key, px, py, w, h, 1, 2);
+			}
+		}
+		__setColor(app, 0xffffff);
+	}
+
+	/// <summary>
+	/// keys (joyTrg) がボタン群のどれかのキーに当たるか
+	/// </summary>
+	bool isKeyOnLayoutItem(long keys, LayoutItem[] items) {
+		if (items == null) {
+			return false;
+		}
+		foreach (LayoutItem it in items) {
+			if ((keys & (1L << it.key)) != 0) {
+				return true;
+			}
+		}
+		return false;
+	}
+
 	void requestDrawButtonKakinPointShop(GameLib app, int mode) {
 		isDrawButtonKakinPointShop = true;
 		// The point shop button works only while the balance is below 15000.
@@ -1208,5 +1483,70 @@ public partial class gameSystem {
 			snd_req_sub(app, KEY_DIR_11, 1);
 			changePhasePointShop(app);
 		}
+	}
+
+	/*
+	 * 画像表示の制御 (ImgCtrl): the notices drawn by code name, with an alpha that moves to alpDst
+	 * over a given time.
+	 */
+	System.Collections.Generic.Dictionary<string, ImgCtrl> img_ctrl_dict = new System.Collections.Generic.Dictionary<string, ImgCtrl>();
+
+	// Shows the notice code at pos with size sca and colour rgb, its alpha (0..100) moving from where
+	// it is now to alp over time seconds along the easing ease; time 0 sets it at once.
+	void reqImgCtrl(string code, Pos2Int pos, Pos2Int sca, int alp, int rgb, float time, string ease) {
+		ImgCtrl ictrl = getClassImgCtrl(code);
+		if( ictrl == null ) {
+			ictrl = new ImgCtrl();
+			img_ctrl_dict[code] = ictrl;
+		}
+		ictrl.pos = pos;
+		ictrl.sca = sca;
+		ictrl.rgb = rgb;
+		ictrl.alpSrc = ictrl.alp;
+		ictrl.alpDst = alp;
+		ictrl.tweenStart = Time.realtimeSinceStartup;
+		ictrl.tweenTime = time;
+		ictrl.ease = ease;
+		if( time <= 0f ) {
+			ictrl.alp = alp;
+		}
+	}
+	// The notice shown under code with its alpha brought up to now; null when none is shown.
+	ImgCtrl getClassImgCtrl(string code) {
+		ImgCtrl ictrl;
+		if( !img_ctrl_dict.TryGetValue(code, out ictrl) ) {
+			return null;
+		}
+		if( ictrl.alp != ictrl.alpDst ) {
+			float t = 1f;
+			if( ictrl.tweenTime > 0f ) {
+				t = Mathf.Clamp01((Time.realtimeSinceStartup - ictrl.tweenStart) / ictrl.tweenTime);
+			}
+			// easeOutExpo: fast at first, settling on the target (1 - 2^(-10t)); other names move evenly.
+			if( ictrl.ease == "easeOutExpo" && t < 1f ) {
+				t = 1f - Mathf.Pow(2f, -10f * t);
+			}
+			ictrl.alp = ictrl.alpSrc + Mathf.RoundToInt((ictrl.alpDst - ictrl.alpSrc) * t);
+		}
+		return ictrl;
+	}
+	void offImgCtrl(string code) {
+		img_ctrl_dict.Remove(code);
+	}
+
+	// Timers in seconds, run down by the frame time.
+	void setTimer(ref float timer, float sec) {
+		timer = sec;
+	}
+	void countdownTimer(ref float timer) {
+		if( timer > 0f ) {
+			timer -= Time.deltaTime;
+			if( timer < 0f ) {
+				timer = 0f;
+			}
+		}
+	}
+	bool isCompletedTimer(ref float timer) {
+		return timer <= 0f;
 	}
 }

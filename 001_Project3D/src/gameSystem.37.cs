@@ -1078,7 +1078,8 @@ public partial class gameSystem
 		}
 	}
 
-	private void set_3d_camera(GameLib app, int type, int mode, int time, int wait, int wait2 = -1, Vector3 ? ofs = null)
+	// gameSystem.42.cs gives only the type: mode, time and wait 0, as most callers pass them.
+	private void set_3d_camera(GameLib app, int type, int mode = 0, int time = 0, int wait = 0, int wait2 = -1, Vector3 ? ofs = null)
 	{
 		if ( ofs != null )
 		{

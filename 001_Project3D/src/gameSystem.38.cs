@@ -975,6 +975,203 @@ public partial class gameSystem
 		}
 	}
 
+	/*
+	 * 3D エフェクト: each request instantiates the effect prefab of its number and keeps it in
+	 * efe_work_tbl under a handle until it ends (the prefab's star / star2 .. scripts destroy it) or
+	 * efe_kill takes it away. The prefab scripts read req_efe_size, req_efe_delay, req_efe_idx and
+	 * now_act_ply_* / now_tag_* in Awake, so those are set before each instantiation.
+	 */
+	class EfeWork
+	{
+		public GameObject	obj;
+		public int			handle;
+		public int			layer;			// the draw layer given to efe_particle_set (draw_req_effect)
+		public bool			cnt_idx;		// counted in req_efe_idx by effect_request (star2 gives it back)
+		public bool			cnt_idx2;		// counted in req_efe_idx2 (star3 / star4 give it back)
+	}
+	System.Collections.Generic.List<EfeWork> efe_work_tbl = new System.Collections.Generic.List<EfeWork>();
+	int efe_handle_cnt;
+
+	// World position of battler idx as the effects take it (efe_pos_set mode 2: a party member's
+	// model where it stands now), leaving app.efe_pos as it was.
+	private Vector3 tag_pos_vec_get(gameSystem.GameLib app, int idx)
+	{
+		int x = app.efe_pos[0];
+		int y = app.efe_pos[1];
+		int z = app.efe_pos[2];
+
+		this.efe_pos_set(app, idx, 2);
+		Vector3 pos = new Vector3(app.efe_pos[0] / 100f, app.efe_pos[1] / 100f, app.efe_pos[2] / 100f);
+		app.efe_pos[0] = x;
+		app.efe_pos[1] = y;
+		app.efe_pos[2] = z;
+		return pos;
+	}
+
+	// Instantiates effect prefab name + no at pos. Returns the handle, or -1 when there is no prefab.
+	private int efe_obj_make(string name, int no, Vector3 pos, Quaternion rot, float scale, int layer, int obj_layer, bool cnt_idx)
+	{
+		string path = name + no;
+		GameObject prefab;
+		if (GSYS.assetBundleResources != null)
+		{
+			prefab = GSYS.assetBundleResources.LoadAsset(GSYS.getFileNameAssetBundleResources(path) + ".prefab") as GameObject;
+		}
+		else
+		{
+			prefab = Resources.Load(path) as GameObject;
+		}
+		if (prefab == null)
+		{
+			return -1;
+		}
+		// star2 takes req_efe_idx as its id in Awake and gives one back when it ends.
+		if (cnt_idx)
+		{
+			this.req_efe_idx++;
+		}
+		GameObject obj = UnityEngine.Object.Instantiate(prefab, pos, rot) as GameObject;
+		EfeWork work = new EfeWork();
+		work.obj = obj;
+		work.layer = layer;
+		work.cnt_idx = cnt_idx && obj.GetComponent<star2>() != null;
+		if (cnt_idx && !work.cnt_idx)
+		{
+			this.req_efe_idx--;
+		}
+		work.cnt_idx2 = obj.GetComponent<star3>() != null || obj.GetComponent<star4>() != null;
+		if (work.cnt_idx2)
+		{
+			this.req_efe_idx2++;
+		}
+		if (scale != 1f)
+		{
+			obj.transform.localScale *= scale;
+		}
+		if (obj_layer >= 0)
+		{
+			this.efe_layer_set(obj, obj_layer);
+		}
+		this.efe_handle_cnt = this.efe_handle_cnt % 32767 + 1;
+		work.handle = this.efe_handle_cnt;
+		this.efe_work_tbl.Add(work);
+		return work.handle;
+	}
+
+	private void efe_layer_set(GameObject obj, int layer)
+	{
+		foreach (Transform tr in obj.GetComponentsInChildren<Transform>(true))
+		{
+			tr.gameObject.layer = layer;
+		}
+	}
+
+	// Battle effect no at (x, y, z) in hundredths of a unit on battler tag - 1, starting after wait
+	// frames at size; act_pos and tag_pos are where the actor and the target stand (EfeEventControl,
+	// tag_mv). The effects share the prefab names of efe_particle_set (RENTALIN.TEXT.no2209 + number).
+	// Returns the handle for efe_kill (app.battle_efe_idx), -1 when the effect has no prefab.
+	private int effect_request(int no, int x, int y, int z, int tag, int wait, float size, Vector3 act_pos, Vector3 tag_pos)
+	{
+		gameSystem.GameLib app = this.gameLibWork;
+
+		this.now_act_ply_obj = this.btl_chr_obj_get(app, (int)app.btl_act_que_tbl[0]);
+		this.now_act_ply_pos = act_pos;
+		this.now_tag_obj = this.btl_chr_obj_get(app, tag - 1);
+		this.now_tag_pos = tag_pos;
+		this.req_efe_size = size;
+		this.req_efe_delay = wait / (float)Glb.Wk.FPS;
+		return this.efe_obj_make(RENTALIN.TEXT.no2209, no, new Vector3(x / 100f, y / 100f, z / 100f), Quaternion.identity, 1f, 0, -1, true);
+	}
+
+	private void effect_request2(int no, int x, int y, int z, int tag, int wait, float size, Vector3 act_pos, Vector3 tag_pos)
+	{
+		this.effect_request(no, x, y, z, tag, wait, size, act_pos, tag_pos);
+	}
+
+	// Particle effect id of the prefab set name at (x, y, z) + pos in the space of the current layer
+	// (draw_2d_req_draw_sub: screen pixels on the 2D camera of cam_layer), turned by rot, started
+	// after delay frames with particle size size and object scale scale; layer is the group that
+	// draw_req_effect draws. draw_2d_req has already counted it in req_efe_idx.
+	private void efe_particle_set(int id, int x, int y, int z, int delay, float size, float scale, int layer, Vector3 pos, Vector3 rot, string name)
+	{
+		this.req_efe_size = size;
+		this.req_efe_delay = delay / (float)Glb.Wk.FPS;
+		this.efe_obj_make(name, id, new Vector3(x, y, z) + pos, Quaternion.Euler(rot), scale, layer, this.cam_layer, false);
+	}
+
+	// Takes effect handle away before it ends (the %e lock release), giving back what it holds in
+	// req_efe_idx / req_efe_idx2.
+	private void efe_kill(int handle)
+	{
+		for (int i = 0; i < this.efe_work_tbl.Count; i++)
+		{
+			EfeWork work = this.efe_work_tbl[i];
+			if (work.handle != handle)
+			{
+				continue;
+			}
+			if (work.obj != null)
+			{
+				if (work.cnt_idx)
+				{
+					this.req_efe_idx--;
+				}
+				if (work.cnt_idx2)
+				{
+					this.req_efe_idx2--;
+				}
+				UnityEngine.Object.Destroy(work.obj);
+			}
+			this.efe_work_tbl.RemoveAt(i);
+			break;
+		}
+	}
+
+	// Once a frame on the field: forgets the effects that have ended.
+	private void efe_control()
+	{
+		this.efe_work_tbl.RemoveAll(work => work.obj == null);
+	}
+
+	// Draws the effects of group layer with the current 2D layer, at depth z in front of its requests.
+	private void draw_req_effect(int layer, int z)
+	{
+		foreach (EfeWork work in this.efe_work_tbl)
+		{
+			if (work.obj == null || work.layer != layer)
+			{
+				continue;
+			}
+			this.efe_layer_set(work.obj, this.cam_layer);
+			Vector3 pos = work.obj.transform.position;
+			work.obj.transform.position = new Vector3(pos.x, pos.y, z);
+		}
+	}
+
+	// A new map: every effect still running is taken away.
+	private void effect_work_init()
+	{
+		while (this.efe_work_tbl.Count > 0)
+		{
+			this.efe_kill(this.efe_work_tbl[0].handle);
+		}
+	}
+
+	// The sky of the field map: skybox number no (the script's sky command, or the area the player
+	// enters) becomes gameSystem.map_skybox_mat, which GSYS puts back after a pause. map_skybox_tbl names
+	// the materials by number; the project holds none, so the sky stays as the camera clears it.
+	static readonly string[] map_skybox_tbl = { };
+	private void map_skybox_set(gameSystem.GameLib app, int map, int no)
+	{
+		Material mat = null;
+		if (this.sys_skybox_flg && no >= 0 && no < map_skybox_tbl.Length)
+		{
+			mat = Resources.Load(map_skybox_tbl[no]) as Material;
+		}
+		map_skybox_mat = mat;
+		RenderSettings.skybox = mat;
+	}
+
     //エフェクトセット直前のエフェクト位置設定用に、キャラごとのセンターのボーン位置を記録
     private void efe_pos_hosei_data_init(gameSystem.GameLib app, int chr_idx)
     {

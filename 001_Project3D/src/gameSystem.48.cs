@@ -616,6 +616,126 @@ public partial class gameSystem
 		}
 		return 0;
 	}
+	/*
+	 * 画像番号ごとの読み込み・解放 (image_*)
+	 * Image number n (0..80) keeps its texture in tex_tbl[n], below the model textures from 100.
+	 * shared_data.all_img[n] is n while it is loaded and -1 while it is free; img_type_tbl[n] 1 draws
+	 * it cut from the sheet through the all_ptn patterns (draw_ptn_trans, draw_ptn_img).
+	 */
+	const int SYS_TEX_TOP = 81;		// image_set_tbl: the system textures follow the image numbers 0..80 in tex_tbl
+
+	// GSYS.system_exec calls this once before the first game_exec with the number of system textures.
+	public void image_set_tbl(int num)
+	{
+		// tex_tbl: 0..80 images, 81.. system textures, 100..298 models and effects (GSYS frees 100..299),
+		// 299 the font (map_img_set).
+		if (tex_tbl == null)			tex_tbl = new Texture2D[300];
+		if (keep_read_tex_name == null)
+		{
+			keep_read_tex_name = new string[300];
+			keep_read_tex_name_reset();
+		}
+		// shared_data.sys_tex_font[i] is the tex_tbl slot of system texture i (SprReqSub, Iget_image_width).
+		for (int i = 0; i < num && i < shared_data.sys_tex_font.Length; i++)
+		{
+			shared_data.sys_tex_font[i] = SYS_TEX_TOP + i;
+		}
+	}
+	// Loads resource res as image img unless img already holds it. false when the resource is missing;
+	// the image then stays free, which the drawing code checks (all_img == -1).
+	private bool image_load(GameLib app, string res, int img)
+	{
+		if (shared_data.all_img[img] != -1 && keep_read_tex_name[img] == res)	return true;
+		image_delete(app, img);
+		if (makeTexture_png(img, res, 1) < 0)	return false;
+		keep_read_tex_name[img] = res;
+		shared_data.all_img[img] = img;
+		app.img_type_tbl[img] = 1;
+		return true;
+	}
+	// Patterns ptn_top.. of image img: four values each (x, y, w, h on the sheet) into all_ptn, and
+	// all_idx pointing them at the image.
+	private void image_ptn_set(GameLib app, int img, short[] ptn, int ptn_top)
+	{
+		if (ptn == null || ptn_top < 0)	return;
+		for (int i = 0; i < ptn.Length / 4; i++)
+		{
+			app.all_idx[ptn_top + i] = img;
+			Array.Copy(ptn, i * 4, app.all_ptn, (ptn_top + i) * 4, 4);
+		}
+	}
+	// name is the sheet, file_no its number, joined as the loaders join names and numbers (map_img_set:
+	// font name + number). pal is a palette number; KEY_ALL_WORK_IDX means none, and a recoloured sheet
+	// is its own resource "name + file_no + _ + pal".
+	public void image_ptn_set_name_png(GameLib app, string name, int img, short[] ptn, int ptn_top, int file_no, int pal)
+	{
+		string res = name + file_no;
+		if (pal != KEY_ALL_WORK_IDX)	res += "_" + pal;
+		if (image_load(app, res, img))
+		{
+			image_ptn_set(app, img, ptn, ptn_top);
+		}
+	}
+	// The paletted form: gameSystem.6.cs passes the monster image as 9999 + number (and takes 9999 off
+	// again itself); the pattern is given by name, and every caller passes none.
+	private void image_ptn_set_name(GameLib app, string name, int img, string ptn_name, int ptn_top, int file_no, int pal)
+	{
+		if (file_no >= 9999)	file_no -= 9999;
+		image_ptn_set_name_png(app, name, img, null, ptn_top, file_no, pal);
+	}
+	// One whole PNG as image img.
+	private void image_set_png(GameLib app, string name, int img)
+	{
+		image_load(app, name, img);
+	}
+	public void image_delete(GameLib app, int img)
+	{
+		if (shared_data.all_img[img] == -1)	return;
+		// Loaded through makeTexture_png, so unloaded rather than destroyed.
+		deleteTexture2(shared_data.all_img[img]);
+		keep_read_tex_name[img] = "";
+		shared_data.all_img[img] = -1;
+		app.img_type_tbl[img] = 0;
+	}
+	private void Iimage_free(int img)
+	{
+		image_delete(gameLibWork, img);
+	}
+	// Size of the texture in tex_tbl slot tno (callers pass shared_data.sys_tex_font entries).
+	private float Iget_image_width(int tno)
+	{
+		return tex_getWidth(tno);
+	}
+	private float Iget_image_height(int tno)
+	{
+		return tex_getHeight(tno);
+	}
+	// The field screen's own images (image number, resource name): app_image_load loads them in the
+	// field phase and app_image_delate frees them. The project holds no names for them, so the table is
+	// empty until those resources exist.
+	static readonly int[] app_image_no_tbl = { };
+	static readonly string[] app_image_name_tbl = { };
+	private void app_image_load()
+	{
+		for (int i = 0; i < app_image_no_tbl.Length; i++)
+		{
+			image_load(gameLibWork, app_image_name_tbl[i], app_image_no_tbl[i]);
+		}
+	}
+	private void app_image_delate(GameLib app)
+	{
+		for (int i = 0; i < app_image_no_tbl.Length; i++)
+		{
+			image_delete(app, app_image_no_tbl[i]);
+		}
+	}
+	// Closes the requests of the current layer and opens the next 2D layer, the pairing the callers use
+	// around 3D objects (req_flush(1), then g2d_req_init).
+	private void i3d_flush(GameLib app)
+	{
+		req_flush(1);
+		g2d_req_init(layer_zoom[cam_layer], -1);
+	}
 	private void set_pofs(float ofs)
 	{
 		pofs = ofs;

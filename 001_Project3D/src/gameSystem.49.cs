@@ -415,6 +415,52 @@ public partial class gameSystem
         gcam_cam.transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
     }
 
+    // The 2D camera of the current layer (gcam_cam, set by g2d_req_init): orthographic over the w x h
+    // request space (pixels, y growing downward, each request a little nearer: set_vert z), centred
+    // on (cx, cy) and zoomed by zoom, shown in the screen rectangle x, y, pw, ph. layer -1 means
+    // cam_layer.
+    void g2d_camera_init(float zoom, float x, float y, float pw, float ph, float w, float h, float cx, float cy, int layer)
+    {
+        if (layer == -1)
+        {
+            layer = cam_layer;
+        }
+        gcam_cam.depth = layer;
+        gcam_cam.cullingMask = 1 << layer;
+        gcam_cam.rect = new Rect(x / camera.pixelWidth, y / camera.pixelHeight, pw / camera.pixelWidth, ph / camera.pixelHeight);
+        gcam_cam.orthographic = true;
+        gcam_cam.orthographicSize = h / 2f / zoom;
+        gcam_cam.nearClipPlane = 0.1f;
+        gcam_cam.farClipPlane = 2000f;
+        // Turned half round the x axis: looking down -z from in front of every request, with screen
+        // y growing downward.
+        gcam_cam.transform.position = new Vector3(cx, cy, 1000f);
+        gcam_cam.transform.rotation = Quaternion.Euler(180f, 0f, 0f);
+    }
+
+    // A pause turns the 2D layer cameras off (g2d_camera_disable(-3), GSYS) and the resume back on
+    // (g2d_camera_enable(-2)); a layer number from 0 turns only that layer's camera.
+    public void g2d_camera_enable(int layer)
+    {
+        g2d_camera_active(layer, true);
+    }
+
+    public void g2d_camera_disable(int layer)
+    {
+        g2d_camera_active(layer, false);
+    }
+
+    void g2d_camera_active(int layer, bool on)
+    {
+        for (int i = 0; i < gcam_cam_tbl.Length; i++)
+        {
+            if ((layer < 0 || layer == i) && gcam_cam_tbl[i] != null)
+            {
+                gcam_cam_tbl[i].enabled = on;
+            }
+        }
+    }
+
     void g3d_req_init(float x, float y, float w, float h, float near, float far)
     {
 
@@ -1275,9 +1321,9 @@ public partial class gameSystem
         drawString_sub(str, x, y, write != 0, moji_max < 0 ? int.MaxValue : moji_max);
     }
 
-    // Text in the current colour. type bits: 1 centres the text on x (draw_kazu_str_sub clears it
-    // after centring itself), 2 ends it at x, 4 outlines it in app.huti_col, 8 puts a shadow 2 pixels
-    // down and right in the setShadowColor colour.
+    // Text in the current colour. type bits (the callers pass 1, 5, 8 and 9): 1 centres the text on
+    // x (draw_kazu_str_sub clears it after centring itself), 4 outlines it in app.huti_col, 8 puts a
+    // shadow 2 pixels down and right in the setShadowColor colour.
     void drawString_sub(GameLib app, string str, int x, int y, int type)
     {
         Color bk;
@@ -1286,10 +1332,6 @@ public partial class gameSystem
         if ((type & 1) != 0)
         {
             x -= str_getWidth(str) / 2;
-        }
-        else if ((type & 2) != 0)
-        {
-            x -= str_getWidth(str);
         }
         if ((type & 8) != 0)
         {

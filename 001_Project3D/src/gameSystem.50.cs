@@ -712,7 +712,7 @@ public partial class gameSystem
 		}
 		
 		vib_ctrl();//process control
-		jingle_play_chk();//process control
+		Velroren.SndDrv.jingle_play_chk();//process control
 
 		// Startup sequence: mode 0 runs one-time init, modes 1 and 2 go to 3, and mode 3 sets
 		// not_flip_cnt and enters the main mode 4.
@@ -1144,5 +1144,97 @@ public partial class gameSystem
 	    Handheld.Vibrate();
 	    gameLibWork.vib_cnt--;
 	  }
+	}
+
+	/*
+	 * サウンド要求 (Velroren.SndDrv に渡す)
+	 */
+	// Sound effects requested during a frame, one per channel (Glb.Def.ChMax); snd_req_ctrl hands them
+	// to the driver at the start of the next paint.
+	int[] snd_req_no = { -1, -1, -1, -1, -1 };
+
+	public void snd_req_sub(GameLib app, int no, int ch)
+	{
+		// SndDrv.snd_req_wait holds sound off for a few frames after a map is set up (gameSystem.16.cs).
+		if (Velroren.SndDrv.snd_req_wait > 0) return;
+		if (no < 0 || ch < 0 || ch >= snd_req_no.Length) return;
+		snd_req_no[ch] = no;
+	}
+	// Like snd_req_sub, but leaves a sound already requested on the channel in place.
+	void snd_req_sub_chk(GameLib app, int no, int ch)
+	{
+		if (ch >= 0 && ch < snd_req_no.Length && snd_req_no[ch] != -1) return;
+		snd_req_sub(app, no, ch);
+	}
+	void snd_req_ctrl(GameLib app)
+	{
+		for (int ch = 0; ch < snd_req_no.Length; ch++) {
+			int no = snd_req_no[ch];
+			if (no == -1) continue;
+			snd_req_no[ch] = -1;
+			if (no < Velroren.SndDrv.audio_data.Length) {
+				Velroren.SndDrv.se_req(no, ch);
+			}
+		}
+	}
+	// %M: kind 0 is the music (99 stops it), any other kind a sound effect on that channel.
+	void scr_snd_req(GameLib app, int kind, int no)
+	{
+		if (kind == 0) {
+			if (no == 99) {
+				bgm_stop(app);
+			} else {
+				bgm_req(app, no, 0, 0, 1);
+			}
+		} else {
+			snd_req_sub(app, no, kind < Glb.Def.ChMax ? kind : Velroren.AudioTable.CH_SE);
+		}
+	}
+	// Music no (mode, wait frames, loop flag as Velroren.SndDrv.bgm_req takes them). A negative number
+	// stops the music; a number with no entry in the sound table is left alone.
+	void bgm_req(GameLib app, int no, int mode, int wait, int loop)
+	{
+		if (no < 0) {
+			bgm_stop(app);
+			return;
+		}
+		if (no >= Velroren.SndDrv.audio_name.Length || Velroren.SndDrv.audio_name[no] == null) return;
+		// shared_data.bgm_no is what a shop or menu saves (bk_bgm) to play again on return.
+		shared_data.bgm_no = (short)no;
+		Velroren.SndDrv.bgm_req(no, mode, wait, loop, 0);
+	}
+	void bgm_stop(GameLib app)
+	{
+		Velroren.SndDrv.se_stop(Velroren.AudioTable.CH_BGM);
+		shared_data.bgm_no = -1;
+	}
+	// One vibration; vib_ctrl calls Handheld.Vibrate while vib_cnt lasts.
+	void vib_set()
+	{
+		gameLibWork.vib_cnt = 1;
+	}
+	// Voice clips loaded by voice_req_trans, kept until btl_voi_all_release.
+	System.Collections.Generic.Dictionary<string, AudioClip> voi_clip_dict = new System.Collections.Generic.Dictionary<string, AudioClip>();
+	// Voice no of the set named name, played on the sound effect source at the voice volume.
+	void voice_req_trans(string name, int no)
+	{
+		AudioClip clip;
+		string path = name + no;
+
+		if (Velroren.SndDrv.pause_flg != 0 || Velroren.SndDrv.req_wait > 0 || Velroren.SndDrv.audio_se == null) return;
+		if (!voi_clip_dict.TryGetValue(path, out clip) || clip == null) {
+			clip = Resources.Load(path) as AudioClip;
+			if (clip == null) return;
+			voi_clip_dict[path] = clip;
+		}
+		Velroren.SndDrv.audio_se.volume = Velroren.SndDrv.voice_vol;
+		Velroren.SndDrv.audio_se.PlayOneShot(clip);
+	}
+	void btl_voi_all_release()
+	{
+		foreach (AudioClip clip in voi_clip_dict.Values) {
+			if (clip != null) Resources.UnloadAsset(clip);
+		}
+		voi_clip_dict.Clear();
 	}
 }

@@ -1319,8 +1319,10 @@ public partial class gameSystem
 
 		public GameLib()
 		{
-			all_idx = new int[1523];
-			all_ptn = new short[2620];
+			// pattern numbers reach 3158 (the highest pattern drawn); all_ptn holds 4 entries a pattern (pd = ptn * 4, GameSystem.script.cs)
+			// bg_set loads the btbg00_ptn patterns from 3159 (image_ptn_set_name_png(.., btbg00_ptn, 3159, ..)): one more
+			all_idx = new int[3160];
+			all_ptn = new short[3160 * 4];
 			any_buff = new sbyte[524288];		// map_data_read / monster read cap: 512 * 1024
 			area_emy_idx_tbl = new sbyte[9];
 			atrWlk = new short[1500];
@@ -1584,8 +1586,9 @@ public partial class gameSystem
 			mimic_idx_tbl = new int[8];
 			mon_set_area_tbl = new int[4];
 			// monster_all_data: allocated by the code (gameSystem.45.cs)
-			monster_dat_tbl = Jag<int>(BTL_WORK, 19);
-			monster_dat_tbl_uni = new int[6];
+			// 22 columns: the highest column read is monster_dat_tbl[..][KEY_DIR_7] (21); monster_set fills 6 + the stat count of the data
+			monster_dat_tbl = Jag<int>(BTL_WORK, 22);
+			monster_dat_tbl_uni = new int[22];		// one monster's row of monster_dat_tbl (monster_set writes from 6 up)
 			mouth_sub_type = new sbyte[3];
 			mouth_type = new sbyte[3];
 			mov_yuka_chk_chr = new short[2];
@@ -1782,7 +1785,7 @@ public partial class gameSystem
 			worp_x_ofs = new int[WORP_WORK];
 			worp_y = new short[WORP_WORK];
 			worp_y_ofs = new int[WORP_WORK];
-			zukan_monster_dat_tbl = new int[6];
+			zukan_monster_dat_tbl = new int[22];		// a row of the monster table, as monster_dat_tbl_uni
 			zukan_monster_group_tbl = new short[1];
 			for (int i = 0; i < btl_obj_ani_req.Length; i++)
 				btl_obj_ani_req[i] = new BTL_OBJ_ANI_REQ();

@@ -56,8 +56,9 @@ public partial class gameSystem
 
 		public SHARED_DATA()
 		{
-			// 画像番号の最大は 62 (image_ptn_set_name_png(app, name, 62, ...) が最大の画像番号)
-			all_img = new int[63];
+			// 画像番号の最大は 80: prologue_img_set loads 62 + j for j < KEY_DIR_1 (up to 76), and
+			// menu_stat_ret / menu_stat_img_set free images 79 and 80 (image_delete(app, 80)).
+			all_img = new int[81];
 			for (int i = 0; i < all_img.Length; i++) {
 				all_img[i] = -1;
 			}
@@ -131,6 +132,18 @@ public partial class gameSystem
 	/// </summary>
 	public class LayoutItem
 	{
+		public int	key;		// 画面キーの番号 (joyTrg のビット)
+		public int	ptn;		// 絵のパターン番号
+		public int	x;			// 基準位置からのずれ
+		public int	y;
+
+		public LayoutItem(int key, int ptn, int x, int y)
+		{
+			this.key = key;
+			this.ptn = ptn;
+			this.x = x;
+			this.y = y;
+		}
 	}
 
 	/// <summary>
@@ -174,6 +187,11 @@ public partial class gameSystem
 		public int		rgb;
 		public int		alp;					// 現在のアルファ
 		public int		alpDst;					// 目標のアルファ
+		// reqImgCtrl のアルファ変化: 開始アルファ、開始時刻 (Time.realtimeSinceStartup)、秒数、イージング名
+		public int		alpSrc;
+		public float	tweenStart;
+		public float	tweenTime;
+		public string	ease;
 
 		/// <summary>
 		/// 上位 8 ビットにアルファ (0..255)、下位 24 ビットに色 (fillRectRGB の色)

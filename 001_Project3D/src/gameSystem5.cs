@@ -855,6 +855,92 @@ using UnityEngine.UI;
 		}
 		//===============================================================
 		/// <summary>
+		/// バトルカメラ: the battle camera object (btl_cam_obj_res) on or off. GSYS turns it off for
+		/// a pause and back on after; the end dialog does the same (btl_camera_compo_active).
+		/// </summary>
+		//===============================================================
+		public void btl_camera_enable( GameLib app , bool on ) {
+			if (app.btl_cam_obj_res == null) {
+				return;
+			}
+			foreach (Camera cam in app.btl_cam_obj_res.GetComponentsInChildren<Camera>( true )) {
+				cam.enabled = on;
+			}
+		}
+
+		void btl_camera_compo_active( GameLib app , bool on ) {
+			btl_camera_enable( app , on );
+		}
+
+		//===============================================================
+		/// <summary>
+		/// Row (0..5) of the target-position tables (btl_cam_ofs_tbl, tag_size_cam_offset: left up,
+		/// left middle, left down, front up, middle, front down) for camera type type: the six enemy
+		/// areas 5..10. The enemy shots of skl_item_act_set stand for their areas (KEY_DIR_ANA_ALL 5,
+		/// KEY_DIR_ANA_ALL2 6, KEY_DIR_ANA_ALL3 8, KEY_DIR_ANA_ALL4 9); any other type takes the area
+		/// of the battler acting now, and the middle row when that is no enemy area.
+		/// </summary>
+		//===============================================================
+		int btl_cam_idx_get( GameLib app , int type ) {
+			switch (type) {
+			case KEY_DIR_ANA_ALL:
+				return 0;
+			case KEY_DIR_ANA_ALL2:
+				return 1;
+			case KEY_DIR_ANA_ALL3:
+				return 3;
+			case KEY_DIR_ANA_ALL4:
+				return 4;
+			}
+			int area = app.btl_chr_area[(int)app.btl_act_que_tbl[0]] - 5;
+			if (area < 0 || area > 5) {
+				area = 4;
+			}
+			return area;
+		}
+
+		//===============================================================
+		/// <summary>
+		/// Moves the battle camera (the KEY_DIR_8 slot of the battler requests: _cam, _rot) from where
+		/// it is to tag_pos + ofs_pos, looking at tag_pos, over wait frames (at once for 0) after wait2
+		/// frames (none for -1).
+		/// </summary>
+		//===============================================================
+		void btl_cam_anime_req( GameLib app , int idx , int wait , int wait2 , Vector3 tag_pos , Vector3 ofs_pos , int lerp_mode ) {
+			int time = ( wait > 0 ) ? wait : 1;
+			int delay = ( wait2 > 0 ) ? wait2 : 0;
+
+			// The requests start from kp_cam / kp_qua.
+			app.kp_cam = _cam;
+			app.kp_qua = _rot;
+			btl_chr_trans_req_set( app , KEY_DIR_8 , tag_pos + ofs_pos , field_of_view , time , delay );
+			if (ofs_pos != Vector3.zero) {
+				btl_chr_rotate_req_set2( app , KEY_DIR_8 , Quaternion.LookRotation( -ofs_pos ) , time , delay );
+			}
+		}
+
+		//===============================================================
+		/// <summary>
+		/// Puts every battler back where it stands and as it faces at the start of the shot: the
+		/// party through btl_chr_pos_reset, the enemies at their areas (as btl_fbx_tex_reset places
+		/// them).
+		/// </summary>
+		//===============================================================
+		void btl_cam_anime_ini_state_reset( GameLib app ) {
+			for (int i = 0;i < app.btl_chr_max;i++) {
+				if (i < app.btl_ply_max) {
+					btl_chr_pos_reset( app , i , 0 , app.btl_chr_pos[i] * 0.4f , 1f , 1f , 1f );
+				} else if (GSYS.cobj_data_obj[9 + i - app.btl_ply_max] != null) {
+					M_postTranslate2( 9 + i - app.btl_ply_max ,
+						emy_pos_get( app , i , app.btl_chr_area[i] - 5 , 0 ) ,
+						emy_pos_get( app , i , app.btl_chr_area[i] - 5 , 1 ) ,
+						emy_pos_get( app , i , app.btl_chr_area[i] - 5 , 2 ) + app.btl_chr_pos_ofsz[i] );
+				}
+			}
+		}
+
+		//===============================================================
+		/// <summary>
 		/// エネミー位置を取得
 		/// </summary>
 		//===============================================================

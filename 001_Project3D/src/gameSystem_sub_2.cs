@@ -665,6 +665,100 @@ public partial class gameSystem {
         }
     }
 
+    //!< クエスト一覧を have_item_list に作る: mode 0 はメイン (quest_narabi_tbl[0]), 1 はサブ。
+    //!< 受けた (scr_flg[400 + 番号] が 0 以外) クエストだけ、表の順に。2500 からの区切りの番号は入れない
+    void set_quest_list( GameLib app, int mode ){
+        app.have_item_list_max = 0;
+        if ( mode < 0 || mode >= quest_narabi_tbl.Length ) return;
+        for ( int i = 0 ; i < quest_narabi_tbl[mode].Length ; i++ ) {
+            int q = quest_narabi_tbl[mode][i];
+            if ( q < 0 || q >= 2500 || 400 + q >= app.scr_flg.Length ) continue;
+            if ( app.scr_flg[400 + q] != 0 ) {
+                app.have_item_list[app.have_item_list_max++] = (short)q;
+            }
+        }
+    }
+
+    //!< メモのクエスト一覧: カーソル (2 列 6 個で 1 頁, キー 19..24) と決定で説明の窓 (selCurPos)
+    void menu_quest_ctrl( GameLib app ){
+        int sel_flg = 0;
+        if ( app.have_item_list_max <= 0 ) return;
+        if ( app.selCurPos >= 0 ) {
+            //!< 説明の窓は決定で閉じる
+            if ( ( app.joyTrg & ( _KEY_DIR_SELECT | _KEY_DIR_0 ) ) != 0 ) {
+                snd_req_sub( app, KEY_DIR_11, 1 );
+                app.selCurPos = -1;
+            }
+            return;
+        }
+        if ( ( app.joyCnt & 2249 ) == 0 && ( app.joyTrg & 0x1F80000L ) != 0 ) {
+            int idx = get_sc_key_idx( app.joyTrg & 0x1F80000L ) - 5 + app.itemIdxSta;
+            if ( idx == app.itemIdx ) sel_flg = 1;
+            else if ( idx < app.have_item_list_max ) {
+                snd_req_sub( app, KEY_DIR_10, 1 );
+                app.itemIdx = idx;
+            }
+        }
+        else {
+            item_csr_ctrl3( app, 3, app.have_item_list_max, 2, ref app.itemIdx, ref app.itemIdxSta );
+        }
+        if ( ( app.joyTrg & _KEY_DIR_SELECT ) != 0 || sel_flg != 0 ) {
+            snd_req_sub( app, KEY_DIR_11, 1 );
+            app.selCurPos = (short)app.itemIdx;
+        }
+    }
+
+    void menu_quest_draw( GameLib app ){
+        int y = 80 + 104 + 22;
+        window_draw( app, KEY_DIR_18, 80 + 80, 896, 378, 1, 0, 100 );
+        if ( app.have_item_list_max > 0 ) {
+            item_list_draw2( app, 94, y, 376, 72, 390, 80, app.have_item_list, quest_name_tbl, app.itemIdxSta, 6,
+                app.have_item_list_max, 2, app.itemIdx, ( app.selOptSta != 0 ) ? 0 : 1, KEY_DIR_13, 0, ( app.selOptSta != 0 && app.selCurPos < 0 ) ? KEY_DIR_5 : -1, 0 );
+            if ( app.have_item_list_max > 6 ) {
+                page_window_draw( app, 480, 80 + 78 - 2 + 80, KEY_DIR_10, KEY_DIR_26, ( app.have_item_list_max + 5 ) / 6, app.itemIdxSta / 6, app.menu_pos_add_x, 960, 1 );
+            }
+        }
+        //!< 説明の窓
+        if ( app.selCurPos >= 0 && app.selCurPos < app.have_item_list_max ) {
+            int q = app.have_item_list[app.selCurPos];
+            fillRectRGB( 0, 0, 960, 640, 0x7f000000, 0, 1 );
+            window_draw( app, 146, 140, 668, 300, 1, 0, 100 );
+            setFont( 0, 20 );
+            __setColor( app, 0xffffff );
+            if ( quest_name_tbl != null && q < quest_name_tbl.Length ) drawString_sub( app, quest_name_tbl[q], 480, 170, 1 );
+            if ( quest_setumei_tbl != null && q < quest_setumei_tbl.Length ) {
+                for ( int i = 0 ; i < quest_setumei_tbl[q].Length ; i++ ) {
+                    drawString_sub( app, get_quest_setumei_chg( app, quest_setumei_tbl[q][i] ), 480, 210 + i * 28, 1 );
+                }
+            }
+            sys_key_req( 14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2 );
+        }
+    }
+
+    //!< 戻る: 説明の窓を閉じる。無ければタブに戻る
+    void menu_quest_ret( GameLib app ){
+        if ( app.selCurPos >= 0 ) {
+            app.selCurPos = -1;
+        }
+        else {
+            app.selOptSta = 0;
+        }
+    }
+
+    //!< 説明の窓 (スクリプト命令): nums[0] のアイテムの説明 2 行 (item_setumei_tbl) を窓 (dialog) に出す。
+    //!< nums[0] が負なら閉じる。ofx は横の余白 (窓は画面の中央なので使わない)
+    void setSetumeiWinCtrl( GameLib app, int[] nums, int cnt, int ofx ){
+        if ( cnt <= 0 || nums[0] < 0 ) {
+            app.dialogFlg = 0;
+            return;
+        }
+        int id = nums[0];
+        if ( item_setumei_tbl == null || id * 2 + 1 >= item_setumei_tbl.Length ) return;
+        app.diaSubStr = get_quest_setumei_chg( app, item_setumei_tbl[id * 2 + 1] );
+        app.dialogFlg = 2;
+        dialog( app, get_quest_setumei_chg( app, item_setumei_tbl[id * 2] ) );
+    }
+
     void menu_quest_init( GameLib app ){
         app.show_quest = (sbyte)app.selSys;
         app.sftKeyChg = 3;

@@ -86,6 +86,14 @@ namespace UnityEngine
 			ChangeActivation(() => m_ActiveSelf = value);
 		}
 
+		// The engine's old call: sets this object and every object below it.
+		public void SetActiveRecursively(bool state)
+		{
+			var nodes = new List<GameObject>();
+			CollectTree(nodes);
+			ChangeActivation(() => { foreach (GameObject go in nodes) go.m_ActiveSelf = state; });
+		}
+
 		// Applies a change that may turn parts of this tree on or off, then sends Awake/OnEnable or OnDisable to them.
 		internal void ChangeActivation(Action change)
 		{

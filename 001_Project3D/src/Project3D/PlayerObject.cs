@@ -1040,8 +1040,9 @@ namespace Project3D
 				{
 					var seg2 = SearchSegment;
 					seg2.s.y += 0.1f;
-					var obj2 = FieldManager.GetEventData(seg2, MeshType.Object, Key);
-					// A slightly raised second ray finds hold objects the waist-height ray misses.
+					var obj2 = FieldManager.GetEventData(seg2, MeshType.Object | MeshType.EventTrigger, Key);
+					// A slightly raised second ray finds hold objects the waist-height ray misses (they
+					// answer only rays that ask for EventTrigger, HoldObject.GetEventData).
 					if (obj2.isHit && obj2.GimID == MapGimmickID.HoldObject)
 					{
 						HitObject = obj2;
