@@ -1524,7 +1524,7 @@ public partial class gameSystem {
 			}
 			// easeOutExpo: fast at first, settling on the target (1 - 2^(-10t)); other names move evenly.
 			if( ictrl.ease == "easeOutExpo" && t < 1f ) {
-				t = 1f - Mathf.Pow(2f, -10f * t);
+				t = 1f - (float)Math.Pow(2.0, -10.0 * t);
 			}
 			ictrl.alp = ictrl.alpSrc + Mathf.RoundToInt((ictrl.alpDst - ictrl.alpSrc) * t);
 		}

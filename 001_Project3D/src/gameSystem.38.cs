@@ -1148,9 +1148,10 @@ public partial class gameSystem
 		}
 	}
 
-	// A new map: every effect still running is taken away.
+	// A new map: every effect still running is taken away, and the black left by a fade out too.
 	private void effect_work_init()
 	{
+		this.gameLibWork.efe_fade_draw_flg = 0;
 		while (this.efe_work_tbl.Count > 0)
 		{
 			this.efe_kill(this.efe_work_tbl[0].handle);

@@ -249,6 +249,66 @@ public partial class gameSystem
         }
     }
 
+    // The model of enemy battler idx standing at area: btl_mon_fbx_road loads monster btl_emy_no with
+    // the colour in the low byte of its monster data flags (monster_dat_tbl[..][KEY_DIR_7]; bit 256 is
+    // another flag, gameSystem.45.cs).
+    private void btl_emy_model_set(GameLib app, int idx, int area, int flg)
+    {
+        int no = idx - app.btl_ply_max;
+        btl_mon_fbx_road(app, app.btl_emy_no[no], flg & 0xff, no, area);
+    }
+
+    // The round shadow (BT_CHR1_KAGE_OBJ, object slot kage) laid under battle object chr at its feet,
+    // scaled by size; g3d_col_set_chr fades and hides it with the character.
+    private void btl_obj_marukage_set(int chr, int kage, float size)
+    {
+        GameObject obj = GSYS.cobj_data_obj[chr];
+        GameObject shadow = GSYS.cobj_data_obj[kage];
+        if (obj == null || shadow == null)
+            return;
+        shadow.transform.parent = obj.transform;
+        shadow.transform.localPosition = Vector3.zero;
+        shadow.transform.localRotation = Quaternion.identity;
+        shadow.transform.localScale = new Vector3(size, size, size);
+        shadow.SetActive(true);
+    }
+
+    // Layer the battle objects of battler idx are drawn in: the layer of the current request
+    // (cam_layer), where the battle camera set up by the caller draws.
+    private int get_btl_obj_layer(GameLib app, int idx, int mode)
+    {
+        return cam_layer;
+    }
+
+    // The uno character's model shows the parts it wears: each child named after a part
+    // (uno_parts_tex_name) is shown only for the equipped weapon (scr_hensu[515]) and armours
+    // (scr_hensu[523], [3393]), as gameSystem.40.cs picks their textures. In battle (slot idx) the
+    // shown parts are kept in btl_chr_uno_obj for uno_obj_reset; the field passes -1.
+    private void uno_parts_set(GameLib app, int idx, GameObject model, int mode = 0)
+    {
+        int[] parts = { -1, -1, -1 };
+        int n = 0;
+
+        if (model == null || uno_parts_tex_name == null)
+            return;
+        if (app.scr_hensu[515] >= 100)
+            parts[0] = wep_fbx_idx[app.scr_hensu[515] - 100];
+        if (app.scr_hensu[523] >= 220)
+            parts[1] = amr_fbx_idx[app.scr_hensu[523] - 220];
+        if (app.scr_hensu[3393] >= 220)
+            parts[2] = amr_fbx_idx[app.scr_hensu[3393] - 220];
+        foreach (Transform tr in model.GetComponentsInChildren<Transform>(true))
+        {
+            int part = Array.IndexOf(uno_parts_tex_name, tr.gameObject.name);
+            if (part < 0)
+                continue;
+            bool show = Array.IndexOf(parts, part) >= 0;
+            tr.gameObject.SetActive(show);
+            if (show && idx >= 0 && n < app.btl_chr_uno_obj.GetLength(1))
+                app.btl_chr_uno_obj[idx, n++] = tr.gameObject;
+        }
+    }
+
     private void btl_mon_fbx_road(GameLib app, int img_no, int col, int no, int pos)
     {
         // One texture slot per texture of a variant, offset by no, so a variant may list at most

@@ -702,11 +702,11 @@ public partial class gameSystem
 		image_delete(gameLibWork, img);
 	}
 	// Size of the texture in tex_tbl slot tno (callers pass shared_data.sys_tex_font entries).
-	private float Iget_image_width(int tno)
+	private int Iget_image_width(int tno)
 	{
 		return tex_getWidth(tno);
 	}
-	private float Iget_image_height(int tno)
+	private int Iget_image_height(int tno)
 	{
 		return tex_getHeight(tno);
 	}
