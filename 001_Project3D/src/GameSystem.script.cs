@@ -1040,4 +1040,39 @@ public partial class gameSystem {
     }
     return val;
   }
+
+  // Flags from..to of scr_flg: the number of them that are set.
+  int chk_flg_on(GameLib app, int from, int to) {
+    int cnt = 0;
+
+    for(int i = from; i <= to; i ++) {
+      if(i >= 0 && i < app.scr_flg.Length && app.scr_flg[i] != 0) {
+        cnt ++;
+      }
+    }
+    return cnt;
+  }
+
+  // Flags from..to of scr_flg take val.
+  void chk_flg_set(GameLib app, int from, int to, int val) {
+    for(int i = from; i <= to; i ++) {
+      if(i >= 0 && i < app.scr_flg.Length) {
+        app.scr_flg[i] = (sbyte)val;
+      }
+    }
+  }
+
+  // The cells the characters of the old map held (map_data bit 0x2000, counted in map_atr_cnt by
+  // set_hit_atr) are free again when the characters are cleared.
+  void kakoi_init(GameLib app) {
+    for(int x = 0; x < app.map_data.Length; x ++) {
+      if(app.map_data[x] == null) {
+        continue;
+      }
+      for(int y = 0; y < app.map_data[x].Length; y ++) {
+        app.map_data[x][y] &= ~0x2000;
+        app.map_atr_cnt[x][y] = 0;
+      }
+    }
+  }
 }

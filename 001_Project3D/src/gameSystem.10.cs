@@ -3382,35 +3382,65 @@ public partial class gameSystem {
 		_code_drawString(app, str, 0, 0, x, y, 0x8000 | ((attr & 7) << KEY_DIR_SC_UP) | ((col & 15) << 8) | (btn & 255), 65535);
 	}
 
-	// Reads the number starting at idx (spaces and a quote mark before it are skipped; a sign and
-	// full-width digits are accepted), then takes the character after it as the separator: it is
-	// left in app.str_end_cod and app.str_num_idx moves past it. The end of the string counts as ')'
-	// so the list loops of %c and %j end. Without a digit def is returned (%Z puts str_num_idx back
-	// then). The separators are named by a text slot (delim); the read takes whichever character
-	// ends the number.
+	// Reads the number starting at idx (spaces, a quote mark or other text before it are skipped; a
+	// sign and full-width digits are accepted, "0x" starts hex digits, and a '.' fraction is left in
+	// app.str_num_dec over app.str_num_car, 5 over 10 for ".5", negative with the number), then skips
+	// to the separator: it is left in app.str_end_cod and app.str_num_idx moves past it. The end of
+	// the string counts as ')' so the list loops of %c and %j end. Without a digit def is returned (%Z
+	// puts str_num_idx back then). The separators are named by a text slot (delim); a delim that holds
+	// none of the list marks ",):#" (a placeholder text) uses those marks instead.
 	private int str_num_get(GameLib app, string str, int idx, string delim, int def) {
-		int i = idx;
+		int i = (idx < 0) ? 0 : idx;
 		int len = (str != null) ? str.Length : 0;
 		int num = 0;
+		int dec = 0;
+		int car = 1;
 		bool neg = false;
 		bool digit = false;
+		bool frac = false;
+		bool hex = false;
+		bool done = false;
 
-		while (i < len && (str[i] == ' ' || str[i] == (char)39)) i++;
-		if (i < len && (str[i] == '-' || str[i] == '+')) {
-			neg = (str[i] == '-');
-			i++;
+		if (delim == null || delim.IndexOfAny(new char[] { ',', ')', ':', '#' }) < 0) {
+			delim = ",):#";
 		}
-		while (i < len) {
+		for (; i < len; i++) {
 			char c = str[i];
-			if (c >= '0' && c <= '9') {
-				num = num * 10 + (c - '0');
-			} else if (c >= (char)0xff10 && c <= (char)0xff19) {
-				num = num * 10 + (c - 0xff10);
-			} else {
+			int d = (c >= '0' && c <= '9') ? c - '0' : (c >= (char)0xff10 && c <= (char)0xff19) ? c - 0xff10 : -1;
+			if (d < 0 && delim.IndexOf(c) >= 0) {
 				break;
 			}
-			digit = true;
-			i++;
+			if (done) {
+				continue;
+			}
+			if (hex) {
+				int h = (d >= 0) ? d : (c >= 'a' && c <= 'f') ? c - 'a' + 10 : (c >= 'A' && c <= 'F') ? c - 'A' + 10 : -1;
+				if (h >= 0) {
+					num = num * 16 + h;
+					digit = true;
+				} else {
+					done = true;
+				}
+			} else if (d >= 0) {
+				if (!digit && d == 0 && i + 1 < len && (str[i + 1] == 'x' || str[i + 1] == 'X')) {
+					hex = true;
+					i++;
+				} else if (frac) {
+					if (car < 100000) {
+						dec = dec * 10 + d;
+						car *= 10;
+					}
+				} else {
+					num = num * 10 + d;
+				}
+				digit = true;
+			} else if ((c == '-' || c == '+') && !digit) {
+				neg = (c == '-');
+			} else if (c == '.' && digit && !frac) {
+				frac = true;
+			} else if (digit) {
+				done = true;
+			}
 		}
 		if (i < len) {
 			app.str_end_cod = str[i];
@@ -3419,6 +3449,8 @@ public partial class gameSystem {
 			app.str_end_cod = ')';
 		}
 		app.str_num_idx = i;
+		app.str_num_dec = neg ? -dec : dec;
+		app.str_num_car = car;
 		if (!digit) {
 			return def;
 		}
@@ -3436,5 +3468,299 @@ public partial class gameSystem {
 			return "";
 		}
 		return (keta > 0) ? str.PadLeft(keta) : str;
+	}
+
+	/*
+	 * Readers and helpers of the message codes (issue 5).
+	 */
+
+	// One named command of %c and %j: the name, then its numbers in parentheses separated by ','
+	// ("Name(1,2,3)"), into msg_cmd_str, msg_num and msg_num_cnt (a bare name carries none, and
+	// numbers not given read 0). The text after it is skipped to the next character of end_str,
+	// which is left in str_end_cod with str_num_idx after it, as str_num_get does (and as there, an
+	// end_str without any of the list marks ",):#" uses those marks).
+	void msg_cmd_get(GameLib app, string str, int idx, string end_str) {
+		System.Text.StringBuilder name = new System.Text.StringBuilder();
+		int i = (idx < 0) ? 0 : idx;
+
+		if (str == null) {
+			str = "";
+		}
+		if (end_str == null || end_str.IndexOfAny(new char[] { ',', ')', ':', '#' }) < 0) {
+			end_str = ",):#";
+		}
+		app.msg_num_cnt = 0;
+		for (int n = 0; n < app.msg_num.Length; n++) {
+			app.msg_num[n] = 0;
+		}
+		while (i < str.Length && str[i] == ' ') {
+			i++;
+		}
+		while (i < str.Length && str[i] != '(' && ((str[i] >= '0' && str[i] <= '9') || end_str.IndexOf(str[i]) < 0)) {
+			name.Append(str[i]);
+			i++;
+		}
+		app.msg_cmd_str = name.ToString();
+		if (i < str.Length && str[i] == '(') {
+			i++;
+			while (i < str.Length) {
+				int val = str_num_get(app, str, i, ",)", int.MinValue);
+				if (val != int.MinValue && app.msg_num_cnt < app.msg_num.Length) {
+					app.msg_num[app.msg_num_cnt++] = val;
+				}
+				i = app.str_num_idx;
+				if (app.str_end_cod == ')') {
+					break;
+				}
+			}
+		}
+		while (i < str.Length && ((str[i] >= '0' && str[i] <= '9') || end_str.IndexOf(str[i]) < 0)) {
+			i++;
+		}
+		if (i < str.Length) {
+			app.str_end_cod = str[i];
+			app.str_num_idx = i + 1;
+		} else {
+			app.str_end_cod = ')';
+			app.str_num_idx = str.Length;
+		}
+	}
+
+	// Value of script flag n for the conditions of %j (0 for a number outside scr_flg).
+	int flg_chk_data_get(GameLib app, int n, int val) {
+		if (n < 0 || n >= app.scr_flg.Length) {
+			return 0;
+		}
+		return app.scr_flg[n];
+	}
+
+	// Value of script variable n for the conditions of %j (0 for a number outside scr_hensu).
+	int hensu_chk_data_get(GameLib app, int n, int val) {
+		if (n < 0 || n >= app.scr_hensu.Length) {
+			return 0;
+		}
+		return app.scr_hensu[n];
+	}
+
+	// Brings variable n up to date before a condition reads it: the player's position and facing
+	// (294, 295, 1110, the variables player_pos_hensu_set fills) are taken from the field now.
+	void hen_calc_chk(GameLib app, int n) {
+		switch (n) {
+		case 294:
+			app.scr_hensu[294] = app.gchr_x[app.plyIdx];
+			break;
+		case 295:
+			app.scr_hensu[295] = app.gchr_y[app.plyIdx];
+			break;
+		case 1110:
+			app.scr_hensu[1110] = app.gchr_muki[app.plyIdx];
+			break;
+		}
+	}
+
+	// %D, %U, %F, %f: flag n takes the value v (scr_flg holds one signed byte per flag, which %f
+	// adds to; bflg_set is the bit-wise form used for packed flags and is not this).
+	void scr_flg_set(GameLib app, int n, int v) {
+		if (n < 0 || n >= app.scr_flg.Length) {
+			return;
+		}
+		app.scr_flg[n] = (sbyte)v;
+	}
+
+	// %H, %A: variable n takes v. %A reads the variable as one short (scr_hensu[num]), so it is
+	// stored as one short here; sint_set would also overwrite variable n + 1.
+	void scr_hensu_set(GameLib app, int n, int v) {
+		if (n < 0 || n >= app.scr_hensu.Length) {
+			return;
+		}
+		app.scr_hensu[n] = (short)hensu_min_max_chk(n, v);
+	}
+
+	// Command no759/no760: flag (kind 0) or variable (kind -1) n takes a random value from lo to hi
+	// (hi below lo swaps them).
+	void flg_hen_rnd_set(GameLib app, int kind, int n, int lo, int hi) {
+		int w;
+
+		if (hi < lo) {
+			w = lo;
+			lo = hi;
+			hi = w;
+		}
+		w = lo + (int)((uint)srnd(app) % (uint)(hi - lo + 1));
+		if (kind == 0) {
+			scr_flg_set(app, n, w);
+		} else {
+			scr_hensu_set(app, n, w);
+		}
+		app.chrMakChk = true;
+	}
+
+	// %t: a warp that names an event flag (scr_hensu[275], below 100) sets it, so the script of the
+	// new map can tell which event sent the party there.
+	void flg_eve_sys_set(GameLib app, int n) {
+		if (n < 0) {
+			return;
+		}
+		scr_flg_set(app, n, 1);
+		app.chrMakChk = true;
+	}
+
+	// %y(n): gold (the two words at scr_hensu[308], time_gold_draw) changes by n, kept within 0 and
+	// 99999999; the amount is left in code_put_work[0] for %W.
+	void hen_gold_add(GameLib app, int n) {
+		sint_add(app, app.scr_hensu, 308, n);
+		if (sint_get(app, app.scr_hensu, 308) > 99999999) {
+			sint_set(app, app.scr_hensu, 308, 99999999);
+		} else if (sint_get(app, app.scr_hensu, 308) < 0) {
+			sint_set(app, app.scr_hensu, 308, 0);
+		}
+		app.code_put_work[0] = (n < 0) ? -n : n;
+	}
+
+	// Position of character chr in the list of characters at scr_hensu[5828] (the list %m's 256 and
+	// 258 positions pick from; 5859..5861 follow it), or -1 when it is not listed.
+	int chk_hensu_chr(GameLib app, int chr) {
+		for (int i = 0; i < 5859 - 5828; i++) {
+			if (app.scr_hensu[5828 + i] == chr) {
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	// The *E, *D, *U, *F and *H keys of %m: cnt numbers from str_num_idx into segment pos_cnt. E
+	// fills the effect (efe_set's five values, number 0 = none), D and U store (flag, 0 or 1), F
+	// (flag, value) in fset entry idx, H (variable, value) in hset entry idx; chr_mov_code_get applies
+	// them when the segment starts. Entries past the work arrays are read and dropped.
+	void scr_eve_move_para_set(GameLib app, string menustr, string mss, char c, int pos_cnt, int idx, int cnt) {
+		int[] val = new int[(cnt > 0) ? cnt : 1];
+
+		for (int i = 0; i < cnt; i++) {
+			val[i] = str_num_get(app, menustr, app.str_num_idx, ",)", 0);
+			if (app.str_end_cod == ')') {
+				break;
+			}
+		}
+		switch (c) {
+		case 'E':
+			for (int i = 0; i < cnt && i < app.wk_move_efe_para[pos_cnt].Length; i++) {
+				app.wk_move_efe_para[pos_cnt][i] = val[i];
+			}
+			break;
+		case 'D':
+		case 'U':
+		case 'F':
+			if (idx < app.wk_move_fset_para[pos_cnt].Length) {
+				app.wk_move_fset_para[pos_cnt][idx][0] = val[0];
+				app.wk_move_fset_para[pos_cnt][idx][1] = (c == 'D') ? 0 : (c == 'U') ? 1 : val[cnt > 1 ? 1 : 0];
+			}
+			break;
+		case 'H':
+			if (idx < app.wk_move_hset_para[pos_cnt].Length) {
+				app.wk_move_hset_para[pos_cnt][idx][0] = val[0];
+				app.wk_move_hset_para[pos_cnt][idx][1] = val[cnt > 1 ? 1 : 0];
+			}
+			break;
+		}
+	}
+
+	// A free row of top_msg_tbl for %T (free rows hold 9999 in column 0, top_msg_draw), or -1.
+	// While no row is in use every row counts as free, which also covers the table before its
+	// first use.
+	int get_top_msg_idx(GameLib app) {
+		int max = (app.top_msg_tbl.Length < KEY_DIR_16) ? app.top_msg_tbl.Length : KEY_DIR_16;
+
+		if (app.top_msg_tbl_cnt <= 0) {
+			app.top_msg_tbl_cnt = 0;
+			for (int i = 0; i < app.top_msg_tbl.Length; i++) {
+				app.top_msg_tbl[i][0] = 9999;
+			}
+		}
+		for (int i = 0; i < max; i++) {
+			if (app.top_msg_tbl[i][0] == 9999) {
+				return i;
+			}
+		}
+		return -1;
+	}
+
+	// %m on a command pass: a page that has no text of its own only moves characters, so its
+	// message window is not shown (msg_game_ctrl) while they move.
+	void checkHideScrWindow() {
+		GameLib app = gameLibWork;
+
+		if (app.scr_msg_cnt_max == 0) {
+			scr_msg_win_hide = 1;
+		}
+	}
+
+	// Character number of the scripts to slot: -1 is the event character and 255 the player; for
+	// SYS_KEY_BUTTON_ON (the whole party) the mover is the partner, slot 1, and %m copies the path to
+	// slot 0 after it. Slots, 200 and 201 (camera movers) and 210 to 223 (battle characters) stay.
+	int gchr_idx_chg(GameLib app, int num) {
+		switch (num) {
+		case -1:
+			return app.eve_chr_num;
+		case 255:
+			return app.plyIdx;
+		case SYS_KEY_BUTTON_ON:
+			return 1;
+		}
+		return num;
+	}
+
+	// %v: number of views; 0 is one view over the whole screen, 1 the split screen (two views).
+	void v2_scr_cnt_set(GameLib app, int cnt) {
+		app.scr_hensu[290] = (short)((cnt != 0) ? 1 : 0);
+		if (cnt == 0) {
+			app.v2_scr_put_dot_size_x[1] = app.v2_scr_put_dot_size_y[1] = 0;
+		}
+	}
+
+	// View idx follows character chr from x, y on screen, size_x by size_y cells (60 units each).
+	void v2_scr_data_set(GameLib app, int idx, int chr, int x, int y, int size_x, short size_y) {
+		gctrl_v2_scr_data_set(app, idx, (short)chr, x, y, (short)size_x, size_y, size_x * 60, size_y * 60);
+	}
+
+	void v2_scr_stop_set(GameLib app, int idx, int min_x, int min_y, int max_x, int max_y) {
+		gctrl_v2_scr_stop_set(app, idx, min_x, min_y, max_x, max_y);
+	}
+
+	// The view of character num jumps to it (the script form of gctrl_char_view_change).
+	void char_view_change(GameLib app, int num) {
+		gctrl_char_view_change(app, num);
+	}
+
+	// Scroll base of the view for a character at x, y (gctrl_scroll_base_pos_get).
+	void scroll_base_pos_get(GameLib app, short x, short y) {
+		gctrl_scroll_base_pos_get(app, x, y);
+	}
+
+	// Floor damage: every living party member (chr -1) or character chr loses dmg HP (the current
+	// HP in the two words 394/1115 + character), never below 1, as the fall damage of
+	// gameSystem.26.cs. Returns how many were hurt, so the caller flashes the screen.
+	int party_dmg(GameLib app, int chr, int dmg) {
+		int cnt = 0;
+
+		for (int i = 0; i < 6; i++) {
+			int c = app.scr_hensu[269 + i];
+			if (c < 0 || c >= 8 || (chr != -1 && c != chr)) {
+				continue;
+			}
+			int hp = sint_get2(app, app.scr_hensu, 394 + c, 1115 + c);
+			if (hp <= 1 || dmg <= 0) {
+				continue;
+			}
+			hp -= dmg;
+			if (hp < 1) {
+				hp = 1;
+			}
+			sint_set2(app, app.scr_hensu, 394 + c, 1115 + c, hp);
+			cnt++;
+		}
+		if (cnt > 0) {
+			app.cptDrw |= 2;
+		}
+		return cnt;
 	}
 }

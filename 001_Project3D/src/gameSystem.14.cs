@@ -21,7 +21,10 @@ int[][] top_half_area_tbl;
 int[,] top_obj_make_tbl;
 int[] kumo2_col_tbl;
 int[,,] kumo2_ctrl_tbl;
-string[][] map_ptn_file_tbl;
+// Files of map index idx by type (0 pattern, 1 heights, 2 stops, 3 warps, 4 upper layers, 5 enemies:
+// gameSystem.17.cs). Map numbers run to 99 (worpMap 396 = map 99); the plain form names no file, which
+// map_data_read counts as read and the loaders as empty.
+string[][] map_ptn_file_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 100), i => new string[] { "", "", "", "", "", "" }));
 
 static int exp_event_req_flg;
 int sys_ana_touch_set_flg;

@@ -4,8 +4,13 @@ using System;
 public partial class gameSystem
 {
 	private short[] btbg00_ptn;
-	private short[,] world_ride_map_flg_idx_tbl;
-	private short[,] world_ride_pos_idx_tbl;
+	// [mode, world]: the flag that a vehicle is kept on the world (1 ship, 2 airship, 3 the other
+	// flying vehicle; mode 0 keeps none), and [mode * 2 + x/y or 6 + mode for the facing, world] where its
+	// place is kept. get_now_world gives world 0 only, so one column: the flags and variables that
+	// gameSystem.10.cs and 16.cs set beside these calls (KEY_SENSOR_INIT, 58, 65; 253/254, 93/94, 95/96,
+	// KEY_DIR_25, KEY_DIR_26, KEY_DIR_17).
+	private short[,] world_ride_map_flg_idx_tbl = { { -1 }, { KEY_SENSOR_INIT }, { 58 }, { 65 } };
+	private short[,] world_ride_pos_idx_tbl = { { 253 }, { 254 }, { 93 }, { 94 }, { 95 }, { 96 }, { KEY_DIR_25 }, { KEY_DIR_26 }, { KEY_DIR_17 } };
 	private int[][][] prologue_img_tbl;
 	private short[][] map_floor_tbl;
 	private short[][] face_pos_tbl;

@@ -901,4 +901,33 @@ public partial class gameSystem {
         app.btl_start_mov = false;
         app.kaiwa_flg = false;
     }
+
+    // Map id of the 3D field for map map_no (FieldManager.TransistMap): the map number itself; the
+    // world map (0 or below) is map 0.
+    int chk_load_map(GameLib app, short map_no) {
+        return (map_no > 0) ? map_no : 0;
+    }
+
+    // Map entry: the objects of slots 0..199 were deleted (coroutine_map_res_read), so every slot
+    // loses its model and image and is made again (gchr_model_make); no page, path, footprint or
+    // left-over warp parameter of the old map carries over. gchr_init then clears the characters.
+    void gctrl_gchr_init(GameLib app) {
+        for (int i = 0; i < 200; i++) {
+            app.gchr_image[i] = -1;
+            app.gchr_load[i] = -1;
+            app.gchr_image_num[i] = 0;
+            app.gchr_char_type[i] = 0;
+            app.gchr_hp[i] = 0;
+            app.gchr_alpha[i] = 100;
+            scr_chr_tbl_made[i] = false;
+        }
+        scr_pages = null;
+        scr_gosub_sp = 0;
+        app.scr_msg_idx = -1;
+        app.scr_msg_wait = 0;
+        app.makParCnt = 0;
+        app.chrMakChk = true;
+        FootPrint._list.Clear();
+        foot_print_cell = -1;
+    }
 }

@@ -66,7 +66,9 @@ public partial class gameSystem {
 		},					//3
 	};
 
-	private short[][] map_file_chg_tbl;
+	// Maps (map << 2 | place) read from another file index; the plain form holds only the -1 end row,
+	// so every map reads the files of its own number (map_file_tbl_idx_get).
+	private short[][] map_file_chg_tbl = { new short[] { -1, -1 } };
 
 	private short[] map_null_parts_idx_tbl;
 	private sbyte[] map_kabuse_start_tbl;
@@ -1273,5 +1275,284 @@ public partial class gameSystem {
 		}
 		// Restores the flag saved on entry.
 		shared_data.sys_flag_3gs = save;
+	}
+
+	/*
+	 * Map tables and the views of the split screen (issue 5).
+	 *
+	 * The map files are read through map_data_read(app, type, gctrl_map_idx_get(...), any_buff):
+	 * type 0 the pattern (gctrl_map_ptn_tbl_get), 1 heights, 2 scroll stop areas, 3 warps, 4 the
+	 * upper layers, 5 the enemies (map_emy_tbl_get). All numbers are little-endian. A missing file
+	 * (an empty name or a failed read) leaves the table empty: flat ground, no stops, no warps, no
+	 * upper tiles, no enemies.
+	 */
+	const int MAP_FILE_HEIGHT = 1;
+	const int MAP_FILE_STOP = 2;
+	const int MAP_FILE_WORP = 3;
+	const int MAP_FILE_EX_PTN = 4;
+	const int MAP_FILE_EMY = 5;
+
+	// Screen offset and size in cells of the two views (gctrl_v2_scr_data_set).
+	int[] v2_scr_ofs_x = new int[2];
+	int[] v2_scr_ofs_y = new int[2];
+	int[] v2_scr_put_size_x = new int[2];
+	int[] v2_scr_put_size_y = new int[2];
+
+	// File of map_no, place pla_no: the same index as the map's pattern and image files.
+	private int gctrl_map_idx_get(GameLib app, int map_no, int pla_no)
+	{
+		return map_file_tbl_idx_get(app, map_no, pla_no);
+	}
+
+	// Reads map file type of map_no / pla_no into any_buff; the size, or 0 when there is none.
+	private int gctrl_map_file_read(GameLib app, int type, int map_no, int pla_no)
+	{
+		int idx = gctrl_map_idx_get(app, map_no, pla_no);
+
+		if (map_ptn_file_tbl == null || idx < 0 || idx >= map_ptn_file_tbl.Length || map_ptn_file_tbl[idx] == null || type >= map_ptn_file_tbl[idx].Length || map_ptn_file_tbl[idx][type].Length == 0)
+		{
+			return 0;
+		}
+		int size = map_data_read(app, type, idx, app.any_buff);
+		return (size > 0) ? size : 0;
+	}
+
+	private int gctrl_map_u16(GameLib app, int pos)
+	{
+		return (app.any_buff[pos] & 0xff) | ((app.any_buff[pos + 1] & 0xff) << 8);
+	}
+
+	// Heights: the header of the pattern file (width at byte 0, height at byte 2), then one byte per
+	// cell, row by row. The low four bits are the height, 0x0F water (land_hit_chk).
+	private void gctrl_map_height_get(GameLib app, short map_no, int pla_no)
+	{
+		int size = gctrl_map_file_read(app, MAP_FILE_HEIGHT, map_no, pla_no);
+		int w = (size >= 4) ? (app.any_buff[0] & 0xff) : 0;
+		int h = (size >= 4) ? (app.any_buff[2] & 0xff) : 0;
+
+		for (int x = 0; x < app.map_dat_height.Length; x++)
+		{
+			for (int y = 0; y < app.map_dat_height[x].Length; y++)
+			{
+				int pos = 4 + y * w + x;
+				app.map_dat_height[x][y] = (x < w && y < h && pos < size) ? app.any_buff[pos] : (sbyte)0;
+			}
+		}
+	}
+
+	// Scroll stop areas (map_stop_area_chk): a count, then x0, y0, x1, y1 in cells for each area;
+	// kept in units of 60, end exclusive.
+	private void gctrl_map_stop_get(GameLib app, short map_no, int pla_no)
+	{
+		int size = gctrl_map_file_read(app, MAP_FILE_STOP, map_no, pla_no);
+		int cnt = (size >= 2) ? gctrl_map_u16(app, 0) : 0;
+
+		app.scr_stop_cnt = 0;
+		app.scr_stop_idx = -1;
+		for (int i = 0; i < cnt && i < app.scr_stop.Length && 2 + i * 8 + 8 <= size; i++)
+		{
+			for (int j = 0; j < 4; j++)
+			{
+				app.scr_stop[i][j] = gctrl_map_u16(app, 2 + i * 8 + j * 2) * 60;
+			}
+			app.scr_stop_cnt++;
+		}
+	}
+
+	// Warps (gctrl_worp_hit_chk, worp_hit_para_set): a count, then 16 bytes each: x, y in cells
+	// (two bytes each), width, height in cells, facing, height, flags (bits 2, 4, 8 of worp_flg;
+	// bit 1 is set for every warp), map name (1-based, 0 none), parameter count and five parameters
+	// (x, y, facing, map, place of the target, the makParDat the warp event gets).
+	private void gctrl_map_worp_get(GameLib app, short map_no, int pla_no)
+	{
+		int size = gctrl_map_file_read(app, MAP_FILE_WORP, map_no, pla_no);
+		int cnt = (size >= 2) ? gctrl_map_u16(app, 0) : 0;
+		int i;
+
+		for (i = 0; i < app.worp_flg.Length; i++)
+		{
+			app.worp_flg[i] = 0;
+		}
+		for (i = 0; i < cnt && i < app.worp_flg.Length && 2 + i * 16 + 16 <= size; i++)
+		{
+			int pos = 2 + i * 16;
+			app.worp_x[i] = (short)(gctrl_map_u16(app, pos) * 60);
+			app.worp_y[i] = (short)(gctrl_map_u16(app, pos + 2) * 60);
+			app.worp_atr_size_x[i] = (short)((app.any_buff[pos + 4] & 0xff) * 60);
+			app.worp_atr_size_y[i] = (short)((app.any_buff[pos + 5] & 0xff) * 60);
+			app.worp_target_atr_size_x[i] = app.worp_atr_size_x[i];
+			app.worp_target_atr_size_y[i] = app.worp_atr_size_y[i];
+			app.worp_muki[i] = app.any_buff[pos + 6];
+			app.worp_height[i] = app.any_buff[pos + 7];
+			app.worp_flg[i] = (app.any_buff[pos + 8] & 0xfe) | 1;
+			app.worp_map_name[i] = app.any_buff[pos + 9] & 0xff;
+			app.worp_para_cnt[i] = app.any_buff[pos + 10] & 0xff;
+			if (app.worp_para_cnt[i] > app.worp_para[i].Length)
+			{
+				app.worp_para_cnt[i] = app.worp_para[i].Length;
+			}
+			for (int j = 0; j < app.worp_para[i].Length; j++)
+			{
+				app.worp_para[i][j] = app.any_buff[pos + 11 + j] & 0xff;
+			}
+			app.worp_x_ofs[i] = app.worp_y_ofs[i] = 0;
+		}
+		app.worp_chr_cnt = i;
+	}
+
+	// Upper layers (gctrl_map_write put modes 1, 2 and 3): the pattern header, then two bytes per
+	// cell for map_ex_data and, when the file holds them, two more per cell for map_ex2_data.
+	// 0xffff (and every cell the file does not give) is empty.
+	private void map_ex_ptn_tbl_get(GameLib app, short map_no, int pla_no)
+	{
+		int size = gctrl_map_file_read(app, MAP_FILE_EX_PTN, map_no, pla_no);
+		int w = (size >= 4) ? (app.any_buff[0] & 0xff) : 0;
+		int h = (size >= 4) ? (app.any_buff[2] & 0xff) : 0;
+
+		for (int x = 0; x < app.map_ex_data.Length; x++)
+		{
+			for (int y = 0; y < app.map_ex_data[x].Length; y++)
+			{
+				int pos = 4 + (y * w + x) * 2;
+				int pos2 = pos + w * h * 2;
+				app.map_ex_data[x][y] = (x < w && y < h && pos + 1 < size) ? gctrl_map_u16(app, pos) : 0xffff;
+				app.map_ex2_data[x][y] = (x < w && y < h && pos2 + 1 < size) ? gctrl_map_u16(app, pos2) : 0xffff;
+			}
+		}
+	}
+
+	// View idx follows character chr; it sits at x, y on screen and is size_x by size_y cells,
+	// dot_w by dot_h units.
+	private void gctrl_v2_scr_data_set(GameLib app, int idx, int chr, int x, int y, int size_x, int size_y, int dot_w, int dot_h)
+	{
+		if (idx < 0 || idx > 1)
+		{
+			return;
+		}
+		app.scr_hensu[291 + idx] = (short)chr;
+		v2_scr_ofs_x[idx] = x;
+		v2_scr_ofs_y[idx] = y;
+		v2_scr_put_size_x[idx] = size_x;
+		v2_scr_put_size_y[idx] = size_y;
+		app.v2_scr_put_dot_size_x[idx] = dot_w;
+		app.v2_scr_put_dot_size_y[idx] = dot_h;
+		if (chr >= 0 && chr < app.gchr_flg.Length)
+		{
+			app.v2_scr_x[idx] = app.gchr_x[chr] - dot_w / 2;
+			app.v2_scr_y[idx] = app.gchr_y[chr] - dot_h / 2;
+		}
+	}
+
+	// Scroll limits of view idx, in units.
+	private void gctrl_v2_scr_stop_set(GameLib app, int idx, int min_x, int min_y, int max_x, int max_y)
+	{
+		if (idx < 0 || idx > 1)
+		{
+			return;
+		}
+		app.v2_scr_min_x[idx] = min_x;
+		app.v2_scr_min_y[idx] = min_y;
+		app.v2_scr_max_x[idx] = max_x;
+		app.v2_scr_max_y[idx] = max_y;
+	}
+
+	// Makes view idx the one the scroll work (scr_*) describes, for the scroll and the map drawing
+	// that follow.
+	private void gctrl_v2_scr_push(GameLib app, int idx)
+	{
+		if (idx < 0 || idx > 1)
+		{
+			return;
+		}
+		app.v2_scr_chr = app.scr_hensu[291 + idx];
+		app.scr_put_size_x = v2_scr_put_size_x[idx];
+		app.scr_put_size_y = v2_scr_put_size_y[idx];
+		app.scr_put_dot_size_x = app.v2_scr_put_dot_size_x[idx];
+		app.scr_put_dot_size_y = app.v2_scr_put_dot_size_y[idx];
+		app.scr_min_x = app.v2_scr_min_x[idx];
+		app.scr_min_y = app.v2_scr_min_y[idx];
+		app.scr_max_x = app.v2_scr_max_x[idx];
+		app.scr_max_y = app.v2_scr_max_y[idx];
+		app.scr_x = app.v2_scr_x[idx];
+		app.scr_y = app.v2_scr_y[idx];
+		app.mini_scr_x = app.v2_mini_scr_x[idx];
+		app.mini_scr_y = app.v2_mini_scr_y[idx];
+	}
+
+	// The view that follows character num (0 or 1 on the split screen), or -1: one view covers the
+	// whole map, and a character no view follows is bounded by the map only (map_over_chk).
+	private int gctrl_v2_chr_view_idx_area_get(GameLib app, int num)
+	{
+		if (app.scr_hensu[290] == 0)
+		{
+			return -1;
+		}
+		for (int j = 0; j < 2; j++)
+		{
+			if (app.scr_hensu[291 + j] == num)
+			{
+				return j;
+			}
+		}
+		return -1;
+	}
+
+	// The view of character num (view 0 takes it when no view follows it) jumps to the character:
+	// its scroll is centred on it within the view's limits, the scroll work follows at once
+	// (next_sroll_init) and on the main view the camera targets the character.
+	private void gctrl_char_view_change(GameLib app, int num)
+	{
+		int j;
+
+		if (num < 0 || num >= app.gchr_flg.Length)
+		{
+			return;
+		}
+		for (j = 0; j <= app.scr_hensu[290] && j < 2; j++)
+		{
+			if (app.scr_hensu[291 + j] == num)
+			{
+				break;
+			}
+		}
+		if (j > app.scr_hensu[290] || j >= 2)
+		{
+			j = 0;
+			app.scr_hensu[291] = (short)num;
+		}
+		gctrl_v2_scr_push(app, j);
+		app.v2_scr_x[j] = app.scr_x = app.scr_now_x = gctrl_scroll_base_x_get(app, app.gchr_x[num], app.gchr_atr_size_x[num]);
+		app.v2_scr_y[j] = app.scr_y = app.scr_now_y = gctrl_scroll_base_y_get(app, app.gchr_y[num], app.gchr_atr_size_y[num]);
+		app.next_sroll_init = 1;
+		app.map_rewrite_flg = 1;
+		if (j == 0 && GSYS.FieldManagerOn != 0)
+		{
+			Project3D.FieldManager.SetCameraTarget(num, 0f);
+		}
+	}
+
+	// Every view in turn (scr_hensu[290] + 1 of them) scrolls to its character and draws its map,
+	// then the characters are drawn over them.
+	private void gctrl_v2_ctrl_draw(GameLib app)
+	{
+		for (int j = 0; j <= app.scr_hensu[290] && j < 2; j++)
+		{
+			int chr = app.scr_hensu[291 + j];
+			if (chr < 0 || chr >= app.gchr_flg.Length)
+			{
+				chr = app.plyIdx;
+			}
+			gctrl_v2_scr_push(app, j);
+			gctrl_scroll_map(app, app.gchr_x[chr], app.gchr_y[chr], v2_scr_ofs_x[j], v2_scr_ofs_y[j], app.scr_put_dot_size_x, app.scr_put_dot_size_y, 0);
+			gctrl_scr_map_write(app, v2_scr_ofs_x[j], v2_scr_ofs_y[j], 0);
+			app.v2_scr_x[j] = app.scr_x;
+			app.v2_scr_y[j] = app.scr_y;
+			app.v2_mini_scr_x[j] = app.mini_scr_x;
+			app.v2_mini_scr_y[j] = app.mini_scr_y;
+		}
+		gctrl_v2_scr_push(app, 0);
+		char_disp(app);
+		char_disp_sub(app);
+		char_disp_sub2(app);
 	}
 }

@@ -929,4 +929,15 @@ public partial class gameSystem
         }
         return ret;
     }
+
+    // The player moves to a touched point cell by cell (control type 1, sys_save[KEY_DIR_14], with a
+    // touch target in ply_next_pos_x/y): 1, else 0.
+    private int touch_mov_cel_chk(gameSystem.GameLib app, int num, int mode)
+    {
+        if (num != app.plyIdx || app.sys_save[KEY_DIR_14] != 1)
+        {
+            return 0;
+        }
+        return (app.ply_next_pos_x != -1 || app.ply_next_pos_y != -1) ? 1 : 0;
+    }
 }

@@ -598,4 +598,14 @@ public partial class gameSystem
                 break;
         }
     }
+
+    // Speed of character num along direction deg (degrees of sub_deg_get: 0 right, 90 up): spd is in
+    // 1/32 units per frame, split into gchr_spd_x and gchr_spd_y (y grows downward).
+    void chr_spd_set(GameLib app, int num, short deg, int spd)
+    {
+        double rad = deg * System.Math.PI / 180.0;
+
+        app.gchr_spd_x[num] = (short)System.Math.Round(System.Math.Cos(rad) * spd);
+        app.gchr_spd_y[num] = (short)System.Math.Round(-System.Math.Sin(rad) * spd);
+    }
 }

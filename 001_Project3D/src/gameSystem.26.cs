@@ -1107,4 +1107,15 @@ private bool gctrl_Scr_event_go_chk(GameLib app, short ev_num)
 {
 	return gctrl_Scr_event_go_chk_sub(app, ev_num, 0);
 }
+
+// move_muki_get and chr_touch_chk for callers that hold the positions in ints (gameSystem.25.cs).
+private sbyte move_muki_get(GameLib app, int srcX, int srcY, int dstX, int dstY)
+{
+	return move_muki_get(app, (short)srcX, (short)srcY, (short)dstX, (short)dstY);
+}
+
+private int chr_touch_chk(GameLib app, int num, int x, int y)
+{
+	return chr_touch_chk(app, num, (short)x, (short)y);
+}
 }

@@ -9,8 +9,10 @@ public partial class gameSystem {
 	private long[][] spc_key_buff;
 	public int[] file_cash_buff_size;
 	private int[][] vect_spd_tbl;
-	private int[] tbl_make_base;
-	private int[] tbl_make_makFlg;
+	// Entry sizes of the character table (0) and the action table (1) of the scripts, and where in an
+	// entry its flag lies (scr_chr_make, scr_action_chk_sub; the format is described at scr_init).
+	private int[] tbl_make_base = { 13, 6 };
+	private int[] tbl_make_makFlg = { 8, 4 };
 	private string[][] map_png_name_tbl;
 	private short[][] bos_war_item_stat_tbl;
 	private short[][] map_floor_num_tbl;
@@ -835,5 +837,798 @@ public partial class gameSystem {
 
 	public int get_ride_num( gameSystem.GameLib app ) {
 		return app.scr_flg[37];
+	}
+
+	/*
+	 * Script engine (issue 5): the events that scr_hensu[0] requests run here, one message page at
+	 * a time, through the message interpreter _code_drawString (gameSystem.10.cs).
+	 *
+	 * The scripts (the common file, then the map's, read into scr_data by coroutine_map_res_read)
+	 * are records, numbers little-endian:
+	 *   [0] kind: 1 message, 2 action table, 3 character table (0 is padding and skipped)
+	 *   [1..2] label, [3..4] size n of the body, [5 .. 5+n) body
+	 * A message body is Shift_JIS text with the % codes; form feeds (0x0C) part its pages and '\n'
+	 * its lines. An action table holds tbl_make_base[1]-byte entries: character slot, event code
+	 * (get_byte_code, scr_hensu[3]), label of its message (two bytes), and at tbl_make_makFlg[1] a
+	 * flag (two bytes) that must be set for the entry to count, 0 for always. A character table
+	 * holds tbl_make_base[0]-byte entries: slot, image, character type, facing, x and y in cells
+	 * (two bytes each), at tbl_make_makFlg[0] the flag that makes the character (0 always), width
+	 * and height in cells, move type. A later label replaces an earlier one, so a map's labels
+	 * override the common ones; the last action table is the map's (scr_hensu[15]).
+	 *
+	 * Events by scr_hensu[0]: 1 the system event scr_hensu[3] (its label is that number), 2 the
+	 * talk event gctrl_Scr_event_go_chk_sub found for character scr_hensu[10], 3 the map's own
+	 * script (label 0, or the label a jump to this map named), 4 the talk of character
+	 * scr_hensu[11] (npc_eve_req). A page that names a jump (%J, %R, %Z, %j) goes on at that label,
+	 * otherwise at the next page; after the last page the event ends, and a warp that the event left
+	 * (makParDat, worpFlg) is made.
+	 */
+	const int SCR_REC_MSG = 1;
+	const int SCR_REC_ACT = 2;
+	const int SCR_REC_CHR = 3;
+
+	int scr_data_top;				// loaded part of scr_data (scr_init)
+	int scr_data_end;
+	int scr_chr_tbl_label = -1;		// label of the map's character table
+	int scr_next_label = -1;		// label a jump to another map runs there
+	string[] scr_pages;				// pages of the running message, null when none runs
+	int scr_page_idx;
+	int scr_page_pass;				// 0 until the page's first (LOCONNECT) command pass
+	int scr_msg_win_hide;			// a page of moves only: no message window (checkHideScrWindow)
+	int scr_choice_cnt;				// choices (%@ pairs) the page showed
+	int scr_cur_label = -1;
+	int[] scr_gosub_label = new int[8];		// %Z: where the calls return to
+	int[] scr_gosub_page = new int[8];
+	int scr_gosub_sp;
+	bool[] scr_chr_tbl_made = new bool[200];	// characters the character table made
+
+	int scr_u16(GameLib app, int pos) {
+		return (app.scr_data[pos] & 0xff) | ((app.scr_data[pos + 1] & 0xff) << 8);
+	}
+
+	int scr_label_pos(GameLib app, int label) {
+		if (label < 0 || label >= app.scr_label.Length) {
+			return -1;
+		}
+		return app.scr_label[label];
+	}
+
+	// True when a whole record of this kind starts at pos.
+	bool scr_rec_chk(GameLib app, int pos, int kind) {
+		if (pos < scr_data_top || pos + 5 > scr_data_end || (app.scr_data[pos] & 0xff) != kind) {
+			return false;
+		}
+		return pos + 5 + scr_u16(app, pos + 3) <= scr_data_end;
+	}
+
+	// Reads the labels of the scripts in scr_data[start .. start + size).
+	void scr_init(GameLib app, int start, int size) {
+		int pos;
+
+		for (int i = 0; i < app.scr_label.Length; i++) {
+			app.scr_label[i] = -1;
+		}
+		scr_data_top = (start < 0) ? 0 : start;
+		scr_data_end = (size < 0) ? scr_data_top : scr_data_top + size;
+		if (scr_data_end > app.scr_data.Length) {
+			scr_data_end = app.scr_data.Length;
+		}
+		scr_chr_tbl_label = -1;
+		app.scr_hensu[15] = 0;
+		pos = scr_data_top;
+		while (pos + 5 <= scr_data_end) {
+			int kind = app.scr_data[pos] & 0xff;
+			if (kind == 0) {
+				pos++;
+				continue;
+			}
+			int label = scr_u16(app, pos + 1);
+			int len = scr_u16(app, pos + 3);
+			if (pos + 5 + len > scr_data_end) {
+				break;
+			}
+			if (label < app.scr_label.Length) {
+				app.scr_label[label] = pos;
+				if (kind == SCR_REC_ACT) {
+					app.scr_hensu[15] = (short)label;
+				} else if (kind == SCR_REC_CHR) {
+					scr_chr_tbl_label = label;
+				}
+			}
+			pos += 5 + len;
+		}
+		scr_pages = null;
+		scr_gosub_sp = 0;
+		app.scr_msg_idx = -1;
+		app.chrMakChk = true;
+	}
+
+	int get_byte_code(GameLib app, int pos) {
+		if (pos < 0 || pos >= app.scr_data.Length) {
+			return 0;
+		}
+		return app.scr_data[pos] & 0xff;
+	}
+
+	// The entry of the event character (scr_hensu[10]) in the action table at pos, from entry sub
+	// on, whose flag is set (entries base bytes long, flag at makFlg): its position, or -1. mode is
+	// the caller's (it only asks, or starts the event) and changes nothing here.
+	int scr_action_chk_sub(GameLib app, int pos, int base_size, int makFlg, sbyte mode, int sub) {
+		if (!scr_rec_chk(app, pos, SCR_REC_ACT) || base_size <= 0) {
+			return -1;
+		}
+		int end = pos + 5 + scr_u16(app, pos + 3);
+		for (int p = pos + 5 + sub * base_size; p + base_size <= end; p += base_size) {
+			if ((app.scr_data[p] & 0xff) != (app.scr_hensu[10] & 0xff)) {
+				continue;
+			}
+			int flg = (makFlg + 1 < base_size) ? scr_u16(app, p + makFlg) : 0;
+			if (flg != 0 && (flg >= app.scr_flg.Length || app.scr_flg[flg] == 0)) {
+				continue;
+			}
+			return p;
+		}
+		return -1;
+	}
+
+	// Label of character chr's talk in the map's action table, or -1.
+	int scr_act_label_get(GameLib app, int chr) {
+		short keep = app.scr_hensu[10];
+		app.scr_hensu[10] = (short)chr;
+		int p = scr_action_chk_sub(app, scr_label_pos(app, app.scr_hensu[15]), tbl_make_base[1], tbl_make_makFlg[1], 0, 0);
+		app.scr_hensu[10] = keep;
+		return (p >= 0) ? scr_u16(app, p + 2) : -1;
+	}
+
+	// Event code 22 (and the opening message of iniMesFlg 2) starts only when its message exists:
+	// label scr_hensu[3], or the talk of character scr_hensu[10] while no event is set.
+	bool eve_msg_go_chk(GameLib app) {
+		int label = (app.scr_hensu[3] != 0) ? app.scr_hensu[3] : scr_act_label_get(app, app.scr_hensu[10]);
+		return scr_rec_chk(app, scr_label_pos(app, label), SCR_REC_MSG);
+	}
+
+	bool Scr_event_go_chk(GameLib app, short ev_num) {
+		return gctrl_Scr_event_go_chk(app, ev_num);
+	}
+
+	// mode 1 only asks whether character ev_num has an event (gctrl_Scr_event_go_chk_sub); sub is
+	// not needed.
+	bool Scr_event_go_chk_sub(GameLib app, short ev_num, int mode, int sub) {
+		return gctrl_Scr_event_go_chk_sub(app, ev_num, (sbyte)mode);
+	}
+
+	// The box of an event object counts as hit only while its event could start.
+	public bool Scr_event_go_chk_sub_hit(GameLib app, short ev_num, int mode, int sub) {
+		if (ev_num < 0 || ev_num >= app.gchr_flg.Length) {
+			return false;
+		}
+		return Scr_event_go_chk_sub(app, ev_num, mode, sub);
+	}
+
+	// The field asks about the event object key it touches or faces (FieldManager.GetCharaID,
+	// PlayerObject). A touch object (character types 2, 4, 5: collision events) starts its event at
+	// once; any other character only has to have one (it starts when the player talks).
+	public static bool event_chr_hit(int key) {
+		gameSystem gs = Glb.Wk.game_system;
+		if (gs == null || key < 0) {
+			return false;
+		}
+		GameLib app = gs.gameLibWork;
+		if (key >= app.eveChrCnt || !gs.gchr_chk_life(app, key)) {
+			return false;
+		}
+		int type = app.gchr_char_type[key];
+		if (type == 2 || type == 4 || type == 5) {
+			if (gs.Scr_lock_chk(app) || app.scr_msg_wait != 0 || app.mnuFlg != 0 || event_hit_flg != 0) {
+				return false;
+			}
+			app.scr_hensu[11] = (short)app.plyIdx;
+			if (gs.gctrl_Scr_event_go_chk(app, (short)key)) {
+				event_hit_flg = 2;
+				return true;
+			}
+			return false;
+		}
+		return gs.gctrl_Scr_event_go_chk_sub(app, (short)key, 1);
+	}
+
+	// True while an event is asked for or runs, or its message is shown: the player waits.
+	public bool Scr_lock_chk(GameLib app) {
+		return app.scr_hensu[0] != 0 || scr_pages != null || app.scr_msg_idx != -1;
+	}
+
+	// Label the event that scr_hensu[0] asks for runs.
+	int scr_event_label(GameLib app) {
+		int label;
+
+		switch (app.scr_hensu[0]) {
+		case 1:
+			return app.scr_hensu[3];
+		case 2:
+			return scr_act_label_get(app, app.scr_hensu[10]);
+		case 3:
+			label = (scr_next_label >= 0) ? scr_next_label : 0;
+			scr_next_label = -1;
+			return label;
+		case 4:
+			app.eve_chr_num = app.scr_hensu[11];
+			return scr_act_label_get(app, app.scr_hensu[11]);
+		}
+		return -1;
+	}
+
+	// Runs the events (run_scr_sub calls it every frame). Between events it makes the warps left
+	// behind, keeps scr_msg_wait at 3 while scripted paths run (move_play_chk, move_char_chk and
+	// view_scrl_ctrl move them only then), and (re)makes the characters.
+	void scr_go(GameLib app, int mode) {
+		if (scr_pages != null) {
+			scr_msg_ctrl(app);
+			return;
+		}
+		if (app.scr_hensu[0] == 0) {
+			if (app.scr_hensu[6] == 6 || app.worpFlg == 2) {
+				scr_warp_exec(app);
+				return;
+			}
+			// Paths left running by an event go on to their end (looping ones wait for the next
+			// event, so they do not hold the player).
+			bool run = false;
+			for (int i = 0; i < KEY_DIR_2; i++) {
+				if (app.MoveChr[i] != -1 && app.move_lop_flg[i] == 0) {
+					run = true;
+				}
+			}
+			if (run) {
+				app.scr_msg_wait = 3;
+			} else if (app.scr_msg_wait == 3) {
+				app.scr_msg_wait = 0;
+			}
+		}
+		if (app.chrMakChk || app.eveChrCnt == 0) {
+			scr_chr_make(app);
+		}
+		if (app.scr_hensu[0] != 0) {
+			if (!scr_msg_start(app, scr_event_label(app))) {
+				scr_event_end(app);
+			}
+		}
+	}
+
+	bool scr_msg_start(GameLib app, int label) {
+		int pos = scr_label_pos(app, label);
+
+		if (!scr_rec_chk(app, pos, SCR_REC_MSG)) {
+			return false;
+		}
+		int len = scr_u16(app, pos + 3);
+		byte[] buf = new byte[len];
+		System.Buffer.BlockCopy(app.scr_data, pos + 5, buf, 0, len);
+		string text = (sjis_enc != null) ? sjis_enc.GetString(buf) : System.Text.Encoding.UTF8.GetString(buf);
+		scr_pages = text.Split('\f');
+		scr_cur_label = label;
+		scr_page_idx = 0;
+		scr_page_set(app);
+		return true;
+	}
+
+	// Clears the once-per-scan counters of the codes; with page also their once-per-message bits.
+	void scr_msg_flg_clr(GameLib app, bool page) {
+		app.mes_flg_cnt = app.mes_hen_cnt = app.mes_flg_hen_rnd_cnt = app.mes_fuki_cnt = 0;
+		app.item_clr_cnt = app.item_set_cnt = app.tefe_set_cnt = app.top_msg_set_cnt = 0;
+		if (!page) {
+			return;
+		}
+		app.mes_flg_bit = app.mes_hen_bit = app.mes_flg_hen_rnd_bit = app.mes_fuki_bit = 0;
+		app.item_clr_flg = app.item_set_flg = app.tefe_set_flg = app.top_msg_set_flg = 0;
+		app.mes_medal_flg = app.mes_gold_flg = app.mes_worp_flg = app.mes_kakin_point_flg = 0;
+		app.mes_vib_flg = app.mes_clear_save_flg = 0;
+		app.scr_yad_flg = app.scr_voice_req_flg = app.scr_snd_req_flg = app.scr_bgm_req_flg = 0;
+		app.msg_jmp_flg = 0;
+		app.msg_if_jyoken = -1;
+		app.msg_if_jmp_cnt = 0;
+	}
+
+	// Starts page scr_page_idx: its lines for the history, the count of characters it reveals.
+	void scr_page_set(GameLib app) {
+		string page = scr_pages[scr_page_idx];
+		string[] lines = page.Replace("\\n", "\n").Split('\n');
+
+		scr_msg_flg_clr(app, true);
+		scr_page_pass = 0;
+		scr_msg_win_hide = 0;
+		scr_choice_cnt = 0;
+		app.uin_cnt = 0;
+		app.sel_idx = 0;
+		app.scr_msg_put_cnt = 0;
+		app.scr_msg_cnt_max = scr_msg_char_cnt(page);
+		app.now_scr_msg[0] = RENTALIN.TEXT.no883;
+		for (int i = 1; i < app.now_scr_msg.Length; i++) {
+			app.now_scr_msg[i] = (i - 1 < lines.Length) ? lines[i - 1] : RENTALIN.TEXT.no883;
+		}
+	}
+
+	// Characters a page shows: all but the control codes (a letter, a digit, and an argument list
+	// in parentheses), backslash escapes and line breaks.
+	int scr_msg_char_cnt(string page) {
+		int cnt = 0;
+
+		for (int i = 0; i < page.Length; i++) {
+			char c = page[i];
+			if (c == '%') {
+				i++;
+				if (i + 1 < page.Length && page[i + 1] >= '0' && page[i + 1] <= '9') {
+					i++;
+				}
+				if (i + 1 < page.Length && page[i + 1] == '(') {
+					int end = page.IndexOf(')', i + 1);
+					i = (end < 0) ? page.Length : end;
+				}
+			} else if (c == '\\') {
+				i++;
+			} else if (c != '\n' && c != '\r') {
+				cnt++;
+			}
+		}
+		return cnt;
+	}
+
+	// One frame of the running page: its codes (the first pass with LOCONNECT starts moves,
+	// effects and portraits; later passes drive them), then the waits for an effect, for the moves
+	// of an action, for the reveal of the text, for the key or the choice.
+	void scr_msg_ctrl(GameLib app) {
+		string page = scr_pages[scr_page_idx];
+		bool key;
+
+		scr_msg_flg_clr(app, false);
+		if (scr_page_pass == 0) {
+			scr_page_pass = 1;
+			_code_drawString(app, page, 0, 0, 48, 490 + screen_ofy, 0, 1048575);
+		} else {
+			_code_drawString(app, page, 0, 0, 48, 490 + screen_ofy, 0, 65534);
+		}
+		if (app.efe_draw_flg != 0) {
+			if ((app.efe_draw_flg & 0x80) == 0) {
+				// %E drives its own effect on every pass; any other effect showing is driven here,
+				// since run_scr_sub leaves effects alone while the event holds the field.
+				if (page.IndexOf("%E", System.StringComparison.Ordinal) < 0) {
+					disp_efe_ctrl(app);
+				}
+				return;
+			}
+			app.efe_draw_flg = 0;
+		}
+		if (app.move_chr_cnt > 0) {
+			app.scr_msg_wait = 3;
+			if (app.move_act_flg != 0) {
+				return;
+			}
+		} else if (app.scr_msg_wait == 3) {
+			app.scr_msg_wait = 0;
+		}
+		key = (app.joyTrg & 0x4800) != 0 && app.msg_next_lock == 0;
+		app.msg_next_lock = 0;
+		if (app.scr_msg_cnt_max > 0 && scr_msg_win_hide == 0) {
+			app.scr_msg_idx = scr_page_idx;
+			if (app.scr_msg_put_cnt < app.scr_msg_cnt_max) {
+				app.scr_msg_put_cnt = key ? app.scr_msg_cnt_max : app.scr_msg_put_cnt + 2;
+				if (app.scr_msg_put_cnt > app.scr_msg_cnt_max) {
+					app.scr_msg_put_cnt = app.scr_msg_cnt_max;
+				}
+				return;
+			}
+			if (scr_choice_cnt > 0) {
+				if ((app.joyTrg & 1) != 0 && app.sel_idx > 0) {
+					app.sel_idx--;
+					snd_req_sub(app, KEY_DIR_10, 1);
+				} else if ((app.joyTrg & 8) != 0 && app.sel_idx < scr_choice_cnt - 1) {
+					app.sel_idx++;
+					snd_req_sub(app, KEY_DIR_10, 1);
+				}
+				if (!key) {
+					return;
+				}
+				// The choice made is left in variable 1 for the conditions of the next pages.
+				app.scr_hensu[1] = (short)app.sel_idx;
+			} else if (!key) {
+				return;
+			}
+			snd_req_sub(app, KEY_DIR_11, 1);
+		}
+		scr_page_end(app);
+	}
+
+	// The page is read: it goes to the history, then the event goes on where the page says.
+	void scr_page_end(GameLib app) {
+		if (app.scr_msg_idx != -1) {
+			for (int i = 0; i < app.now_scr_msg.Length && i < app.save_now_scr_msg.Length; i++) {
+				app.save_now_scr_msg[i] = app.now_scr_msg[i];
+			}
+			msg_rireki_set(app);
+		}
+		app.scr_msg_idx = -1;
+		scr_msg_win_hide = 0;
+		if (app.msg_jmp_flg != 0) {
+			int kind = app.msg_jmp_flg;
+			app.msg_jmp_flg = 0;
+			if (app.scr_msg_wait == 6) {
+				app.scr_msg_wait = 0;
+			}
+			if (kind == 4) {
+				// %Z without a label returns from the last call.
+				if (scr_gosub_sp > 0) {
+					scr_gosub_sp--;
+					if (scr_msg_start(app, scr_gosub_label[scr_gosub_sp])) {
+						scr_page_idx = scr_gosub_page[scr_gosub_sp];
+						if (scr_page_idx < scr_pages.Length) {
+							scr_page_set(app);
+							return;
+						}
+					}
+				}
+				scr_event_end(app);
+				return;
+			}
+			if (kind == 5 && scr_gosub_sp < scr_gosub_label.Length) {
+				scr_gosub_label[scr_gosub_sp] = scr_cur_label;
+				scr_gosub_page[scr_gosub_sp] = scr_page_idx + 1;
+				scr_gosub_sp++;
+			}
+			scr_jump(app, app.msg_jmp_map, app.msg_jmp_x, app.msg_jmp_y, app.msg_jmp_muki, app.msg_jmp_lavel);
+			return;
+		}
+		if (app.msg_if_jyoken >= 0 && app.msg_if_jyoken < app.msg_if_jmp_cnt) {
+			int n = app.msg_if_jyoken;
+			scr_jump(app, app.msg_if_jmp_map[n], app.msg_if_jmp_x[n], app.msg_if_jmp_y[n], app.msg_if_jmp_muki[n], app.msg_if_jmp_lavel[n]);
+			return;
+		}
+		if (app.worpFlg == 2 || app.scr_hensu[6] == 6) {
+			scr_event_end(app);
+			return;
+		}
+		scr_page_idx++;
+		if (scr_page_idx < scr_pages.Length) {
+			scr_page_set(app);
+			return;
+		}
+		if (scr_gosub_sp > 0) {
+			scr_gosub_sp--;
+			if (scr_msg_start(app, scr_gosub_label[scr_gosub_sp])) {
+				scr_page_idx = scr_gosub_page[scr_gosub_sp];
+				if (scr_page_idx < scr_pages.Length) {
+					scr_page_set(app);
+					return;
+				}
+			}
+		}
+		scr_event_end(app);
+	}
+
+	// Goes on at label of map (x, y in cells and facing, -1 where not given). Another map is
+	// warped to and the label runs there as its map script.
+	void scr_jump(GameLib app, int map, int x, int y, int muki, int label) {
+		if (map >= 0 && map != app.scr_hensu[299]) {
+			app.worpMap = map << 2;
+			app.worpPosX = (x >= 0) ? x * 60 : app.gchr_x[app.plyIdx];
+			app.worpPosY = (y >= 0) ? y * 60 : app.gchr_y[app.plyIdx];
+			app.worpMuki = (sbyte)((muki >= 0) ? muki : app.gchr_muki[app.plyIdx]);
+			app.worpFlg = 2;
+			scr_next_label = label;
+			scr_event_end(app);
+			return;
+		}
+		if (x >= 0 && y >= 0) {
+			gctrl_chara_worp(app, app.plyIdx, (short)(x * 60), (short)(y * 60), (short)((muki >= 0) ? muki : app.gchr_muki[app.plyIdx]));
+		}
+		if (!scr_msg_start(app, label)) {
+			scr_event_end(app);
+		}
+	}
+
+	// The event is over: the player is free again, and the warp its parameters named is made
+	// (makParDat: x, y in cells, facing, and with 5 values map and place).
+	void scr_event_end(GameLib app) {
+		scr_pages = null;
+		scr_gosub_sp = 0;
+		scr_msg_win_hide = 0;
+		app.scr_msg_idx = -1;
+		if (app.scr_msg_wait != 3) {
+			app.scr_msg_wait = 0;
+		}
+		app.uin_cnt = 0;
+		app.scr_hensu[0] = 0;
+		app.scr_hensu[3] = 0;
+		app.scr_flg[36] = 0;
+		if (app.makParCnt >= 3) {
+			app.worpPosX = app.makParDat[0] * 60;
+			app.worpPosY = app.makParDat[1] * 60;
+			app.worpMuki = (sbyte)app.makParDat[2];
+			app.worpMap = (app.makParCnt >= 5) ? (app.makParDat[3] << 2 | (app.makParDat[4] & 3)) : (app.scr_hensu[299] << 2 | (app.scr_hensu[300] & 3));
+			app.worpFlg = 2;
+			app.makParCnt = 0;
+		}
+	}
+
+	// The warp asked for through worpFlg 2 or scr_hensu[6] 6: on this map the player is moved,
+	// another map is read (coroutine_map_res_read) with the party at the target.
+	void scr_warp_exec(GameLib app) {
+		int map = app.worpMap >> 2;
+		int pla = app.worpMap & 3;
+		int ply = app.plyIdx;
+
+		app.worpFlg = 0;
+		app.scr_hensu[6] = 0;
+		if (map == app.scr_hensu[299] && pla == app.scr_hensu[300] && app.eveChrCnt > 0) {
+			gctrl_chara_worp(app, ply, (short)app.worpPosX, (short)app.worpPosY, (short)app.worpMuki);
+			return;
+		}
+		app.scr_hensu[299] = (short)map;
+		app.scr_hensu[300] = (short)pla;
+		for (int n = 0; n < 2; n++) {
+			app.scr_hensu[3732 + n] = (short)app.worpPosX;
+			app.scr_hensu[3734 + n] = (short)app.worpPosY;
+		}
+		app.scr_hensu[3873] = (short)((app.worpMuki & 0xff) | ((app.worpMuki & 0xff) << 8));
+		app.eveChrCnt = 0;
+		coroutine_make_flg = 1;
+	}
+
+	// Party images: 2, 4, 5 and 6 are the party's figures (gchr_model_make replaces exactly these
+	// for the costume of scr_hensu[3460]).
+	static readonly int[] scr_party_image_tbl = { 2, 4, 5, 6 };
+
+	// Makes the characters: the party (slots 0 and 1) on a new map, at its stored place
+	// (scr_hensu[3732 + n], [3734 + n], facing bytes of [3873]), and the map's characters whose flag
+	// is set; characters of the table whose flag went off are taken away.
+	void scr_chr_make(GameLib app) {
+		app.chrMakChk = false;
+		if (app.eveChrCnt == 0) {
+			for (int n = 0; n < 2; n++) {
+				int chr = app.scr_hensu[269 + n];
+				if (n > 0 && chr < 0) {
+					break;
+				}
+				scr_gchr_set(app, n, scr_party_image_tbl[(chr < 0 ? 0 : chr) & 3], 0,
+					app.scr_hensu[3732 + n], app.scr_hensu[3734 + n], (app.scr_hensu[3873] >> (n * 8)) & 0xff, 1, 1, 0);
+				if (chr >= 0 && chr < 8) {
+					int hp = sint_get2(app, app.scr_hensu, 394 + chr, 1115 + chr);
+					app.gchr_hp[n] = (short)((hp < 1) ? 1 : (hp > 32767) ? 32767 : hp);
+				}
+				app.eveChrCnt = n + 1;
+				scr_chr_tbl_made[n] = false;
+			}
+		}
+		int pos = scr_label_pos(app, scr_chr_tbl_label);
+		int size = tbl_make_base[0];
+		if (!scr_rec_chk(app, pos, SCR_REC_CHR)) {
+			return;
+		}
+		int end = pos + 5 + scr_u16(app, pos + 3);
+		for (int p = pos + 5; p + size <= end; p += size) {
+			int num = app.scr_data[p] & 0xff;
+			if (num < 2 || num >= 200) {
+				continue;
+			}
+			int flg = scr_u16(app, p + tbl_make_makFlg[0]);
+			bool on = (flg == 0) || (flg < app.scr_flg.Length && app.scr_flg[flg] != 0);
+			if (on && (app.gchr_flg[num] & 1) == 0) {
+				scr_gchr_set(app, num, app.scr_data[p + 1] & 0xff, app.scr_data[p + 2] & 0xff,
+					scr_u16(app, p + 4) * 60, scr_u16(app, p + 6) * 60, app.scr_data[p + 3] & 0xff,
+					app.scr_data[p + 10] & 0xff, app.scr_data[p + 11] & 0xff, app.scr_data[p + 12] & 0xff);
+				scr_chr_tbl_made[num] = true;
+				if (app.eveChrCnt <= num) {
+					app.eveChrCnt = num + 1;
+				}
+			} else if (!on && scr_chr_tbl_made[num] && (app.gchr_flg[num] & 1) != 0) {
+				app.gchr_flg[num] = 0;
+				app.gchr_image[num] = -1;
+				app.gchr_load[num] = -1;
+				scr_chr_tbl_made[num] = false;
+				if (GSYS.FieldManagerOn != 0) {
+					Project3D.FieldManager.DeleteObject(num);
+				}
+			}
+		}
+	}
+
+	// One character on the field at x, y (units), size in cells, and its object when the 3D field
+	// runs (the player's becomes the player object).
+	void scr_gchr_set(GameLib app, int num, int image, int type, int x, int y, int muki, int size_x, int size_y, int move_type) {
+		int cx, cy;
+
+		if (size_x <= 0) {
+			size_x = 1;
+		}
+		if (size_y <= 0) {
+			size_y = 1;
+		}
+		app.gchr_flg[num] = 1;
+		app.gchr_flg2[num] = 0;
+		app.gchr_char_type[num] = type;
+		app.gchr_image_num[num] = (sbyte)image;
+		app.gchr_move_type[num] = move_type;
+		app.gchr_x[num] = app.gchr_object_x[num] = app.gchr_old_x[num] = app.gchr_make_x[num] = app.gchr_bef_x[num] = (short)x;
+		app.gchr_y[num] = app.gchr_object_y[num] = app.gchr_old_y[num] = app.gchr_make_y[num] = app.gchr_bef_y[num] = (short)y;
+		app.gchr_muki[num] = app.gchr_move_muki[num] = (sbyte)muki;
+		app.gchr_make_muki[num] = muki;
+		app.gchr_atr_size_x[num] = (short)(size_x * 60);
+		app.gchr_atr_size_y[num] = (short)(size_y * 60);
+		app.gchr_spd[num] = app.gchr_bas_spd[num] = (short)(60 / cel_move_cnt);
+		app.gchr_hp[num] = 1;
+		app.gchr_alpha[num] = 100;
+		app.gchr_zoom[num] = 100;
+		app.gchr_z[num] = 0;
+		app.gchr_eve[num] = 0;
+		app.gchr_act_cnt[num] = 0;
+		cx = x / 60;
+		cy = y / 60;
+		for (int j = 0; j < 4; j++) {
+			app.gchr_height[num][j] = (cx >= 0 && cy >= 0 && cx < app.map_dat_height.Length && cy < app.map_dat_height[cx].Length) ? (sbyte)(app.map_dat_height[cx][cy] & 0x0f) : (sbyte)0;
+		}
+		app.gchr_image[num] = -1;
+		app.gchr_load[num] = -1;
+		if (GSYS.FieldManagerOn != 0) {
+			gchr_model_make(app, (num == app.plyIdx) ? 1 : 0, num, image, type, cx, cy, 0, muki, size_x, size_y);
+		}
+	}
+
+	// Draws the window and text of the shown page (paint_scr) and returns 1, so effects and the
+	// field's panels are drawn as well; 0 while a message's own screen (scr_hensu[276], name entry,
+	// shop) holds it.
+	int msg_game_ctrl(GameLib app) {
+		if (app.scr_hensu[276] != 0) {
+			return 0;
+		}
+		if (scr_pages == null || app.scr_msg_idx == -1 || scr_msg_win_hide != 0 || app.mnuFlg != 0) {
+			return 1;
+		}
+		int wy = (app.scr_msg_disp_up_flg != 0) ? 16 - screen_ofy : 470 + screen_ofy;
+		int put = (app.scr_msg_put_cnt < app.scr_msg_cnt_max) ? app.scr_msg_put_cnt : app.scr_msg_cnt_max;
+		if (put >= 65534) {
+			put = 65533;
+		}
+		window_draw(app, 16, wy, 928, 154, 1, 0, 100);
+		__setColor(app, 0xffffff);
+		app.uin_cnt = 0;
+		if (put > 0) {
+			_code_drawString(app, scr_pages[scr_page_idx], 0, 0, 48, wy + 20, 0, put);
+		}
+		scr_choice_cnt = (app.uin_cnt + 1) / 2;
+		app.uin_cnt_max = scr_choice_cnt;
+		return 1;
+	}
+
+	/*
+	 * Map cells (issue 5). map_data holds the attribute of each cell (its number among atrWlk's
+	 * groups) in the low 12 bits and 0x2000 while a character stands on it (set_hit_atr).
+	 */
+
+	// Attribute of cell x, y; outside the map a wall (atrWlk[1]).
+	public int map_data_get(GameLib app, int x, int y) {
+		if (x < 0 || y < 0 || x >= app.map_size_x || y >= app.map_size_y) {
+			return app.atrWlk[1];
+		}
+		return app.map_data[x][y] & 0x0fff;
+	}
+
+	// What stops character num at cell x, y: the attribute (kept in map_hit_base), or with mode 0
+	// a wall where another character stands. Outside the map a wall.
+	public int map_hit_get(GameLib app, int num, int x, int y, int mode) {
+		if (x < 0 || y < 0 || x >= app.map_size_x || y >= app.map_size_y) {
+			app.map_hit_base = app.atrWlk[1];
+			return app.atrWlk[1];
+		}
+		app.map_hit_base = app.map_data[x][y] & 0x0fff;
+		if (mode == 0 && (app.map_data[x][y] & 0x2000) != 0 && app.map_hit_base < app.atrWlk[1]) {
+			return app.atrWlk[1];
+		}
+		return app.map_hit_base;
+	}
+
+	// Stairs: the attributes of codes 20 and 22 (up and down stairs, right after code 1 in the
+	// numbering of gctrl_map_png_set) and 21 (stairs right after code 2).
+	bool toti_kaidan_chk(GameLib app, int toti) {
+		return (toti > app.atrWlk[1] && toti <= app.atrWlk[KEY_DIR_8]) || (toti > app.atrWlk[2] && toti <= app.atrWlk[KEY_DIR_7]);
+	}
+
+	// The partial cell of the other side: seen from the sea a coast piece blocks where it lets a
+	// walker through, so each of the twelve hit groups (GSYS.char_map_hit_tbl) becomes the group
+	// with the opposite quarters.
+	int map_toti_hanten(GameLib app, int toti) {
+		int[] rev = { 1, 0, 3, 2, 11, 10, 9, 8, 7, 6, 5, 4 };
+		int grp = map_hit_grp_chk(app, toti);
+
+		if (grp < 0) {
+			return toti;
+		}
+		return app.atrWlk[8 + rev[grp]];
+	}
+
+	/*
+	 * Vehicles (issue 5): scr_flg[37] is the ride (0 on foot, 1 ship, 2 airship, 5 the other flying
+	 * vehicle); the ship stands at gchr 1, the airship at gchr 2.
+	 */
+
+	// The ride the party arrives with by air (scr_flg[62]): the airship, or the other flying
+	// vehicle when only that one is kept on this world.
+	int airship_typ_get(GameLib app) {
+		if (world_flg_ride_map_get(app, 3) != 0 && world_flg_ride_map_get(app, 2) == 0) {
+			return 5;
+		}
+		return 2;
+	}
+
+	// Cell under the player's centre, or false when it lies outside the map.
+	bool ride_cell_get(GameLib app, out int cx, out int cy) {
+		cx = (app.gchr_x[app.plyIdx] + app.gchr_atr_size_x[app.plyIdx] / 2) / 60;
+		cy = (app.gchr_y[app.plyIdx] + app.gchr_atr_size_y[app.plyIdx] / 2) / 60;
+		return cx >= 0 && cy >= 0 && cx < app.map_size_x && cy < app.map_size_y;
+	}
+
+	// Ground a vehicle may set the party down on: not water (height 0x0F) and no wall.
+	bool ride_land_chk(GameLib app, int cx, int cy) {
+		return (app.map_dat_height[cx][cy] & 0x0f) != 0x0f && map_hit_get(app, app.plyIdx, cx, cy, 0) < app.atrWlk[1];
+	}
+
+	// Landing of the airship where it is (mode 2 asks before it comes down, 0 at touchdown):
+	// 0 not here, 3 onto the ship (the party boards it), 1 on ground.
+	int airship_oriru_chk(GameLib app, int mode) {
+		int cx, cy;
+
+		if (!ride_cell_get(app, out cx, out cy)) {
+			return 0;
+		}
+		if (world_flg_ride_map_get(app, 1) != 0 && app.gchr_x[1] / 60 == cx && app.gchr_y[1] / 60 == cy) {
+			return 3;
+		}
+		return ride_land_chk(app, cx, cy) ? 1 : 0;
+	}
+
+	// Landing of the other flying vehicle: 1 on ground, else 0 (it does not set down on the ship).
+	int rikka_oriru_chk(GameLib app, int mode) {
+		int cx, cy;
+
+		if (!ride_cell_get(app, out cx, out cy)) {
+			return 0;
+		}
+		return ride_land_chk(app, cx, cy) ? 1 : 0;
+	}
+
+	// Leaving the ship: the cell ahead of it must be ground.
+	int ship_oriru_chk(GameLib app) {
+		int cx, cy;
+
+		if (!ride_cell_get(app, out cx, out cy)) {
+			return 0;
+		}
+		cx = muki_pos_get(app, 0, (short)cx, app.gchr_muki[app.plyIdx], 1);
+		cy = muki_pos_get(app, 1, (short)cy, app.gchr_muki[app.plyIdx], 1);
+		if (cx < 0 || cy < 0 || cx >= app.map_size_x || cy >= app.map_size_y) {
+			return 0;
+		}
+		return ride_land_chk(app, cx, cy) ? 1 : 0;
+	}
+
+	// A landing vehicle comes down on the middle of its cell.
+	void airship_ori_pos_hosei(GameLib app) {
+		int ply = app.plyIdx;
+		int x = (app.gchr_x[ply] + 30) / 60 * 60;
+		int y = (app.gchr_y[ply] + 30) / 60 * 60;
+
+		app.gchr_x[ply] = app.gchr_object_x[ply] = (short)x;
+		app.gchr_y[ply] = app.gchr_object_y[ply] = (short)y;
+		app.ply_fmov_x[ply] = x * 65536;
+		app.ply_fmov_y[ply] = y * 65536;
+		if (GSYS.FieldManagerOn != 0) {
+			Project3D.FieldManager.ObjectPosSet(ply, x / 60f, 9999f, y / 60f, 9999f);
+		}
+	}
+
+	// The airship (gchr 2), or the player riding a flying vehicle, while it is in the air: it is
+	// drawn on the top layer.
+	bool airship_top_chk(GameLib app, int num) {
+		if (app.air_ship_ofy <= 0) {
+			return false;
+		}
+		return num == 2 || (num == app.plyIdx && (app.scr_flg[37] == 2 || app.scr_flg[37] == 5));
 	}
 }

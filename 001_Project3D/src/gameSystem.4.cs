@@ -1070,4 +1070,65 @@ public partial class gameSystem
             FieldManager.SetStencil(false);
         }
     }
+
+    // muki_pos_get for the callers that keep the result in an int.
+    int muki_pos_get2(GameLib app, int cod, short pos, sbyte muki, int size)
+    {
+        return muki_pos_get(app, cod, pos, muki, size);
+    }
+
+    //-----------------------------------------------------------------------------
+    // 関数名 ： gctrl_play_pos_set
+    //-----------------------------------------------------------------------------
+    // 機能 ： A party member's place and facing on this map go to the variables the map entry
+    //        starts it from (scr_hensu[3732 + num], [3734 + num], the facing byte of [3873]), unless
+    //        the content keep flag (scr_hensu[3700] & 2048) holds them, as in gctrl_chara_worp_3d.
+    //-----------------------------------------------------------------------------
+    void gctrl_play_pos_set(GameLib app, int num)
+    {
+        if (num < 0 || num > 1 || (app.scr_hensu[3700] & 2048) != 0)
+        {
+            return;
+        }
+        app.scr_hensu[3732 + num] = app.gchr_x[num];
+        app.scr_hensu[3734 + num] = app.gchr_y[num];
+        if (num == 0)
+        {
+            app.scr_hensu[3873] = (short)((app.scr_hensu[3873] & 0xff00) | (app.gchr_muki[num] & 0xff));
+        }
+        else
+        {
+            app.scr_hensu[3873] = (short)((app.scr_hensu[3873] & 0xff) | ((app.gchr_muki[num] & 0xff) << 8));
+        }
+    }
+
+    //-----------------------------------------------------------------------------
+    // 関数名 ： time_limit_ctrl
+    //-----------------------------------------------------------------------------
+    // 機能 ： The time limit of an event (scr_hensu[176] on, seconds left in app.timelimit, saved by
+    //        game_save) runs down while the player is free and is shown at the top right. When it
+    //        runs out the limit ends and the map's script runs (scr_hensu[0] 3) to take the
+    //        consequence.
+    //-----------------------------------------------------------------------------
+    void time_limit_ctrl(GameLib app)
+    {
+        app.timelimit -= Time.deltaTime;
+        if (app.timelimit <= 0.0f)
+        {
+            app.timelimit = 0.0f;
+            app.scr_hensu[176] = 0;
+            app.scr_hensu[0] = 3;
+            return;
+        }
+        int sec = (int)System.Math.Ceiling(app.timelimit);
+        __setColor(app, 0xffffff);
+        setShadowColor(app, 0);
+        drawString_sub(app, string.Format("{0}:{1:00}", sec / 60, sec % 60), 900 + screen_ofx, 16 - screen_ofy, 9);
+    }
+
+    // muki_pos_get for callers that hold the facing in a short (gameSystem.18.cs).
+    short muki_pos_get(GameLib app, int cod, short pos, short muki, int size)
+    {
+        return muki_pos_get(app, cod, pos, (sbyte)muki, size);
+    }
 }

@@ -902,4 +902,83 @@ public partial class gameSystem
 			app.scr_hensu[ofs_tbl[kind] + chr] = (short)now;
 		}
 	}
+
+	/*
+	 * Footprints (issue 5): the player on foot leaves one on each cell of level ground it enters;
+	 * they fade and go, the oldest first.
+	 */
+	const int FOOTPRINT_MAX = 16;			// footprints kept at once
+	const int FOOTPRINT_LIFE = 20;			// frames until the oldest goes
+	int foot_print_cell = -1;				// cell of the last footprint (x + y * 256)
+	int foot_print_time;
+
+	// The player walks on foot over level ground (not water) into a cell it has left no footprint
+	// in yet.
+	private bool CanFootPrint( GameLib app,int num )
+	{
+		if( num != app.plyIdx || app.scr_flg[37] != 0 || !gchr_chk_life( app,num ) )
+		{
+			return false;
+		}
+		int cx = ( app.gchr_x[num] + app.gchr_atr_size_x[num] / 2 ) / 60;
+		int cy = ( app.gchr_y[num] + app.gchr_atr_size_y[num] / 2 ) / 60;
+		if( cx < 0 || cy < 0 || cx >= app.map_size_x || cy >= app.map_size_y )
+		{
+			return false;
+		}
+		if( ( app.map_dat_height[cx][cy] & 0x0f ) != 0 || cx + cy * 256 == foot_print_cell )
+		{
+			return false;
+		}
+		foot_print_cell = cx + cy * 256;
+		return true;
+	}
+
+	// The image of a footprint is the facing of the step (0..3); RunFootPrint draws it.
+	private int GetFootPrintImage( GameLib app,int num )
+	{
+		return app.gchr_muki[num] & 3;
+	}
+
+	// Draws the footprints under the characters, the older the fainter, and lets the oldest go
+	// every FOOTPRINT_LIFE frames.
+	private void RunFootPrint()
+	{
+		GameLib app = gameLibWork;
+		System.Collections.Generic.List<FootPrint> list = FootPrint._list;
+
+		while( list.Count > FOOTPRINT_MAX )
+		{
+			list.RemoveAt( 0 );
+		}
+		if( list.Count == 0 )
+		{
+			foot_print_time = 0;
+			return;
+		}
+		if( ++foot_print_time >= FOOTPRINT_LIFE )
+		{
+			foot_print_time = 0;
+			list.RemoveAt( 0 );
+		}
+		for( int i = 0; i < list.Count; i++ )
+		{
+			FootPrint fp = list[i];
+			int alpha = 20 + 60 * ( i + 1 ) / list.Count;
+			int x = fp.x + 30 - app.scr_x + app.map_write_ofx - screen_ofx;
+			int y = fp.y + 30 - app.scr_y + app.map_write_ofy - screen_ofy;
+			// Two marks side by side across the facing: even facings walk along x, odd along y.
+			int dx = ( ( fp.image & 1 ) == 0 ) ? 0 : 8;
+			int dy = ( ( fp.image & 1 ) == 0 ) ? 8 : 0;
+			fillRectRGB( x - dx - 3, y - dy - 3, 6, 6, ( alpha * 255 / 100 ) << 24, 0, 1 );
+			fillRectRGB( x + dx - 3, y + dy - 3, 6, 6, ( alpha * 255 / 100 ) << 24, 0, 1 );
+		}
+	}
+
+	// chk_scr_area with the edge test of gameSystem.21.cs: edge 1 counts every place as on screen
+	// (the callers pass 0, the plain on-screen test).
+	private bool chk_scr_area( GameLib app,int num,int x,int y,int ofs,int edge )
+	{
+		return edge == 1 || chk_scr_area( app,num,x,y,ofs );
+	}
 }

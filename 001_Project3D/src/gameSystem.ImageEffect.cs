@@ -5,6 +5,14 @@ using System.Collections.Generic;
 /// </summary>
 public partial class gameSystem
 {
+	// ゲームのカメラ ("Main Camera") の画面効果コンポーネント (無ければ付ける)
+	T GetCamera<T>() where T : UnityEngine.Component
+	{
+		T effect = Glb.Wk.base_camera.GetComponent<T>();
+		if (effect == null) effect = Glb.Wk.base_camera.AddComponent<T>();
+		return effect;
+	}
+
 	public class ImageEffect
 	{
 		public static List<ImageEffect> _list = new List<ImageEffect>();

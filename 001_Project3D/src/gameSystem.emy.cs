@@ -749,4 +749,203 @@ public partial class gameSystem
 		}
 		this.emy_data_save(app);
 	}
+
+	/*
+	 * Symbol enemies of the map (issue 5). Their places are cells (emy_pos_x, emy_pos_y); the
+	 * groups of places they may appear on come from the map's enemy file (map_emy_tbl_get).
+	 */
+
+	// Enemy file of the map (type 5 of map_ptn_file_tbl): the pattern header (width at byte 0,
+	// height at byte 2), one byte per cell (the row of map_monster_group_tbl plus 1 met there, 0
+	// none, into map_emy_data), then a count of symbol groups, each a group number (its row of
+	// map_monster_group_tbl, two bytes), a count of places (two bytes) and the places as x, y cell
+	// bytes. map_emy_flg tells whether the map has enemies at all.
+	private void map_emy_tbl_get(GameLib app, short map_no, short pla_no)
+	{
+		int size = gctrl_map_file_read(app, MAP_FILE_EMY, map_no, pla_no & 0x0f);
+		int w = (size >= 4) ? (app.any_buff[0] & 255) : 0;
+		int h = (size >= 4) ? (app.any_buff[2] & 255) : 0;
+		int pos;
+		int num = 0;
+
+		this.emy_pos_init(app);
+		app.map_emy_flg = 0;
+		for (int x = 0; x < app.map_emy_data.Length; x++)
+		{
+			for (int y = 0; y < app.map_emy_data[x].Length; y++)
+			{
+				pos = 4 + y * w + x;
+				app.map_emy_data[x][y] = (short)((x < w && y < h && pos < size) ? (app.any_buff[pos] & 255) : 0);
+				if (app.map_emy_data[x][y] != 0)
+				{
+					app.map_emy_flg = 1;
+				}
+			}
+		}
+		pos = 4 + w * h;
+		int cnt = (pos + 2 <= size) ? this.gctrl_map_u16(app, pos) : 0;
+		pos += 2;
+		for (int i = 0; i < cnt && num < 100 && pos + 4 <= size; i++)
+		{
+			int group = this.gctrl_map_u16(app, pos);
+			int n = this.gctrl_map_u16(app, pos + 2);
+			pos += 4;
+			if (n > 500)
+			{
+				n = 500;
+			}
+			if (n == 0 || pos + n * 2 > size)
+			{
+				break;
+			}
+			app.emy_pos_work_idx_tbl[num] = (short)group;
+			app.emy_pos_work_idx_cnt[num] = (short)n;
+			for (int j = 0; j < n * 2; j++)
+			{
+				app.emy_pos_work_tbl[num][j] = app.any_buff[pos + j];
+			}
+			pos += n * 2;
+			num++;
+			app.map_emy_flg = 1;
+		}
+	}
+
+	// Symbol idx on the 3D field (object 5000 + idx) while it is active; its model from
+	// emy_chr_img_tbl (first of the three values of its image, counted from 128 as the battle
+	// models), facing emy_pos_muki (0 right, 1 up, 2 left, 3 down).
+	private void emy_obj_make(GameLib app, int idx, int active)
+	{
+		if (GSYS.FieldManagerOn == 0)
+		{
+			return;
+		}
+		Project3D.FieldManager.DeleteObject(5000 + idx);
+		if (active == 0)
+		{
+			return;
+		}
+		int img = app.emy_chr_img[idx];
+		int model = 111;
+		if (this.emy_chr_img_tbl != null && img >= 0 && img * 3 < this.emy_chr_img_tbl.Length)
+		{
+			model = 128 + this.emy_chr_img_tbl[img * 3];
+		}
+		float angle = (float)((360 - (app.emy_pos_muki[idx] & 3) * 90) % 360);
+		int zoom = (app.emy_chr_zoom[idx] > 0) ? app.emy_chr_zoom[idx] : 100;
+		Project3D.FieldManager.CreateObject(5000 + idx, model, (int)Project3D.ObjectID.Enemy,
+			(float)app.emy_pos_x[idx] * Project3D.FieldManager.chr_size, 9999f, (float)app.emy_pos_y[idx] * Project3D.FieldManager.chr_size,
+			angle, 1, 1, (float)app.emy_chr_addh[idx] / 10f, zoom, -1, SHADOW_TYPE_DEFAULT, 0);
+	}
+
+	// Symbol idx appears at place data[1] of position group slot data[0] (emy_pos_get): facing at
+	// random, its encounter row (map_monster_group_tbl[group], an entry picked at random) and its
+	// party (the candidates of that encounter group in monster_group_tbl, -1 where none), then its
+	// object.
+	private void emy_pos_data_set(GameLib app, int idx, int[] data)
+	{
+		int slot = data[0];
+		int k = data[1];
+		int group = app.emy_group_no[idx];
+
+		app.emy_pos_x[idx] = app.emy_pos_work_tbl[slot][k * 2] & 255;
+		app.emy_pos_y[idx] = app.emy_pos_work_tbl[slot][k * 2 + 1] & 255;
+		app.emy_pos_muki[idx] = (sbyte)(this.srnd(app) % 4);
+		app.emy_active[idx] = 1;
+		app.emy_repop_time[idx] = 0;
+		app.emy_btl_time[idx] = 0;
+		app.emy_btl_group[idx] = -1;
+		app.emy_btl_group_idx[idx] = 0;
+		for (int j = 0; j < 4; j++)
+		{
+			app.emy_btl_no_tbl[idx, j] = -1;
+		}
+		if (group >= 0 && group < map_monster_group_tbl.Length && map_monster_group_tbl[group].Length > 0)
+		{
+			app.emy_btl_group[idx] = group;
+			app.emy_btl_group_idx[idx] = this.srnd(app) % map_monster_group_tbl[group].Length;
+			int grp = map_monster_group_tbl[group][app.emy_btl_group_idx[idx]];
+			if (this.monster_group_tbl != null && grp >= 0 && grp < this.monster_group_tbl.Length)
+			{
+				for (int j = 0; j < 4 && j < this.monster_group_tbl[grp].Length; j++)
+				{
+					app.emy_btl_no_tbl[idx, j] = this.monster_group_tbl[grp][j];
+				}
+			}
+		}
+		this.emy_obj_make(app, idx, 1);
+	}
+
+	// A character at x, y (units, its cell from the middle) against a spot ex, ey (cells) of a
+	// symbol: mode 0 (the player and the chests) keeps symbols a cell away, mode 1 (other objects)
+	// only off their cell. 1 when they meet.
+	private int emy_pos_hit_chk(GameLib app, int x, int y, int ex, int ey, int mode)
+	{
+		int dx = (x + 30) / 60 - ex;
+		int dy = (y + 30) / 60 - ey;
+		int range = (mode == 0) ? 1 : 0;
+
+		if (dx < -range || dx > range || dy < -range || dy > range)
+		{
+			return 0;
+		}
+		return 1;
+	}
+
+	// The player at x, y (units) touches an active symbol: (kind << 12) | (slot + 1), or 0. kind 1
+	// when the player came up behind the symbol (both face the same way and the symbol is ahead), 2
+	// when the symbol came up behind the player, 0 otherwise (facings 0 right, 1 up, 2 left, 3
+	// down).
+	private int emy_pos_hit_chk(GameLib app, int x, int y)
+	{
+		int px = x + 30;
+		int py = y + 30;
+		int pm = app.gchr_muki[app.plyIdx] & 3;
+
+		for (int i = 0; i < 16; i++)
+		{
+			if (app.emy_group_no[i] == -1 || app.emy_active[i] == 0)
+			{
+				continue;
+			}
+			int ex = app.emy_pos_x[i] * 60 + 30;
+			int ey = app.emy_pos_y[i] * 60 + 30;
+			if (Math.Abs(px - ex) >= 45 || Math.Abs(py - ey) >= 45)
+			{
+				continue;
+			}
+			int kind = 0;
+			if (pm == (app.emy_pos_muki[i] & 3))
+			{
+				int ahead = ((pm & 1) == 0) ? (ex - px) * ((pm == 0) ? 1 : -1) : (ey - py) * ((pm == 3) ? 1 : -1);
+				kind = (ahead >= 0) ? 1 : 2;
+			}
+			return (kind << 12) | (i + 1);
+		}
+		return 0;
+	}
+
+	// Steps of the player (PlayerObject calls this when it has moved): the way walked is summed and
+	// every cell (60 units) of it counts one step in the statistic scr_hensu[1097] (Update_Counter,
+	// the first counter of the trophy list).
+	int hosuu_last_x = -1;
+	int hosuu_last_y = -1;
+	int hosuu_dist;
+
+	public void hosuu_cnt_ctrl(GameLib app)
+	{
+		int x = app.gchr_x[app.plyIdx];
+		int y = app.gchr_y[app.plyIdx];
+
+		if (hosuu_last_x >= 0)
+		{
+			hosuu_dist += Math.Abs(x - hosuu_last_x) + Math.Abs(y - hosuu_last_y);
+		}
+		hosuu_last_x = x;
+		hosuu_last_y = y;
+		if (hosuu_dist >= 60)
+		{
+			this.Update_Counter(app, 1097, hosuu_dist / 60);
+			hosuu_dist %= 60;
+		}
+	}
 }

@@ -1053,4 +1053,181 @@ public partial class gameSystem
 		}
 		return k;
 	}
+
+	/*
+	 * Characters on the field (issue 5): their life, their step of thought each frame and the
+	 * scripted paths of %m (the move slots that move_chr_make_idx_get hands out).
+	 */
+
+	// A character exists (flag bit 1) and is not a dead one (flag 0x4000 with no HP, the test of
+	// tnk_act_chk).
+	bool gchr_chk_life(GameLib app, int num) {
+		if (num < 0 || num >= app.gchr_flg.Length) {
+			return false;
+		}
+		if ((app.gchr_flg[num] & 1) == 0) {
+			return false;
+		}
+		return (app.gchr_flg[num] & 0x4000) == 0 || app.gchr_hp[num] > 0;
+	}
+
+	// One step of a character's thought: a character on its way goes on (gchr_move_add, 255 until
+	// it arrives), one with a path has its fades run. 0 means it stands free, so the next step of
+	// its path (chr_mov_code_get) or the player's input may follow. Characters without a path stand
+	// where the script put them.
+	int gchr_think(GameLib app, int num, int mode) {
+		if (!gchr_chk_life(app, num)) {
+			return 1;
+		}
+		if (app.gchr_x[num] != app.gchr_object_x[num] || app.gchr_y[num] != app.gchr_object_y[num]) {
+			if (gchr_move_add(app, num) == 255) {
+				return 255;
+			}
+		}
+		int idx = move_chr_chk(app, num);
+		if (idx >= 0) {
+			move_char_exec(app, idx, num);
+		}
+		return 0;
+	}
+
+	int gctrl_gchr_think(GameLib app, int num, int mode) {
+		return gchr_think(app, num, mode);
+	}
+
+	// Fades (alpha, added blend) of character num's path, when it has one.
+	void gchr_visible_ctrl(GameLib app, int num, int mode, int sub) {
+		if (num < 0 || num >= 200) {
+			return;
+		}
+		move_char_exec(app, move_chr_chk(app, num), num);
+	}
+
+	// Next step of character num's path while the script lets paths run (scr_msg_wait 3 or 9,
+	// mov_next_flg): after its wait, the step's settings are applied and, when it moves, the target
+	// and speed go to chr_mov_x, chr_mov_y and chr_mov_spd (true) and the 3D object starts moving
+	// there; a jump puts it there at once. A finished path frees its slot, a loop starts again.
+	bool chr_mov_code_get(GameLib app, int num) {
+		int i = move_chr_chk(app, num);
+		int step, x, y;
+
+		app.chr_mov_x = app.chr_mov_y = -1;
+		if (i < 0 || num < 0 || num >= 200) {
+			return false;
+		}
+		if (app.scr_msg_wait != 3 && app.scr_msg_wait != 9 && !app.mov_next_flg) {
+			return false;
+		}
+		if (app.gchr_x[num] != app.gchr_object_x[num] || app.gchr_y[num] != app.gchr_object_y[num]) {
+			return false;
+		}
+		if (app.move_wait_time[i] > 0) {
+			app.move_wait_time[i]--;
+			return false;
+		}
+		step = app.move_pos_idx[i];
+		if (step >= app.move_pos_cnt[i]) {
+			if (app.move_lop_flg[i] != 0 && app.move_pos_cnt[i] > 0) {
+				step = app.move_pos_idx[i] = 0;
+			} else {
+				move_chr_kill(app, num);
+				return false;
+			}
+		}
+		app.move_pos_idx[i]++;
+		chr_mov_step_set(app, i, step, num);
+		x = app.move_pos_x[i][step];
+		y = app.move_pos_y[i][step];
+		app.move_wait_time[i] = app.move_wait[i][step];
+		app.chr_mov_spd = (short)((app.move_spd[i][step] > 0) ? app.move_spd[i][step] : app.gchr_spd[num]);
+		if (x == app.gchr_x[num] && y == app.gchr_y[num]) {
+			return false;
+		}
+		if (app.move_jmp[i][step] != 0) {
+			app.gchr_x[num] = app.gchr_object_x[num] = app.gchr_old_x[num] = (short)x;
+			app.gchr_y[num] = app.gchr_object_y[num] = app.gchr_old_y[num] = (short)y;
+			if (GSYS.FieldManagerOn != 0) {
+				Project3D.FieldManager.ObjectPosSet(num, x / 60f, 9999f, y / 60f, 9999f);
+			}
+			return false;
+		}
+		if (app.move_muki[i][step] == 127 && app.move_muki_chr[i][step] < 0) {
+			app.gchr_muki[num] = app.gchr_move_muki[num] = move_muki_get(app, app.gchr_x[num], app.gchr_y[num], (short)x, (short)y);
+		}
+		if (GSYS.FieldManagerOn != 0) {
+			Project3D.FieldManager.SetMovePos(num, (x - app.gchr_x[num]) / 60f, 9999f, (y - app.gchr_y[num]) / 60f, move_time_3d_calc(app.move_time[i][step]));
+		}
+		app.chr_mov_x = (short)x;
+		app.chr_mov_y = (short)y;
+		app.chr_mov_cod = app.gchr_muki[num];
+		app.chr_mov_dis = (short)(System.Math.Abs(x - app.gchr_x[num]) + System.Math.Abs(y - app.gchr_y[num]));
+		return true;
+	}
+
+	// The settings of step `step` of move slot i, given to character num as the step starts:
+	// facing (127 none) or facing a character, flag bits, fade, effect, sound (99 none), script
+	// flags and variables (-1 none), animation (-1 none) and the *V visibility command.
+	void chr_mov_step_set(GameLib app, int i, int step, int num) {
+		int c = app.move_muki_chr[i][step];
+
+		if (app.move_muki[i][step] != 127) {
+			app.gchr_muki[num] = app.gchr_move_muki[num] = app.move_muki[i][step];
+		} else if (c >= 0 && c < 200) {
+			app.gchr_muki[num] = app.gchr_move_muki[num] = move_muki_get(app, app.gchr_x[num], app.gchr_y[num], app.gchr_x[c], app.gchr_y[c]);
+		}
+		app.gchr_flg[num] |= app.move_flg_set[i][step];
+		app.gchr_flg[num] &= ~app.move_flg_clr[i][step];
+		if (app.move_alpha[i][step] != -1) {
+			app.move_alpha_obj[i] = app.move_alpha[i][step] * 4096;
+			app.move_alpha_spd[i] = (app.move_alpha_time[i][step] > 0) ? app.move_alpha_time[i][step] : 1;
+			move_char_exec(app, i, num);
+		}
+		if (app.move_efe_para[i][step][0] != 0) {
+			int[] e = app.move_efe_para[i][step];
+			efe_set(app, e[0], e[1], e[2], e[3], e[4]);
+		}
+		if (app.move_snd_para[i][step][0] != 99) {
+			snd_req_sub(app, app.move_snd_para[i][step][1], 1);
+		}
+		for (int k = 0; k < app.move_fset_para[i][step].Length; k++) {
+			if (app.move_fset_para[i][step][k][0] != -1) {
+				scr_flg_set(app, app.move_fset_para[i][step][k][0], app.move_fset_para[i][step][k][1]);
+				app.chrMakChk = true;
+			}
+		}
+		for (int k = 0; k < app.move_hset_para[i][step].Length; k++) {
+			if (app.move_hset_para[i][step][k][0] != -1) {
+				scr_hensu_set(app, app.move_hset_para[i][step][k][0], app.move_hset_para[i][step][k][1]);
+			}
+		}
+		if (app.move_anime_no[i][step] != -1) {
+			app.gchr_anime[num] = app.move_anime_no[i][step];
+			if (GSYS.FieldManagerOn != 0 && model_anime_tbl != null) {
+				MANIME anime = model_anime_tbl[app.gchr_anime[num] & 0x7F];
+				Project3D.FieldManager.ObjectAnimeSet(num, anime.animation, anime.anime_trg);
+			}
+		}
+		if (app.move_cmd_para[i][step][0][0] == 'V') {
+			if (app.move_cmd_para[i][step][0][1] != 0) {
+				app.gchr_flg[num] &= ~0x20;
+			} else {
+				app.gchr_flg[num] |= 0x20;
+			}
+			if (GSYS.FieldManagerOn != 0) {
+				Project3D.FieldManager.SetActive(num, app.move_cmd_para[i][step][0][1] != 0);
+			}
+		}
+	}
+
+	// The world map (scr_hensu[299] 0 or less) is played by the same field control as the maps;
+	// gctrl_player_main_3d holds its vehicles and world positions.
+	void player_world_main(GameLib app) {
+		gctrl_player_main_3d(app);
+	}
+
+	// The world map is drawn as a field map: its view (looping at the edges, scr_loop_flg) and its
+	// characters and vehicles.
+	void world_point_draw(GameLib app) {
+		gctrl_v2_ctrl_draw(app);
+	}
 }

@@ -29,6 +29,12 @@ namespace uGUI
 			this.Params = param.ToArray();
 			this.states = stat.ToArray();
 		}
+
+		// A weapon the party holds (gameSystem.GetHaveWeapons): no parameters or states of its own.
+		public WeaponData(int id, string title, string atk, string text, int icon)
+			: this(id, title, text, atk, icon, new int[4], new int[4] { -1, -1, -1, -1 })
+		{
+		}
 	}
 
 	public class WeaponButton : ItemButton
