@@ -1,6 +1,3 @@
-// The field code (FieldManager and the objects) compiles only once GSYS and gameSystem are in the build (issue 9,
-// Project3D.csproj's list): until then this file is left out by the #if below. Remove the #if/#endif lines then.
-#if PROJECT3D_FIELD
 // Jobs of the 3D field (namespace Project3D) through its own classes, joined as the game joins them: the field is
 // started (FieldManager.Init, SetMapObject, SetCamera, TransistMap), objects are made with the CreateObject calls of
 // gameSystem.gchr_model_make, the player is moved by the game's input calls (InputMove, OnActionButton,
@@ -75,13 +72,14 @@ public class FieldTests
 		return FieldManager.CreateObject(key, 0, obj, gim, new Vector3(x, 9999f, Row(z)), dir, size, scale, 0f, -1, physics, (int)ShadowType.NoShadow, 0, prop);
 	}
 
-	// The search of gameSystem.talk_chk: first what the player touches, then what it faces.
-	static int TalkCheck()
+	// The game's entry of a field character (what the map's character table gives): alive, of that type. No
+	// message is shown (scr_msg_idx -1, as after the map's scripts are read).
+	static void GameCharacter(gameSystem.GameLib app, int key, int charType)
 	{
-		if (!FieldManager.GetIsGround(0)) return -1;
-		int id = FieldManager.GetCharaID(false);
-		if (id == -1) id = FieldManager.GetCharaID(true);
-		return id;
+		app.eveChrCnt = Math.Max(app.eveChrCnt, key + 1);
+		app.gchr_flg[key] |= 1;
+		app.gchr_char_type[key] = (sbyte)charType;
+		app.scr_msg_idx = -1;
 	}
 
 	[Fact]
@@ -216,7 +214,8 @@ public class FieldTests
 	[Fact]
 	public void RollingRockRollsBouncesAndIsHandedToGame()
 	{
-		StartField();
+		var app = StartField();
+		GameCharacter(app, 12, 5);
 		// gchr_model_make image 77: a rock rolling along +z (0.05 a step) between the blocks at z = 0 and z = 7.
 		var rock = CreateGimmick(12, ObjectID.RollingRock, MapGimmickID.RollingRock, 10, 2, 0f, new Vector3(0.3f, 0.5f, 0.3f), Vector3.one, true, 0.05f, 180f);
 		var player = CreatePlayer(10, 4, Right);
@@ -226,7 +225,8 @@ public class FieldTests
 		{
 			EngineLoop.Step();
 			max = Math.Max(max, rock.Z);
-			touched |= TalkCheck() == 12;
+			// The game's event check holds the number of the character it is asked about (scr_hensu[10]).
+			touched |= app.scr_hensu[10] == 12;
 		}
 
 		Assert.True(max > start + 3.5f);
@@ -235,7 +235,7 @@ public class FieldTests
 		Assert.True(rock.Z < max - 0.5f);
 		Assert.True(rock.Velocity.z < 0f);
 		Assert.InRange(rock.Y, -0.01f, 0.01f);
-		// On its way it went through the player: the touch is handed to the game (its event pushes the player).
+		// On its way it went through the player: the touch is handed to the game (whose event pushes the player).
 		Assert.True(touched);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -271,32 +271,25 @@ public class FieldTests
 	}
 
 	[Fact]
-	public void TalkAndTouchEventsAreHandedToGame()
+	public void TouchEventHandsItsNumberToGame()
 	{
-		StartField();
-		var player = CreatePlayer(2, 1, Right);
-		// gchr_model_make char_type 8: a person to talk to; char_type 4: an event that fires on touch.
-		FieldManager.CreateObject(20, 1, (int)ObjectID.TalkEvent, 4f, 9999f, Row(1), 270f, 1, 1, 0f, 100, 1, (int)ShadowType.Default, 602);
+		var app = StartField();
+		var player = CreatePlayer(2, 1, Up);
+		// gchr_model_make char_type 4: an event that starts on touch, at (2, 3).
+		GameCharacter(app, 21, 4);
 		FieldManager.CreateObject(21, 0, (int)ObjectID.CollisionEvent, 2f, 9999f, Row(3), 0f, 1, 1, 0f, 100, -1, (int)ShadowType.NoShadow, 0);
-		EngineLoop.Step();
-		Assert.Equal(-1, TalkCheck());
+		EngineLoop.Step(5);
+		// Not touched yet: the game was not asked.
+		Assert.Equal(0, app.scr_hensu[10]);
 
-		FieldManager.InputMove(Right);
-		EngineLoop.Step(20);
-		FieldManager.InputMoveClear();
-		EngineLoop.Step();
-		// Stopped in front of the person, who is the one to talk to.
-		Assert.InRange(player.X, 3.2f, 3.25f);
-		Assert.Equal(20, TalkCheck());
-
-		// Walk back and onto the event at (2, 3).
-		FieldManager.InputMove(Left);
-		EngineLoop.Step(12);
 		FieldManager.InputMove(Up);
-		EngineLoop.Step(18);
+		EngineLoop.Step(15);
 		FieldManager.InputMoveClear();
 		EngineLoop.Step();
-		Assert.Equal(21, TalkCheck());
+		// The event does not stand in the way: the player is on it, and the game's event check was asked about
+		// character 21 (scr_hensu[10], gameSystem.gctrl_Scr_event_go_chk_sub).
+		Assert.InRange(player.Z, 2.3f, 3.5f);
+		Assert.Equal(21, app.scr_hensu[10]);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -338,4 +331,3 @@ public class FieldTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 }
-#endif

@@ -1,0 +1,75 @@
+// The host: plays the engine's part for a run of the game and no more. It builds the scene that GSYS looks up,
+// sends the engine's messages through the stand-in's frame loop, injects the input given to it and reads what
+// the frame drew from the game's own draw queue.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+public static class Host
+{
+	/// <summary>The scene of the game: "Main Camera" (Camera, AudioSource, GSYS) with its child "SEObject",
+	/// "TouchParticle" and an EventSystem. Awake/OnEnable run as the objects come alive, as in the engine.</summary>
+	public static GSYS BuildScene()
+	{
+		EngineLoop.Reset();
+		var es = new GameObject("EventSystem");
+		es.AddComponent<EventSystem>();
+		var touch = new GameObject("TouchParticle");
+		touch.AddComponent<ParticleScript>();
+		var cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.SetActive(false);
+		cam.AddComponent<Camera>();
+		cam.AddComponent<AudioSource>();
+		var se = new GameObject("SEObject");
+		se.transform.SetParent(cam.transform);
+		se.AddComponent<AudioSource>();
+		GSYS gsys = cam.AddComponent<GSYS>();
+		cam.SetActive(true);
+		EngineLoop.SendApplicationFocus(true);
+		return gsys;
+	}
+
+	/// <summary>The phase the game is in.</summary>
+	public static int Phase => Glb.Wk.game_system.gameLibWork.gamPha;
+
+	static object Field(object o, string name) =>
+		o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
+
+	/// <summary>The lines of text the last frame drew, top to bottom (glyphs on one row joined left to right).</summary>
+	public static List<string> Texts()
+	{
+		var glyphs = (System.Collections.IDictionary)Field(Glb.Wk.game_system, "font_str_req_dict");
+		var rows = new SortedDictionary<int, List<(float x, string s)>>();
+		if (glyphs == null) return new List<string>();
+		foreach (object g in glyphs.Values)
+		{
+			int y = (int)Math.Round(Convert.ToSingle(Field(g, "y")) / 8f);
+			if (!rows.TryGetValue(y, out var row)) rows[y] = row = new List<(float, string)>();
+			row.Add((Convert.ToSingle(Field(g, "x")), (string)Field(g, "str")));
+		}
+		return rows.Values.Select(r => string.Concat(r.OrderBy(g => g.x).Select(g => g.s))).ToList();
+	}
+
+	/// <summary>The names of the images the last frame drew (textured requests that are not glyphs).</summary>
+	public static List<string> Images()
+	{
+		object gs = Glb.Wk.game_system;
+		int cnt = (int)Field(gs, "req_cnt");
+		var tno = (int[])Field(gs, "req_tno");
+		var tex = (Texture2D[])Field(gs, "tex_tbl");
+		var glyphs = (System.Collections.IDictionary)Field(gs, "font_str_req_dict");
+		var names = new List<string>();
+		for (int i = 0; i < cnt && tno != null && tex != null; i++)
+		{
+			if (glyphs != null && glyphs.Contains(i)) continue;
+			int t = tno[i];
+			if (t < 0 || t >= tex.Length || tex[t] == null) continue;
+			if (!names.Contains(tex[t].name)) names.Add(tex[t].name);
+		}
+		return names;
+	}
+}

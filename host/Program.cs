@@ -1,0 +1,59 @@
+// Starts the game as the engine does and runs it for the given number of frames.
+// Usage: dotnet run --project host -- FRAMES [tap@F:X,Y] [key@F:NAME] [back@F] ...
+//   tap@F:X,Y  touch the screen at (X, Y) (pixels, origin bottom-left, 960x640) on frame F, release on F+1
+//   key@F:NAME press key NAME (a KeyCode name or number) on frame F, release on F+1
+//   back@F     press the back button (Escape) on frame F, release on F+1
+// Prints the frame, the game phase, the lines of text and the images on screen whenever they change.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		int frames = args.Length > 0 ? int.Parse(args[0]) : 300;
+		var input = new Dictionary<int, List<Action>>();
+		void At(int f, Action a) { if (!input.TryGetValue(f, out var l)) input[f] = l = new List<Action>(); l.Add(a); }
+		foreach (string word in args.Skip(1))
+		{
+			string[] kv = word.Split('@');
+			string[] fa = kv[1].Split(':');
+			int f = int.Parse(fa[0]);
+			switch (kv[0])
+			{
+				case "tap":
+					string[] xy = fa[1].Split(',');
+					var p = new Vector2(float.Parse(xy[0]), float.Parse(xy[1]));
+					At(f, () => { InputFeed.TouchDown(0, p); InputFeed.MoveMouse(p); InputFeed.PressMouse(0); });
+					At(f + 1, () => { InputFeed.TouchUp(0); InputFeed.ReleaseMouse(0); });
+					break;
+				case "key":
+					var k = int.TryParse(fa[1], out int n) ? (KeyCode)n : (KeyCode)Enum.Parse(typeof(KeyCode), fa[1]);
+					At(f, () => InputFeed.PressKey(k));
+					At(f + 1, () => InputFeed.ReleaseKey(k));
+					break;
+				case "back":
+					At(f, () => InputFeed.PressKey((KeyCode)27));
+					At(f + 1, () => InputFeed.ReleaseKey((KeyCode)27));
+					break;
+				default:
+					Console.Error.WriteLine("unknown input word: " + word);
+					return 2;
+			}
+		}
+		Host.BuildScene();
+		string last = null;
+		for (int f = 1; f <= frames; f++)
+		{
+			if (input.TryGetValue(f, out var acts)) foreach (Action a in acts) a();
+			EngineLoop.Step();
+			string screen = $"phase {Host.Phase} | texts: {string.Join(" / ", Host.Texts())} | images: {string.Join(", ", Host.Images())}";
+			if (screen != last) Console.WriteLine($"frame {f}: {screen}");
+			last = screen;
+		}
+		foreach (Exception e in EngineLoop.Errors) Console.Error.WriteLine(e);
+		return EngineLoop.Errors.Count == 0 ? 0 : 1;
+	}
+}
