@@ -54,21 +54,25 @@ public static class Host
 		return rows.Values.Select(r => string.Concat(r.OrderBy(g => g.x).Select(g => g.s))).ToList();
 	}
 
-	/// <summary>The names of the images the last frame drew (textured requests that are not glyphs).</summary>
+	/// <summary>The names of the images the last frame drew: the textures of the 2D layers it rendered, the font aside.</summary>
 	public static List<string> Images()
 	{
 		object gs = Glb.Wk.game_system;
-		int cnt = (int)Field(gs, "req_cnt");
-		var tno = (int[])Field(gs, "req_tno");
-		var tex = (Texture2D[])Field(gs, "tex_tbl");
-		var glyphs = (System.Collections.IDictionary)Field(gs, "font_str_req_dict");
+		var layers = (GameObject[])Field(gs, "gobj2d_tbl");
+		var fonts = (Font[])Field(gs, "tex_font_res");
 		var names = new List<string>();
-		for (int i = 0; i < cnt && tno != null && tex != null; i++)
+		if (layers == null) return names;
+		foreach (GameObject layer in layers)
 		{
-			if (glyphs != null && glyphs.Contains(i)) continue;
-			int t = tno[i];
-			if (t < 0 || t >= tex.Length || tex[t] == null) continue;
-			if (!names.Contains(tex[t].name)) names.Add(tex[t].name);
+			if (layer == null || !layer.activeInHierarchy) continue;
+			var mr = layer.GetComponent<MeshRenderer>();
+			if (mr == null) continue;
+			foreach (Material m in mr.sharedMaterials)
+			{
+				Texture t = m != null ? m.mainTexture : null;
+				if (t == null || (fonts != null && fonts.Any(f => f != null && f.material.mainTexture == t))) continue;
+				if (!names.Contains(t.name)) names.Add(t.name);
+			}
 		}
 		return names;
 	}

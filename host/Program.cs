@@ -26,8 +26,8 @@ public static class Program
 				case "tap":
 					string[] xy = fa[1].Split(',');
 					var p = new Vector2(float.Parse(xy[0]), float.Parse(xy[1]));
-					At(f, () => { InputFeed.TouchDown(0, p); InputFeed.MoveMouse(p); InputFeed.PressMouse(0); });
-					At(f + 1, () => { InputFeed.TouchUp(0); InputFeed.ReleaseMouse(0); });
+					At(f, () => InputFeed.TouchDown(0, p));
+					At(f + 1, () => InputFeed.TouchUp(0));
 					break;
 				case "key":
 					var k = int.TryParse(fa[1], out int n) ? (KeyCode)n : (KeyCode)Enum.Parse(typeof(KeyCode), fa[1]);

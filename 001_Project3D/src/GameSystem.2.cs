@@ -6,9 +6,9 @@ public partial class gameSystem
 {
 	public int kp_3dcam_layer;
 
-	private int[] chr_emy_col_tbl;
+	private int[] chr_emy_col_tbl = new int[0];		// content not in the project; sized to the indexes read: read only below Length
 
-	public string[][][] btl_mon_tex_tbl;
+	public string[][][] btl_mon_tex_tbl = System.Array.ConvertAll(new string[256][][], _ => new string[0][]);		// content not in the project; sized to the indexes read: rows battle model 0..255 (emy_chr_img is a byte), colours looped by Length
 
 	private static readonly int SHADOW_TYPE_DEFAULT;
 
@@ -17,15 +17,15 @@ public partial class gameSystem
 	private static readonly int SHADOW_TYPE_NOCAST;
 
 
-	public static readonly string[] ModelNameList;
+	public static readonly string[] ModelNameList = System.Array.ConvertAll(new string[128 + 256], _ => "");		// content not in the project; sized to the indexes read: field images 0..127, battle models from 128 (emy_chr_img_tbl values 0..255); empty strings
 
-	public static float[][] MapGimParam_Ladders;
+	public static float[][] MapGimParam_Ladders = new float[0][];		// content not in the project; sized to the indexes read: gim_id from map data (no rows), columns 0..1
 
-	public static float[][] MapGimParam_Pendulum;
+	public static float[][] MapGimParam_Pendulum = new float[0][];		// content not in the project; sized to the indexes read: gim_id from map data (no rows)
 
-	public static float[][] MapGimParam_RollingRock;
+	public static float[][] MapGimParam_RollingRock = new float[0][];		// content not in the project; sized to the indexes read: gim_id from map data (no rows)
 
-	private static MANIME[] model_anime_tbl;
+	private static MANIME[] model_anime_tbl = System.Array.ConvertAll(new MANIME[128], _ => new MANIME());		// content not in the project; sized to the indexes read: index gchr_anime & 0x7F
 
 	private int gchr_model_make(GameLib app, int mode, int num, int image_num, int char_type, int x, int y, int h, int angle, int size_x, int size_y, int zoom = 100, int get_flg = 0, int gim_id = 0)
 	{

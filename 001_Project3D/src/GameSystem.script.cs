@@ -9,13 +9,13 @@ public partial class gameSystem {
 
 
 
-  short[] map_bgm_tbl;
+  short[] map_bgm_tbl = new short[100];		// content not in the project; sized to the indexes read: index a map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl))
 
-  int[] ptn_top_tbl;
-  int[,] num_size_tbl;
+  int[] ptn_top_tbl = new int[4];		// content not in the project; sized to the indexes read: img_no / col 0..3 (as ptn_top_tbl_s)
+  int[,] num_size_tbl = new int[4, 2];		// content not in the project; sized to the indexes read: img_no 0..3, columns 0..1
 
-  int[] ptn_top_tbl_s;
-  int[] ptn_col_tbl;
+  int[] ptn_top_tbl_s = new int[4];		// content not in the project; sized to the indexes read: img_no 0..3
+  int[] ptn_col_tbl = new int[4];		// content not in the project; sized to the indexes read: col 0..3 (as ptn_top_tbl)
   // The large (full-width) digits ０..９ that draw_kazu_str_sub mode 1 and get_str_large_num draw;
   // gameSystem_sub.cs turns the same characters (0xff10 + n) back into '0'..'9'.
   string[] num_str_large = { "\uff10", "\uff11", "\uff12", "\uff13", "\uff14", "\uff15", "\uff16", "\uff17", "\uff18", "\uff19" };

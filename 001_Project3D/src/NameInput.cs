@@ -120,6 +120,7 @@ public class NameInput : MonoBehaviour
             obj = Instantiate(Resources.Load<GameObject>(path));
         }
 
+        if (obj.GetComponentInChildren<NameInput>() == null) Build(obj);
         // If an instance already exists it is reused, and the steps below configure that one.
         if (Main == null) Main = obj.GetComponentInChildren<NameInput>();
 
@@ -150,6 +151,24 @@ public class NameInput : MonoBehaviour
             Main.Field.gameObject.SetActive(true);
         });
     }
+    /// <summary>
+    /// "3D/NameInput" is an engine asset; a blank copy of it (the prefab absent) gets the parts Init reads: the
+    /// camera, canvas and scaler beside this component and the input field with its text.
+    /// </summary>
+    static void Build(GameObject obj)
+    {
+        obj.SetActive(false);
+        obj.AddComponent<Camera>();
+        obj.AddComponent<Canvas>();
+        obj.AddComponent<CanvasScaler>();
+        var field = new GameObject("InputField");
+        field.AddComponent<RectTransform>();
+        field.transform.SetParent(obj.transform, false);
+        new GameObject("Text").AddComponent<Text>().transform.SetParent(field.transform, false);
+        obj.AddComponent<NameInput>().Field = field.AddComponent<InputField>();
+        obj.SetActive(true);
+    }
+
     public static void SetFont()
     {
         Main.Field.GetComponentInChildren<Text>().font = Glb.Wk.game_system.tex_font_res[0];

@@ -8,28 +8,28 @@ public partial class gameSystem
 
 
 
-	private int[] flick_start_x;
+	private int[] flick_start_x = new int[4];		// loop i < 4
 
-	private int[] touch_pos_x;
+	private int[] touch_pos_x = new int[3];		// touch slots 0..2 (key_newidx)
 
-	private int[] touch_pos_y;
+	private int[] touch_pos_y = new int[3];		// touch slots 0..2 (key_newidx)
 
-	private int[] last_touch_pos_x;
+	private int[] last_touch_pos_x = new int[3];		// touch slots 0..2 (key_newidx)
 
-	private int[] last_touch_pos_y;
+	private int[] last_touch_pos_y = new int[3];		// touch slots 0..2 (key_newidx)
 
 
-	private short[] bup00_ptn;
+	private short[] bup00_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 
-	private short[] bup01_ptn;
+	private short[] bup01_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 
-	private short[] bup02_ptn;
+	private short[] bup02_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 
-	private short[] bup03_ptn;
+	private short[] bup03_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 
-	private short[] bup04_ptn;
+	private short[] bup04_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 
-	private short[] bup05_ptn;
+	private short[] bup05_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 
 
 	private void touch_pos_chg_key(gameSystem.GameLib app, ref int mjoy, int spd)

@@ -7,7 +7,7 @@ public partial class gameSystem
 	public int req_efe_idx2;
 	public float req_efe_size;
 
-	private int[][] anime_link_tbl;
+	private int[][] anime_link_tbl = System.Array.ConvertAll(new int[8][], _ => new int[] { -1, 0 });		// content not in the project; sized to the indexes read: rows efe_no - 5100 (rarity, +1; no bound in the code: 8), each only the -1 end marker
 
 	void draw_2d_req(GameLib app, int efe_no, int x, int y, int wait = 0)
 	{

@@ -13,14 +13,14 @@ public partial class gameSystem
 
 
 
-short[][] map_zoom_limit_tbl;
+short[][] map_zoom_limit_tbl = System.Array.ConvertAll(new short[100][], _ => new short[0]);		// content not in the project; sized to the indexes read: one row per map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)), pairs looped by Length
 sbyte[] opt_idx_cnt = { 0, 0, 0, 0, 7 };		// values per option row; only row 4 is known: the pad type sys_save[0x1c] 0..6 (pad_ptn_tbl has 7 entries, pad_chg_chk)
-short[] title_bg_y_tbl;
-int[] title_bg_spd_tbl;
-int[][] top_half_area_tbl;
-int[,] top_obj_make_tbl;
-int[] kumo2_col_tbl;
-int[,,] kumo2_ctrl_tbl;
+short[] title_bg_y_tbl = new short[4];		// content not in the project; sized to the indexes read: srnd % 4
+int[] title_bg_spd_tbl = new int[3];		// content not in the project; sized to the indexes read: srnd % 3
+int[][] top_half_area_tbl = new int[0][];		// content not in the project; sized to the indexes read: rows looped by Length
+int[,] top_obj_make_tbl = new int[16, 4];		// content not in the project; sized to the indexes read: make_idx 0..15 ((srnd/8)%8 + 8), columns 0..3
+int[] kumo2_col_tbl = new int[100];		// content not in the project; sized to the indexes read: index a map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl))
+int[,,] kumo2_ctrl_tbl = new int[8, 3, 3];		// content not in the project; sized to the indexes read: rows 0..7 (bits 24.. of map_top_obj_ptn), 3 channels, columns 0..2
 // Files of map index idx by type (0 pattern, 1 heights, 2 stops, 3 warps, 4 upper layers, 5 enemies:
 // gameSystem.17.cs). Map numbers run to 99 (worpMap 396 = map 99); the plain form names no file, which
 // map_data_read counts as read and the loaders as empty.

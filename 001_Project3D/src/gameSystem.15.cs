@@ -3,7 +3,7 @@ using System;
 
 public partial class gameSystem
 {
-	private short[] btbg00_ptn;
+	private short[] btbg00_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 	// [mode, world]: the flag that a vehicle is kept on the world (1 ship, 2 airship, 3 the other
 	// flying vehicle; mode 0 keeps none), and [mode * 2 + x/y or 6 + mode for the facing, world] where its
 	// place is kept. get_now_world gives world 0 only, so one column: the flags and variables that
@@ -11,18 +11,18 @@ public partial class gameSystem
 	// KEY_DIR_25, KEY_DIR_26, KEY_DIR_17).
 	private short[,] world_ride_map_flg_idx_tbl = { { -1 }, { KEY_SENSOR_INIT }, { 58 }, { 65 } };
 	private short[,] world_ride_pos_idx_tbl = { { 253 }, { 254 }, { 93 }, { 94 }, { 95 }, { 96 }, { KEY_DIR_25 }, { KEY_DIR_26 }, { KEY_DIR_17 } };
-	private int[][][] prologue_img_tbl;
-	private short[][] map_floor_tbl;
-	private short[][] face_pos_tbl;
-	private short[] face_ptn_ofs_tbl;
-	private int[][] mini_map_town_point;
-	private short[][][] nuru_chk_tbl_base;
-	private byte[] wep_fbx_idx;
-	private byte[] wep_tex_chg_tbl;
-	private byte[] amr_fbx_idx;
-	private byte[] amr_tex_chg_tbl;
-	private byte[] ace_tex_chg_tbl;
-	private string[] ace_fbx_name;
+	private int[][][] prologue_img_tbl = System.Array.ConvertAll(new int[2][][], _ => new int[0][]);		// content not in the project; sized to the indexes read: mode 0..1 (no bound in the code), images looped by Length
+	private short[][] map_floor_tbl = System.Array.ConvertAll(new short[100][], _ => new short[1]);		// content not in the project; sized to the indexes read: one row per map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)), column 0 read
+	private short[][] face_pos_tbl = System.Array.ConvertAll(new short[9][], _ => new short[4]);		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs), columns 0..3
+	private short[] face_ptn_ofs_tbl = new short[KEY_DIR_22 + 4];		// content not in the project; sized to the indexes read: face and mouth types 0..3 (hyouzyou_tbl) from 0, KEY_DIR_1 and KEY_DIR_22
+	private int[][] mini_map_town_point = new int[][] { new int[0] };		// content not in the project; sized to the indexes read: world 0 only (get_now_world), points looped by Length
+	private short[][][] nuru_chk_tbl_base = System.Array.ConvertAll(new short[8][][], _ => new short[][] { new short[3], new short[] { -1, -1, 0 }, new short[3], new short[] { -1, -1, 0 } });		// content not in the project; sized to the indexes read: vec 0..7; rows 0 and 2 are read first, rows 1 and 3 only the -1, -1 end marker (no slide)
+	private byte[] wep_fbx_idx = new byte[120];		// content not in the project; sized to the indexes read: weapons 100..219 (item - 100)
+	private byte[] wep_tex_chg_tbl = new byte[120];		// content not in the project; sized to the indexes read: weapons 100..219 (item - 100)
+	private byte[] amr_fbx_idx = new byte[180];		// content not in the project; sized to the indexes read: armour 220..399 (item - 220)
+	private byte[] amr_tex_chg_tbl = new byte[180];		// content not in the project; sized to the indexes read: armour 220..399 (item - 220)
+	private byte[] ace_tex_chg_tbl = new byte[100];		// content not in the project; sized to the indexes read: accessories 400..499 (item - 400)
+	private string[] ace_fbx_name = System.Array.ConvertAll(new string[100], _ => "");		// content not in the project; sized to the indexes read: accessories 400..499 (item - 400); empty strings
 	
 	
 	/// <summary>

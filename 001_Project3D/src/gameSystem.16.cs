@@ -15,9 +15,9 @@ public partial class gameSystem {
     int twitter_sel_idx;
 
 
-    short[][] map_escape_tbl;
-    string[] gatya_rare_str_tbl;
-    static string[] map_str;
+    short[][] map_escape_tbl = System.Array.ConvertAll(new short[100][], _ => new short[4]);		// content not in the project; sized to the indexes read: rows scr_hensu[260] (a map: maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)), columns 0..3
+    string[] gatya_rare_str_tbl = System.Array.ConvertAll(new string[6], _ => "");		// content not in the project; sized to the indexes read: twitter_req_mode 1..3 + 2; empty strings
+    static string[] map_str = System.Array.ConvertAll(new string[100], _ => "");		// content not in the project; sized to the indexes read: index a map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)); empty strings
 
     /// <summary>
     /// Returns 1 only on the frame the history view is opened; otherwise 0.
@@ -424,6 +424,18 @@ public partial class gameSystem {
         System.GC.WaitForPendingFinalizers();
         Resources.UnloadUnusedAssets();
         yield return 0;
+
+        // The 3D field begins here, on every path of the read (phase 2 and a re-read of the same map
+        // included): its manager and tile map, once, and the field camera on the game's "Main Camera",
+        // which gets the sight vignette as it gets the script's image effects (GetCamera). The map
+        // props of a battle fought before (FieldManager.CreateBattleMapObject) go now.
+        Project3D.FieldManager.Init();
+        Project3D.FieldManager.SetMapObject();
+        if (Project3D.FieldManager.Camera == null) {
+            GetCamera<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>();
+            Project3D.FieldManager.SetCamera(Glb.Wk.base_camera);
+        }
+        Project3D.FieldManager.OnBattleEnd();
 
         // Phase 1 reloads map graphics. The heavy reload runs only when field or place differs
         // from the loaded one, and fldNum/plaNum are updated afterwards so re-entering the same

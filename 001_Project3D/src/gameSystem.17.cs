@@ -11,12 +11,12 @@ public partial class gameSystem {
 
 
 
-	private int[][] map_scroll_space_tbl;
-	private short[][] kakusi_yuka_tbl;
-	private short[][][][] map_ani_ofs_tbl;
-	private sbyte[][] shake_pos_tbl;
+	private int[][] map_scroll_space_tbl = new int[0][];		// content not in the project; sized to the indexes read: rows looped by GetLength(0), columns 0..5
+	private short[][] kakusi_yuka_tbl = new short[0][];		// content not in the project; sized to the indexes read: in parallel with map_png_name_tbl, columns 0..1
+	private short[][][][] map_ani_ofs_tbl = new short[0][][][];		// content not in the project; sized to the indexes read: rows used only below Length (gameSystem.17.cs)
+	private sbyte[][] shake_pos_tbl = System.Array.ConvertAll(new sbyte[6][], _ => new sbyte[2]);		// content not in the project; sized to the indexes read: rows 0..5, x and y
 
-	private short[][] map_over_ptn_tbl;
+	private short[][] map_over_ptn_tbl = System.Array.ConvertAll(new short[100][], _ => new short[0]);		// content not in the project; sized to the indexes read: one row per map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)), pairs looped by Length
 
 	private string[][] map_atr_file_table =
 	{
@@ -70,8 +70,8 @@ public partial class gameSystem {
 	// so every map reads the files of its own number (map_file_tbl_idx_get).
 	private short[][] map_file_chg_tbl = { new short[] { -1, -1 } };
 
-	private short[] map_null_parts_idx_tbl;
-	private sbyte[] map_kabuse_start_tbl;
+	private short[] map_null_parts_idx_tbl = new short[100];		// content not in the project; sized to the indexes read: index null_parts_map_num, a map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl))
+	private sbyte[] map_kabuse_start_tbl = new sbyte[100];		// content not in the project; sized to the indexes read: index null_parts_map_num, a map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl))
 
 
 	//==============================================================================

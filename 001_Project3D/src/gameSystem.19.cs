@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class gameSystem
 {
 
-    private sbyte[] ply_act_kyori_tbl;
+    private sbyte[] ply_act_kyori_tbl = new sbyte[10];		// content not in the project; sized to the indexes read: index gchr_weight % 10
 
     int squ_hit_chk(GameLib app, int num, int x, int y, int mod)
     {

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public partial class gameSystem
 {
 
-	private int[][] ply_act_ach_tbl;
+	private int[][] ply_act_ach_tbl = System.Array.ConvertAll(new int[4][], _ => new int[8]);		// content not in the project; sized to the indexes read: rows 1..3, columns up to ply_act_ach_max 7
 
     private int ply_act_go(GameLib app, int num)
 	{

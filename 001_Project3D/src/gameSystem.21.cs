@@ -10,7 +10,7 @@ public partial class gameSystem
 	sbyte[][] move_point_tbl2=new sbyte[][]{
 	new sbyte[]{0,1},new sbyte[]{2,3},new sbyte[]{0,2},new sbyte[]{1,3}
 	};
-	short[][] jmp_chk_hosei_tbl;
+	short[][] jmp_chk_hosei_tbl = System.Array.ConvertAll(new short[8][], _ => new short[2]);		// content not in the project; sized to the indexes read: vec 0..7, x and y
 
 	/// <summary>
 	/// 壁等があるかチェック

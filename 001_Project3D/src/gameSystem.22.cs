@@ -3,8 +3,8 @@ public partial class gameSystem
 	//--------------------------------
     //親のGameSystemの変数
     //--------------------------------
-	private sbyte[] [] map_flo_max_tbl;
-    private short[] [] flo_thk_tbl;  //流れ床の思考テーブル
+	private sbyte[] [] map_flo_max_tbl = System.Array.ConvertAll(new sbyte[100][], _ => new sbyte[4]);		// content not in the project; sized to the indexes read: one row per map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)), places scr_hensu[300] 0..3
+    private short[] [] flo_thk_tbl = new short[][] { new short[] { -1, 0, 0, 0, 0, 0, 0, 0 } };  //流れ床の思考テーブル (content not in the project; sized to the indexes read: only the -1 end row the search loop stops at, 8 columns)
 
 	//---------------
 	//主にキャラクタ同志の当たり判定

@@ -27,15 +27,15 @@ private short[,] map_dmg_ptn_tbl = {
 /// Rows are {chip x0, chip y0, chip x1, chip y1, packed map and sub number, flag}, ended by a row
 /// whose first column is -1. Only rows with flag 0 can match.
 /// </summary>
-private int[][] fall_area_tbl;
+private int[][] fall_area_tbl = new int[][] { new int[] { -1, 0, 0, 0, 0, 0 } };		// content not in the project; sized to the indexes read: only the -1 end row, 6 columns
 
 /// <summary>
 /// Indexed in parallel with fall_area_tbl: row 0 is the part count (0 means return to the saved
 /// position), rows 1 to 3 are copied as they are, and row 4 is a packed map and sub number.
 /// </summary>
-private int[][] fall_worp_tbl;
+private int[][] fall_worp_tbl = System.Array.ConvertAll(new int[1][], _ => new int[5]);		// content not in the project; sized to the indexes read: row 0 is the default read at the end-marker index of fall_area_tbl, columns 0..4
 
-public static int[][] map_kurayami_tbl;
+public static int[][] map_kurayami_tbl = new int[0][];		// content not in the project; sized to the indexes read: read only below Length
 
 private int map_ptn_dam_get(GameLib app, int px, int py, int map_png_no)
 {

@@ -6,19 +6,19 @@ public partial class gameSystem {
 	int spc_key_ed;
 	int spc_key_st;
 
-	private long[][] spc_key_buff;
-	public int[] file_cash_buff_size;
-	private int[][] vect_spd_tbl;
+	private long[][] spc_key_buff = new long[8][];		// 8 entries (gctrl_mem_init makes the rows)
+	public int[] file_cash_buff_size = new int[1];		// slot 0 is the only cache slot (file_cash_set)
+	private int[][] vect_spd_tbl = System.Array.ConvertAll(new int[8][], _ => new int[2]);		// content not in the project; sized to the indexes read: vect 0..7 (key_vect_get), columns 0..1
 	// Entry sizes of the character table (0) and the action table (1) of the scripts, and where in an
 	// entry its flag lies (scr_chr_make, scr_action_chk_sub; the format is described at scr_init).
 	private int[] tbl_make_base = { 13, 6 };
 	private int[] tbl_make_makFlg = { 8, 4 };
-	private string[][] map_png_name_tbl;
-	private short[][] bos_war_item_stat_tbl;
-	private short[][] map_floor_num_tbl;
-	private short[][] map_floor_num_sp_tbl;
-	private short[][][] map_floor_num_sp_data;
-	private static string[] eng_map_str;
+	private string[][] map_png_name_tbl = new string[0][];		// content not in the project; sized to the indexes read: looped by Length
+	private short[][] bos_war_item_stat_tbl = System.Array.ConvertAll(new short[ITEM_NUM_MAX][], _ => new short[10]);		// content not in the project; sized to the indexes read: item numbers 0..ITEM_NUM_MAX-1, columns 0..9
+	private short[][] map_floor_num_tbl = System.Array.ConvertAll(new short[64][], _ => new short[10]);		// content not in the project; sized to the indexes read: rows mapNum >> 2 & 63, columns 0..9
+	private short[][] map_floor_num_sp_tbl = new short[][] { new short[] { -1, 0, 0 } };		// content not in the project; sized to the indexes read: only the -1 end row, 3 columns
+	private short[][][] map_floor_num_sp_data = new short[0][][];		// content not in the project; sized to the indexes read: rows picked by map_floor_num_sp_tbl (no rows)
+	private static string[] eng_map_str = System.Array.ConvertAll(new string[100], _ => "");		// content not in the project; sized to the indexes read: as map_str (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)); empty strings
 
 	// 話しかけたキャラクタのイベントが発生するかのチェック
 	bool gctrl_Scr_event_go_chk_sub( gameSystem.GameLib app , short ev_num , sbyte mode ) {

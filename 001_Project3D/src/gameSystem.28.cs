@@ -17,20 +17,20 @@ public partial class gameSystem {
 /// <summary>
 /// A stack of menus, each a [ctrl, draw, ret] delegate triple, with delegate_idx as the depth.
 /// </summary>
-private Delegate[][] menu_func_tbl;
+private Delegate[][] menu_func_tbl = System.Array.ConvertAll(new Delegate[15][], _ => new Delegate[3]);		// menu stack [depth][ctrl, draw, ret]: one level per add_menu call site (15); menu_work_init reads the triples without making them
 
-private int[] stat_bup_start_tbl;
-private int[] stat_hyoujyou_start_tbl;
-private int[,] stat_hyoujyou_ofs_tbl;
+private int[] stat_bup_start_tbl = new int[9];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs)
+private int[] stat_hyoujyou_start_tbl = new int[9];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs)
+private int[,] stat_hyoujyou_ofs_tbl = new int[9, 4];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs), columns 0..3
 private int[] col_tbl;
-private short[][][] gatya_rare_tbl;
-private short[][][][] gatya_item_tbl;
-private short[][][][] gatya_seed_item_tbl;
-private int[] col_idx_tbl;
-private int[] col_idx_tbl2;
+private short[][][] gatya_rare_tbl = System.Array.ConvertAll(new short[4][][], _ => new short[2][] { new short[0], new short[0] });		// content not in the project; sized to the indexes read: rows 0..3, modes 0..1, groups (as gatya_seed_item_tbl / gatya_item_tbl, no groups)
+private short[][][][] gatya_item_tbl = System.Array.ConvertAll(new short[2][][][], _ => new short[1][][] { new short[0][] });		// content not in the project; sized to the indexes read: modes 0..1, row 0, groups looped by Length
+private short[][][][] gatya_seed_item_tbl = new short[2][][][] { new short[0][][], new short[0][][] };		// content not in the project; sized to the indexes read: modes 0..1 (gameSystem3.cs caps mode at 1), groups looped by Length
+private int[] col_idx_tbl = new int[5];		// content not in the project; sized to the indexes read: slot counts 0..4 (get_wep_slot_num)
+private int[] col_idx_tbl2 = new int[5];		// content not in the project; sized to the indexes read: slot counts 0..4 (get_wep_slot_num)
 
-private static readonly short[][][][] gatya_box_item_tbl;
-private static readonly short[][][][] gatya_box_item_tbl2;
+private static readonly short[][][][] gatya_box_item_tbl = System.Array.ConvertAll(new short[2][][][], _ => System.Array.ConvertAll(new short[10][][], __ => new short[0][]));		// content not in the project; sized to the indexes read: modes 0..1, pools 0..9 (gatya_box_list_max), entries looped by Length
+private static readonly short[][][][] gatya_box_item_tbl2 = System.Array.ConvertAll(new short[1][][][], _ => System.Array.ConvertAll(new short[10][][], __ => new short[0][]));		// content not in the project; sized to the indexes read: mode 0 only, pools 0..9 (gatya_box_list_max), entries looped by Length
 
   //-----------------------------------------------------------------------------
   // ルート検索ループ（通常マップ用）
@@ -467,6 +467,22 @@ private static readonly short[][][][] gatya_box_item_tbl2;
       }
       switch (app.selMnu)
       {
+      // The uGUI screens stand for the status and equipment screens whose openers are missing (menu_stat_*, menu_soubi_ret
+      // end on the main menu) and for the growth board, all per character: of the icons that ask for one (men_idx_tbl: 1, 2,
+      // 5, 6, 10; 2 has the farm badge, 6 is strategy), 1 keeps the member marked in the party panel (menu_main_draw), 5
+      // hides that panel as the equipment screen shows its own stats, and 10 is left for the board.
+      case 1:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        OpenMenu(uGUI.MenuID.Status_TOP);
+        break;
+      case 5:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        OpenMenu(uGUI.MenuID.Soubi_TOP);
+        break;
+      case 10:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        OpenMenu(uGUI.MenuID.GrowthBoard_TOP);
+        break;
       case 6:
         snd_req_sub(app, KEY_DIR_11, 1);
         menu_senryaku_init(app);

@@ -2,11 +2,11 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	private int[][] para_icon_tbl;
+	private int[][] para_icon_tbl = new int[0][];		// content not in the project; sized to the indexes read: read only below Length
 	/// <summary>
 	/// Indexed by weapon item id minus 100, for ids 100..219.
 	/// </summary>
-	private short[] wep_str_tbl;
+	private short[] wep_str_tbl = new short[120];		// content not in the project; sized to the indexes read: weapons 100..219 (item - 100)
 	/// <summary>
 	/// One row per weapon item id minus 100, holding the type and level pairs of its initial
 	/// effects.

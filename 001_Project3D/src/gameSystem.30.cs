@@ -3,11 +3,11 @@ using System;
 using UnityEngine.UI;
 
 public partial class gameSystem{
-    private string[] wepSlotStr ;
-    private string[] skill_lank ;
-    private int[,] custom_data_tbl ;
-    private sbyte[][] wep_yusen_kouka_tbl ;
-    private int[] weapon_rank_tbl ;
+    private string[] wepSlotStr = System.Array.ConvertAll(new string[4], _ => "");		// content not in the project; sized to the indexes read: slots 0..3; empty strings
+    private string[] skill_lank = System.Array.ConvertAll(new string[3], _ => "");		// content not in the project; sized to the indexes read: ranks 0..2; empty strings
+    private int[,] custom_data_tbl = new int[ITEM_NUM_MAX, 2];		// content not in the project; sized to the indexes read: rows shop_item_list items (item numbers 0..ITEM_NUM_MAX-1), columns 0..1
+    private sbyte[][] wep_yusen_kouka_tbl = System.Array.ConvertAll(new sbyte[120][], _ => new sbyte[4]);		// content not in the project; sized to the indexes read: weapons 100..219 (item_no - 100), columns 0..3
+    private int[] weapon_rank_tbl = new int[120];		// content not in the project; sized to the indexes read: weapons 100..219 (item_no - 100)
     
 /*----------------------------------------------------------
 	▼システム定義セクション

@@ -3,21 +3,21 @@ public partial class gameSystem {
     /// <summary>
     /// Per reward, the scr_hensu index that marks it as claimed.
     /// </summary>
-    private short[]   trophy_housyuu_get_hen_tbl;
+    private short[]   trophy_housyuu_get_hen_tbl = new short[0];		// content not in the project; sized to the indexes read: in parallel with trophy_housyuu_data_tbl
     /// <summary>
     /// Rows describe where progress is read from. [0] is the source index, [1] is 0 for a plain
     /// scr_hensu read and 1 for sint_get, and [2] set to 99 reads sys_save instead.
     /// </summary>
-    private int[][]   rireki_hen_tbl;
+    private int[][]   rireki_hen_tbl = new int[0][];		// content not in the project; sized to the indexes read: rows picked by trophy_housyuu_data_tbl column 4 (no rows), columns 0..2
     /// <summary>
     /// Columns per reward row: 0 is the target count, 1 is the reward item (98 is a special kind
     /// shown as an amount), 2 is the amount, 3 is a sys_save slot (0 means none), and 4 is the
     /// rireki_hen_tbl row that supplies progress.
     /// </summary>
-    private int[,]    trophy_housyuu_data_tbl;
+    private int[,]    trophy_housyuu_data_tbl = new int[0, 5];		// content not in the project; sized to the indexes read: rows looped by GetLength(0), columns 0..4
     
-    private string[]   rireki_str_tbl;
-    private string[]   rireki_jyouken_str_tbl;
+    private string[]   rireki_str_tbl = new string[0];		// content not in the project; sized to the indexes read: looped by Length
+    private string[]   rireki_jyouken_str_tbl = new string[0];		// content not in the project; sized to the indexes read: one per trophy_housyuu_data_tbl row (none)
     
     /// <summary>
     /// Changes how reward counts are worded.

@@ -24,8 +24,8 @@ public partial class gameSystem {
 	};
 
 	byte touch_mode;
-	short[] skill_fp_tbl;
-	short[] fld_menu_idx_tbl;
+	short[] skill_fp_tbl = new short[106];		// content not in the project; sized to the indexes read: skills 0..105 (skill_data_tbl rows)
+	short[] fld_menu_idx_tbl = new short[KEY_DIR_SC_UP + 4];		// content not in the project; sized to the indexes read: icons 0..11 and KEY_DIR_SC_UP + 0..3
 	/**
 	 * 融合スキル自動選択
 	 */

@@ -226,9 +226,9 @@ public partial class gameSystem
 
 
 
-	private short[] sys03_ptn;
+	private short[] sys03_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 
-	private short[] sys04_ptn;
+	private short[] sys04_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 
 	public void AutoEquip(int chr)
 	{
@@ -298,9 +298,59 @@ public partial class gameSystem
 		}
 		int used = app.scr_hensu[2178] + board_size;
 		app.scr_hensu[2178] = (short)((used > 19602) ? 19602 : used);
-		if (open && uGUI.uGUIMenu.ActiveFlag)
+		if (open)
 		{
-			uGUI.uGUIMenu.ChangeMenu(uGUI.MenuID.GrowthBoard_TOP);
+			uGUI.GrowthBoardMenu.BoardID = id / 4;	// the board's slot is chr + 4 * BoardID (GetBoardData)
+			OpenMenu(uGUI.MenuID.GrowthBoard_TOP);
+		}
+	}
+
+	/// <summary>
+	/// Opens a uGUI screen (status, equipment, growth board) from the field menu: a new menu root
+	/// (PrefabData.uGUIMenu) takes the party (GetChara) and shows the screen, which goes on the menu stack so
+	/// that the frames and the back key reach it (menu_ugui_ctrl / draw / ret).
+	/// </summary>
+	public void OpenMenu(uGUI.MenuID id)
+	{
+		if (!uGUI.uGUIMenu.ActiveFlag)
+		{
+			add_menu(menu_ugui_ctrl, menu_ugui_draw, menu_ugui_ret);
+		}
+		uGUI.uGUIMenu.Reset();
+		uGUI.uGUIObject.Create<uGUI.uGUIMenu>(PrefabData.uGUIMenu);
+		uGUI.uGUIMenu.Chara = GetChara();
+		uGUI.uGUIMenu.ChangeMenu(id);
+	}
+
+	// A frame of the uGUI screen: a button stays selected for the keys, and the one sound the screen asked for
+	// plays (uGUIMenu.SoundID; -1 mutes the frame): cursor and refusal as the menus' cursor, the rest as their decision.
+	private void menu_ugui_ctrl(gameSystem.GameLib app)
+	{
+		uGUI.uGUIMenu.Run();
+		int se = uGUI.uGUIMenu.SoundID;
+		if (se > 0)
+		{
+			snd_req_sub(app, (se == (int)uGUI.SoundID.Cursor || se == (int)uGUI.SoundID.Cancel) ? KEY_DIR_10 : KEY_DIR_11, 1);
+		}
+		uGUI.uGUIMenu.SoundID = 0;
+	}
+
+	// The main menu stays drawn under the screen's canvas; menu_main_draw shows its time and party panels only
+	// when the screen asks for them (uGUIMenu.CockDrawFlag: not over the growth board).
+	private void menu_ugui_draw(gameSystem.GameLib app)
+	{
+		menu_main_draw(app, 0, 0);
+	}
+
+	// Back key: the screen steps back (a dialog, a list, a tab); when it has nothing left to close it goes and
+	// the main menu takes the keys again.
+	private void menu_ugui_ret(gameSystem.GameLib app)
+	{
+		if (uGUI.uGUIMenu.OnBackButton())
+		{
+			uGUI.uGUIMenu.Reset();
+			kill_menu();
+			sel_ctrl_sub_init(app, 2, app.selMnu, KEY_DIR_SC_UP, 6, 1);
 		}
 	}
 
@@ -515,7 +565,7 @@ public partial class gameSystem
 		return get_skill_icon(skill) - 500;
 	}
 
-	private static readonly int[] ItemSkillIndex;
+	private static readonly int[] ItemSkillIndex = new int[0];		// content not in the project; sized to the indexes read: searched only
 
 	public string GetItemSkillName(int value)
 	{
@@ -581,15 +631,15 @@ public partial class gameSystem
 
 	private int RebornItemIDMax;
 
-	private bool[] RebornItemKakinFlag;
+	private bool[] RebornItemKakinFlag = new bool[0];		// content not in the project; sized to the indexes read: stones RebornItemID..RebornItemIDMax-1 (none set)
 
-	private int[] RebornItemPosNum;
+	private int[] RebornItemPosNum = new int[0];		// content not in the project; sized to the indexes read: stones RebornItemID..RebornItemIDMax-1 (none set)
 
-	private uGUI.POINT[] RebornItemType;
+	private uGUI.POINT[] RebornItemType = new uGUI.POINT[0];		// content not in the project; sized to the indexes read: stones RebornItemID..RebornItemIDMax-1 (none set)
 
-	private int[] RebornHPValue;
+	private int[] RebornHPValue = new int[30];		// content not in the project; sized to the indexes read: count capped at 29
 
-	private int[] RebornParaValue;
+	private int[] RebornParaValue = new int[30];		// content not in the project; sized to the indexes read: count capped at 29
 
 	private int ResetStoneID;
 
@@ -833,7 +883,8 @@ public partial class gameSystem
 			num = 4;
 			break;
 		}
-		short value = gameLib.scr_hensu[soubi_idx_tbl[num] + chr];
+		// A slot that soubi_idx_tbl does not hold (the project has 3 of its entries) reads as empty.
+		short value = (num < soubi_idx_tbl.Length) ? gameLib.scr_hensu[soubi_idx_tbl[num] + chr] : (short)(-1);
 		// -1 marks an empty slot. It is reported as ID 9999, with the icon chosen by character and
 		// slot.
 		if (value == -1)
@@ -947,7 +998,7 @@ public partial class gameSystem
 					EquipID = x,
 					EquipNum = x / 512
 				}
-			select new uGUI.WeaponData((int)x.EquipID, getName(x.EquipID, x.EquipNum), getATK(x.EquipID, x.EquipNum), getText(x.EquipID), getIconID(x.EquipID));
+			select (x.EquipID == 9999) ? new uGUI.WeaponData(9999, TEXT.no10230, TEXT.no10233, TEXT.no10231, -1) : new uGUI.WeaponData((int)x.EquipID, getName(x.EquipID, x.EquipNum), getATK(x.EquipID, x.EquipNum), getText(x.EquipID), getIconID(x.EquipID));
 		string getName(short ID, int index)
 		{
 			int num = get_have_wep_atk(cApp, index, 2);

@@ -6,12 +6,12 @@ public partial class gameSystem
 	int page_window_touch_id;
 	int page_window_touch_idx;
 
-	int[] first_touch_pos_x;
-	int[] first_touch_pos_y;
-	short[] sys02_ptn;//スタンプキーの画像Idxが入る
+	int[] first_touch_pos_x = new int[3];		// touch slots 0..2 (key_newidx)
+	int[] first_touch_pos_y = new int[3];		// touch slots 0..2 (key_newidx)
+	short[] sys02_ptn = new short[0];//スタンプキーの画像Idxが入る (content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set))
 	//ダメージ計算テーブル
-	short[] skl_iryoku_tbl;
-	short[] mag_iryoku_tbl;
+	short[] skl_iryoku_tbl = new short[0];		// content not in the project; sized to the indexes read: looped by Length
+	short[] mag_iryoku_tbl = new short[0];		// content not in the project; sized to the indexes read: looped by skl_iryoku_tbl.Length
 
 	public static int G2dCameraOffsetX = 0;//キャラ侵入用255限定オフセットx
 	public static int G2dCameraOffsetY = 0;//キャラ侵入用255限定オフセットy

@@ -12,8 +12,8 @@ public partial class gameSystem
 	などを担当
 	*/
 
-	public byte[] cobj_ani_type;
-	public bool[] cobj_ani_loop_flg;
+	public byte[] cobj_ani_type = new byte[300];		// one per GSYS.cobj_data_obj slot (300)
+	public bool[] cobj_ani_loop_flg = new bool[300];		// one per GSYS.cobj_data_obj slot (300)
 
 
 	/// <summary>

@@ -3,12 +3,12 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    private string[][] btl_chr_ani_file_tbl;
-    private short[] emy_chr_img_tbl;
-    private float[,] btl_atk_snd_req_tbl;
-    private short[] revival_item_tbl;
-    public static int[,] btl_player_model_tbl;
-    public static readonly string[] uno_parts_tex_name;
+    private string[][] btl_chr_ani_file_tbl = System.Array.ConvertAll(new string[9][], _ => new string[0]);		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs), pairs looped by Length
+    private short[] emy_chr_img_tbl = new short[256 * 3];		// content not in the project; sized to the indexes read: three per enemy image 0..255 (emy_chr_img is a byte)
+    private float[,] btl_atk_snd_req_tbl = new float[9, 2];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs), columns 0..1
+    private short[] revival_item_tbl = new short[0];		// content not in the project; sized to the indexes read: looped by Length
+    public static int[,] btl_player_model_tbl = new int[2, 9];		// content not in the project; sized to the indexes read: rows 0..1, characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs)
+    public static readonly string[] uno_parts_tex_name = System.Array.ConvertAll(new string[1], _ => "");		// content not in the project; sized to the indexes read: index wep_fbx_idx / amr_fbx_idx values (0 in their plain form); empty strings
 
     private void btl_chr_fbx_road_idx(GameLib app, int mode, int idx, int read_mode)
     {

@@ -1,25 +1,25 @@
 public partial class gameSystem {
-	private int[] chr_brain_idx_tbl;
-	private sbyte[,] job_brain_tbl_sub;
-	private int[] ijyou_tbl;
-	private int[] heel_item_tbl;
-	private int[][] heel_skill_tbl;
-	private int[] zen_heel_skill_tbl;
-	private int[] hp_heel_item_tbl;
-	private int[] sp_heel_item_tbl;
-	private int[] hp_heel_item_tbl_num;
-	private int[] zen_hp_heel_item_tbl;
-	private int[] sup_skill_tbl;
-	private int[] sup_chk_para_tbl;
-	private int[] sort_mode_tbl;
-	private int[] chk_flg_tbl;
-	private int[] sta_dowm_flg_tbl;
-	private int[] sta_dowm_tim_flg_tbl;
-	private int[] sta_ijyou_flg_tbl;
-	private int[] sta_ijyou_tim_flg_tbl;
-	private short[] jidou_non_use_skill_kouka_list;
-	private int[][] item_effect_no_tbl;
-	private int[][] item_heal_hmp_add_tbl;
+	private int[] chr_brain_idx_tbl = new int[9];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs)
+	private sbyte[,] job_brain_tbl_sub = new sbyte[SAKUSEN_MAX * 3, 14];		// content not in the project; sized to the indexes read: rows strategy * 3 + chr_brain_idx_tbl (0..2), columns 0..13
+	private int[] ijyou_tbl = new int[0];		// content not in the project; sized to the indexes read: looped by Length
+	private int[] heel_item_tbl = new int[0];		// content not in the project; sized to the indexes read: in parallel with ijyou_tbl
+	private int[][] heel_skill_tbl = new int[0][];		// content not in the project; sized to the indexes read: in parallel with ijyou_tbl
+	private int[] zen_heel_skill_tbl = new int[1];		// content not in the project; sized to the indexes read: entry 0 read
+	private int[] hp_heel_item_tbl = new int[0];		// content not in the project; sized to the indexes read: looped by Length
+	private int[] sp_heel_item_tbl = new int[0];		// content not in the project; sized to the indexes read: looped by Length
+	private int[] hp_heel_item_tbl_num = new int[0];		// content not in the project; sized to the indexes read: looped by Length
+	private int[] zen_hp_heel_item_tbl = new int[0];		// content not in the project; sized to the indexes read: looped by Length
+	private int[] sup_skill_tbl = new int[0];		// content not in the project; sized to the indexes read: looped by Length
+	private int[] sup_chk_para_tbl = new int[0];		// content not in the project; sized to the indexes read: in parallel with sup_skill_tbl
+	private int[] sort_mode_tbl = new int[0];		// content not in the project; sized to the indexes read: in parallel with sup_skill_tbl
+	private int[] chk_flg_tbl = new int[0];		// content not in the project; sized to the indexes read: in parallel with sup_skill_tbl
+	private int[] sta_dowm_flg_tbl = new int[4];		// content not in the project; sized to the indexes read: effects 4..7 (- 4)
+	private int[] sta_dowm_tim_flg_tbl = new int[4];		// content not in the project; sized to the indexes read: effects 4..7 (- 4)
+	private int[] sta_ijyou_flg_tbl = new int[KEY_DIR_4 - 7];		// content not in the project; sized to the indexes read: effects 8..KEY_DIR_4 (- 8)
+	private int[] sta_ijyou_tim_flg_tbl = new int[KEY_DIR_4 - 7];		// content not in the project; sized to the indexes read: effects 8..KEY_DIR_4 (- 8)
+	private short[] jidou_non_use_skill_kouka_list = new short[0];		// content not in the project; sized to the indexes read: looped by Length
+	private int[][] item_effect_no_tbl = System.Array.ConvertAll(new int[ITEM_NUM_MAX][], _ => new int[4]);		// content not in the project; sized to the indexes read: item numbers 0..ITEM_NUM_MAX-1, columns 0..3
+	private int[][] item_heal_hmp_add_tbl = new int[2][] { new int[0], new int[0] };		// content not in the project; sized to the indexes read: rows 0..1, columns read only for sp_heel_item_tbl entries (none)
 
 	/// <summary>
 	/// Estimated power of skill skl_no for character chr_idx. Outside battle, stats come from

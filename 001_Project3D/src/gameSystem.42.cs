@@ -7,13 +7,13 @@ using UnityEngine;
 
 
 public partial class gameSystem {
-	private short[][] btl_mon_tap_aera_ofs_tbl;
-	private short[] skl_hatudou_motion_type;
-	private int[] mon_zoku_icon_tbl;
+	private short[][] btl_mon_tap_aera_ofs_tbl = System.Array.ConvertAll(new short[256][], _ => new short[4]);		// content not in the project; sized to the indexes read: rows btl_chr_img_no (enemy images 0..255), columns 0..3
+	private short[] skl_hatudou_motion_type = new short[106];		// content not in the project; sized to the indexes read: skills 0..105 (skill_data_tbl rows)
+	private int[] mon_zoku_icon_tbl = new int[1];		// content not in the project; sized to the indexes read: zoku attribute (no bound in the code; 0 is not drawn)
 	// The four enemy areas shown on the HUD: the first two columns of the top two rows of the 3x3
 	// enemy table (areas 5 up, j%3 column, j/3 row), the right column first.
 	private int[] b_chk_area = { 5, 8, 6, 9 };
-	private int[]  mon_icon_tbl;
+	private int[]  mon_icon_tbl = new int[256];		// content not in the project; sized to the indexes read: index btl_chr_img_no (enemy images 0..255)
 
 
 	// idx:敵の位置、mode エフェクトの比較　wait アニメーションスピード

@@ -3,7 +3,7 @@ using UnityEngine;
 // プレイモードデータ
 public partial class gameSystem
 {
-	private short[] emy_skill_chg_model;
+	private short[] emy_skill_chg_model = new short[0];		// content not in the project; sized to the indexes read: pairs looped by Length
 
 	private void uno_obj_set( GameLib app, int chr )						// ｷｬﾗｸﾀｰﾓﾃﾞﾙ差し替え
 	{

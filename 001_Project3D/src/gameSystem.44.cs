@@ -4,8 +4,8 @@ using UnityEngine.SceneManagement;
 public partial class gameSystem {
 
 
-	int[][]		b_key_tbl;
-	short[]		emy_tag_ptn_tbl;
+	int[][]		b_key_tbl = System.Array.ConvertAll(new int[2][], _ => new int[5]);		// content not in the project; sized to the indexes read: rows 0..1, keys i < 5
+	short[]		emy_tag_ptn_tbl = new short[5];		// content not in the project; sized to the indexes read: b_chk_area values 5..9 (- 5)
 
 
 	static string[]	ask_str2 = new string[] {

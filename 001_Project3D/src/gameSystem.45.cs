@@ -16,10 +16,10 @@ public partial class gameSystem
         return tbl;
     }
 
-    private int[] map_not_set_monster_tbl;
+    private int[] map_not_set_monster_tbl = new int[0];		// content not in the project; sized to the indexes read: index below map_not_set_monster_tbl_cnt (0)
 
 
-    private short[][] monster_skill_tbl;
+    private short[][] monster_skill_tbl = new short[0][];		// content not in the project; sized to the indexes read: rows tbl_idx from monster data (no rows)
     // Plain forms (the project holds none of these tables): one enemy group of one monster.
     // Group row: candidates 0-3, minimum and maximum count 4-5, capped monster and cap 6-7
     // (now_monster_set); group 0 is monster 0 alone.
@@ -57,9 +57,9 @@ public partial class gameSystem
         }
         return tbl;
     }
-    private short[][] ran_dam_draw_wait;
-    private float[] fuyuu_pos_ofs;
-    private string[] hako_name_tbl;
+    private short[][] ran_dam_draw_wait = new short[0][];		// content not in the project; sized to the indexes read: rows looped by Length
+    private float[] fuyuu_pos_ofs = new float[KEY_DIR_6];		// content not in the project; sized to the indexes read: sysTim % KEY_DIR_6
+    private string[] hako_name_tbl = System.Array.ConvertAll(new string[6], _ => "");		// content not in the project; sized to the indexes read: enemy numbers 999..1004 (- 999); empty strings
     private static readonly string[] monster_name_tbl = {
      "スライム",	 "スライム",	 "スライム",	 "スライム",	 "ドラキー",	 "ドラキーマ",	 "おばけありくい",	 "おばけこうもり",	 "おばけきのこ",	 "ゆうれいそう",//0000 -0009
      "どろにんぎょう",	 "メタルスライム",	 "はぐれメタルべあ",	 "メイジとうもり",	 "バブルスライム",	 "ポイズンウーズ",	 "マドハンド",	 "スライムべス",	 "おばけもぐら",	 "くさったしたい",	//0010 -0019

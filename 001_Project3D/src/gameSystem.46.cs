@@ -11,7 +11,7 @@ public partial class gameSystem {
 	/// counts steals), 4 the item number, 3 the counter index, 6 picks scr_hensu (0) or scr_flg
 	/// (otherwise) for that counter, and 2 its cap.
 	/// </summary>
-	private short[,] sub_quest_mon_cnt;
+	private short[,] sub_quest_mon_cnt = new short[0, 8];		// content not in the project; sized to the indexes read: rows looped by GetLength(0), columns 0..7
 	private int[] tag_idx;
 	/// <summary>
 	/// Indexed directly by item number in the steal result messages.

@@ -35,13 +35,13 @@ public partial class gameSystem
     int[] req_flg;
     public string[] keep_read_tex_name; // 300File tex file_name only
     public Font[] tex_font_res;
-    public short[] cobj_ani_tim;
-    public short[] cobj_ani_st;
-    public short[] cobj_ani_ed;
-    public short[] cobj_ani_stop;
-    public int[] cobj_req_cnt;
-    public int[] cobj_req_layer;
-    float[][] btl_chr_amb_light_col_tbl;
+    public short[] cobj_ani_tim = new short[300];		// one per GSYS.cobj_data_obj slot (300)
+    public short[] cobj_ani_st = new short[300];		// one per GSYS.cobj_data_obj slot (300)
+    public short[] cobj_ani_ed = new short[300];		// one per GSYS.cobj_data_obj slot (300)
+    public short[] cobj_ani_stop = new short[300];		// one per GSYS.cobj_data_obj slot (300)
+    public int[] cobj_req_cnt = new int[300];		// one per GSYS.cobj_data_obj slot (300)
+    public int[] cobj_req_layer = new int[300];		// one per GSYS.cobj_data_obj slot (300)
+    float[][] btl_chr_amb_light_col_tbl = System.Array.ConvertAll(new float[1][], _ => new float[4]);		// content not in the project; sized to the indexes read: row keep_btl_field, which nothing sets (0), columns 0..3
 
     void set_font_type(int type)
     {

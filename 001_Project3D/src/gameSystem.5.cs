@@ -12,16 +12,16 @@ public partial class gameSystem
 //***********************************************
 
 
-	private short[] sys00_ptn;
-	private short[] sys01_ptn;
-	private short[] sys05_ptn;
-	private short[] sys06_ptn;
-	private short[] sys07_ptn;
-	private short[] sys08_ptn;
-	private short[] sys09_ptn;
-	private short[] kumo00_ptn;
-	private short[] kumo01_ptn;
-	private short[] kumo02_ptn;
+	private short[] sys00_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] sys01_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] sys05_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] sys06_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] sys07_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] sys08_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] sys09_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] kumo00_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] kumo01_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] kumo02_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 
 
 	private	static int	scr_msg_not_flip;

@@ -112,7 +112,7 @@ public partial class gameSystem : System.Object
 
 	private static int sys_touch_ana_on_call ;
 
-	public long[,] touch_posi_work;
+	public long[,] touch_posi_work = new long[TOUCH_CTRL_MAX, 5];		// touch slots (touch_posi_idx_chk), columns 0..4
 
 	public static gameSystem.GameWork gameWork;
 
@@ -122,32 +122,32 @@ public partial class gameSystem : System.Object
 
 	public static gameSystem.KATAMUKI _sys_now_katamuki;
 
-	public long[] sys_on_key_buff;
+	public long[] sys_on_key_buff = new long[2];		// double buffer (sys_key_buff_idx 0..1)
 
-	public long[] sys_off_key_buff;
+	public long[] sys_off_key_buff = new long[2];		// double buffer (sys_key_buff_idx 0..1)
 
-	public long[] last_sys_key_buff;
+	public long[] last_sys_key_buff = new long[TOUCH_CTRL_MAX];		// touch slots (touch_posi_idx_chk)
 
-	public long[] up_sys_key_buff;
+	public long[] up_sys_key_buff = new long[2];		// touch slots 0..1 (loop i < 2)
 
 	/// <summary>
 	/// Per key, [i,0..3] holds x, y, width and height. An x of -1 marks an unused entry.
 	/// </summary>
-	public long[,] sys_button_key;
+	public long[,] sys_button_key = new long[KEY_ALL_WORK_IDX, 15];		// key slots; columns 0..14
 
-	public int[] sys_button_set_idx;
+	public int[] sys_button_set_idx = new int[KEY_ALL_WORK_IDX];		// key slots
 
-	public int[,,] sys_button_set_move;
+	public int[,,] sys_button_set_move = new int[KEY_ALL_WORK_IDX, 3, 2];		// key slots; loops 3 and 2
 
 	/// <summary>
 	/// Per slot, [0] and [1] hold the last position and [2] holds the dragged key index, or -1.
 	/// </summary>
-	public int[,] sys_buton_old_posi;
+	public int[,] sys_buton_old_posi = new int[TOUCH_CTRL_MAX, 3];		// touch slots (touch_posi_idx_chk), columns 0..2
 
 	/// <summary>
 	/// Selects the handler for each key: 0 none, 1 menu, 2 plain, 3 analog, 4 analog forced on.
 	/// </summary>
-	public int[] sys_key_proc;
+	public int[] sys_key_proc = new int[KEY_ALL_WORK_IDX];		// key slots
 
 	/// <summary>
 	/// Handles a press or drag for one finger slot. A nonzero mode turns keys on or off through the

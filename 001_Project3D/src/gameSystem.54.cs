@@ -22,13 +22,13 @@ public partial class gameSystem {
 	//　共有データ
 	private SHARED_DATA shared_data = new SHARED_DATA();
 
-	private int[] flick_start_y;
-	private int[] flick_time;
-	private float[] double_touch_chk_time;
-	private byte[] double_touch_stat;
+	private int[] flick_start_y = new int[4];		// loop i < 4
+	private int[] flick_time = new int[4];		// loop i < 4
+	private float[] double_touch_chk_time = new float[3];		// touch slots 0..2 (double_touch_init)
+	private byte[] double_touch_stat = new byte[3];		// touch slots 0..2 (double_touch_init)
 
-	public int[,] sys_key_ana;
-	public int[] sys_key_draw_proc;
+	public int[,] sys_key_ana = new int[KEY_ALL_WORK_IDX, 2];		// key slots, columns 0..1
+	public int[] sys_key_draw_proc = new int[KEY_ALL_WORK_IDX];		// key slots
 	public long sys_key_old_cnt;
 	public long sys_key_old_cnt_w;
 

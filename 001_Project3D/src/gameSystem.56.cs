@@ -17,12 +17,12 @@ public partial class gameSystem
 	/// <summary>
 	/// One entry per virtual button, 12 in all. icade_init writes all 12.
 	/// </summary>
-	private bool[] icade_button_selected;
+	private bool[] icade_button_selected = new bool[12];		// 12 virtual buttons (icade_init)
 
 	/// <summary>
 	/// Bit mask, per virtual button, of the source types currently holding it.
 	/// </summary>
-	private short[] icade_button_type;
+	private short[] icade_button_type = new short[12];		// 12 virtual buttons (icade_init)
 
 
 
@@ -30,7 +30,7 @@ public partial class gameSystem
 	/// Rows end at the first row whose column 0 is -1. Column 1 is 0 for press or other for
 	/// release, column 2 holds the button, column 3 the edge, column 4 the source type bit.
 	/// </summary>
-	private static short[][] icade_key_code_tbl;
+	private static short[][] icade_key_code_tbl = new short[][] { new short[] { -1, 0, 0, 0, 0 } };		// content not in the project; sized to the indexes read: only the -1 end row, 5 columns
 
 
 	private void icade_opt_chk(sbyte[] idx_cnt_tbl, sbyte[] syssave_idx_tbl, sbyte[] typ_tbl)

@@ -9,7 +9,7 @@ public partial class gameSystem
     /// <summary>
     /// Per-map rows of (image, placement value, palette) triples, terminated by -1.
     /// </summary>
-    private short[][] map_mon_png_tbl;
+    private short[][] map_mon_png_tbl = System.Array.ConvertAll(new short[100][], _ => new short[] { -1 });		// content not in the project; sized to the indexes read: a -1 end marker per map, maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)
 
     /// <summary>
     /// Indexed by map_name_floor_flg, then by the stop area from map_stop_area_chk; holds floor
@@ -25,9 +25,9 @@ public partial class gameSystem
     /// <summary>
     /// Entry i holds the item shown at display position i + 100.
     /// </summary>
-    private int[] soubi_item_narabi_chg_tbl;
+    private int[] soubi_item_narabi_chg_tbl = new int[400];		// content not in the project; sized to the indexes read: items 100..499 (idx - 100)
 
-    private int[] map_item_max_tbl;
+    private int[] map_item_max_tbl = new int[0];		// content not in the project; sized to the indexes read: looped by Length
 
     /// <summary>
     /// One-shot heal request consumed by map_name_draw.
@@ -39,7 +39,7 @@ public partial class gameSystem
     /// </summary>
 
 
-    private static readonly string[] quest_map_str;
+    private static readonly string[] quest_map_str = System.Array.ConvertAll(new string[100], _ => "");		// content not in the project; sized to the indexes read: index a map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)); empty strings
 
     /// <summary>
     /// Draws two white-and-black rule pairs of total width x centred on 480, then the area name

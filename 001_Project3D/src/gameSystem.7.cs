@@ -6,9 +6,9 @@ using System.Text;
 
 public partial class gameSystem
 {
-    private int[] name_flg_tbl;
+    private int[] name_flg_tbl = new int[7];		// content not in the project; sized to the indexes read: player names chr_no 0..6 (as ply_name_tbl)
     public static int iphoneX;
-    private static string[] chr_name_tbl;
+    private static string[] chr_name_tbl = System.Array.ConvertAll(new string[16], _ => "");		// content not in the project; sized to the indexes read: chr_no 7 and up (no bound in the code: 16, as GameLib job_brain_tbl); empty strings
     /// <summary>
     /// Builds the learned-skill list of one character for one menu mode. The result is in
     /// have_item_list with its count in have_item_list_max. A negative chr, and modes 5, 9-12 and

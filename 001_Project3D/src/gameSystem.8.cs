@@ -4,8 +4,8 @@ using System;
 using System.Text;
 
 public partial class gameSystem{
-	private int[] top_msg_col_tbl;
-	private int[] stat_darw_list;
+	private int[] top_msg_col_tbl = new int[1];		// content not in the project; sized to the indexes read: index top_msg_tbl[i][3], a script colour number (no bound in the code; 0 in plain scripts)
+	private int[] stat_darw_list = new int[0];		// content not in the project; sized to the indexes read: enumerated only
 
 	private void mini_map_write(gameSystem.GameLib app, int mode, int sx_base, int sy_base, int sizex, int sizey, ref int map_px, int map_py, int ofx, int ofy, int pos=-1)
 	{

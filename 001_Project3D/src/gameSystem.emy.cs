@@ -4,14 +4,14 @@ using UnityEngine;
 public partial class gameSystem
 {
 
-	private short[][][] btl_guild_tbl;
+	private short[][][] btl_guild_tbl = System.Array.ConvertAll(new short[1][][], _ => new short[0][]);		// content not in the project; sized to the indexes read: nanido (no bound in the code: 0 only), rows looped by Length
 
 
-	private int[] map_ambient_col;
+	private int[] map_ambient_col = new int[100];		// content not in the project; sized to the indexes read: index a map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl))
 
-	private int[] map_light_col;
+	private int[] map_light_col = new int[100];		// content not in the project; sized to the indexes read: index a map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl))
 
-	private Vector3[] map_directional_light_rot;
+	private Vector3[] map_directional_light_rot = new Vector3[100];		// content not in the project; sized to the indexes read: index a map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl))
 
 	/// <summary>
 	/// Stores the current UTC year, month, day, hour and minute as two-byte values at offsets 90-98

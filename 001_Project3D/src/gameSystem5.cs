@@ -10,7 +10,7 @@ using UnityEngine.UI;
 		public float ply_speed;
 
 
-		private static readonly float[][][] btl_cam_ofs_tbl;
+		private static readonly float[][][] btl_cam_ofs_tbl = System.Array.ConvertAll(new float[1][][], _ => System.Array.ConvertAll(new float[6][], __ => new float[6]));		// content not in the project; sized to the indexes read: btl_cam_ofs_idx (0 in the code), rows 0..5, columns 0..5
 
 		///////////////////////////////////////
 		// ■ 3Dカメラ設定

@@ -4,24 +4,24 @@ using System;
 
 public partial class gameSystem
 {
-	string[][] quest_setumei_tbl;
-	short[] worldmap_ptn;
-	int[][] map_jump_btn_pos;
-	int[] world_map_img_tbl;
+	string[][] quest_setumei_tbl = System.Array.ConvertAll(new string[ITEM_NUM_MAX][], _ => System.Array.ConvertAll(new string[7], __ => ""));		// content not in the project; sized to the indexes read: rows quest numbers from have_item_list (no bound in the code: ITEM_NUM_MAX), lines 0..6; empty strings
+	short[] worldmap_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	int[][] map_jump_btn_pos = new int[0][];		// content not in the project; sized to the indexes read: looped by Length, columns 0..3
+	int[] world_map_img_tbl = new int[1];		// content not in the project; sized to the indexes read: world 0 only (get_now_world)
 	// Plain form: map group 0 (map_emy_data 1) meets encounter group 0 (monster_group_tbl).
 	static short[][] map_monster_group_tbl = new short[][] { new short[] { 0 } };
-	short[,] seisoku_point_tbl;
-	short[][] map_bit_tbl;
-	int[][] world_point_tbl;
-	int[] point_col_tb;
-	int[,] world_point_str_pos_tbl;
-	short[][] map_pos_tbl;
-	string[] seisoku_point_name;
-	string[][] menu_sel_str_tbl;
-	string[][] menu_sel_ans_str_tbl;
+	short[,] seisoku_point_tbl = new short[1, 2];		// content not in the project; sized to the indexes read: index zukan_monster_dat_tbl[5] (no bound in the code; 0 in the plain monster table), x and y
+	short[][] map_bit_tbl = System.Array.ConvertAll(new short[100][], _ => new short[2]);		// content not in the project; sized to the indexes read: rows in parallel with map_pos_tbl and world_point_tbl (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)), two map bits
+	int[][] world_point_tbl = new int[0][];		// content not in the project; sized to the indexes read: rows looped by Length (columns 0..4)
+	int[] point_col_tb = new int[0];		// content not in the project; sized to the indexes read: index world_point_tbl[i][2] (no rows)
+	int[,] world_point_str_pos_tbl = new int[0, 2];		// content not in the project; sized to the indexes read: rows in parallel with world_point_tbl, x and y
+	short[][] map_pos_tbl = System.Array.ConvertAll(new short[100][], _ => new short[2]);		// content not in the project; sized to the indexes read: maps 0..99 (scr_hensu[299], as map_ptn_file_tbl), x and y
+	string[] seisoku_point_name = System.Array.ConvertAll(new string[1], _ => "");		// content not in the project; sized to the indexes read: index zukan_monster_dat_tbl[5] (no bound in the code; 0 in the plain monster table); empty strings
+	string[][] menu_sel_str_tbl = System.Array.ConvertAll(new string[79][], _ => System.Array.ConvertAll(new string[2], __ => ""));		// content not in the project; sized to the indexes read: rows up to 78 (gameSystem.32.cs), two lines; empty strings
+	string[][] menu_sel_ans_str_tbl = System.Array.ConvertAll(new string[79][], _ => System.Array.ConvertAll(new string[2], __ => ""));		// content not in the project; sized to the indexes read: rows up to 78 (gameSystem.32.cs), two answers; empty strings
 	static int efe_wait_set_wait;
 	static int last_encount_idx;
-	static readonly string[] mini_map_str;
+	static readonly string[] mini_map_str = System.Array.ConvertAll(new string[100], _ => "");		// content not in the project; sized to the indexes read: in parallel with world_point_tbl and map_bit_tbl (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)); empty strings
 
 	// 持ち物の個数は scr_hensu[ITEM_NUM_HENSU + アイテム番号]。武器 (100..219) は所持武器リスト (scr_hensu[1750..]) で数える
 	const int ITEM_NUM_HENSU = 4300;		// no code reads the item counts from scr_hensu; 4270..4899 lies unused between the symbol-enemy blocks (4000 + 15 * 16 + 29 and 4900, gameSystem.emy.cs)

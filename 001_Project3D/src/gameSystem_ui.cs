@@ -3,42 +3,42 @@ using UnityEngine;
 public partial class gameSystem
 {
 
-    private int[] drag_set_flg;
-    private int[] drag_start_x;
-    private int[] drag_start_y;
-    private int[] drag_mode;
-    private int[] drag_btn_mode;
-    private int[] drag_btn_stat;
-    private int[] drag_btn_width;
-    private int[] drag_btn_height;
-    private int[] drag_btn_list_all_num;
-    private int[] drag_btn_retu;
-    private int[] drag_btn_gyo;
-    private int[] drag_btn_idx;
-    private int[] drag_btn_add_idx;
+    private int[] drag_set_flg = new int[3];		// one per drag area (3)
+    private int[] drag_start_x = new int[3];		// one per drag area (3)
+    private int[] drag_start_y = new int[3];		// one per drag area (3)
+    private int[] drag_mode = new int[3];		// one per drag area (3)
+    private int[] drag_btn_mode = new int[3];		// one per drag area (3)
+    private int[] drag_btn_stat = new int[3];		// one per drag area (3)
+    private int[] drag_btn_width = new int[3];		// one per drag area (3)
+    private int[] drag_btn_height = new int[3];		// one per drag area (3)
+    private int[] drag_btn_list_all_num = new int[3];		// one per drag area (drag_time etc. are [3])
+    private int[] drag_btn_retu = new int[3];		// one per drag area (3)
+    private int[] drag_btn_gyo = new int[3];		// one per drag area (3)
+    private int[] drag_btn_idx = new int[3];		// one per drag area (3)
+    private int[] drag_btn_add_idx = new int[3];		// one per drag area (3)
     /// <summary>
     /// Speeds use the 65535 fixed-point scale; addx/addy hold the pixel offset accumulated from
     /// them.
     /// </summary>
-    private int[] drag_btn_spdx;
-    private int[] drag_btn_spdy;
-    private int[] drag_btn_addx;
-    private int[] drag_btn_addy;
-    private int[] drag_btn_hoseix;
-    private int[] drag_btn_hoseiy;
-    private int[] drag_btn_hosei_addx;
-    private int[] drag_btn_hosei_addy;
-    private int[] drag_btn_add_posx;
-    private int[] drag_btn_add_posy;
-    private int[] drag_btn_select_idx;
-    private int[] drag_btn_select_roll_cnt;
+    private int[] drag_btn_spdx = new int[3];		// one per drag area (3)
+    private int[] drag_btn_spdy = new int[3];		// one per drag area (3)
+    private int[] drag_btn_addx = new int[3];		// one per drag area (3)
+    private int[] drag_btn_addy = new int[3];		// one per drag area (3)
+    private int[] drag_btn_hoseix = new int[3];		// one per drag area (3)
+    private int[] drag_btn_hoseiy = new int[3];		// one per drag area (3)
+    private int[] drag_btn_hosei_addx = new int[3];		// one per drag area (3)
+    private int[] drag_btn_hosei_addy = new int[3];		// one per drag area (3)
+    private int[] drag_btn_add_posx = new int[3];		// one per drag area (3)
+    private int[] drag_btn_add_posy = new int[3];		// one per drag area (3)
+    private int[] drag_btn_select_idx = new int[3];		// one per drag area (3)
+    private int[] drag_btn_select_roll_cnt = new int[3];		// one per drag area (3)
 
-    private short[][] dram_roll_list;
-    private string[][] dram_roll_str_list;
-    private short[][] dram_roll_icon_list;
-    private int[] dram_roll_width;
-    private int[] dram_roll_height;
-    private sbyte[] dram_roll_move_flg;
+    private short[][] dram_roll_list = new short[3][];		// one list per drag area (3); rows set by the caller
+    private string[][] dram_roll_str_list = new string[3][];		// one list per drag area (3); rows set by the caller
+    private short[][] dram_roll_icon_list = new short[3][];		// one list per drag area (3); rows set by the caller
+    private int[] dram_roll_width = new int[3];		// one per drag area (3)
+    private int[] dram_roll_height = new int[3];		// one per drag area (3)
+    private sbyte[] dram_roll_move_flg = new sbyte[3];		// one per drag area (3)
 
     private void drag_button_idx_chk2(int drag_id, int list_start)
     {

@@ -590,13 +590,13 @@ public partial class gameSystem
 
     /// <summary>
     /// True when character chr may equip item_no: column 3 of item_dat_tbl is a mask of characters
-    /// (gameSystem.30.cs wep_list_set); items without that column are open to everyone.
+    /// (gameSystem.30.cs wep_list_set); items without that row or column are open to everyone.
     /// </summary>
     private bool soubi_chr_ok(int item_no, int chr)
     {
-        if (item_no < 0 || item_no >= this.item_dat_tbl.Length)
+        if (item_no < 0)
             return false;
-        if (this.item_dat_tbl[item_no].Length <= 3)
+        if (item_no >= this.item_dat_tbl.Length || this.item_dat_tbl[item_no].Length <= 3)
             return true;
         return (this.item_dat_tbl[item_no][3] & (1 << chr)) != 0;
     }
@@ -944,10 +944,10 @@ public partial class gameSystem
         }
     }
 
-    private int[,] skill_icon_idx_tbl;
-    private int[,] skill_icon_chg_tbl;
+    private int[,] skill_icon_idx_tbl = new int[0, 3];		// content not in the project; sized to the indexes read: rows looped by GetLength(0), columns 0..2
+    private int[,] skill_icon_chg_tbl = new int[0, 4];		// content not in the project; sized to the indexes read: rows looped by GetLength(0), columns 0..3
     public static int party_stat_draw_disable;
-    private long[] key_idx_flg_tbl;
+    private long[] key_idx_flg_tbl = new long[KEY_ALL_WORK_IDX];		// content not in the project; sized to the indexes read: one per key slot (loops i < KEY_ALL_WORK_IDX)
     public static bool japan = false;
-    private static readonly string[] skill_setumei_tbl;
+    private static readonly string[] skill_setumei_tbl = System.Array.ConvertAll(new string[106 * 2], _ => "");		// content not in the project; sized to the indexes read: two lines per skill, skills 0..105 (skill_data_tbl rows); empty strings
 }

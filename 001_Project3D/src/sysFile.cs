@@ -91,20 +91,19 @@ public class sysFile{
                 //普段読み込み
                 if (GSYS.assetBundleResources != null)
                 {
-                    // Both asset-bundle and Resources lookups use the caller's original name, so
-                    // the "e" prefix and the stripped extension computed in fname never reach the
-                    // load in this method.
-                    textAsset = GSYS.assetBundleResources.LoadAsset(name) as TextAsset;
+                    // fname: the "e" variant for English, without the extension (as the fread
+                    // overloads load); the retry below goes back to the caller's name.
+                    textAsset = GSYS.assetBundleResources.LoadAsset(fname) as TextAsset;
                 }
                 else
                 {
-                    textAsset = Resources.Load(name) as TextAsset;
+                    textAsset = Resources.Load(fname) as TextAsset;
                 }
             }
             else
             {
                 //res から強制読み込み
-                textAsset = Resources.Load(name) as TextAsset;
+                textAsset = Resources.Load(fname) as TextAsset;
             }
             if (textAsset != null) {
                 // The asset is copied into the shared static buff, which holds 409600 bytes. A
@@ -124,7 +123,7 @@ public class sysFile{
             textAsset = null;
         }
         // The retry runs only when a "set1" name was turned into its "e" variant and nothing was
-        // read. It repeats the same lookup by name, so a second miss leaves len at 0.
+        // read: the caller's own name is read instead, and a second miss leaves len at 0.
         if (en != 0 && len == 0) {
             //読み込めない場合は再度読みに行く
 

@@ -224,11 +224,11 @@ namespace uGUI
 			switch (menu)
 			{
 				case MenuID.Status_TOP:
-					Menu = uGUIObject.Create<BaseMenu>(PrefabData.Status_TOP);
+					Menu = uGUIObject.Create<StatusMenu>(PrefabData.Status_TOP);
 					break;
 
 				case MenuID.TextInput:
-					Menu = uGUIObject.Create<BaseMenu>(PrefabData.TextInput);
+					Menu = uGUIObject.Create<TextInputMenu>(PrefabData.TextInput);
 					break;
 
 				// Any other ID creates nothing and leaves Menu as it was.
@@ -236,11 +236,11 @@ namespace uGUI
 					switch (menu)
 					{
 						case MenuID.GrowthBoard_TOP:
-							Menu = uGUIObject.Create<BaseMenu>(PrefabData.GrowthBoard_TOP);
+							Menu = uGUIObject.Create<GrowthBoardMenu>(PrefabData.GrowthBoard_TOP);
 							break;
 
 						case MenuID.Soubi_TOP:
-							Menu = uGUIObject.Create<BaseMenu>(PrefabData.Soubi_TOP);
+							Menu = uGUIObject.Create<SoubiMenu>(PrefabData.Soubi_TOP);
 							break;
 					}
 					break;
@@ -380,7 +380,8 @@ namespace uGUI
 		public static T Create<T>(GameObject obj) where T : Component
 		{
 			var o = UnityEngine.Object.Instantiate(obj, Vector3.zero, Quaternion.identity) as GameObject;
-			return o.GetComponent<T>();
+			// The component of the prefab, or of a blank copy where the prefab (an engine asset) is absent.
+			return PrefabParts.Get<T>(o);
 		}
 
 		public static T Create<T>(string path) where T : Component
@@ -395,7 +396,7 @@ namespace uGUI
 				res = (GameObject)Resources.Load(path);
 			}
 			var o = UnityEngine.Object.Instantiate(res, Vector3.zero, Quaternion.identity) as GameObject;
-			return o.GetComponent<T>();
+			return PrefabParts.Get<T>(o);
 		}
 
 		public static T Create<T>(GameObject obj, Transform parent)

@@ -1,0 +1,155 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace uGUI
+{
+	/// <summary>
+	/// The menus' prefabs (PrefabData.uGUIMenu, Status_TOP, Soubi_TOP, GrowthBoard_TOP, TextInput and the parts the
+	/// menus clone: tab, page, node and line objects) are engine assets that the project does not hold; Resources
+	/// gives a blank object for each. A copy that lacks the component asked for gets it here, and with it every part
+	/// the component links in its serialized fields, as the prefab holds them: a child object carrying the linked
+	/// component (a blank object for a linked object or template, a placeholder for a sprite or texture). A prefab
+	/// that has the component is used as it is.
+	/// </summary>
+	public static class PrefabParts
+	{
+		// Lengths of the linked arrays and lists that the code indexes past 4 (4 elsewhere: SoubiMenu's pages of 4,
+		// the 4 weapon parameters, the 4 highlight steps of uGUIMenu.Anim): StatusMenu pages its skills by 5;
+		// BoardObject.Init reads LineImage[type + 3] for 3 types; RebornObject.Init shows the node and its 6
+		// neighbours with their 6 links; TabButton.Init takes the picture of character ID, and IDs run to 8
+		// (SoubiMenu.Index "キャラID(0 ~ 8)").
+		static readonly Dictionary<string, int> s_Length = new Dictionary<string, int>
+		{
+			{ "StatusMenu.m_SkillButtons", 5 }, { "BoardObject.LineImage", 6 }, { "RebornObject.Nodes", 7 },
+			{ "RebornObject.Lines", 6 }, { "uGUIMenu.m_CharaImage", 9 },
+		};
+
+		// Linked objects whose own component the code reads: uGUIMenu.Awake the canvas's scaler, SlideBox the
+		// layout group of its page icons.
+		static readonly Dictionary<string, Type> s_With = new Dictionary<string, Type>
+		{
+			{ "uGUIMenu.m_Canvas", typeof(CanvasScaler) }, { "SlideBox.m_PageIconList", typeof(HorizontalLayoutGroup) },
+		};
+
+		// Links that the code sets itself before it reads them: the selected button, a tab's list, the sliding panel.
+		static readonly string[] s_SetByCode = { "m_SelectButton", "SelectTab", "tabList", "m_Panel" };
+
+		/// <summary>
+		/// The component T of o, a copy of a prefab; when o is a blank copy, T is added with its parts (the object
+		/// stays inactive meanwhile, so Awake sees the parts).
+		/// </summary>
+		public static T Get<T>(GameObject o) where T : Component
+		{
+			T c = o.GetComponent<T>();
+			if (c != null || typeof(T).IsAbstract)
+			{
+				return c;
+			}
+			bool active = o.activeSelf;
+			o.SetActive(false);
+			if (o.GetComponent<RectTransform>() == null)
+			{
+				o.AddComponent<RectTransform>();
+			}
+			c = (T)Add(o, typeof(T), new List<Type>());
+			o.SetActive(active);
+			return c;
+		}
+
+		static Component Add(GameObject o, Type type, List<Type> building)
+		{
+			// A button's own picture is the Image beside it (Selectable.image), and its neighbours are the ones the
+			// code links (SetLeft, SetUp ...), as a prefab's buttons are set.
+			if (typeof(Selectable).IsAssignableFrom(type) && o.GetComponent<Graphic>() == null)
+			{
+				o.AddComponent<Image>();
+			}
+			Component c = o.AddComponent(type);
+			var s = c as Selectable;
+			if (s != null)
+			{
+				var n = s.navigation;
+				n.mode = Navigation.Mode.Explicit;
+				s.navigation = n;
+			}
+			building.Add(type);
+			for (Type t = type; t != null && t.Assembly == typeof(PrefabParts).Assembly; t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || Array.IndexOf(s_SetByCode, f.Name) >= 0)
+					{
+						continue;
+					}
+					string key = t.Name + "." + f.Name;
+					Type ft = f.FieldType;
+					if (ft.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()) && f.GetValue(c) == null)
+					{
+						f.SetValue(c, Parts(c, key, ft.GetElementType(), building));
+					}
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && s_Length.ContainsKey(key))
+					{
+						var list = (IList)Activator.CreateInstance(ft);
+						foreach (object p in Parts(c, key, ft.GetGenericArguments()[0], building))
+						{
+							list.Add(p);
+						}
+						f.SetValue(c, list);
+					}
+					else if (typeof(UnityEngine.Object).IsAssignableFrom(ft) && (UnityEngine.Object)f.GetValue(c) == null)
+					{
+						f.SetValue(c, Part(c, key, ft, building));
+					}
+				}
+			}
+			building.Remove(type);
+			return c;
+		}
+
+		static Array Parts(Component owner, string key, Type type, List<Type> building)
+		{
+			int length;
+			var parts = Array.CreateInstance(type, s_Length.TryGetValue(key, out length) ? length : 4);
+			for (int i = 0; i < parts.Length; i++)
+			{
+				parts.SetValue(Part(owner, key + i, type, building), i);
+			}
+			return parts;
+		}
+
+		static object Part(Component owner, string key, Type type, List<Type> building)
+		{
+			string name = key.Substring(key.IndexOf('.') + 1);
+			if (!typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject))
+			{
+				// A sprite, texture ...: the placeholder that Resources gives for art the project does not hold.
+				return typeof(ScriptableObject).IsAssignableFrom(type) ? null : Resources.Load("uGUI/" + key, type);
+			}
+			if (type.IsAbstract || building.Contains(type))
+			{
+				return null;
+			}
+			var o = new GameObject(name);
+			o.AddComponent<RectTransform>();
+			o.transform.SetParent(owner.transform, false);
+			Type with;
+			if (s_With.TryGetValue(key.TrimEnd("0123456789".ToCharArray()), out with))
+			{
+				o.AddComponent(with);
+			}
+			if (type == typeof(GameObject))
+			{
+				return o;
+			}
+			if (type == typeof(Transform) || type == typeof(RectTransform))
+			{
+				return o.transform;
+			}
+			return Add(o, type, building);
+		}
+	}
+}
