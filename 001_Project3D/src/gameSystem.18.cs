@@ -6,7 +6,7 @@ using Debug = UnityEngine.Debug;
 
 public partial class gameSystem
 {
-    static int cel_move_cnt;
+    static int cel_move_cnt = 4;	// the base steps per cell; move_spd_up_chk sets 2 with the speed item (effect 166) and 4 again without it
     int move_time_cnter;
     int move_time_cnter_w;
     short[][][] nuru_chk_tbl;		// set from nuru_chk_tbl_base

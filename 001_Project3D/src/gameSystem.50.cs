@@ -1032,6 +1032,7 @@ public partial class gameSystem
 	public void game_sys_init ()
 	{
 		backKeyTrg=backKeyChk=0;
+		back_enable_flg=1;	// the back key may open the quit dialog (onKeyEventBack); nothing else sets it
 		backKeyPadFlg=(byte) 0;
 		backKeyOnFlg=(byte) 0;
 

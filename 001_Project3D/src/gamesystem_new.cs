@@ -937,8 +937,11 @@ public partial class gameSystem
                         i_idx = ((int)app.scr_hensu[1750 + app.have_item_list[num1]] >> 8 & (int)byte.MaxValue) << 16 | ((int)num8 & (int)byte.MaxValue) + 100;
                     }
                     // The winner is equipped with item_soubi, not with the trial helper, and
-                    // weapons use the same packed form that was used for scoring.
-                    this.item_soubi(app, this.soubi_type_tbl2[numArray[index2]], i_idx, chr, -1, 0);
+                    // weapons use the same packed form that was used for scoring. item_soubi takes the
+                    // weapon slots as 0 and 9, as the trial equips above and SetEquip pass them
+                    // (soubi_type_tbl2 gives 4 for slot 0).
+                    int slot = (numArray[index2] == 0 || numArray[index2] == 9) ? numArray[index2] : this.soubi_type_tbl2[numArray[index2]];
+                    this.item_soubi(app, slot, i_idx, chr, -1, 0);
                 }
             }
         }
@@ -947,7 +950,7 @@ public partial class gameSystem
     private int[,] skill_icon_idx_tbl = new int[0, 3];		// content not in the project; sized to the indexes read: rows looped by GetLength(0), columns 0..2
     private int[,] skill_icon_chg_tbl = new int[0, 4];		// content not in the project; sized to the indexes read: rows looped by GetLength(0), columns 0..3
     public static int party_stat_draw_disable;
-    private long[] key_idx_flg_tbl = new long[KEY_ALL_WORK_IDX];		// content not in the project; sized to the indexes read: one per key slot (loops i < KEY_ALL_WORK_IDX)
+    private long[] key_idx_flg_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, KEY_ALL_WORK_IDX), i => i < 64 ? 1L << i : 0L));		// the key bit of each key slot: slot i sets bit i (title key 14 is tested as 0x4000, key 11 as _KEY_DIR_SELECT 2048, key 34 as key_idx_flg_tbl[34] on joy); a slot past the 64 bits of joy has none
     public static bool japan = false;
     private static readonly string[] skill_setumei_tbl = System.Array.ConvertAll(new string[106 * 2], _ => "");		// content not in the project; sized to the indexes read: two lines per skill, skills 0..105 (skill_data_tbl rows); empty strings
 }

@@ -17,4 +17,16 @@ public class DeviceTests
 		Assert.False(eula.eulaCheck());
 		Assert.Equal("", eula.eulaVer());
 	}
+
+	// The game's own start makes its EULA bridge (GSYS.eulaInit): off Android there is none, so the
+	// check stays "not accepted" and accepting does nothing.
+	[Fact]
+	public void EulaStaysUnacceptedAfterTheGamesStart()
+	{
+		FieldTests.GameScene();
+		GSYS.eulaCheckOK();
+
+		Assert.False(GSYS.eulaCheck());
+		Assert.Equal("", GSYS.eulaVer());
+	}
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Velroren;
 using Xunit;
@@ -257,6 +258,109 @@ public class EffectTests
 			Assert.Equal(data, buf[4..12]);
 			Assert.Equal(data, sysFile.fread("map01"));
 			Assert.Null(sysFile.fread("map99"));
+		} finally {
+			EngineLoop.ResourcesPath = old;
+		}
+	}
+
+	// A method of the game that only the game's own code calls (the battle, the frame's sound hand-over ...).
+	static object Call(object game, string method, params object[] args)
+	{
+		return game.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(game, args);
+	}
+
+	[Fact]
+	public void GamesEffectRequestMovesTheCameraAndTheActorThenEnds()
+	{
+		EngineLoop.Reset();
+		var gs = NewGame();
+		var app = gs.gameLibWork;
+		// In battle: battler 0 acts (first in the action queue), its model in slot scr_hensu[269].
+		app.btl_ply_max = 1;
+		app.btl_chr_max = 2;
+		app.btl_act_que_tbl[0] = 0;
+		app.scr_hensu[269] = 0;
+		var hero = new GameObject("hero");
+		GSYS.cobj_data_obj[0] = hero;
+		// Effect prefab 19 as its asset holds it: particles whose end ends it (star2), a camera that it flies
+		// (cam_set) and a move of the actor (chr_mov).
+		var prefab = (GameObject)Resources.Load(RENTALIN.TEXT.no2209 + 19);
+		prefab.AddComponent<ParticleSystem>();
+		prefab.AddComponent<star2>();
+		prefab.AddComponent<Camera>();
+		var cs = prefab.AddComponent<cam_set>();
+		cs.now_cam_obj = prefab;
+		cs.c_dat = new[] { new CamData { PosMode = "pos", camPosY = 2, camPosZ = -5, LookMode = "pos", camFov = 40, moveTime = 0.5f } };
+		prefab.AddComponent<chr_mov>().mv_dat = new[] { new MoveData { x = 2, time = 0.5f } };
+
+		// The game's request: effect 19 on battler 0, after 6 frames (0.2 s).
+		int handle = (int)Call(gs, "effect_request", 19, 0, 0, 0, 1, 6, 1f, hero.transform.position, hero.transform.position);
+		Assert.True(handle > 0);
+		Assert.Equal(1, gs.req_efe_idx);
+		EngineLoop.Step(5);
+		Near(Vector3.zero, hero.transform.position);
+		EngineLoop.Step(25);	// 1 s: both steps are over; the game's battle camera (_cam, field_of_view) is where the table says
+		Near(new Vector3(0, 2, -5), gs._cam);
+		Assert.Equal(40f, gs.field_of_view, 3);
+		Near(new Vector3(2, 0, 0), hero.transform.position);
+
+		GameObject efe = GameObject.Find(prefab.name + "(Clone)");
+		efe.GetComponent<ParticleSystem>().Stop();
+		EngineLoop.Step();
+		Assert.True(efe == null);
+		Assert.Equal(0, gs.req_efe_idx);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void GamesSoundRequestsPlayOnTheScenesAudioSources()
+	{
+		string res = ResourcesDir("gamesnd");
+		File.WriteAllBytes(Path.Combine(res, "se025.wav"), new byte[0]);
+		File.WriteAllBytes(Path.Combine(res, "bgm01.ogg"), new byte[0]);
+		string old = EngineLoop.ResourcesPath;
+		SndDrv.init_flg = 0;	// the driver as at the program's start
+		SndDrv.pause_flg = 0;
+		SndDrv.resume_no = -1;
+		SndDrv.snd_req_wait = 0;
+		try {
+			EngineLoop.ResourcesPath = res;
+			FieldTests.GameScene();	// GSYS.Start: snd_init finds the scene's sources; the game's sound table is set and read
+			GameObject cam = GameObject.Find("Main Camera");
+			var bgm = cam.GetComponent<AudioSource>();
+			var se = cam.transform.Find("SEObject").GetComponent<AudioSource>();
+			gameSystem gs = Glb.Wk.game_system;
+			for (int i = 0; i < 5; i++) SndDrv.snd_drv_ctrl();	// game_exec's tick, over the hold-off after init
+
+			// The decide sound (25) on channel 1, handed to the driver at the next paint.
+			gs.snd_req_sub(gs.gameLibWork, 25, 1);
+			Call(gs, "snd_req_ctrl", gs.gameLibWork);
+			Assert.Equal("se025", Assert.Single(se.oneShots).name);
+
+			// Music 1, once the sound table names it.
+			SndDrv.snd_table_set(new[] { new AudioTable("bgm01", AudioTable.AFLG_BGM) }, 1, 0, 0);
+			Call(gs, "bgm_req", gs.gameLibWork, 1, 0, 0, 1);
+			Assert.True(bgm.isPlaying);
+			Assert.Equal("bgm01", bgm.clip.name);
+		} finally {
+			EngineLoop.ResourcesPath = old;
+		}
+	}
+
+	[Fact]
+	public void GamesFileReadGoesThroughSysFileToResources()
+	{
+		EngineLoop.Reset();
+		string old = EngineLoop.ResourcesPath;
+		string res = ResourcesDir("gamefile");
+		File.WriteAllBytes(Path.Combine(res, "map01.bytes"), new byte[] { 1, 2, 3, 4, 5 });
+		EngineLoop.ResourcesPath = res;
+		GSYS.assetBundleResources = null;
+		try {
+			// gameSystem.file_read as map_data_read asks for a map file: name, buffer, offset, limit, mode.
+			var buf = new sbyte[8];
+			Assert.Equal(5, (int)Call(new gameSystem(), "file_read", "map01.bin", buf, 2, 8, 0));
+			Assert.Equal(new sbyte[] { 0, 0, 1, 2, 3, 4, 5, 0 }, buf);
 		} finally {
 			EngineLoop.ResourcesPath = old;
 		}

@@ -5,6 +5,7 @@
 using System;
 using Project3D;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
@@ -329,5 +330,71 @@ public class FieldTests
 		Assert.True(player.X > 9.3f);
 		Assert.Equal(1, FieldManager.GetMapArea(FieldManager.ObjectPosGet(0)));
 		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// The scene the host builds (host/Host.cs): "Main Camera" (Camera, AudioSource, GSYS) with its child
+	// "SEObject", "TouchParticle" and an EventSystem. The first frame runs GSYS.Awake and GSYS.Start.
+	internal static GSYS GameScene()
+	{
+		EngineLoop.Reset();
+		new GameObject("EventSystem").AddComponent<EventSystem>();
+		new GameObject("TouchParticle").AddComponent<ParticleScript>();
+		var cam = new GameObject("Main Camera");
+		cam.SetActive(false);
+		cam.AddComponent<Camera>();
+		cam.AddComponent<AudioSource>();
+		var se = new GameObject("SEObject");
+		se.transform.SetParent(cam.transform);
+		se.AddComponent<AudioSource>();
+		GSYS gsys = cam.AddComponent<GSYS>();
+		cam.SetActive(true);
+		EngineLoop.Step();
+		return gsys;
+	}
+
+	// The game's map read (gameSystem.coroutine_map_res_read) of map, place, started as GSYS.coroutine_make
+	// starts it; its first frames reach the field.
+	static void ReadMap(GSYS gsys, int map, int place)
+	{
+		gameSystem gs = Glb.Wk.game_system;
+		gs.gameLibWork.scr_hensu[299] = (short)map;
+		gs.gameLibWork.scr_hensu[300] = (short)place;
+		gs.coroutine_pha = 1;
+		gsys.StartCoroutine(gs.coroutine_map_res_read(gs.gameLibWork));
+		EngineLoop.Step(3);
+	}
+
+	[Fact]
+	public void FieldStartedByTheGamesMapReadIsLive()
+	{
+		GSYS gsys = GameScene();
+		// A place other than the one loaded: the read goes to the map of the field (map 0, field00).
+		ReadMap(gsys, 0, 1);
+
+		Assert.StartsWith("field00", FieldManager.MapObject.Model.name);
+		GameObject cam = GameObject.Find("Main Camera");
+		Assert.Same(cam, FieldManager.Camera.gameObject);
+		Assert.True(cam.GetComponent<VignetteAndChromaticAberration>().enabled);
+		// A frame of the field (GSYS.Update ends with FieldManager.OnUpdate): it shows while the game's
+		// camera draws in perspective and hides when it turns orthographic.
+		FieldManager.OnUpdate();
+		Assert.True(FieldManager.ShowFlag);
+		cam.GetComponent<Camera>().orthographic = true;
+		FieldManager.OnUpdate();
+		Assert.False(FieldManager.ShowFlag);
+	}
+
+	[Fact]
+	public void BattlePropsGoWhenTheGameReadsTheFieldAgain()
+	{
+		GSYS gsys = GameScene();
+		ReadMap(gsys, 0, 1);
+		// A battle's map props, as gameSystem.btl_3d_map_read makes them.
+		FieldManager.CreateBattleMapObject(Resources.Load<MapData>("3D/Map/field00"));
+		GameObject prop = GameObject.Find("prop00(Clone)");
+		Assert.NotNull(prop);
+
+		ReadMap(gsys, 0, 2);
+		Assert.True(prop == null);
 	}
 }

@@ -35,6 +35,13 @@ namespace uGUI
 			{ "uGUIMenu.m_Canvas", typeof(CanvasScaler) }, { "SlideBox.m_PageIconList", typeof(HorizontalLayoutGroup) },
 		};
 
+		// Parts that are a subclass of the linked type: SoubiMenu.ChangeCharacter gives Buttons[0] the weapon
+		// (SetData(WeaponData)), which only a WeaponButton shows.
+		static readonly Dictionary<string, Type> s_Kind = new Dictionary<string, Type>
+		{
+			{ "SoubiMenu.Buttons0", typeof(WeaponButton) },
+		};
+
 		// Links that the code sets itself before it reads them: the selected button, a tab's list, the sliding panel.
 		static readonly string[] s_SetByCode = { "m_SelectButton", "SelectTab", "tabList", "m_Panel" };
 
@@ -128,6 +135,11 @@ namespace uGUI
 			{
 				// A sprite, texture ...: the placeholder that Resources gives for art the project does not hold.
 				return typeof(ScriptableObject).IsAssignableFrom(type) ? null : Resources.Load("uGUI/" + key, type);
+			}
+			Type kind;
+			if (s_Kind.TryGetValue(key, out kind))
+			{
+				type = kind;
 			}
 			if (type.IsAbstract || building.Contains(type))
 			{
