@@ -152,21 +152,24 @@ public class NameInput : MonoBehaviour
         });
     }
     /// <summary>
-    /// "3D/NameInput" is an engine asset; a blank copy of it (the prefab absent) gets the parts Init reads: the
-    /// camera, canvas and scaler beside this component and the input field with its text.
+    /// "3D/NameInput" is an engine asset; a blank copy of it (the prefab absent) gets the parts Init reads: this
+    /// component with the camera, canvas and scaler, and the input field with its text. The field sits beside the object
+    /// that Enabled switches off, as Delete reads the field's text after name_input_ctrl has switched it off.
     /// </summary>
     static void Build(GameObject obj)
     {
-        obj.SetActive(false);
-        obj.AddComponent<Camera>();
-        obj.AddComponent<Canvas>();
-        obj.AddComponent<CanvasScaler>();
+        var main = new GameObject("NameInput");
+        main.SetActive(false);
+        main.transform.SetParent(obj.transform, false);
+        main.AddComponent<Camera>();
+        main.AddComponent<Canvas>();
+        main.AddComponent<CanvasScaler>();
         var field = new GameObject("InputField");
         field.AddComponent<RectTransform>();
         field.transform.SetParent(obj.transform, false);
         new GameObject("Text").AddComponent<Text>().transform.SetParent(field.transform, false);
-        obj.AddComponent<NameInput>().Field = field.AddComponent<InputField>();
-        obj.SetActive(true);
+        main.AddComponent<NameInput>().Field = field.AddComponent<InputField>();
+        main.SetActive(true);
     }
 
     public static void SetFont()

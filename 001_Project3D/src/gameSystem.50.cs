@@ -1063,6 +1063,8 @@ public partial class gameSystem
 		appCanvas (gameLibWork);
 		
 		menu_init ();
+		// The field manager lives from the start: paint (quit dialog) and GSYS (focus) reach it on every screen.
+		Project3D.FieldManager.Init();
 		
 		pinch_flg = 0;
 	}

@@ -53,7 +53,8 @@ public class MenuTests
 	static void Back(gameSystem gs) =>
 		typeof(gameSystem).GetMethod("menu_exec", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gs, new object[] { gs.gameLibWork, 2 });
 
-	static bool Menu(gameSystem gs, string ret) =>
+	// The top of the game's menu stack (add_menu / kill_menu) by its ret.
+	static bool TopMenuIs(gameSystem gs, string ret) =>
 		Equals(((Delegate[][])typeof(gameSystem).GetField("menu_func_tbl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gs))
 			.Select(m => m[2]).LastOrDefault(d => d != null)?.Method.Name, ret);
 
@@ -111,7 +112,7 @@ public class MenuTests
 		var gs = NewGame();
 		for (int skill = 0; skill < 7; skill++) gs.SetSkill(0, skill);
 		gs.OpenMenu(MenuID.Status_TOP);
-		Assert.True(Menu(gs, "menu_ugui_ret"));
+		Assert.True(TopMenuIs(gs, "menu_ugui_ret"));
 		var name = Part("m_StatusDrawer").transform.Find("m_CharaName").GetComponent<Text>();
 		Assert.Equal("Aria", name.text);
 
@@ -142,21 +143,131 @@ public class MenuTests
 		Assert.True(uGUIMenu.ActiveFlag);
 		Back(gs);												// and out to the main menu
 		Assert.False(uGUIMenu.ActiveFlag);
-		Assert.False(Menu(gs, "menu_ugui_ret"));
+		Assert.False(TopMenuIs(gs, "menu_ugui_ret"));
 	}
-}
-public class MenuProbe
-{
-	readonly Xunit.Abstractions.ITestOutputHelper o;
-	public MenuProbe(Xunit.Abstractions.ITestOutputHelper o) { this.o = o; }
-	[Fact]
-	public void P()
+
+	// A board in the save, laid out as CreateGrowthBoard leaves one (18 shorts a node, GetBoardData's slot): START at node
+	// 0 linked to its six neighbours, the given nodes, every other place empty (NONE).
+	static void SaveBoard(gameSystem gs, params (int id, POINT type, int value, int cost, bool open, DateTime time)[] nodes)
 	{
-		var gs = (gameSystem)typeof(MenuTests).GetMethod("NewGame", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
-		var h = gs.gameLibWork.scr_hensu;
-		h[1750] = (1 << 8) | 5; h[1901] = 12; h[1751] = (2 << 8) | 6; h[1910] = 20;
-		o.WriteLine("have " + string.Join(",", gs.GetHaveWeapons(0).Select(w => w.ID)));
-		gs.AutoEquip(0);
-		o.WriteLine($"514={h[514]} 1732={h[1732]} atk={new CharaStatus(0).ATK} list={h[1750]},{h[1751]}");
+		var data = new short[121 * 18];
+		for (int n = 0; n < 121; n++)
+		{
+			var node = nodes.FirstOrDefault(x => x.id == n);
+			var type = n == 0 ? POINT.START : node.id == n ? node.type : POINT.NONE;
+			var time = n > 0 && node.id == n ? node.time : new DateTime(2000, 1, 1);
+			short edge = (short)(type == POINT.NONE ? -1 : 0);
+			new short[] { (short)type, (short)node.value, (short)node.cost, (short)(node.open ? 1 : 0), edge, edge, edge, edge, edge, edge,
+				(short)time.Year, (short)time.Month, (short)time.Day, (short)time.Hour, (short)time.Minute, (short)time.Second, 0, 0 }
+				.CopyTo(data, n * 18);
+		}
+		gs.SetBoardData(0, 0, data);
+	}
+
+	static GameObject Node(int id) => Part("m_Board").GetComponentsInChildren<NodeButton>(true).First(n => n.ID == id).gameObject;
+
+	[Fact]
+	public void GrowthBoardOpensANodeForItsCost()
+	{
+		var gs = NewGame();
+		SaveBoard(gs, (1, POINT.STR, 5, 10, false, new DateTime(2000, 1, 1)), (2, POINT.VIT, 3, 50, false, new DateTime(2000, 1, 1)));
+		gs.gameLibWork.scr_hensu[26403 + 0] = 30;				// GP of member 0
+		int str = new CharaStatus(0).STR;
+		gs.OpenMenu(MenuID.GrowthBoard_TOP);
+		Assert.False(uGUIMenu.CockDrawFlag);					// the main menu's panels stay hidden under the board
+
+		Tap(Node(1));											// the first tap shows the node and its cost
+		Assert.Equal("10", Part<Text>("m_CostText").text);
+		Tap(Node(1));											// the second asks
+		Assert.True(Part("m_OpenDialog").activeSelf);
+		Tap(Part("m_OpenSubmit"));
+		Assert.False(Part("m_OpenDialog").activeSelf);
+		Assert.Equal(20, gs.GetGP(0));
+		Assert.True(gs.GetBoardData(0, 0).Nodes[1].ClearFlag);
+		Assert.Equal(str + 5, new CharaStatus(0).STR);
+		Assert.True(Node(1).GetComponent<NodeButton>().ClearFlag);
+
+		Tap(Node(2));											// 50 GP: more than is left
+		Tap(Node(2));
+		Assert.False(Part("m_OpenDialog").activeSelf);
+		Assert.Equal(20, gs.GetGP(0));
+		Assert.False(gs.GetBoardData(0, 0).Nodes[2].ClearFlag);
+	}
+
+	// The stones' tables (RebornItemID.., ResetStoneID) are not in the project; with them empty, item 0 answers as the
+	// reset stone, which brings an opened node's waiting time an hour forward.
+	[Fact]
+	public void RebornSpendsAStoneOnAnOpenedNode()
+	{
+		var gs = NewGame();
+		var now = DateTime.Now.AddHours(1);
+		var time = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
+		SaveBoard(gs, (1, POINT.STR, 5, 0, true, time));
+		gs.SetItem(new[] { 0 });
+		Assert.Equal(1, gs.GetRebornItemNum(true));
+		gs.OpenMenu(MenuID.GrowthBoard_TOP);
+
+		Tap(Node(1));
+		Tap(Node(1));											// an opened node goes to reborn
+		Assert.Equal(MenuID.GrowthBoard_Reborn, uGUIMenu.MenuID);
+		Assert.True(Part("m_RebornWindow").activeSelf);
+		var stone = Part("m_RebornButtons0");
+		Assert.Equal(0, stone.GetComponent<ItemButton>().ID);
+		Assert.False(Part("m_RebornButtons1").activeSelf);
+		Tap(stone);
+
+		Assert.Equal(0, gs.GetRebornItemNum(true));
+		Assert.Equal(time.AddHours(-1), gs.GetBoardData(0, 0).Nodes[1].Time);
+		Assert.False(Part("m_RebornWindow").activeSelf);
+		Assert.Equal(MenuID.GrowthBoard_TOP, uGUIMenu.MenuID);
+	}
+
+	// Phase 39, the name entry of a new game (NameInput on its blank prefab), through the steps paint_sub runs for it
+	// (name_input_init, then name_input_ctrl each frame; its drawing needs game_sys_init's renderer): the hero has no
+	// name yet, so an emptied field falls back to nothing and the code refuses it; a name goes through the confirmation
+	// into the save.
+	[Fact]
+	public void NameEntryRefusesAnEmptyNameAndKeepsAGivenOne()
+	{
+		var gs = NewGame();
+		var app = gs.gameLibWork;
+		gs.SetName(0, "");
+		void Run(string step) => typeof(gameSystem).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gs, new object[] { app, 0 });
+		Run("name_input_init");
+		var input = GameObject.Find("NameInput").GetComponent<NameInput>();
+		void Type(string text) { input.Field.text = text; input.OnEndEdit(); }
+		void Press(long key) { EngineLoop.Step(); app.joyTrg = key; Run("name_input_ctrl"); app.joyTrg = 0; }
+
+		Type("");
+		Press(gameSystem._KEY_DIR_SELECT);
+		Assert.Equal(0, app.selGrp);							// still editing
+		Type("Aria");
+		Press(gameSystem._KEY_DIR_SELECT);
+		Assert.Equal(1, app.selGrp);							// the confirmation
+		Press(gameSystem._KEY_DIR_SELECT);
+		Assert.Equal("Aria", gs.GetCharaName(0));
+		Assert.True(NameInput.Null);
+	}
+
+	// gatya_play's display of a multi-draw: the opening effect 266, then each item's effect (267 + rarity) in its place,
+	// then the end.
+	[Fact]
+	public void GachaDisplayPlaysEveryItemToTheEnd()
+	{
+		var gs = NewGame();
+		var app = gs.gameLibWork;
+		var gacha = Gatya.Object.Init(480, 320, 266);
+		foreach (int rarity in new[] { 1, 3, 2 }) gacha.SetItemList(new Gatya.Item(rarity, 100 + rarity));
+		gacha.StartAnimation();
+		gacha.StartAnimation();
+		(int, int)[] Effects() => app.draw_2d_req_efe_tbl.Where(e => e[0] != -1).Select(e => (e[0], e[1])).ToArray();
+
+		EngineLoop.Step(60);									// 2 s: the opening only
+		Assert.Equal(new[] { (266, 480) }, Effects());
+		Assert.False(gacha.endFlag);
+		EngineLoop.Step(100);									// 3 s, 3 x 0.1 s and 1.6 s later
+		Assert.Equal(new[] { (266, 480), (268, 480), (270, 556), (269, 404) }, Effects());
+		Assert.True(gacha.endAnimation);
+		Assert.True(gacha.endFlag);
 	}
 }
