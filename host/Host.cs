@@ -33,6 +33,14 @@ public static class Host
 		return gsys;
 	}
 
+	/// <summary>The player types TEXT into the name field on screen (NameInput's input field) and closes the keyboard:
+	/// the field's end of edit goes to NameInput.OnEndEdit, as the "3D/NameInput" prefab (an engine asset the project
+	/// does not hold) wires it.</summary>
+	public static void TypeName(string text)
+	{
+		foreach (NameInput n in EngineLoop.AllComponents.OfType<NameInput>().ToList()) { n.Field.text = text; n.OnEndEdit(); }
+	}
+
 	/// <summary>The phase the game is in.</summary>
 	public static int Phase => Glb.Wk.game_system.gameLibWork.gamPha;
 

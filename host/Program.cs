@@ -3,6 +3,7 @@
 //   tap@F:X,Y  touch the screen at (X, Y) (pixels, origin bottom-left, 960x640) on frame F, release on F+1
 //   key@F:NAME press key NAME (a KeyCode name or number) on frame F, release on F+1
 //   back@F     press the back button (Escape) on frame F, release on F+1
+//   type@F:TEXT type TEXT into the name field on screen on frame F and close the keyboard
 // Prints the frame, the game phase, the lines of text and the images on screen whenever they change.
 using System;
 using System.Collections.Generic;
@@ -33,6 +34,10 @@ public static class Program
 					var k = int.TryParse(fa[1], out int n) ? (KeyCode)n : (KeyCode)Enum.Parse(typeof(KeyCode), fa[1]);
 					At(f, () => InputFeed.PressKey(k));
 					At(f + 1, () => InputFeed.ReleaseKey(k));
+					break;
+				case "type":
+					string text = fa[1];
+					At(f, () => Host.TypeName(text));
 					break;
 				case "back":
 					At(f, () => InputFeed.PressKey((KeyCode)27));

@@ -415,10 +415,13 @@ public partial class gameSystem {
 
 			Iimage_free(KEY_DIR_ANA_ALL2);
 
-			// A table row must have at least three entries. Slot 57 is always cleared, and it is
-			// refilled only when the row has a fourth entry.
-			image_set_png(app, map_atr_file_table[use_png][2], KEY_DIR_ANA_ALL2);
-			image_set_png(app, map_atr_file_table[use_png][1], KEY_DIR_ANA_ALL);
+			// A row of the attribute file alone (map 0, "GALMap") names no images: both slots stay freed.
+			// Slot 57 is always cleared, and it is refilled only when the row has a fourth entry.
+			if (map_atr_file_table[use_png].Length > 2)
+			{
+				image_set_png(app, map_atr_file_table[use_png][2], KEY_DIR_ANA_ALL2);
+				image_set_png(app, map_atr_file_table[use_png][1], KEY_DIR_ANA_ALL);
+			}
 			image_delete(app, 57);
 			if (map_atr_file_table[use_png].Length > 3)
 			{

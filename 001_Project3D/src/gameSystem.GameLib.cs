@@ -391,7 +391,7 @@ public partial class gameSystem
 		public sbyte[] face_type;
 		public int farm_efe_set;
 		public int first_suberi_flg;
-		public sbyte fldNum;
+		public sbyte fldNum = -1;		// no map loaded yet: the first map read (coroutine_map_res_read) loads map 0 too
 		public int flo_idx_max;
 		public int flo_ply_sub_flg;
 		public int flo_start_idx;
@@ -1722,6 +1722,7 @@ public partial class gameSystem
 			title_bg_y = new short[3];
 			top_msg = new string[30];
 			top_msg_tbl = Jag<short>(30, 9);
+			foreach (short[] row in top_msg_tbl) row[0] = 9999;		// every row free (x 9999: top_msg_draw, get_top_msg_idx)
 			tuigeki_chk_flg = new bool[BTL_WORK];
 			tuigeki_tag_keep = new int[BTL_WORK];
 			uin_posi = Jag<short>(16, 4);		// [uin_cnt / 2][4]

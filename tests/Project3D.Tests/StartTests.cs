@@ -70,6 +70,34 @@ public class StartTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	// A new game's name entry (39): the name typed into the field (Host.TypeName), then the accept button (key 21) and the
+	// confirmation's (key 21) tapped: the game goes to the field (13) and the map read puts map 0 on the field's map.
+	[Fact]
+	public void NameEntryLeadsIntoTheField()
+	{
+		var app = Boot();
+		EngineLoop.Step(5);
+		Tap(480, 320);
+		EngineLoop.Step(5);
+		Tap(480, 320);
+		EngineLoop.Step();
+		Assert.Equal(gameSystem.KEY_DIR_25, Host.Phase);
+		Host.TypeName("Aria");
+		EngineLoop.Step(10);
+		Tap(279, 296);
+		Assert.Equal(1, app.selGrp);							// the confirmation
+		EngineLoop.Step(10);
+		Tap(279, 300);
+		Assert.Equal(gameSystem.KEY_DIR_SC_DN, Host.Phase);
+		Assert.Equal("Aria", Glb.Wk.game_system.GetCharaName(0));
+		Assert.True(StepUntil(() => app.fldNum == 0 && Glb.Wk.game_system.coroutine_pha == 0));
+		Assert.Same(Project3D.FieldManager.CurrentMap, Project3D.FieldManager.MapObject.MapData);
+		Assert.Equal("field00", Project3D.FieldManager.CurrentMap.name);
+		EngineLoop.Step(300);
+		Assert.Equal(gameSystem.KEY_DIR_SC_DN, Host.Phase);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	[Fact]
 	public void BackOpensTheQuitDialogAndASecondPressClosesIt()
 	{

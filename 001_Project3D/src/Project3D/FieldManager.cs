@@ -1698,7 +1698,7 @@ namespace Project3D
 
         public static bool GetIsGround(int charaID)
         {
-            return Object(charaID).isGround;
+            return Object(charaID) != null && Object(charaID).isGround;
         }
 
         public static void SetShadowScale(int charaID, float value)
