@@ -1255,17 +1255,7 @@ public partial class gameSystem {
 			}
 			if (kind == 4) {
 				// %Z without a label returns from the last call.
-				if (scr_gosub_sp > 0) {
-					scr_gosub_sp--;
-					if (scr_msg_start(app, scr_gosub_label[scr_gosub_sp])) {
-						scr_page_idx = scr_gosub_page[scr_gosub_sp];
-						if (scr_page_idx < scr_pages.Length) {
-							scr_page_set(app);
-							return;
-						}
-					}
-				}
-				scr_event_end(app);
+				if (!scr_gosub_return(app)) scr_event_end(app);
 				return;
 			}
 			if (kind == 5 && scr_gosub_sp < scr_gosub_label.Length) {
@@ -1290,17 +1280,22 @@ public partial class gameSystem {
 			scr_page_set(app);
 			return;
 		}
+		if (!scr_gosub_return(app)) scr_event_end(app);
+	}
+
+	// Goes back to the page after the last %Z call; false when there is none to go back to.
+	bool scr_gosub_return(GameLib app) {
 		if (scr_gosub_sp > 0) {
 			scr_gosub_sp--;
 			if (scr_msg_start(app, scr_gosub_label[scr_gosub_sp])) {
 				scr_page_idx = scr_gosub_page[scr_gosub_sp];
 				if (scr_page_idx < scr_pages.Length) {
 					scr_page_set(app);
-					return;
+					return true;
 				}
 			}
 		}
-		scr_event_end(app);
+		return false;
 	}
 
 	// Goes on at label of map (x, y in cells and facing, -1 where not given). Another map is
