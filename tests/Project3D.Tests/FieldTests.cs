@@ -5,7 +5,6 @@
 using System;
 using Project3D;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
 
@@ -332,22 +331,10 @@ public class FieldTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// The scene the host builds (host/Host.cs): "Main Camera" (Camera, AudioSource, GSYS) with its child
-	// "SEObject", "TouchParticle" and an EventSystem. The first frame runs GSYS.Awake and GSYS.Start.
+	// The scene the host builds (Host.BuildScene); the first frame runs GSYS.Start.
 	internal static GSYS GameScene()
 	{
-		EngineLoop.Reset();
-		new GameObject("EventSystem").AddComponent<EventSystem>();
-		new GameObject("TouchParticle").AddComponent<ParticleScript>();
-		var cam = new GameObject("Main Camera");
-		cam.SetActive(false);
-		cam.AddComponent<Camera>();
-		cam.AddComponent<AudioSource>();
-		var se = new GameObject("SEObject");
-		se.transform.SetParent(cam.transform);
-		se.AddComponent<AudioSource>();
-		GSYS gsys = cam.AddComponent<GSYS>();
-		cam.SetActive(true);
+		GSYS gsys = Host.BuildScene();
 		EngineLoop.Step();
 		return gsys;
 	}
