@@ -67,10 +67,12 @@ namespace UnityEngine
 
 		// Folders standing for the game's Resources and StreamingAssets, and for Application.persistentDataPath.
 		// Defaults: 001_Project3D/Resources and 001_Project3D/StreamingAssets of the repository (found by walking up
-		// from the program's folder, then from the current folder), and <system temp>/Project3D/persistent.
+		// from the program's folder, then from the current folder), and the folder the environment variable PROJECT3D_DATA
+		// names (a device of its own), else <system temp>/Project3D/persistent.
 		public static string ResourcesPath { get; set; } = Path.Combine(RepositoryProjectDir(), "Resources");
 		public static string StreamingAssetsPath { get; set; } = Path.Combine(RepositoryProjectDir(), "StreamingAssets");
-		public static string PersistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "Project3D", "persistent");
+		public static string PersistentDataPath { get; set; } =
+			Environment.GetEnvironmentVariable("PROJECT3D_DATA") ?? Path.Combine(Path.GetTempPath(), "Project3D", "persistent");
 
 		// Live scene components (not destroyed), in the order they were added.
 		public static IReadOnlyList<Component> AllComponents => s_Components.FindAll(c => !c.m_Destroyed);
