@@ -9,46 +9,10 @@ public class StartTests
 {
 	const KeyCode Back = (KeyCode)27;
 
-	static gameSystem.GameLib Boot()
-	{
-		Host.BuildScene();
-		// GSYS.Start runs before the first frame's Update, as in the engine.
-		EngineLoop.Step();
-		Assert.True(StepUntil(() => Host.Phase == 6));
-		// GSYS shows black frames of its own while images load and after a pause or focus change; the title's
-		// draw (draw_title counts logo_cnt) runs once they are over.
-		var app = Glb.Wk.game_system.gameLibWork;
-		int logo = app.logo_cnt;
-		Assert.True(StepUntil(() => app.logo_cnt > logo));
-		return app;
-	}
-
-	static bool StepUntil(Func<bool> done, int frames = 60)
-	{
-		for (int f = 0; f < frames && !done(); f++) EngineLoop.Step();
-		return done();
-	}
-
-	static void Tap(float x, float y)
-	{
-		InputFeed.TouchDown(0, new Vector2(x, y));
-		EngineLoop.Step();
-		InputFeed.TouchUp(0);
-		EngineLoop.Step();
-	}
-
-	static void PressBack()
-	{
-		InputFeed.PressKey(Back);
-		EngineLoop.Step();
-		InputFeed.ReleaseKey(Back);
-		EngineLoop.Step();
-	}
-
 	[Fact]
 	public void TitleRunsAndATapMovesOn()
 	{
-		var app = Boot();
+		var app = Play.Title();
 
 		// Phase 6: draw_title brings the logo in (logo_cnt counts up) and nothing moves on by itself.
 		int logo = app.logo_cnt;
@@ -57,14 +21,14 @@ public class StartTests
 		Assert.True(app.logo_cnt > logo);
 
 		// A tap on the screen key (key 14) skips the logo: the title waits for a tap (7).
-		Tap(480, 320);
+		Play.Tap(480, 320);
 		Assert.Equal(7, Host.Phase);
 		Assert.Equal(-1, app.logo_cnt);
 		EngineLoop.Step(5);
 		Assert.Equal(7, Host.Phase);
 
 		// The next tap leaves the title: the name entry (39) or, with a save on the device, the save list (25).
-		Tap(480, 320);
+		Play.Tap(480, 320);
 		EngineLoop.Step();
 		Assert.Contains(Host.Phase, new[] { gameSystem.KEY_DIR_25, gameSystem.KEY_DIR_11 });
 		Assert.Empty(EngineLoop.Errors);
@@ -75,22 +39,22 @@ public class StartTests
 	[Fact]
 	public void NameEntryLeadsIntoTheField()
 	{
-		var app = Boot();
+		var app = Play.Title();
 		EngineLoop.Step(5);
-		Tap(480, 320);
+		Play.Tap(480, 320);
 		EngineLoop.Step(5);
-		Tap(480, 320);
+		Play.Tap(480, 320);
 		EngineLoop.Step();
 		Assert.Equal(gameSystem.KEY_DIR_25, Host.Phase);
 		Host.TypeName("Aria");
 		EngineLoop.Step(10);
-		Tap(279, 296);
+		Play.Tap(279, 296);
 		Assert.Equal(1, app.selGrp);							// the confirmation
 		EngineLoop.Step(10);
-		Tap(279, 300);
+		Play.Tap(279, 300);
 		Assert.Equal(gameSystem.KEY_DIR_SC_DN, Host.Phase);
 		Assert.Equal("Aria", Glb.Wk.game_system.GetCharaName(0));
-		Assert.True(StepUntil(() => app.fldNum == 0 && Glb.Wk.game_system.coroutine_pha == 0));
+		Assert.True(Play.StepUntil(() => app.fldNum == 0 && Glb.Wk.game_system.coroutine_pha == 0));
 		Assert.Same(Project3D.FieldManager.CurrentMap, Project3D.FieldManager.MapObject.MapData);
 		Assert.Equal("field00", Project3D.FieldManager.CurrentMap.name);
 		EngineLoop.Step(300);
@@ -101,12 +65,12 @@ public class StartTests
 	[Fact]
 	public void BackOpensTheQuitDialogAndASecondPressClosesIt()
 	{
-		var app = Boot();
+		var app = Play.Title();
 		EngineLoop.Step(3);
 		Assert.Equal(0, app.game_end_flg);
 
 		// First press: onKeyEventBack sets 1, paint darkens the frame (2), the dialog opens (3). The title stands still.
-		PressBack();
+		Play.Key(Back);
 		Assert.Equal(3, app.game_end_flg);
 		int logo = app.logo_cnt;
 		EngineLoop.Step(5);
@@ -115,7 +79,7 @@ public class StartTests
 		Assert.Equal(6, Host.Phase);
 
 		// Second press: cancelled (4) and closed (0); the title goes on and the game does not quit.
-		PressBack();
+		Play.Key(Back);
 		Assert.Equal(0, app.game_end_flg);
 		EngineLoop.Step(5);
 		Assert.True(app.logo_cnt > logo);

@@ -1,0 +1,62 @@
+// The steps every test takes from the program's start, as a user takes them: the scene the host builds
+// (Host.BuildScene), frames stepped by the engine's loop, taps and keys through the engine's input.
+using System;
+using UnityEngine;
+using Xunit;
+
+public static class Play
+{
+	public static gameSystem.GameLib App => Glb.Wk.game_system.gameLibWork;
+
+	public static bool StepUntil(Func<bool> done, int frames = 60)
+	{
+		for (int f = 0; f < frames && !done(); f++) EngineLoop.Step();
+		return done();
+	}
+
+	public static void Tap(float x, float y)
+	{
+		InputFeed.TouchDown(0, new Vector2(x, y));
+		EngineLoop.Step();
+		InputFeed.TouchUp(0);
+		EngineLoop.Step();
+	}
+
+	public static void Key(KeyCode key, int frames = 1)
+	{
+		InputFeed.PressKey(key);
+		EngineLoop.Step(frames);
+		InputFeed.ReleaseKey(key);
+		EngineLoop.Step();
+	}
+
+	// The boot up to the title (6) whose draw has begun (GSYS shows black frames of its own while images load).
+	public static gameSystem.GameLib Title()
+	{
+		Host.BuildScene();
+		EngineLoop.Step();
+		Assert.True(StepUntil(() => Host.Phase == 6));
+		int logo = App.logo_cnt;
+		Assert.True(StepUntil(() => App.logo_cnt > logo));
+		return App;
+	}
+
+	// A new game: title, two taps, NAME typed and accepted twice (key 21): the field (13) once map 0 is read.
+	public static gameSystem.GameLib NewGame(string name = "Aria")
+	{
+		var app = Title();
+		EngineLoop.Step(5);
+		Tap(480, 320);
+		EngineLoop.Step(5);
+		Tap(480, 320);
+		EngineLoop.Step();
+		Assert.Equal(gameSystem.KEY_DIR_25, Host.Phase);
+		Host.TypeName(name);
+		EngineLoop.Step(10);
+		Tap(279, 296);
+		EngineLoop.Step(10);
+		Tap(279, 300);
+		Assert.True(StepUntil(() => Host.Phase == gameSystem.KEY_DIR_SC_DN && Glb.Wk.game_system.coroutine_pha == 0));
+		return app;
+	}
+}
