@@ -47,6 +47,15 @@ public static class Host
 	static object Field(object o, string name) =>
 		o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
 
+	/// <summary>The player on the field: its place (x, height, z: cells of the map, z across its rows) and whether it
+	/// is shown; empty before the field has a player.</summary>
+	public static string Player()
+	{
+		var p = Project3D.FieldManager.Player;
+		if (p == null) return "";
+		return $"player ({p.X:F1},{p.Y:F1},{p.Z:F1}){(p.gameObject.activeSelf ? "" : " hidden")}";
+	}
+
 	/// <summary>The lines of text the last frame drew, top to bottom (glyphs on one row joined left to right).</summary>
 	public static List<string> Texts()
 	{

@@ -1,10 +1,10 @@
 // Starts the game as the engine does and runs it for the given number of frames.
 // Usage: dotnet run --project host -- FRAMES [tap@F:X,Y] [key@F:NAME] [back@F] ...
 //   tap@F:X,Y  touch the screen at (X, Y) (pixels, origin bottom-left, 960x640) on frame F, release on F+1
-//   key@F:NAME press key NAME (a KeyCode name or number) on frame F, release on F+1
+//   key@F:NAME[:N] press key NAME (a KeyCode name or number) on frame F, release on F+1 (F+N: held N frames)
 //   back@F     press the back button (Escape) on frame F, release on F+1
 //   type@F:TEXT type TEXT into the name field on screen on frame F and close the keyboard
-// Prints the frame, the game phase, the lines of text and the images on screen whenever they change.
+// Prints the frame, the game phase, the lines of text, the images on screen and the player's place whenever they change.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -33,7 +33,7 @@ public static class Program
 				case "key":
 					var k = int.TryParse(fa[1], out int n) ? (KeyCode)n : (KeyCode)Enum.Parse(typeof(KeyCode), fa[1]);
 					At(f, () => InputFeed.PressKey(k));
-					At(f + 1, () => InputFeed.ReleaseKey(k));
+					At(f + (fa.Length > 2 ? int.Parse(fa[2]) : 1), () => InputFeed.ReleaseKey(k));
 					break;
 				case "type":
 					string text = fa[1];
@@ -54,7 +54,7 @@ public static class Program
 		{
 			if (input.TryGetValue(f, out var acts)) foreach (Action a in acts) a();
 			EngineLoop.Step();
-			string screen = $"phase {Host.Phase} | texts: {string.Join(" / ", Host.Texts())} | images: {string.Join(", ", Host.Images())}";
+			string screen = $"phase {Host.Phase} | texts: {string.Join(" / ", Host.Texts())} | images: {string.Join(", ", Host.Images())} | {Host.Player()}";
 			if (screen != last) Console.WriteLine($"frame {f}: {screen}");
 			last = screen;
 		}

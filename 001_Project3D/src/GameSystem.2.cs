@@ -19,11 +19,15 @@ public partial class gameSystem
 
 	public static readonly string[] ModelNameList = System.Array.ConvertAll(new string[128 + 256], _ => "");		// content not in the project; sized to the indexes read: field images 0..127, battle models from 128 (emy_chr_img_tbl values 0..255); empty strings
 
-	public static float[][] MapGimParam_Ladders = new float[0][];		// content not in the project; sized to the indexes read: gim_id from map data (no rows), columns 0..1
+	// Gimmick parameters by gim_id (gchr_model_make); content not in the project: one plain row each (gim_id 0).
+	// Ladders: half height 1 and height scale 2 (a ladder two blocks high).
+	public static float[][] MapGimParam_Ladders = { new float[] { 1f, 2f } };
 
-	public static float[][] MapGimParam_Pendulum = new float[0][];		// content not in the project; sized to the indexes read: gim_id from map data (no rows)
+	// Pendulum: its start count (PendulumObject prop[0]).
+	public static float[][] MapGimParam_Pendulum = { new float[] { 0f } };
 
-	public static float[][] MapGimParam_RollingRock = new float[0][];		// content not in the project; sized to the indexes read: gim_id from map data (no rows)
+	// Rolling rock: 0.05 an update, turning 180 degrees a second (RollingRockObject prop[0], prop[1]).
+	public static float[][] MapGimParam_RollingRock = { new float[] { 0.05f, 180f } };
 
 	private static MANIME[] model_anime_tbl = System.Array.ConvertAll(new MANIME[128], _ => new MANIME());		// content not in the project; sized to the indexes read: index gchr_anime & 0x7F
 

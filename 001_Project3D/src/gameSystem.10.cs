@@ -3387,8 +3387,7 @@ public partial class gameSystem {
 	// app.str_num_dec over app.str_num_car, 5 over 10 for ".5", negative with the number), then skips
 	// to the separator: it is left in app.str_end_cod and app.str_num_idx moves past it. The end of
 	// the string counts as ')' so the list loops of %c and %j end. Without a digit def is returned (%Z
-	// puts str_num_idx back then). The separators are named by a text slot (delim); a delim that holds
-	// none of the list marks ",):#" (a placeholder text) uses those marks instead.
+	// puts str_num_idx back then). The separators are named by a text slot (delim): str_delim_len.
 	private int str_num_get(GameLib app, string str, int idx, string delim, int def) {
 		int i = (idx < 0) ? 0 : idx;
 		int len = (str != null) ? str.Length : 0;
@@ -3401,13 +3400,11 @@ public partial class gameSystem {
 		bool hex = false;
 		bool done = false;
 
-		if (delim == null || delim.IndexOfAny(new char[] { ',', ')', ':', '#' }) < 0) {
-			delim = ",):#";
-		}
+		int sep = 0;
 		for (; i < len; i++) {
 			char c = str[i];
 			int d = (c >= '0' && c <= '9') ? c - '0' : (c >= (char)0xff10 && c <= (char)0xff19) ? c - 0xff10 : -1;
-			if (d < 0 && delim.IndexOf(c) >= 0) {
+			if ((sep = str_delim_len(str, i, delim)) > 0) {
 				break;
 			}
 			if (done) {
@@ -3444,7 +3441,7 @@ public partial class gameSystem {
 		}
 		if (i < len) {
 			app.str_end_cod = str[i];
-			i++;
+			i += sep;
 		} else {
 			app.str_end_cod = ')';
 		}
@@ -3474,20 +3471,31 @@ public partial class gameSystem {
 	 * Readers and helpers of the message codes (issue 5).
 	 */
 
+	// Length of the separator of delim (a text slot) at str[i], 0 when there is none: the slot's whole
+	// text where it stands (a placeholder, as a shipped script writes it), else one of its marks (any
+	// character of it that is no letter or digit: the code compares the mark left in str_end_cod with
+	// ',', ')', ':' and '#').
+	int str_delim_len(string str, int i, string delim) {
+		if (string.IsNullOrEmpty(delim)) {
+			return 0;
+		}
+		if (string.CompareOrdinal(str, i, delim, 0, delim.Length) == 0) {
+			return delim.Length;
+		}
+		return (!char.IsLetterOrDigit(str[i]) && delim.IndexOf(str[i]) >= 0) ? 1 : 0;
+	}
+
 	// One named command of %c and %j: the name, then its numbers in parentheses separated by ','
 	// ("Name(1,2,3)"), into msg_cmd_str, msg_num and msg_num_cnt (a bare name carries none, and
-	// numbers not given read 0). The text after it is skipped to the next character of end_str,
-	// which is left in str_end_cod with str_num_idx after it, as str_num_get does (and as there, an
-	// end_str without any of the list marks ",):#" uses those marks).
+	// numbers not given read 0). The text after it is skipped to the next separator of end_str
+	// (str_delim_len), whose first character is left in str_end_cod with str_num_idx after it, as
+	// str_num_get does.
 	void msg_cmd_get(GameLib app, string str, int idx, string end_str) {
 		System.Text.StringBuilder name = new System.Text.StringBuilder();
 		int i = (idx < 0) ? 0 : idx;
 
 		if (str == null) {
 			str = "";
-		}
-		if (end_str == null || end_str.IndexOfAny(new char[] { ',', ')', ':', '#' }) < 0) {
-			end_str = ",):#";
 		}
 		app.msg_num_cnt = 0;
 		for (int n = 0; n < app.msg_num.Length; n++) {
@@ -3496,7 +3504,7 @@ public partial class gameSystem {
 		while (i < str.Length && str[i] == ' ') {
 			i++;
 		}
-		while (i < str.Length && str[i] != '(' && ((str[i] >= '0' && str[i] <= '9') || end_str.IndexOf(str[i]) < 0)) {
+		while (i < str.Length && str[i] != '(' && str_delim_len(str, i, end_str) == 0) {
 			name.Append(str[i]);
 			i++;
 		}
@@ -3514,12 +3522,12 @@ public partial class gameSystem {
 				}
 			}
 		}
-		while (i < str.Length && ((str[i] >= '0' && str[i] <= '9') || end_str.IndexOf(str[i]) < 0)) {
+		while (i < str.Length && str_delim_len(str, i, end_str) == 0) {
 			i++;
 		}
 		if (i < str.Length) {
 			app.str_end_cod = str[i];
-			app.str_num_idx = i + 1;
+			app.str_num_idx = i + str_delim_len(str, i, end_str);
 		} else {
 			app.str_end_cod = ')';
 			app.str_num_idx = str.Length;

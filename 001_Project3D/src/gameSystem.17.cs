@@ -1528,7 +1528,7 @@ public partial class gameSystem {
 		app.v2_scr_y[j] = app.scr_y = app.scr_now_y = gctrl_scroll_base_y_get(app, app.gchr_y[num], app.gchr_atr_size_y[num]);
 		app.next_sroll_init = 1;
 		app.map_rewrite_flg = 1;
-		if (j == 0 && GSYS.FieldManagerOn != 0)
+		if (j == 0 && Project3D.FieldManager.MapObject != null)
 		{
 			Project3D.FieldManager.SetCameraTarget(num, 0f);
 		}

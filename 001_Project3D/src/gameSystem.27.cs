@@ -1205,7 +1205,8 @@ public partial class gameSystem {
 		} else if (app.scr_msg_wait == 3) {
 			app.scr_msg_wait = 0;
 		}
-		key = (app.joyTrg & 0x4800) != 0 && app.msg_next_lock == 0;
+		bool locked = app.msg_next_lock != 0;
+		key = (app.joyTrg & 0x4800) != 0 && !locked;
 		app.msg_next_lock = 0;
 		if (app.scr_msg_cnt_max > 0 && scr_msg_win_hide == 0) {
 			app.scr_msg_idx = scr_page_idx;
@@ -1223,6 +1224,14 @@ public partial class gameSystem {
 				} else if ((app.joyTrg & 8) != 0 && app.sel_idx < scr_choice_cnt - 1) {
 					app.sel_idx++;
 					snd_req_sub(app, KEY_DIR_10, 1);
+				}
+				// The decide key takes the row under the cursor, a tap on a row (key 14 + row) that row.
+				key = (app.joyTrg & _KEY_DIR_SELECT) != 0 && !locked;
+				for (int r = 0; r < scr_choice_cnt && !locked; r++) {
+					if ((app.joyTrg & (1L << (14 + r))) != 0) {
+						app.sel_idx = r;
+						key = true;
+					}
 				}
 				if (!key) {
 					return;
@@ -1372,7 +1381,7 @@ public partial class gameSystem {
 	static readonly int[] scr_party_image_tbl = { 2, 4, 5, 6 };
 
 	// Makes the characters: the party (slots 0 and 1) on a new map, at its stored place
-	// (scr_hensu[3732 + n], [3734 + n], facing bytes of [3873]), and the map's characters whose flag
+	// (scr_hensu[3732 + n], [3734 + n], facing bytes of [3873]; with none stored, by the table), and the map's characters whose flag
 	// is set; characters of the table whose flag went off are taken away.
 	void scr_chr_make(GameLib app) {
 		app.chrMakChk = false;
@@ -1381,6 +1390,10 @@ public partial class gameSystem {
 				int chr = app.scr_hensu[269 + n];
 				if (n > 0 && chr < 0) {
 					break;
+				}
+				// No stored place (a new game: gchr_model_make makes no one at 0, 0): the table places it.
+				if (app.scr_hensu[3732 + n] == 0 && app.scr_hensu[3734 + n] == 0) {
+					continue;
 				}
 				scr_gchr_set(app, n, scr_party_image_tbl[(chr < 0 ? 0 : chr) & 3], 0,
 					app.scr_hensu[3732 + n], app.scr_hensu[3734 + n], (app.scr_hensu[3873] >> (n * 8)) & 0xff, 1, 1, 0);
@@ -1400,7 +1413,7 @@ public partial class gameSystem {
 		int end = pos + 5 + scr_u16(app, pos + 3);
 		for (int p = pos + 5; p + size <= end; p += size) {
 			int num = app.scr_data[p] & 0xff;
-			if (num < 2 || num >= 200) {
+			if (num >= 200) {
 				continue;
 			}
 			int flg = scr_u16(app, p + tbl_make_makFlg[0]);
@@ -1418,7 +1431,7 @@ public partial class gameSystem {
 				app.gchr_image[num] = -1;
 				app.gchr_load[num] = -1;
 				scr_chr_tbl_made[num] = false;
-				if (GSYS.FieldManagerOn != 0) {
+				if (Project3D.FieldManager.MapObject != null) {
 					Project3D.FieldManager.DeleteObject(num);
 				}
 			}
@@ -1461,17 +1474,21 @@ public partial class gameSystem {
 		}
 		app.gchr_image[num] = -1;
 		app.gchr_load[num] = -1;
-		if (GSYS.FieldManagerOn != 0) {
+		if (Project3D.FieldManager.MapObject != null) {
 			gchr_model_make(app, (num == app.plyIdx) ? 1 : 0, num, image, type, cx, cy, 0, muki, size_x, size_y);
 		}
 	}
 
 	// Draws the window and text of the shown page (paint_scr) and returns 1, so effects and the
-	// field's panels are drawn as well; 0 while a message's own screen (scr_hensu[276], name entry,
-	// shop) holds it.
+	// field's panels are drawn as well; 0 while a message's own screen (scr_hensu[276], its kind in
+	// [277]) holds it. The name entry, the shop and the gacha end with 276 1 and 277 0, "back to the
+	// page" (gameSystem.13.cs ４４ページ戻り): the page is shown again.
 	int msg_game_ctrl(GameLib app) {
 		if (app.scr_hensu[276] != 0) {
-			return 0;
+			if (app.scr_hensu[277] != 0) {
+				return 0;
+			}
+			app.scr_hensu[276] = 0;
 		}
 		if (scr_pages == null || app.scr_msg_idx == -1 || scr_msg_win_hide != 0 || app.mnuFlg != 0) {
 			return 1;
@@ -1489,6 +1506,17 @@ public partial class gameSystem {
 		}
 		scr_choice_cnt = (app.uin_cnt + 1) / 2;
 		app.uin_cnt_max = scr_choice_cnt;
+		// Touch keys: the screen moves the page on (key 14, as the popups of gameSystem.37.cs and .39.cs);
+		// once the choices show, only their rows (the %@ pairs in uin_posi) are keys, row i key 14 + i
+		// (as the option rows of gameSystem_sub.cs).
+		if (scr_choice_cnt == 0 || put < app.scr_msg_cnt_max) {
+			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
+		} else {
+			for (int r = 0; r < scr_choice_cnt; r++) {
+				short[] row = app.uin_posi[r];
+				sys_key_req(14 + r, row[0], row[1], System.Math.Max(row[2] - row[0], 1), app.fontHeight, 1, 1);
+			}
+		}
 		return 1;
 	}
 
@@ -1613,7 +1641,7 @@ public partial class gameSystem {
 		app.gchr_y[ply] = app.gchr_object_y[ply] = (short)y;
 		app.ply_fmov_x[ply] = x * 65536;
 		app.ply_fmov_y[ply] = y * 65536;
-		if (GSYS.FieldManagerOn != 0) {
+		if (Project3D.FieldManager.MapObject != null) {
 			Project3D.FieldManager.ObjectPosSet(ply, x / 60f, 9999f, y / 60f, 9999f);
 		}
 	}

@@ -20,7 +20,7 @@ public partial class gameSystem {
 
     // 画像関数 
     short[] chr_ptn = new short[0];					// キャラ画像動作パターン (content not in the project; sized to the indexes read: read only below Length (fukidasi_draw reads pat + 3))
-    short[][] chr_ptn_tbl;			//            向き
+    short[][] chr_ptn_tbl = System.Array.ConvertAll(new short[128][], _ => new short[16]);			//            向き (content not in the project; sized to the indexes read: pattern groups of image_ptn (image numbers 0..127, as chr_ptn_idx_tbl), columns muki*4 + cnt/6 (4 facings, 4 frames: chr_pat_get_sub_2); pattern 0)
     short[][] chr_ptn_idx_tbl = System.Array.ConvertAll(new short[128][], _ => new short[2]);		// キャラ全体に渡ってのパターン群 (content not in the project; sized to the indexes read: image numbers 0..127, columns 0..1)
     int[, ] hukidasi_ptn_tbl = new int[127, 2];		// content not in the project; sized to the indexes read: balloon fuk - 1 (fuk an sbyte from the script, 1..127), columns 0..1
     int[][] pyon_spd_tbl = System.Array.ConvertAll(new int[10][], _ => new int[2]);		// content not in the project; sized to the indexes read: rows gchr_old_z / 10 (one digit), columns 0..1

@@ -1065,6 +1065,9 @@ public partial class gameSystem
 		menu_init ();
 		// The field manager lives from the start: paint (quit dialog) and GSYS (focus) reach it on every screen.
 		Project3D.FieldManager.Init();
+		// The pad buttons' defaults (sys_save 102..108) and their rows of icade_joy_tbl: only the options screen set them.
+		if (icade_btn_data_init_chk()) icade_btn_data_init();
+		icade_joy_data_work_set();
 		
 		pinch_flg = 0;
 	}

@@ -33,8 +33,9 @@ public partial class gameSystem {
     sbyte[] icade_joy_act_chk = new sbyte[KEY_DIR_SC_UP];
     sbyte[] icade_joy_data_idx = new sbyte[KEY_DIR_SC_UP];
     long icade_joy_mem;
-    // rows 0..10 (icade_joy_data_idx is 0..3 or 4 + 0..6), column 0 read; the key bits are not in the project
-    long[][] icade_joy_tbl = { new long[1], new long[1], new long[1], new long[1], new long[1], new long[1], new long[1], new long[1], new long[1], new long[1], new long[1] };
+    // rows 0..10 (icade_joy_data_idx is 0..3 or 4 + 0..6), column 0 read; the key bits are not in the project but for row 4,
+    // the decide button of sys_save[102], which gives the decide bit (_KEY_DIR_SELECT)
+    long[][] icade_joy_tbl = { new long[1], new long[1], new long[1], new long[1], new long[] { _KEY_DIR_SELECT }, new long[1], new long[1], new long[1], new long[1], new long[1], new long[1] };
     int icade_not_flip_flg;
     int icade_page_over;
     int icade_page_over_x;

@@ -30,7 +30,11 @@ public partial class gameSystem
 	/// Rows end at the first row whose column 0 is -1. Column 1 is 0 for press or other for
 	/// release, column 2 holds the button, column 3 the edge, column 4 the source type bit.
 	/// </summary>
-	private static short[][] icade_key_code_tbl = new short[][] { new short[] { -1, 0, 0, 0, 0 } };		// content not in the project; sized to the indexes read: only the -1 end row, 5 columns
+	// Content not in the project; plainest rows: Return (code 34) presses and releases the decide button, sys_save[102]
+	// (4096|102: "only the one stored in sys_save[102] selects", icade_setState). Back, menu and jump have keys of their
+	// own (KEY_DIR_13 onKeyEventBack, KeyCode.Menu onKeyEventMenu, button 5 hp_history_btn_chk(2)).
+	private static short[][] icade_key_code_tbl = new short[][] {
+		new short[] { 34, 0, 4096 | 102, 0, 0 }, new short[] { 34, 1, 4096 | 102, 1, 0 }, new short[] { -1, 0, 0, 0, 0 } };
 
 
 	private void icade_opt_chk(sbyte[] idx_cnt_tbl, sbyte[] syssave_idx_tbl, sbyte[] typ_tbl)

@@ -349,6 +349,17 @@ partial class gameSystem {
 			name_input_ctrl(app, 0);
 			name_input_draw(app, 0);
 			if (app.selGrp == 2) {
+				// The new game: map 0, place 0 (the player's place and facing come from the map's character
+				// table, scr_chr_make), member 0 alone in the party (269..274, -1 empty), an empty weapon
+				// work, the play time counted from now; new_game_flg makes the first spawn of the player.
+				app.scr_hensu[299] = app.scr_hensu[300] = 0;
+				app.scr_hensu[269] = 0;
+				for (i = 270; i <= 274; i++) {
+					app.scr_hensu[i] = -1;
+				}
+				wep_work_init(app);
+				app.startGameTime = currentTimeMillis();
+				app.new_game_flg = 1;
 				app.gamPha = KEY_DIR_SC_DN;
 			}
 			break;

@@ -817,7 +817,7 @@ public partial class gameSystem
 	// models), facing emy_pos_muki (0 right, 1 up, 2 left, 3 down).
 	private void emy_obj_make(GameLib app, int idx, int active)
 	{
-		if (GSYS.FieldManagerOn == 0)
+		if (Project3D.FieldManager.MapObject == null)
 		{
 			return;
 		}

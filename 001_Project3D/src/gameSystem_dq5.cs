@@ -1146,7 +1146,7 @@ public partial class gameSystem
 		if (app.move_jmp[i][step] != 0) {
 			app.gchr_x[num] = app.gchr_object_x[num] = app.gchr_old_x[num] = (short)x;
 			app.gchr_y[num] = app.gchr_object_y[num] = app.gchr_old_y[num] = (short)y;
-			if (GSYS.FieldManagerOn != 0) {
+			if (Project3D.FieldManager.MapObject != null) {
 				Project3D.FieldManager.ObjectPosSet(num, x / 60f, 9999f, y / 60f, 9999f);
 			}
 			return false;
@@ -1154,7 +1154,7 @@ public partial class gameSystem
 		if (app.move_muki[i][step] == 127 && app.move_muki_chr[i][step] < 0) {
 			app.gchr_muki[num] = app.gchr_move_muki[num] = move_muki_get(app, app.gchr_x[num], app.gchr_y[num], (short)x, (short)y);
 		}
-		if (GSYS.FieldManagerOn != 0) {
+		if (Project3D.FieldManager.MapObject != null) {
 			Project3D.FieldManager.SetMovePos(num, (x - app.gchr_x[num]) / 60f, 9999f, (y - app.gchr_y[num]) / 60f, move_time_3d_calc(app.move_time[i][step]));
 		}
 		app.chr_mov_x = (short)x;
@@ -1202,7 +1202,7 @@ public partial class gameSystem
 		}
 		if (app.move_anime_no[i][step] != -1) {
 			app.gchr_anime[num] = app.move_anime_no[i][step];
-			if (GSYS.FieldManagerOn != 0 && model_anime_tbl != null) {
+			if (Project3D.FieldManager.MapObject != null && model_anime_tbl != null) {
 				MANIME anime = model_anime_tbl[app.gchr_anime[num] & 0x7F];
 				Project3D.FieldManager.ObjectAnimeSet(num, anime.animation, anime.anime_trg);
 			}
@@ -1213,7 +1213,7 @@ public partial class gameSystem
 			} else {
 				app.gchr_flg[num] |= 0x20;
 			}
-			if (GSYS.FieldManagerOn != 0) {
+			if (Project3D.FieldManager.MapObject != null) {
 				Project3D.FieldManager.SetActive(num, app.move_cmd_para[i][step][0][1] != 0);
 			}
 		}
