@@ -758,6 +758,11 @@ void game_load(GameLib app, int load_no)
 		tbl_idx = tbl[1] + (load_no-3-1);
 	}
 
+	//!< 一枠に満たない (壊れた, 無い) ファイルは読まない (save_item_make はその行を空にする)
+	if( data_idx_load(app, app.any_buff, 2+tbl_idx, 62312) < 62312 ){
+		return;
+	}
+
 	//!< ワーク初期化
 	for( i=0; i<7000; i++){
 		app.mem_flg[i] = app.scr_flg[i] = 0;
@@ -765,9 +770,6 @@ void game_load(GameLib app, int load_no)
 	for( i=0; i<27656; i++){
 		app.mem_hensu[i] = app.scr_hensu[i] = 0;
 	}
-
-
-	data_idx_load(app, app.any_buff, 2+tbl_idx, 62312);
 
 	data_move_byte2byte(app.scr_flg, app.any_buff, 0, 0, 7000);
 	data_move_byte2short(app.scr_hensu, app.any_buff, 0, 7000, 27656);
@@ -1020,6 +1022,11 @@ void load_set(GameLib app, bool quick)
 	app.mnuFlg = 0;
 	menu_work_init();
 
+	//!< 名前はフラグから
+	for( int i=0; i<app.ply_name_tbl.Length; i++ ){
+		name_str_set(app, i);
+	}
+
 	//!< 持ち物リストと武器ワークの整合
 	if( have_item_list_err_chk(app) != 0 ){
 		have_item_list_init(app);
@@ -1065,7 +1072,8 @@ int getRecordName(GameLib app, string name, sbyte[] buf, int max, int ofs)
 }
 
 //!< セーブ一覧: スロット 0-4 の中身の要約を sav_tmp_dat に作る
-//!< [0] 1=あり [1] 時間 [2] 分 [3] 先頭キャラのレベル [4] マップ番号
+//!< [0] 1=あり [1] 時間 [2] 分 [3] 先頭キャラのレベル [4] マップ番号; sav_tmp_name は先頭キャラの名前 (name_flg_tbl の位置から)
+string[] sav_tmp_name = new string[5];
 void save_item_make(GameLib app)
 {
 	int[] tbl = new int[2] {0, 5};
@@ -1075,6 +1083,7 @@ void save_item_make(GameLib app)
 		for( int j=0; j<dat.Length; j++ ){
 			dat[j] = 0;
 		}
+		sav_tmp_name[i] = null;
 		if( data_idx_load(app, app.any_buff, 2+tbl_idx, 62312) < 62312 ){
 			continue;
 		}
@@ -1090,6 +1099,10 @@ void save_item_make(GameLib app)
 		if( top >= 0 ){
 			data_move_byte2short(hen, app.any_buff, 0, 7000 + (738+top)*2, 1);
 			lv = hen[0] + 1;
+		}
+		if( top >= 0 && top < name_flg_tbl.Length ){
+			int ofs = name_flg_tbl[top];
+			sav_tmp_name[i] = System.Text.Encoding.UTF8.GetString((byte[])(Array)app.any_buff, ofs + 1, app.any_buff[ofs] & 0x7f);
 		}
 		data_move_byte2short(hen, app.any_buff, 0, 7000 + 299*2, 1);
 		dat[0] = 1;

@@ -491,6 +491,11 @@ private static readonly short[][][][] gatya_box_item_tbl2 = System.Array.Convert
         snd_req_sub(app, KEY_DIR_11, 1);
         menu_sys_init(app);
         break;
+      // Save: the field's save shortcut opens it as selMnu 9 (gameSystem.25.cs:744/769), locked as icon 9 (gameSystem.9.cs:526).
+      case 9:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        menu_save_init(app);
+        break;
       default:
         // Which screen the other icons open is not in the project (menu_main_draw only draws them).
         snd_req_sub(app, KEY_DIR_10, 1);

@@ -1079,6 +1079,10 @@ private void menu_save_ctrl( GameLib app )
 		return ;
 	}
 	//!< タイトルからのときはメニューに積まれていないので戻るキーもここで見る
+	//!< 戻るボタンはソフトキー1 (onKeyEventBack が backKeyChk を渡す; 抜けるときに消す)
+	if( app.title_jump != 0 ) {
+		backKeyChk = _KEY_DIR_SOFT1 ;
+	}
 	if( app.title_jump != 0 && ( app.joyTrg & _KEY_DIR_SOFT1 ) != 0 ) {
 		snd_req_sub( app, KEY_DIR_11, 1 ) ;
 		menu_save_ret( app ) ;
@@ -1133,6 +1137,7 @@ private void menu_save_ctrl( GameLib app )
 					//!< ロードしてフィールドへ
 					game_load( app, no ) ;
 					app.title_jump = 0 ;
+					backKeyChk = 0 ;
 					app.sftKeyChg = 0 ;
 					app.sftKeyChg2 = 0 ;
 					app.mnuFlg = 0 ;
@@ -1177,7 +1182,8 @@ private void menu_save_draw( GameLib app )
 		__setColor( app, cur ? 0xffff00 : 0xffffff ) ;
 		draw_kazu_str_sub( app, e + 1, 1, x + 40, ey + 30, 0, 8, 10 ) ;
 		if( dat[ 0 ] != 0 ) {
-			//!< レベル, 時間:分
+			//!< 名前, レベル, 時間:分
+			drawString_sub( app, sav_tmp_name[ no ], x + 100, ey + 30, 8 ) ;
 			draw_kazu_str_sub( app, dat[ 3 ], 1, x + 300, ey + 30, 0, 8, 10 ) ;
 			draw_kazu_str_sub( app, dat[ 1 ], 1, x + 700, ey + 30, 0, 8, 10 ) ;
 			drawString_sub( app, ":", x + 712, ey + 30, 8 ) ;
@@ -1206,6 +1212,7 @@ private void menu_save_ret( GameLib app )
 	app.sys_menu_pha = 0 ;
 	if( app.title_jump != 0 ) {
 		app.title_jump = 0 ;
+		backKeyChk = 0 ;
 		app.sftKeyChg = 0 ;
 		app.gamPha = app.bk_gamPha ;
 	} else {

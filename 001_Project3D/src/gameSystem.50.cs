@@ -725,6 +725,13 @@ public partial class gameSystem
 			xplay_ctrl_init();//process control
 			notify_ctrl_init();
 			priritec_kakin_init();
+			// The system record (0) and the points record (6), as game_save and the others write them (whole records only).
+			if (data_idx_load(gameLibWork, gameLibWork.any_buff, 0, 0x100) == 0x100) {
+				data_move_byte2byte(gameLibWork.sys_save, gameLibWork.any_buff, 0, 0, 0x100);
+			}
+			if (data_idx_load(gameLibWork, gameLibWork.any_buff, 6, gameLibWork.kakin_hensu.Length * 2) == gameLibWork.kakin_hensu.Length * 2) {
+				data_move_byte2short(gameLibWork.kakin_hensu, gameLibWork.any_buff, 0, 0, gameLibWork.kakin_hensu.Length);
+			}
 			gameWork.gameMode = 1;
 			break;
 		case 1:
@@ -1065,6 +1072,8 @@ public partial class gameSystem
 		menu_init ();
 		// The field manager lives from the start: paint (quit dialog) and GSYS (focus) reach it on every screen.
 		Project3D.FieldManager.Init();
+		// The map's directional light: light_obj_set (map read) and set_game_quality (game_load, field) set it up.
+		gameLibWork.d_light = new GameObject("Directional Light").AddComponent<Light>();
 		
 		pinch_flg = 0;
 	}

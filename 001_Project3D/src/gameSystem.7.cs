@@ -6,7 +6,8 @@ using System.Text;
 
 public partial class gameSystem
 {
-    private int[] name_flg_tbl = new int[7];		// content not in the project; sized to the indexes read: player names chr_no 0..6 (as ply_name_tbl)
+    // A name takes 128 flags (length byte + at most 127 bytes, chk_input_string); the code and its tables use scr_flg[0..1712] and the quests' 400+no (quest_narabi_tbl, no <= 2504): the 7 names take the end of the 7000.
+    private int[] name_flg_tbl = { 6104, 6232, 6360, 6488, 6616, 6744, 6872 };
     public static int iphoneX;
     private static string[] chr_name_tbl = System.Array.ConvertAll(new string[16], _ => "");		// content not in the project; sized to the indexes read: chr_no 7 and up (no bound in the code: 16, as GameLib job_brain_tbl); empty strings
     /// <summary>

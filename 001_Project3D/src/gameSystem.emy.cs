@@ -325,8 +325,6 @@ public partial class gameSystem
 		// Colors are packed as 0xRRGGBB and indexed by scr_hensu[299]. For example, 0x808080 gives
 		// about 0.5 per channel.
 		RenderSettings.ambientLight = new Color((float)(this.map_ambient_col[(int)app.scr_hensu[299]] >> 16 & 255) / 255f, (float)(this.map_ambient_col[(int)app.scr_hensu[299]] >> 8 & 255) / 255f, (float)(this.map_ambient_col[(int)app.scr_hensu[299]] & 255) / 255f);
-		// マップの平行光源 (最初のマップで作る)
-		if (app.d_light == null) app.d_light = new GameObject("Directional Light").AddComponent<Light>();
 		app.d_light.enabled = true;
 		app.d_light.color = new Color((float)(this.map_light_col[(int)app.scr_hensu[299]] >> 16 & 255) / 255f, (float)(this.map_light_col[(int)app.scr_hensu[299]] >> 8 & 255) / 255f, (float)(this.map_light_col[(int)app.scr_hensu[299]] & 255) / 255f);
 		// A mask of 2 limits the light to layer 1.
