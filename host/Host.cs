@@ -15,10 +15,13 @@ public static class Host
 	public static GSYS BuildScene()
 	{
 		EngineLoop.Reset();
+		s_Shots.Clear();
+		s_Music = null;
 		var es = new GameObject("EventSystem");
 		es.AddComponent<EventSystem>();
 		var touch = new GameObject("TouchParticle");
-		touch.AddComponent<ParticleScript>();
+		// Its particles (0 while touching, 1 as a touch begins) are prefabs the project does not hold: blank placeholders.
+		touch.AddComponent<ParticleScript>().particle_tbl = new[] { Resources.Load<Particle>("TouchParticle0"), Resources.Load<Particle>("TouchParticle1") };
 		var cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
 		cam.SetActive(false);
@@ -47,19 +50,69 @@ public static class Host
 	static object Field(object o, string name) =>
 		o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
 
-	/// <summary>The lines of text the last frame drew, top to bottom (glyphs on one row joined left to right).</summary>
+	/// <summary>The lines of text the last frame drew, top to bottom: the glyph quads of the 2D layers read back to their
+	/// characters through the font's glyph table (the quad's texture place), those on one row joined left to right.</summary>
 	public static List<string> Texts()
 	{
-		var glyphs = (System.Collections.IDictionary)Field(Glb.Wk.game_system, "font_str_req_dict");
-		var rows = new SortedDictionary<int, List<(float x, string s)>>();
-		if (glyphs == null) return new List<string>();
-		foreach (object g in glyphs.Values)
+		var layers = (GameObject[])Field(Glb.Wk.game_system, "gobj2d_tbl");
+		var fonts = (Font[])Field(Glb.Wk.game_system, "tex_font_res");
+		var glyphs = new List<(int y, float x, float r, char c)>();
+		if (layers == null || fonts == null) return new List<string>();
+		foreach (GameObject layer in layers.Where(l => l != null && l.activeInHierarchy))
 		{
-			int y = (int)Math.Round(Convert.ToSingle(Field(g, "y")) / 8f);
-			if (!rows.TryGetValue(y, out var row)) rows[y] = row = new List<(float, string)>();
-			row.Add((Convert.ToSingle(Field(g, "x")), (string)Field(g, "str")));
+			Mesh mesh = layer.GetComponent<MeshFilter>().mesh;
+			Material[] mats = layer.GetComponent<MeshRenderer>().sharedMaterials;
+			Vector3[] v = mesh.vertices;
+			Vector2[] uv = mesh.uv;
+			for (int s = 0; s < mesh.subMeshCount && s < mats.Length; s++)
+			{
+				Font font = fonts.FirstOrDefault(f => f != null && mats[s] != null && f.material.mainTexture == mats[s].mainTexture);
+				if (font == null) continue;
+				CharacterInfo[] table = font.characterInfo;
+				int[] t = mesh.GetTriangles(s);
+				for (int i = 0; i + 5 < t.Length; i += 6)		// a glyph: the quad (0, 1, 2) (2, 3, 0)
+				{
+					int q = t[i];
+					Vector2 mid = (uv[q] + uv[q + 1] + uv[q + 2] + uv[q + 3]) / 4f;
+					foreach (CharacterInfo ci in table.Where(ci => ci.uv.Contains(mid)).Take(1))
+						glyphs.Add(((int)Math.Round(v[q].y), v[q].x, v[q + 1].x, (char)ci.index));
+				}
+			}
 		}
-		return rows.Values.Select(r => string.Concat(r.OrderBy(g => g.x).Select(g => g.s))).ToList();
+		// A glyph drawn again within 3 pixels (a shadow or an outline) is one glyph.
+		glyphs = glyphs.Where((g, i) => !glyphs.Take(i).Any(h => h.c == g.c && Math.Abs(h.y - g.y) <= 3 && Math.Abs(h.x - g.x) <= 3)).ToList();
+		var lines = new List<string>();
+		foreach (var row in glyphs.GroupBy(g => g.y).OrderBy(r => r.Key))
+		{
+			string line = "";
+			float right = float.MaxValue;
+			foreach (var g in row.OrderBy(g => g.x))
+			{
+				if (g.x - right > 14) line += "  ";		// a gap wider than half a glyph parts two texts on one row
+				line += g.c;
+				right = g.r;
+			}
+			lines.Add(line);
+		}
+		return lines;
+	}
+
+	static List<AudioClip> s_Shots = new List<AudioClip>();
+	static AudioClip s_Music;
+
+	/// <summary>The sounds the last frame started: the one-shots on "SEObject" and new music on "Main Camera", by clip name.</summary>
+	public static List<string> Sounds()
+	{
+		Transform cam = GameObject.Find("Main Camera").transform;
+		List<AudioClip> shots = cam.Find("SEObject").GetComponent<AudioSource>().oneShots.ToList();
+		int k = 0;
+		while (k < shots.Count && k < s_Shots.Count && shots[k] == s_Shots[k]) k++;
+		var names = shots.Skip(k).Select(c => c.name).ToList();
+		s_Shots = shots;
+		AudioSource music = cam.GetComponent<AudioSource>();
+		if (music.isPlaying && music.clip != s_Music) names.Add(music.clip.name);
+		s_Music = music.isPlaying ? music.clip : null;
+		return names;
 	}
 
 	/// <summary>The names of the images the last frame drew: the textures of the 2D layers it rendered, the font aside.</summary>

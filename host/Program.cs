@@ -4,7 +4,8 @@
 //   key@F:NAME press key NAME (a KeyCode name or number) on frame F, release on F+1
 //   back@F     press the back button (Escape) on frame F, release on F+1
 //   type@F:TEXT type TEXT into the name field on screen on frame F and close the keyboard
-// Prints the frame, the game phase, the lines of text and the images on screen whenever they change.
+// Prints the frame, the game phase, the lines of text and the images on screen whenever they change, the sounds a frame
+// starts, and stops when the game quits.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -55,8 +56,10 @@ public static class Program
 			if (input.TryGetValue(f, out var acts)) foreach (Action a in acts) a();
 			EngineLoop.Step();
 			string screen = $"phase {Host.Phase} | texts: {string.Join(" / ", Host.Texts())} | images: {string.Join(", ", Host.Images())}";
-			if (screen != last) Console.WriteLine($"frame {f}: {screen}");
+			string sounds = string.Join(", ", Host.Sounds());
+			if (screen != last || sounds != "") Console.WriteLine($"frame {f}: {screen}" + (sounds != "" ? $" | sounds: {sounds}" : ""));
 			last = screen;
+			if (EngineLoop.QuitRequested) { Console.WriteLine($"frame {f}: the game quit (Application.Quit)"); break; }
 		}
 		foreach (Exception e in EngineLoop.Errors) Console.Error.WriteLine(e);
 		return EngineLoop.Errors.Count == 0 ? 0 : 1;

@@ -97,6 +97,8 @@ namespace UnityEngine
 			m_Normals = inNormals.ToArray();
 		}
 
+		public int[] GetTriangles(int submesh) => (int[])m_SubMeshes[submesh].Clone();
+
 		public void SetTriangles(int[] triangles, int submesh)
 		{
 			if (submesh < 0) throw new IndexOutOfRangeException("submesh " + submesh);
@@ -404,6 +406,9 @@ namespace UnityEngine
 				m_PenX += adv;
 			}
 		}
+
+		// The glyphs placed in the texture so far.
+		public CharacterInfo[] characterInfo => new List<CharacterInfo>(m_Glyphs.Values).ToArray();
 
 		public bool GetCharacterInfo(char ch, out CharacterInfo info)
 		{
