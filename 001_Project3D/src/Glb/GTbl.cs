@@ -11,6 +11,8 @@ namespace Glb
 		// 10, 11, 12: SndDrv.efe_snd_tbl / 13: gameSystem.27.cs / 24 (KEY_DIR_10), 25 (KEY_DIR_11): 選択・決定
 		// 27 (KEY_DIR_13): gameSystem.32.cs / 29 (KEY_DIR_15): gameSystem.19.cs / 31 (KEY_DIR_17): gameSystem.25.cs, gameSystem_dq5.cs
 		private static readonly int[] se_no_tbl = { 10, 11, 12, 13, 24, 25, 27, 29, 31 };
+		// コードが鳴らす音楽の番号: 0 (map_bgm_tbl の値: GameSystem.script.cs map_bgm_req_set)
+		private static readonly int[] bgm_no_tbl = { 0 };
 
 		/// <summary>
 		/// 初期音色 (番号で引く。名前は Resources のパス)
@@ -22,6 +24,9 @@ namespace Glb
 			AudioTable[] tbl = new AudioTable[se_no_tbl[se_no_tbl.Length - 1] + 1];
 			foreach (int no in se_no_tbl) {
 				tbl[no] = new AudioTable(string.Format("se{0:D3}", no), AudioTable.AFLG_SE);
+			}
+			foreach (int no in bgm_no_tbl) {
+				tbl[no] = new AudioTable(string.Format("bgm{0:D3}", no), AudioTable.AFLG_BGM);
 			}
 			return tbl;
 		}
