@@ -19,17 +19,17 @@ public partial class gameSystem
 	private int[] last_touch_pos_y = new int[3];		// touch slots 0..2 (key_newidx)
 
 
-	private short[] bup00_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] bup00_ptn = plain_ptn(1);		// content not in the project; one plain rectangle a pattern: pattern 1877, the portrait's base (face_ptn_ofs_tbl adds 0)
 
-	private short[] bup01_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] bup01_ptn = plain_ptn(1);		// content not in the project; one plain rectangle a pattern: pattern 1931, the portrait's base (face_ptn_ofs_tbl adds 0)
 
-	private short[] bup02_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] bup02_ptn = plain_ptn(1);		// content not in the project; one plain rectangle a pattern: pattern 1985, the portrait's base (face_ptn_ofs_tbl adds 0)
 
-	private short[] bup03_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] bup03_ptn = plain_ptn(1);		// content not in the project; one plain rectangle a pattern: pattern 2039, the portrait's base (face_ptn_ofs_tbl adds 0)
 
-	private short[] bup04_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] bup04_ptn = plain_ptn(1);		// content not in the project; one plain rectangle a pattern: pattern 2093, the portrait's base (face_ptn_ofs_tbl adds 0)
 
-	private short[] bup05_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] bup05_ptn = plain_ptn(1);		// content not in the project; one plain rectangle a pattern: pattern 2147, the portrait's base (face_ptn_ofs_tbl adds 0)
 
 
 	private void touch_pos_chg_key(gameSystem.GameLib app, ref int mjoy, int spd)

@@ -14,7 +14,7 @@ public partial class gameSystem
 
 
 short[][] map_zoom_limit_tbl = System.Array.ConvertAll(new short[100][], _ => new short[0]);		// content not in the project; sized to the indexes read: one row per map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)), pairs looped by Length
-sbyte[] opt_idx_cnt = { 0, 0, 0, 0, 7 };		// values per option row; only row 4 is known: the pad type sys_save[0x1c] 0..6 (pad_ptn_tbl has 7 entries, pad_chg_chk)
+sbyte[] opt_idx_cnt = { 2, 0, 0, 0, 7 };		// values per option row: row 0 the touch particle sys_save[KEY_DIR_MENU] off 0 / on 1 (gameSystem.50.cs tests != 0), row 4 the pad type sys_save[0x1c] 0..6 (pad_ptn_tbl has 7 entries, pad_chg_chk)
 short[] title_bg_y_tbl = new short[4];		// content not in the project; sized to the indexes read: srnd % 4
 int[] title_bg_spd_tbl = new int[3];		// content not in the project; sized to the indexes read: srnd % 3
 int[][] top_half_area_tbl = new int[0][];		// content not in the project; sized to the indexes read: rows looped by Length

@@ -3,7 +3,7 @@ using System;
 
 public partial class gameSystem
 {
-	private short[] btbg00_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] btbg00_ptn = plain_ptn(1);		// content not in the project; one plain rectangle a pattern: pattern 3159, the last all_ptn holds (GameLib)
 	// [mode, world]: the flag that a vehicle is kept on the world (1 ship, 2 airship, 3 the other
 	// flying vehicle; mode 0 keeps none), and [mode * 2 + x/y or 6 + mode for the facing, world] where its
 	// place is kept. get_now_world gives world 0 only, so one column: the flags and variables that

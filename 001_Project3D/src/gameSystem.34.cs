@@ -920,8 +920,8 @@ public partial class gameSystem {
 		}
 	}
 
-	// オプションの行ごとの sys_save の番号 (-1: 無い行)。行 4 はパッドの種類 (gameSystem.14.cs pad_chg_chk)
-	short[] opt_syssave_idx = { -1, -1, -1, -1, 0x1c };
+	// オプションの行ごとの sys_save の番号 (-1: 無い行)。行 0 はタッチのパーティクル (gameSystem.50.cs: sys_save[KEY_DIR_MENU] != 0 で出す)、行 4 はパッドの種類 (gameSystem.14.cs pad_chg_chk)
+	short[] opt_syssave_idx = { KEY_DIR_MENU, -1, -1, -1, 0x1c };
 
 	/**
 	 * オプション: 行 (selOpt) を上下で選び、値 (sys_save) を左右で変えて保存する

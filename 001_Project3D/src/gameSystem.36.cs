@@ -8,7 +8,7 @@ public partial class gameSystem
 
 	int[] first_touch_pos_x = new int[3];		// touch slots 0..2 (key_newidx)
 	int[] first_touch_pos_y = new int[3];		// touch slots 0..2 (key_newidx)
-	short[] sys02_ptn = new short[0];//スタンプキーの画像Idxが入る (content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set))
+	short[] sys02_ptn = plain_ptn(20);//スタンプキーの画像Idxが入る (content not in the project; one plain rectangle a pattern: patterns 445..464 (the highest drawn: 464))
 	//ダメージ計算テーブル
 	short[] skl_iryoku_tbl = new short[0];		// content not in the project; sized to the indexes read: looped by Length
 	short[] mag_iryoku_tbl = new short[0];		// content not in the project; sized to the indexes read: looped by skl_iryoku_tbl.Length

@@ -664,6 +664,17 @@ public partial class gameSystem
 			Array.Copy(ptn, i * 4, app.all_ptn, (ptn_top + i) * 4, 4);
 		}
 	}
+	// n patterns that are each one plain rectangle: the corner 4 x 4 of a sheet (the size of blank placeholder art).
+	static short[] plain_ptn(int n)
+	{
+		short[] ptn = new short[n * 4];
+		for (int i = 0; i < n; i++)
+		{
+			ptn[i * 4 + 2] = 4;
+			ptn[i * 4 + 3] = 4;
+		}
+		return ptn;
+	}
 	// name is the sheet, file_no its number, joined as the loaders join names and numbers (map_img_set:
 	// font name + number). pal is a palette number; KEY_ALL_WORK_IDX means none, and a recoloured sheet
 	// is its own resource "name + file_no + _ + pal".

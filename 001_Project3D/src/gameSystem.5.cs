@@ -12,13 +12,13 @@ public partial class gameSystem
 //***********************************************
 
 
-	private short[] sys00_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] sys00_ptn = plain_ptn(409);		// content not in the project; one plain rectangle a pattern: patterns 0..408 (the highest drawn: draw_win_kage 404..408)
 	private short[] sys01_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 	private short[] sys05_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 	private short[] sys06_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
-	private short[] sys07_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
-	private short[] sys08_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
-	private short[] sys09_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	private short[] sys07_ptn = plain_ptn(170);		// content not in the project; one plain rectangle a pattern: patterns 500..669 (the highest drawn: 669, gameSystem.44.cs)
+	private short[] sys08_ptn = plain_ptn(121);		// content not in the project; one plain rectangle a pattern: patterns 691..811 (the highest drawn: 811)
+	private short[] sys09_ptn = plain_ptn(20);		// content not in the project; one plain rectangle a pattern: patterns 1503..1522 (draw_title's logo 1522)
 	private short[] kumo00_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 	private short[] kumo01_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 	private short[] kumo02_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)

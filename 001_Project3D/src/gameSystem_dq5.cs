@@ -5,7 +5,7 @@ using System;
 public partial class gameSystem
 {
 	string[][] quest_setumei_tbl = System.Array.ConvertAll(new string[ITEM_NUM_MAX][], _ => System.Array.ConvertAll(new string[7], __ => ""));		// content not in the project; sized to the indexes read: rows quest numbers from have_item_list (no bound in the code: ITEM_NUM_MAX), lines 0..6; empty strings
-	short[] worldmap_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
+	short[] worldmap_ptn = plain_ptn(1);		// content not in the project; one plain rectangle a pattern: pattern 1510 (the one drawn from it)
 	int[][] map_jump_btn_pos = new int[0][];		// content not in the project; sized to the indexes read: looped by Length, columns 0..3
 	int[] world_map_img_tbl = new int[1];		// content not in the project; sized to the indexes read: world 0 only (get_now_world)
 	// Plain form: map group 0 (map_emy_data 1) meets encounter group 0 (monster_group_tbl).

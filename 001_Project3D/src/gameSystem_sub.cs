@@ -641,6 +641,12 @@ public partial class gameSystem
 		}
 		//背景・上空
 		else if(map_img_set_cnt==Glb.Def.IMG_MAP_SET_JYOU){
+			//タイトル
+			if(app.gamPha>=5 && app.gamPha<=7){
+				// draw_title's picture (2) and version (3), whole images: slots no1631/no1632, the two this run of slots skips between the font (no1630) and the first sheet (no1633).
+				image_set_png(app, RENTALIN.TEXT.no1631, 2);
+				image_set_png(app, RENTALIN.TEXT.no1632, 3);
+			}
 			image_ptn_set_name_png(app, RENTALIN.TEXT.no1633,KEY_DIR_ANA_ALL3,sys00_ptn,0,6,KEY_ALL_WORK_IDX);
 			image_ptn_set_name_png(app, RENTALIN.TEXT.no1634,KEY_DIR_30,sys01_ptn,435,5,KEY_ALL_WORK_IDX);
 			image_ptn_set_name_png(app, RENTALIN.TEXT.no1635,KEY_DIR_17,sys05_ptn,475,KEY_DIR_5,KEY_ALL_WORK_IDX);

@@ -449,6 +449,8 @@ namespace RENTALIN {
 		public static string no1622{ get; private set; }
 		public static string no1623{ get; private set; }
 		public static string no1630{ get; private set; }
+		public static string no1631{ get; private set; }
+		public static string no1632{ get; private set; }
 		public static string no1633{ get; private set; }
 		public static string no1634{ get; private set; }
 		public static string no1635{ get; private set; }
