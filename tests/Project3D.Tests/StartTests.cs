@@ -2,6 +2,8 @@
 // stepped frame by frame with the engine's input: the boot reaches the title, whose handler draws (logo_cnt counts)
 // and a tap moves on; the back button opens the quit dialog and a second press closes it.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -13,6 +15,10 @@ public class StartTests
 	public void TitleRunsAndATapMovesOn()
 	{
 		var app = Play.Title();
+
+		// The title's picture (2), version (3) and the logo's sheet, blank images named after their slots.
+		EngineLoop.Step();
+		Assert.Subset(new HashSet<string> { "no1631", "no1632", "no164123" }, new HashSet<string>(Host.Images()));
 
 		// Phase 6: draw_title brings the logo in (logo_cnt counts up) and nothing moves on by itself.
 		int logo = app.logo_cnt;
@@ -27,10 +33,12 @@ public class StartTests
 		EngineLoop.Step(5);
 		Assert.Equal(7, Host.Phase);
 
-		// The next tap leaves the title: the name entry (39) or, with a save on the device, the save list (25).
+		// The next tap leaves the title with its sound on "SEObject": the name entry (39) or, with a save on the device,
+		// the save list (25).
 		Play.Tap(480, 320);
 		EngineLoop.Step();
 		Assert.Contains(Host.Phase, new[] { gameSystem.KEY_DIR_25, gameSystem.KEY_DIR_11 });
+		Assert.Contains("se025", Velroren.SndDrv.audio_se.oneShots.Select(c => c.name));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -60,6 +68,13 @@ public class StartTests
 		EngineLoop.Step(300);
 		Assert.Equal(gameSystem.KEY_DIR_SC_DN, Host.Phase);
 		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void TheLogoComesInAndTheTitleWaits()
+	{
+		Play.Title();
+		Assert.True(Play.StepUntil(() => Host.Phase == 7, 100));
 	}
 
 	[Fact]
