@@ -44,6 +44,9 @@ public static class Host
 	/// <summary>The phase the game is in.</summary>
 	public static int Phase => Glb.Wk.game_system.gameLibWork.gamPha;
 
+	/// <summary>The loading gauge's percent while it shows (draw_gage_flg), else -1.</summary>
+	public static int Gauge => Glb.Wk.game_system.gameLibWork.draw_gage_flg != 0 ? Glb.Wk.game_system.gameLibWork.draw_gage_len : -1;
+
 	static object Field(object o, string name) =>
 		o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
 

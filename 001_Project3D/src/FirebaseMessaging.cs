@@ -31,6 +31,11 @@ public class FirebaseMessaging : MonoBehaviour {
 	/// matched by index.
 	/// </summary>
 	public static void almOn() {
+		// The reminders are the Android plug-in's: elsewhere there is no Java VM to reach, and none is set.
+		if (Application.platform != RuntimePlatform.Android) {
+			Debug.Log("FirebaseMessaging.almOn: no reminders on " + Application.platform);
+			return;
+		}
 		using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer")) {
 			using (AndroidJavaObject objActivity = cls_UnityPlayer.GetStatic<AndroidJavaObject> ("currentActivity")) {
 				AndroidJavaClass local_menu = new AndroidJavaClass("priritec.support.lib.localNotification");
@@ -64,6 +69,9 @@ public class FirebaseMessaging : MonoBehaviour {
 	/// Cancels the reminders through the same plugin class, passing the current activity.
 	/// </summary>
 	public static void almOff() {
+		if (Application.platform != RuntimePlatform.Android) {
+			return;
+		}
 		using (AndroidJavaClass cls_UnityPlayer = new AndroidJavaClass ("com.unity3d.player.UnityPlayer")) {
 			using (AndroidJavaObject objActivity = cls_UnityPlayer.GetStatic<AndroidJavaObject> ("currentActivity")) {
 				AndroidJavaClass local_menu = new AndroidJavaClass("priritec.support.lib.localNotification");

@@ -1031,6 +1031,7 @@ public partial class gameSystem
 			this.req_efe_idx++;
 		}
 		GameObject obj = UnityEngine.Object.Instantiate(prefab, pos, rot) as GameObject;
+		uGUI.PrefabParts.Effect(obj, path);
 		EfeWork work = new EfeWork();
 		work.obj = obj;
 		work.layer = layer;

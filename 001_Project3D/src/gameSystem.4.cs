@@ -869,7 +869,7 @@ public partial class gameSystem
         return (pos);
     }
 
-    // ローカル通知: notify_req で積み、notify_ctrl が毎フレーム端末の通知プラグインへ渡す
+    // ローカル通知: notify_req で積み、notify_ctrl が毎フレーム端末のリマインダー (FirebaseMessaging.almOff/almOn) へ渡す
     System.Collections.Generic.Queue<string[]> notify_que = new System.Collections.Generic.Queue<string[]>();
 
     void notify_ctrl_init()
@@ -885,10 +885,13 @@ public partial class gameSystem
 
     void notify_ctrl()
     {
-        while (notify_que.Count > 0)
+        // The story's notices (story_notify_req) join the queue here; queued notices set the reminders anew.
+        story_notify_ctrl(gameLibWork);
+        if (notify_que.Count > 0)
         {
-            string[] n = notify_que.Dequeue();
-            LocalNotification.Show(n[0], n[1]);
+            notify_que.Clear();
+            FirebaseMessaging.almOff();
+            FirebaseMessaging.almOn();
         }
     }
 

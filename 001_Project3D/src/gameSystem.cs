@@ -152,7 +152,14 @@ partial class gameSystem {
 
 					kakin_point_add_ctrl(app);
 					snd_req_ctrl(app);
+					// A share asked for (twitter_req) takes the frame's input first and draws its screen over the phase's.
+					if (twitter_req_stat != 0) {
+						twitter_ctrl(app);
+					}
 					paint_sub(app);
+					if (twitter_req_stat != 0) {
+						twitter_draw(app);
+					}
 
 					app.paint_sub_flg = 0;
 
@@ -260,7 +267,8 @@ partial class gameSystem {
 	/// Runs the screen of app.gamPha once per frame (called by paint). The boot and title numbers are
 	/// not written anywhere else in the code; the others are the values the code sets and tests:
 	///   0           boot: asks GSYS for the system images (map_img_set_flg; GSYS loads them before the
-	///               next frame runs) and goes to the title.
+	///               next frame runs) and for the data check (coroutine_make_flg 4) under the loading gauge
+	///               (draw_gage_flg), and goes to the title once the check has ended.
 	///   5           back to the title (set by the system menu's quit, gameSystem.34.cs, and the message
 	///               code %d): closes the menus and starts the title (draw_title_init).
 	///   6           title while the logo comes in (draw_title counts logo_cnt up to -1); a tap skips it.
@@ -295,6 +303,10 @@ partial class gameSystem {
 		case 0:
 			map_img_set_flg = 1;
 			map_img_set_cnt = 0;
+			// The boot's data check (GSYS.coroutine_make 4: coroutine_data_chk) runs under the loading gauge, which
+			// holds paint_sub back until draw_gage sees data_download_end_flg; the title follows.
+			coroutine_make_flg = 4;
+			app.draw_gage_flg = 1;
 			app.gamPha = 5;
 			break;
 
@@ -514,5 +526,12 @@ partial class gameSystem {
 		draw_now_loading(app, app.sysTim, 100);
 		fillRectRGB(180, 560 + screen_ofy, 600, 12, unchecked((int)0xff303030), 0, 1);
 		fillRectRGB(180, 560 + screen_ofy, 600 * len / 100, 12, unchecked((int)0xffffffff), 0, 1);
+		// The gauge follows the data coroutine's percent (drawn from the next frame) and goes once it has been drawn where
+		// the coroutine ended (data_download_end_flg 1 done, 2 or 3 failed).
+		if (data_download_end_flg != 0 && len == data_download_progress_add) {
+			app.draw_gage_flg = 0;
+			coroutine_pha = 0;
+		}
+		app.draw_gage_len = data_download_progress_add;
 	}
 }

@@ -5,7 +5,7 @@ using System;
 public partial class gameSystem
 {
 	int back_draw_cnt;
-	public string pack_name;		// the package name (a URL suffix and the web view bundle name); not in the project
+	public string pack_name = Binding.package_name;		// the package name (a URL suffix and the web view bundle name), as FirebaseMessaging.topicOn takes it
 	bool ticket_zero;
 	Gatya.Object GatyaObject;
 

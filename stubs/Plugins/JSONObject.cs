@@ -1,4 +1,4 @@
-// Stand-in for the third-party JSONObject class (only what XmlUtil.LoadTextFromJsonObject calls), over System.Text.Json.
+// Stand-in for the third-party JSONObject class (only what XmlUtil.LoadTextFromJsonObject and uGUI.PrefabParts.Effect call), over System.Text.Json.
 using System.Collections.Generic;
 using System.Text.Json;
 
@@ -10,6 +10,7 @@ public class JSONObject
 	public string str;
 
 	readonly List<JSONObject> list = new List<JSONObject>();
+	string text;
 
 	public JSONObject(string json)
 	{
@@ -22,6 +23,7 @@ public class JSONObject
 
 	void Read(JsonElement element)
 	{
+		text = element.GetRawText();
 		switch(element.ValueKind) {
 		case JsonValueKind.Object:
 			foreach(var p in element.EnumerateObject()) {
@@ -34,6 +36,9 @@ public class JSONObject
 			break;
 		}
 	}
+
+	/// <summary>The value as JSON text.</summary>
+	public override string ToString() { return text; }
 
 	/// <summary>The value under the first such key, or null when there is none.</summary>
 	public JSONObject GetField(string name)

@@ -3,7 +3,8 @@
 //
 // One Step is one frame, in the engine's order:
 //   input of the frame (InputFeed) -> Start (components not yet started) -> Update -> coroutines (yield null,
-//   WaitForSeconds, nested IEnumerator / Coroutine / CustomYieldInstruction, done AsyncOperation) -> LateUpdate ->
+//   WaitForSeconds, nested IEnumerator / Coroutine / CustomYieldInstruction, done AsyncOperation) -> particle systems
+//   play on -> LateUpdate ->
 //   for each enabled Camera: OnPreRender then OnRenderObject on the MonoBehaviours of its GameObject ->
 //   WaitForEndOfFrame coroutines -> destruction of what Destroy queued (OnDisable, OnDestroy) -> time advances.
 // Awake and OnEnable are sent when a component is added to an active object, or when its object becomes active
@@ -73,6 +74,10 @@ namespace UnityEngine
 		public static string StreamingAssetsPath { get; set; } = Path.Combine(RepositoryProjectDir(), "StreamingAssets");
 		public static string PersistentDataPath { get; set; } =
 			Environment.GetEnvironmentVariable("PROJECT3D_DATA") ?? Path.Combine(Path.GetTempPath(), "Project3D", "persistent");
+
+		// The folder on this machine that holds the game's server's files (WWW), named by the environment variable
+		// PROJECT3D_SERVER; null (no server: a closed network) when it is not set.
+		public static string ServerPath { get; set; } = Environment.GetEnvironmentVariable("PROJECT3D_SERVER");
 
 		// Live scene components (not destroyed), in the order they were added.
 		public static IReadOnlyList<Component> AllComponents => s_Components.FindAll(c => !c.m_Destroyed);
@@ -145,6 +150,9 @@ namespace UnityEngine
 				if (c is MonoBehaviour mb && mb.m_LiveEnabled && mb.m_Started && !mb.m_Destroyed) Send(mb, "Update");
 
 			ResumeCoroutines(false);
+
+			foreach (Component c in s_Components.ToArray())
+				if (c is ParticleSystem ps) ps.Advance(Time.deltaTime);
 
 			live = s_Components.ToArray();
 			foreach (Component c in live)

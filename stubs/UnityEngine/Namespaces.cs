@@ -1,4 +1,4 @@
-// Stand-in for the engine's UnityEngine.Events and UnityEngine.SceneManagement namespaces: the game's files import
+// Stand-in for the engine's UnityEngine.Events, UnityEngine.SceneManagement and UnityEngine.Networking namespaces: the game's files import
 // them (using directives) but call nothing in them beyond what is here.
 namespace UnityEngine.Events
 {
@@ -10,6 +10,14 @@ namespace UnityEngine.SceneManagement
 {
 	// The game loads no scenes; the class only gives the namespace a member.
 	public static class SceneManager
+	{
+	}
+}
+
+namespace UnityEngine.Networking
+{
+	// The game's web access is WWW; the class only gives the namespace a member.
+	public class UnityWebRequest
 	{
 	}
 }

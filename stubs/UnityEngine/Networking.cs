@@ -1,75 +1,33 @@
-// Stand-in for the engine's web access (UnityEngine.WWW; namespace UnityEngine.Networking). No request leaves the machine: a URL is answered only by what the host or a test registered in WebAnswers; any other request fails as on a closed network.
+// Stand-in for the engine's web access (UnityEngine.WWW) and for the game's server
+// behind it. No request leaves the machine: the server is played here, on the files of the folder that the setting
+// PROJECT3D_SERVER names on this machine (EngineLoop.ServerPath); without the setting every request fails as on a closed
+// network. The one request the program makes is the boot's data check (gameSystem.coroutine_data_chk), which asks for the
+// 16-byte MD5 digest of a data set: the server holds nothing newer than its files and answers with the digest of the file
+// that the URL names (its part after the last '/'; a file the folder lacks has no bytes).
 using System;
-using System.Collections.Generic;
-using System.Net;
+using System.IO;
+using System.Security.Cryptography;
 using System.Text;
-using UnityEngine.Networking;
-
-namespace UnityEngine.Networking
-{
-	// The host's/tests' answers for URLs, tried newest first.
-	public static class WebAnswers
-	{
-		internal sealed class Answer
-		{
-			public Func<string, bool> match;
-			public byte[] body;
-			public int status;
-		}
-
-		static readonly List<Answer> s_Answers = new List<Answer>();
-
-		// Answer every URL that match accepts with body and HTTP status.
-		public static void Register(Func<string, bool> match, byte[] body, int status = 200)
-		{
-			if (match == null) throw new ArgumentNullException("match");
-			s_Answers.Add(new Answer { match = match, body = body ?? new byte[0], status = status });
-		}
-
-		// Answer every URL that starts with urlPrefix.
-		public static void Register(string urlPrefix, byte[] body, int status = 200)
-		{
-			if (urlPrefix == null) throw new ArgumentNullException("urlPrefix");
-			Register(u => u != null && u.StartsWith(urlPrefix, StringComparison.Ordinal), body, status);
-		}
-
-		public static void Clear()
-		{
-			s_Answers.Clear();
-		}
-
-		internal static Answer Find(string url)
-		{
-			for (int i = s_Answers.Count - 1; i >= 0; i--)
-			{
-				if (s_Answers[i].match(url)) return s_Answers[i];
-			}
-			return null;
-		}
-	}
-}
 
 namespace UnityEngine
 {
-	// Done as soon as it is made: the registered answer (an HTTP status of 400 or more is an error), or the
-	// closed-network error.
+	// Done as soon as it is made: the server's answer, or the closed-network error.
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		public const string CannotConnect = "Cannot connect to destination host";
 
-		readonly byte[] m_Bytes;
+		readonly byte[] m_Bytes = new byte[0];
 
 		public WWW(string url)
 		{
-			WebAnswers.Answer a = WebAnswers.Find(url);
-			if (a == null)
+			string store = EngineLoop.ServerPath;
+			if (store == null)
 			{
 				error = CannotConnect;
-				m_Bytes = new byte[0];
 				return;
 			}
-			m_Bytes = (byte[])a.body.Clone();
-			if (a.status >= 400) error = a.status + " " + (HttpStatusCode)a.status;
+			string file = Path.Combine(store, url.Substring(url.LastIndexOf('/') + 1));
+			m_Bytes = MD5.HashData(File.Exists(file) ? File.ReadAllBytes(file) : new byte[0]);
 		}
 
 		public bool isDone { get { return true; } }

@@ -1,4 +1,5 @@
-// Stand-in for the engine's particle system (ParticleSystem, its MainModule, ParticleSystemStopAction): it keeps its play state and settings and emits nothing.
+// Stand-in for the engine's particle system (ParticleSystem, its MainModule, ParticleSystemStopAction): it keeps its play state and settings and emits nothing;
+// its playback time runs while it plays.
 namespace UnityEngine
 {
 	public enum ParticleSystemStopAction
@@ -11,6 +12,9 @@ namespace UnityEngine
 
 	// Playing from creation (playOnAwake, the engine's default) until Stop; alive while playing or paused.
 	// Stopping with stopAction Destroy destroys the object, Disable deactivates it.
+	// time runs by deltaTime * playbackSpeed each frame while it plays in an active object (EngineLoop.Step, after
+	// Update); a system that does not loop stops when time reaches duration (no particle outlives it: none is emitted).
+	// loop and duration start as the engine's defaults (looping, 5 s).
 	public sealed class ParticleSystem : Component
 	{
 		bool m_Playing = true;
@@ -18,6 +22,8 @@ namespace UnityEngine
 		ParticleSystemStopAction m_StopAction;
 
 		public float time;
+		public float duration = 5f;
+		public bool loop = true;
 		public float playbackSpeed = 1f;
 		public float startSize = 1f;
 		public Color startColor = Color.white;
@@ -69,6 +75,17 @@ namespace UnityEngine
 		public bool IsAlive()
 		{
 			return m_Playing || m_Paused;
+		}
+
+		internal void Advance(float deltaTime)
+		{
+			if (!m_Playing || m_Destroyed || !gameObject.activeInHierarchy) return;
+			time += deltaTime * playbackSpeed;
+			if (loop || time < duration) return;
+			time = duration;
+			m_Playing = false;
+			if (m_StopAction == ParticleSystemStopAction.Destroy) Object.Destroy(gameObject);
+			else if (m_StopAction == ParticleSystemStopAction.Disable) gameObject.SetActive(false);
 		}
 	}
 }

@@ -29,10 +29,11 @@ namespace uGUI
 		};
 
 		// Linked objects whose own component the code reads: uGUIMenu.Awake the canvas's scaler, SlideBox the
-		// layout group of its page icons.
+		// layout group of its page icons; cam_set the camera of the object it flies (ViewportPointToRay, fieldOfView).
 		static readonly Dictionary<string, Type> s_With = new Dictionary<string, Type>
 		{
 			{ "uGUIMenu.m_Canvas", typeof(CanvasScaler) }, { "SlideBox.m_PageIconList", typeof(HorizontalLayoutGroup) },
+			{ "cam_set.now_cam_obj", typeof(Camera) },
 		};
 
 		// Parts that are a subclass of the linked type: SoubiMenu.ChangeCharacter gives Buttons[0] the weapon
@@ -65,6 +66,43 @@ namespace uGUI
 			c = (T)Add(o, typeof(T), new List<Type>());
 			o.SetActive(active);
 			return c;
+		}
+
+		/// <summary>The effects' description: for each effect prefab, by its name (RENTALIN.TEXT.no2209 + number), the
+		/// components of its objects ("" the object itself, else a child of that name) and their tables.</summary>
+		public const string EFFECT_PATH = "Effect/EffectPrefab";
+
+		/// <summary>
+		/// The effect prefabs (gameSystem.efe_obj_make) are engine assets that the project does not hold either: a blank
+		/// copy o of the prefab name gets the components that EFFECT_PATH describes, filled with their tables, and the
+		/// parts they link, as Get builds a menu (the object stays inactive meanwhile, so Awake sees its tables).
+		/// </summary>
+		public static void Effect(GameObject o, string name)
+		{
+			var data = Resources.Load<TextAsset>(EFFECT_PATH);
+			JSONObject effect = data == null ? null : new JSONObject(data.text).GetField(name);
+			if (effect == null || o.GetComponents<Component>().Length > 1)
+			{
+				return;
+			}
+			bool active = o.activeSelf;
+			o.SetActive(false);
+			foreach (string child in effect.keys)
+			{
+				GameObject part = o;
+				if (child != "")
+				{
+					part = new GameObject(child);
+					part.transform.SetParent(o.transform, false);
+				}
+				JSONObject parts = effect.GetField(child);
+				foreach (string kind in parts.keys)
+				{
+					Type type = typeof(PrefabParts).Assembly.GetType(kind) ?? typeof(Component).Assembly.GetType("UnityEngine." + kind);
+					JsonUtility.FromJsonOverwrite(parts.GetField(kind).ToString(), Add(part, type, new List<Type>()));
+				}
+			}
+			o.SetActive(active);
 		}
 
 		static Component Add(GameObject o, Type type, List<Type> building)
