@@ -1,23 +1,13 @@
+// The device's side of the program, from its start: the EULA bridge off Android, the boot's data check against the
+// server played on this machine (PROJECT3D_SERVER, EngineLoop.ServerPath).
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
 using UnityEngine;
 using Xunit;
 
 public class DeviceTests
 {
-	// Off Android there is no Java side: the EULA bridge can't be made, and without it the check
-	// answers "not accepted" whatever is asked of it.
-	[Fact]
-	public void EulaCheckOffAndroidDoesNotPass()
-	{
-		EngineLoop.Reset();
-		var eula = new GameObject("Eula").AddComponent<priritecEulaUnity>();
-
-		Assert.ThrowsAny<System.Exception>(() => eula.eulaInit());
-		eula.eulaCheckOK();
-
-		Assert.False(eula.eulaCheck());
-		Assert.Equal("", eula.eulaVer());
-	}
-
 	// The game's own start makes its EULA bridge (GSYS.eulaInit): off Android there is none, so the
 	// check stays "not accepted" and accepting does nothing.
 	[Fact]
@@ -28,5 +18,24 @@ public class DeviceTests
 
 		Assert.False(GSYS.eulaCheck());
 		Assert.Equal("", GSYS.eulaVer());
+	}
+
+	// The boot asks the server for the digest of its data set under the loading gauge, keeps the answer on the device
+	// and shows the title; the server holds nothing (no data newer than none): the digest of no bytes.
+	[Fact]
+	public void BootChecksTheDataUnderTheGaugeThenShowsTheTitle()
+	{
+		string server = EngineLoop.ServerPath;
+		EngineLoop.ServerPath = Directory.CreateTempSubdirectory("Project3D").FullName;
+		try {
+			Host.BuildScene();
+			bool gauge = false;
+			Assert.True(Play.StepUntil(() => { gauge |= Host.Gauge == 100; return Host.Phase == 6; }));
+			Assert.True(gauge);
+			byte[] none = MD5.HashData(new byte[0]);
+			Assert.Contains(Directory.GetFiles(Application.persistentDataPath), f => File.ReadAllBytes(f).SequenceEqual(none));
+		} finally {
+			EngineLoop.ServerPath = server;
+		}
 	}
 }
