@@ -467,19 +467,28 @@ private static readonly short[][][][] gatya_box_item_tbl2 = System.Array.Convert
       }
       switch (app.selMnu)
       {
-      // The uGUI screens stand for the status and equipment screens whose openers are missing (menu_stat_*, menu_soubi_ret
-      // end on the main menu) and for the growth board, all per character: of the icons that ask for one (men_idx_tbl: 1, 2,
-      // 5, 6, 10; 2 has the farm badge, 6 is strategy), 1 keeps the member marked in the party panel (menu_main_draw), 5
-      // hides that panel as the equipment screen shows its own stats, and 10 is left for the board.
+      // Evidence per icon: 1 skills (menu_main_draw marks the member for icon 1 only while selSys is 2, the skills screen's tab focus:
+      // chr_skill_draw, menu_skill_ret); 2 farm (its harvest badge, gameSystem.9.cs); 5 equipment (menu_main_draw hides the party
+      // panel for it, menu_soubi_ret; its uGUI screen stands in); 6 tactics (GameSystem.33.cs sets selMnu 6); 8 system (its
+      // screens set selMnu 8); 10 growth board (men_idx_tbl gives it a member choice, CockDrawFlag hides the panels for it only).
       case 1:
         snd_req_sub(app, KEY_DIR_11, 1);
-        OpenMenu(uGUI.MenuID.Status_TOP);
+        menu_skill_init(app);
+        break;
+      case 2:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        menu_farm_init(app);
         break;
       case 5:
         snd_req_sub(app, KEY_DIR_11, 1);
         OpenMenu(uGUI.MenuID.Soubi_TOP);
         break;
       case 10:
+        if (!GetChara().Exists(c => GetBoardNum(c.ID)))
+        {
+          snd_req_sub(app, KEY_DIR_10, 1);	// no member has a board to show yet
+          break;
+        }
         snd_req_sub(app, KEY_DIR_11, 1);
         OpenMenu(uGUI.MenuID.GrowthBoard_TOP);
         break;

@@ -125,7 +125,10 @@ public partial class gameSystem
             new int[] { 1366, 16, 2 },
             new int[] { 1367, 16, 2 },
             new int[] { 2, 16, 2 },
-            new int[] { 1, 16, 2 }
+            new int[] { 1, 16, 2 },
+            // Rows past the project's, empty, up to item KEY_DIR_SHARP (48) that the farm counts (menu_farm_draw, get_have_item_num).
+            new int[3], new int[3], new int[3], new int[3], new int[3], new int[3], new int[3], new int[3], new int[3],
+            new int[3], new int[3], new int[3], new int[3], new int[3], new int[3], new int[3], new int[3]
 };
 
     /// <summary>

@@ -25,7 +25,7 @@ public partial class gameSystem {
 
 	byte touch_mode;
 	short[] skill_fp_tbl = new short[106];		// content not in the project; sized to the indexes read: skills 0..105 (skill_data_tbl rows)
-	short[] fld_menu_idx_tbl = new short[KEY_DIR_SC_UP + 4];		// content not in the project; sized to the indexes read: icons 0..11 and KEY_DIR_SC_UP + 0..3
+	short[] fld_menu_idx_tbl = new short[KEY_DIR_SC_UP + 5];		// content not in the project; sized to the indexes read: icons 0..11 and KEY_DIR_SC_UP + 0..4 (menu_sys_draw's five buttons)
 	/**
 	 * 融合スキル自動選択
 	 */

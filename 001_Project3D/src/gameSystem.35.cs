@@ -348,6 +348,7 @@ public partial class gameSystem
 	{
 		if (uGUI.uGUIMenu.OnBackButton())
 		{
+			uGUI.uGUIMenu.Enabled = false;	// the screen's Update does not run again in this frame
 			uGUI.uGUIMenu.Reset();
 			kill_menu();
 			sel_ctrl_sub_init(app, 2, app.selMnu, KEY_DIR_SC_UP, 6, 1);
@@ -627,21 +628,22 @@ public partial class gameSystem
 
 
 
-	private int RebornItemID;
+	// Stones not in the project: one (UP, its node alone) and the reset stone, the last two bag items with an item_dat_tbl row (30, 31).
+	private int RebornItemID = 30;
 
-	private int RebornItemIDMax;
+	private int RebornItemIDMax = 31;
 
-	private bool[] RebornItemKakinFlag = new bool[0];		// content not in the project; sized to the indexes read: stones RebornItemID..RebornItemIDMax-1 (none set)
+	private bool[] RebornItemKakinFlag = { false };
 
-	private int[] RebornItemPosNum = new int[0];		// content not in the project; sized to the indexes read: stones RebornItemID..RebornItemIDMax-1 (none set)
+	private int[] RebornItemPosNum = { 0 };
 
-	private uGUI.POINT[] RebornItemType = new uGUI.POINT[0];		// content not in the project; sized to the indexes read: stones RebornItemID..RebornItemIDMax-1 (none set)
+	private uGUI.POINT[] RebornItemType = { uGUI.POINT.UP };
 
 	private int[] RebornHPValue = new int[30];		// content not in the project; sized to the indexes read: count capped at 29
 
 	private int[] RebornParaValue = new int[30];		// content not in the project; sized to the indexes read: count capped at 29
 
-	private int ResetStoneID;
+	private int ResetStoneID = 31;
 
 	public uGUI.RebornData GetRebornData(int index)
 	{

@@ -162,6 +162,7 @@ public class MenuTests
 				.CopyTo(data, n * 18);
 		}
 		gs.SetBoardData(0, 0, data);
+		gs.gameLibWork.scr_flg[86] = 1;							// member 0 has a board (GetBoardNum)
 	}
 
 	static GameObject Node(int id) => Part("m_Board").GetComponentsInChildren<NodeButton>(true).First(n => n.ID == id).gameObject;
@@ -203,8 +204,8 @@ public class MenuTests
 		var now = DateTime.Now.AddHours(1);
 		var time = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
 		SaveBoard(gs, (1, POINT.STR, 5, 0, true, time));
-		gs.SetItem(new[] { 0 });
-		Assert.Equal(1, gs.GetRebornItemNum(true));
+		gs.SetItem(new[] { 31, 30 });
+		Assert.Equal(2, gs.GetRebornItemNum(true));
 		gs.OpenMenu(MenuID.GrowthBoard_TOP);
 
 		Tap(Node(1));
@@ -212,11 +213,13 @@ public class MenuTests
 		Assert.Equal(MenuID.GrowthBoard_Reborn, uGUIMenu.MenuID);
 		Assert.True(Part("m_RebornWindow").activeSelf);
 		var stone = Part("m_RebornButtons0");
-		Assert.Equal(0, stone.GetComponent<ItemButton>().ID);
-		Assert.False(Part("m_RebornButtons1").activeSelf);
+		Assert.Equal(30, stone.GetComponent<ItemButton>().ID);
+		stone = Part("m_RebornButtons1");
+		Assert.Equal(31, stone.GetComponent<ItemButton>().ID);
+		Tap(stone);
 		Tap(stone);
 
-		Assert.Equal(0, gs.GetRebornItemNum(true));
+		Assert.Equal(1, gs.GetRebornItemNum(true));
 		Assert.Equal(time.AddHours(-1), gs.GetBoardData(0, 0).Nodes[1].Time);
 		Assert.False(Part("m_RebornWindow").activeSelf);
 		Assert.Equal(MenuID.GrowthBoard_TOP, uGUIMenu.MenuID);

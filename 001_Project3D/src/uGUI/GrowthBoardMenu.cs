@@ -62,7 +62,9 @@ namespace uGUI
 			onTabButton = ChangeCharacter;
 			NodeButton.Selected = null;
 
-			// The node buttons read the character while they are built, so it is set first.
+			// Only the members who have a board (gameSystem.GetBoardNum) get a tab. The node buttons read the character while
+			// they are built, so it is set first.
+			uGUIMenu.Chara = uGUIMenu.Chara.FindAll(x => Glb.Wk.game_system.GetBoardNum(x.ID));
 			uGUIMenu.Index = 0;
 			GetID = uGUIMenu.Chara[0].ID;
 			CharaTab.Init(GetID, uGUIMenu.Chara.Select(x => x.ID).ToArray());
