@@ -84,4 +84,21 @@ public static class Host
 		}
 		return names;
 	}
+
+	/// <summary>The uGUI screen open (uGUIMenu.MenuID) and its texts on show, as part=text ("" when none is open).</summary>
+	public static string Ui()
+	{
+		if (!uGUI.uGUIMenu.ActiveFlag) return "";
+		var texts = uGUI.uGUIMenu.Main.GetComponentsInChildren<UnityEngine.UI.Text>().Where(t => !string.IsNullOrEmpty(t.text));
+		return $" | ui: {uGUI.uGUIMenu.MenuID} {string.Join(" ", texts.Select(t => t.name + "=" + t.text.Replace("\n", "/")))}";
+	}
+
+	/// <summary>A tap on the part NAME of the uGUI screen (the object of that name, or its copy), the k-th of that name for
+	/// NAME#k: the screens' prefabs, whose layout would place the parts on the screen, are engine assets the project lacks.</summary>
+	public static void TapUi(string name)
+	{
+		string[] nk = name.Split('#');
+		var parts = uGUI.uGUIMenu.Main.GetComponentsInChildren<Transform>().Where(t => t.name == nk[0] || t.name == nk[0] + "(Clone)").ToList();
+		PointerInjector.Click(parts[nk.Length > 1 ? int.Parse(nk[1]) : 0].gameObject);
+	}
 }

@@ -4,6 +4,7 @@
 //   key@F:NAME press key NAME (a KeyCode name or number) on frame F, release on F+1
 //   back@F     press the back button (Escape) on frame F, release on F+1
 //   type@F:TEXT type TEXT into the name field on screen on frame F and close the keyboard
+//   ui@F:NAME  tap the part NAME (NAME#k: the k-th of that name) of the uGUI screen open on frame F
 // Prints the frame, the game phase, the lines of text and the images on screen whenever they change.
 using System;
 using System.Collections.Generic;
@@ -39,6 +40,10 @@ public static class Program
 					string text = fa[1];
 					At(f, () => Host.TypeName(text));
 					break;
+				case "ui":
+					string part = fa[1];
+					At(f, () => Host.TapUi(part));
+					break;
 				case "back":
 					At(f, () => InputFeed.PressKey((KeyCode)27));
 					At(f + 1, () => InputFeed.ReleaseKey((KeyCode)27));
@@ -54,7 +59,7 @@ public static class Program
 		{
 			if (input.TryGetValue(f, out var acts)) foreach (Action a in acts) a();
 			EngineLoop.Step();
-			string screen = $"phase {Host.Phase} | texts: {string.Join(" / ", Host.Texts())} | images: {string.Join(", ", Host.Images())}";
+			string screen = $"phase {Host.Phase} | texts: {string.Join(" / ", Host.Texts())} | images: {string.Join(", ", Host.Images())}{Host.Ui()}";
 			if (screen != last) Console.WriteLine($"frame {f}: {screen}");
 			last = screen;
 		}
