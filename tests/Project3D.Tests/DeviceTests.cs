@@ -29,6 +29,7 @@ public class DeviceTests
 		EngineLoop.ServerPath = Directory.CreateTempSubdirectory("Project3D").FullName;
 		try {
 			Host.BuildScene();
+			EngineLoop.Step();
 			bool gauge = false;
 			Assert.True(Play.StepUntil(() => { gauge |= Host.Gauge == 100; return Host.Phase == 6; }));
 			Assert.True(gauge);
