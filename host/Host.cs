@@ -44,6 +44,14 @@ public static class Host
 	/// <summary>The phase the game is in.</summary>
 	public static int Phase => Glb.Wk.game_system.gameLibWork.gamPha;
 
+	/// <summary>In a battle, " | battle: phase P | hp H/MAX ..." (the party, then the enemies), else empty.</summary>
+	public static string Battle()
+	{
+		var app = Glb.Wk.game_system.gameLibWork;
+		if (!app.battle_flg) return "";
+		return $" | battle: phase {app.btl_pha} | hp " + string.Join(" ", Enumerable.Range(0, app.btl_chr_max).Select(i => $"{app.btl_chr_hp[i]}/{app.btl_chr_hp_max[i]}"));
+	}
+
 	static object Field(object o, string name) =>
 		o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
 

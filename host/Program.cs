@@ -4,7 +4,8 @@
 //   key@F:NAME press key NAME (a KeyCode name or number) on frame F, release on F+1
 //   back@F     press the back button (Escape) on frame F, release on F+1
 //   type@F:TEXT type TEXT into the name field on screen on frame F and close the keyboard
-// Prints the frame, the game phase, the lines of text and the images on screen whenever they change.
+// Prints the frame, the game phase, the lines of text and the images on screen whenever they change; in a battle
+// also its phase and the HP of each battler (party, then enemies).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,7 +55,7 @@ public static class Program
 		{
 			if (input.TryGetValue(f, out var acts)) foreach (Action a in acts) a();
 			EngineLoop.Step();
-			string screen = $"phase {Host.Phase} | texts: {string.Join(" / ", Host.Texts())} | images: {string.Join(", ", Host.Images())}";
+			string screen = $"phase {Host.Phase} | texts: {string.Join(" / ", Host.Texts())} | images: {string.Join(", ", Host.Images())}{Host.Battle()}";
 			if (screen != last) Console.WriteLine($"frame {f}: {screen}");
 			last = screen;
 		}

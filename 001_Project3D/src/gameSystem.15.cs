@@ -17,7 +17,7 @@ public partial class gameSystem
 	private short[] face_ptn_ofs_tbl = new short[KEY_DIR_22 + 4];		// content not in the project; sized to the indexes read: face and mouth types 0..3 (hyouzyou_tbl) from 0, KEY_DIR_1 and KEY_DIR_22
 	private int[][] mini_map_town_point = new int[][] { new int[0] };		// content not in the project; sized to the indexes read: world 0 only (get_now_world), points looped by Length
 	private short[][][] nuru_chk_tbl_base = System.Array.ConvertAll(new short[8][][], _ => new short[][] { new short[3], new short[] { -1, -1, 0 }, new short[3], new short[] { -1, -1, 0 } });		// content not in the project; sized to the indexes read: vec 0..7; rows 0 and 2 are read first, rows 1 and 3 only the -1, -1 end marker (no slide)
-	private byte[] wep_fbx_idx = new byte[120];		// content not in the project; sized to the indexes read: weapons 100..219 (item - 100)
+	private byte[] wep_fbx_idx = new byte[298];		// content not in the project; sized to the indexes read: weapons 100..219 (item - 100), and 297 for member 0 bare-handed (btl_chr_fbx_road_idx: item_base_tbl[9] - 100)
 	private byte[] wep_tex_chg_tbl = new byte[120];		// content not in the project; sized to the indexes read: weapons 100..219 (item - 100)
 	private byte[] amr_fbx_idx = new byte[180];		// content not in the project; sized to the indexes read: armour 220..399 (item - 220)
 	private byte[] amr_tex_chg_tbl = new byte[180];		// content not in the project; sized to the indexes read: armour 220..399 (item - 220)

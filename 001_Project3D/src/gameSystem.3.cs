@@ -203,6 +203,9 @@ public partial class gameSystem {
         int add_frame, ptn_num, drw_x, drw_y, alpha, i, z_bake;
         int rgb_alpha = 100;
         int child_flg = 0; // エアバイクの上に乗るプレイヤー描画
+        // char_disp hands a symbol enemy in as 20000 + its slot: it stands on the 3D field as object 5000 + slot (emy_obj_make).
+        if( num >= 20000 )
+            return;
         int image_num	= app.gchr_image_num[num];
 
         // eve中は描画しないようにする。

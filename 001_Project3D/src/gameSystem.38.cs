@@ -234,9 +234,10 @@ public partial class gameSystem
 	};
 
 	//場所ごとの背景 p_battle_info参照 1,連鎖 2,廃棄場 3,下水 4,地鎮祭 5,音楽祭 6,ゼロ施設 7,否定空間
+	// Map 0 has background 0 (it had -1, none, and map 0's symbols start battles).
 	private sbyte[] btl_btbg_tbl = new sbyte[]
 	{
-		-1,
+		0,
 		0,
 		1,
 		2,

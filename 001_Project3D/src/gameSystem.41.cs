@@ -1,6 +1,13 @@
 public partial class gameSystem {
 	private int[] chr_brain_idx_tbl = new int[9];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs)
-	private sbyte[,] job_brain_tbl_sub = new sbyte[SAKUSEN_MAX * 3, 14];		// content not in the project; sized to the indexes read: rows strategy * 3 + chr_brain_idx_tbl (0..2), columns 0..13
+	// Rows strategy * 3 + chr_brain_idx_tbl (0..2), seven (rate, action) pairs; plain form: row 0 (strategy 0) attacks (action 0) at rate 100.
+	private sbyte[,] job_brain_tbl_sub = job_brain_tbl_sub_make();
+	static sbyte[,] job_brain_tbl_sub_make()
+	{
+		sbyte[,] tbl = new sbyte[SAKUSEN_MAX * 3, 14];
+		tbl[0, 0] = 100;
+		return tbl;
+	}
 	private int[] ijyou_tbl = new int[0];		// content not in the project; sized to the indexes read: looped by Length
 	private int[] heel_item_tbl = new int[0];		// content not in the project; sized to the indexes read: in parallel with ijyou_tbl
 	private int[][] heel_skill_tbl = new int[0][];		// content not in the project; sized to the indexes read: in parallel with ijyou_tbl

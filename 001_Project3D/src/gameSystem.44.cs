@@ -4,7 +4,8 @@ using UnityEngine.SceneManagement;
 public partial class gameSystem {
 
 
-	int[][]		b_key_tbl = System.Array.ConvertAll(new int[2][], _ => new int[5]);		// content not in the project; sized to the indexes read: rows 0..1, keys i < 5
+	// The ten command buttons, column 0 then column 1, take the first ten tap keys (sc_key_tbl counts them from 14).
+	int[][]		b_key_tbl = { new int[] { 14, 15, 16, 17, 18 }, new int[] { 19, 20, 21, 22, 23 } };
 	short[]		emy_tag_ptn_tbl = new short[5];		// content not in the project; sized to the indexes read: b_chk_area values 5..9 (- 5)
 
 

@@ -19,12 +19,13 @@ public partial class gameSystem
     private int[] map_not_set_monster_tbl = new int[0];		// content not in the project; sized to the indexes read: index below map_not_set_monster_tbl_cnt (0)
 
 
-    private short[][] monster_skill_tbl = new short[0][];		// content not in the project; sized to the indexes read: rows tbl_idx from monster data (no rows)
+    // One row per monster (btl_init's tbl_idx is the monster number); plain form: monster 0 has skill 0, the normal attack.
+    private short[][] monster_skill_tbl = { new short[] { 0 } };
     // Plain forms (the project holds none of these tables): one enemy group of one monster.
     // Group row: candidates 0-3, minimum and maximum count 4-5, capped monster and cap 6-7
-    // (now_monster_set); group 0 is monster 0 alone.
+    // (now_monster_set); group 0 is monster 0 alone (a symbol's party is the candidates, -1 none).
     private short[][] monster_group_tbl = new short[][] {
-        new short[] { 0, 0, 0, 0, 1, 1, -1, -1 },
+        new short[] { 0, -1, -1, -1, 1, 1, -1, -1 },
     };
     // One row per monster of monster_name_tbl, columns 0-5 copied into monster_dat_tbl; column 3
     // is the level (1 for monster 0), the rest 0.

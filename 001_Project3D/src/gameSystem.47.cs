@@ -1248,4 +1248,539 @@ public partial class gameSystem{
         }
         return -1;
     }
+
+    //************************************************************
+    //戦闘開始
+    //************************************************************
+    /// <summary>
+    /// Starts the battle of encounter group scr_hensu[317] (paint_sub phase KEY_DIR_18): the party,
+    /// the group's enemies, their models and the background, the brains and the first turn.
+    /// </summary>
+    void btl_init( GameLib app )
+    {
+        int i, j, idx, chr;
+
+        app.battle_flg = true;
+        GSYS.game_btl_flg = true;
+        app.btl_esc_flg = true;         //逃げられる戦闘 (the HUD offers command 6 only then)
+        app.btl_result_flg = app.result_start_flg = app.btl_end_flg = false;
+        app.btl_auto_flg = app.btl_auto_flg_keep = app.btl_start_mov = app.bcombo_ply_flg = false;
+        app.btl_fusion_act_flg = 0;
+        app.btl_all_trun = 0;
+        app.btl_retry_flg = 0;
+        app.com_set_selUse = -1;        //先行入力なし (fast_tag_set_sub and tag_sel_draw read -1 as none)
+        app.btl_pha = 0;
+
+        //パーティ: slots 0..3 of scr_hensu[269..] up to the first empty one (btl_chr_fbx_road: 4 and up stand outside the party)
+        app.btl_ply_max = 0;
+        while( app.btl_ply_max < 4 && app.scr_hensu[ 269 + app.btl_ply_max ] != -1 )
+        {
+            app.btl_ply_max++;
+        }
+        for( i = 0 ; i < app.btl_ply_max ; i++ )
+        {
+            chr = app.scr_hensu[ 269 + i ];
+            app.btl_chr_hp[i] = sint_get2( app , app.scr_hensu , 394 + chr , 1115 + chr );
+            app.btl_chr_hp_max[i] = chr_para_get( app , chr , 8 , 0 );
+            app.btl_chr_sp[i] = get_chr_sp( app , chr );
+            app.btl_chr_sp_max[i] = chr_para_get( app , chr , 9 , 0 );
+            app.btl_chr_str[i] = chr_para_get( app , chr , 0 , 0 );
+            app.btl_chr_def[i] = chr_para_get( app , chr , 1 , 0 );
+            app.btl_chr_mnd[i] = chr_para_get( app , chr , 4 , 0 );
+            app.btl_chr_agl[i] = chr_para_get( app , chr , 5 , 0 );
+            app.btl_chr_area[i] = i;    //味方のエリアは 0..4 (area_emy_idx_get)
+        }
+
+        //敵
+        area_data_del( app , -1 );
+        monster_data_all_read( app );
+        // mode 0 takes the touched symbol's own party (emy_btl_no_tbl), which encounter_chk_3d uses only when the symbol has a group.
+        now_monster_set( app , app.scr_hensu[317] , ( app.btl_emy_pos_num >= 0 && app.emy_btl_group[ app.btl_emy_pos_num ] >= 0 ) ? 0 : 1 );
+        monster_set( app , app.scr_hensu[317] );
+        btl_mon_name_get( app , app.scr_hensu[317] );
+        app.btl_emy_max = 0;
+        for( i = 0 ; i < 4 ; i++ )
+        {
+            if( app.now_monster_group_tbl[i] < 0 )
+            {
+                continue;
+            }
+            j = app.btl_emy_max++;      //monster_set packs monster_dat_tbl in this order
+            idx = app.btl_ply_max + j;
+            int[] m = app.monster_dat_tbl[j];
+            app.btl_emy_no[j] = app.now_monster_group_tbl[i];
+            // Monster data columns 6..11 as the party's (HP, SP, attack, defence, spirit, speed): monster_set keeps column 9 raw at -1, the defence btl_damage_get reads as metal, and then column 6 unscaled.
+            app.btl_chr_hp[idx] = app.btl_chr_hp_max[idx] = m[6];
+            app.btl_chr_sp[idx] = app.btl_chr_sp_max[idx] = m[7];
+            app.btl_chr_str[idx] = m[8];
+            app.btl_chr_def[idx] = m[9];
+            app.btl_chr_mnd[idx] = m[10];
+            app.btl_chr_agl[idx] = m[11];
+            app.btl_chr_size[idx] = m[1];       //emy_pos_get_sub reads column 1 as the size
+            app.btl_chr_img_no[idx] = emy_chr_img_tbl[ app.btl_emy_no[j] * 3 ];     //the image the symbol and btl_mon_fbx_road take
+            if( app.btl_emy_no[j] < monster_skill_tbl.Length )
+            {
+                monster_skill_tbl_set( app , idx , app.btl_emy_no[j] , monster_skill_tbl[ app.btl_emy_no[j] ].Length );
+            }
+            //配置: the first free area in area_free_chk's order (column 2 is never an anchor)
+            for( app.btl_chr_area[idx] = 5 ; app.btl_chr_area[idx] < 14 ; app.btl_chr_area[idx]++ )
+            {
+                if( ( app.btl_chr_area[idx] - 5 ) % 3 != 2 && area_chr_chk( app , app.btl_chr_area[idx] , 1 ) == 0 )
+                {
+                    break;
+                }
+            }
+            if( area_free_chk( app , app.btl_chr_size[idx] , 1 ) != 0 )
+            {
+                area_emy_idx_set( app , app.btl_chr_area[idx] , idx , app.btl_chr_size[idx] );
+            }
+            for( int k = 0 ; k < 4 ; k++ )
+            {
+                app.steal_end_chk[j][k] = false;
+            }
+        }
+        app.btl_chr_max = app.btl_ply_max + app.btl_emy_max;
+        app.btl_mst_max = (short)app.btl_emy_max;
+        app.btl_chr_death = 0;
+        app.takara_num = 0;
+
+        for( i = 0 ; i < app.btl_chr_max ; i++ )
+        {
+            app.btl_chr_hp_write[i] = app.btl_chr_hp[i];
+            app.btl_chr_sp_write[i] = app.btl_chr_sp[i];
+            app.btl_chr_flg[i] = app.btl_chr_flg2[i] = app.btl_chr_flg3[i] = app.btl_chr_stat[i] = 0;
+            app.btl_chr_add_str[i] = app.btl_chr_add_def[i] = app.btl_chr_add_mnd[i] = app.btl_chr_add_agl[i] = 0;
+            app.btl_chr_turn[i] = 0;
+            app.btl_chr_pos[i] = 0;
+            app.btl_chr_alpha[i] = 100;
+            app.btl_chr_alpha_now[i] = 1.0f;
+            app.btl_chr_col[i,0] = app.btl_chr_col[i,1] = app.btl_chr_col[i,2] = 1.0f;
+            app.btl_chr_scale[i,0] = app.btl_chr_scale[i,1] = app.btl_chr_scale[i,2] = 1.0f;
+            System.Array.Clear( app.btl_chr_stat_counter[i] , 0 , app.btl_chr_stat_counter[i].Length );
+        }
+        //演出リクエストは全部空き (column 0 of -1 marks a free row in every req_chk)
+        for( i = 0 ; i < KEY_DIR_16 ; i++ )
+        {
+            app.btl_chr_color_req[i,0] = app.btl_chr_alpha_req[i,0] = app.btl_chr_trans_req[i,0] = -1;
+            app.btl_chr_rotate_req[i,0] = app.btl_chr_scale_req[i,0] = app.btl_chr_scale_req2[i,0] = -1;
+        }
+        app.dam_draw_num = 0;
+
+        //モデル・背景・カメラ
+        for( i = 0 ; i < app.btl_ply_max ; i++ )
+        {
+            // read_mode 2: loads (any mode but 1) and places (any mode but 0), the two halves btl_chr_fbx_road_idx tests apart.
+            btl_chr_fbx_road_idx( app , 0 , i , 2 );
+        }
+        for( i = app.btl_ply_max ; i < app.btl_chr_max ; i++ )
+        {
+            btl_emy_model_set( app , i , app.btl_chr_area[i] , app.monster_dat_tbl[ i - app.btl_ply_max ][ KEY_DIR_7 ] );
+        }
+        btl_map_png_set( app , btl_map_num_set( app , app.scr_hensu[299] ) );
+        // The centre battle_cam_rotate turns and the camera on it (btl_camera_enable); nothing else makes them.
+        app.btl_cam_obj_res_center = new GameObject();
+        app.btl_cam_obj_res = new GameObject();
+        app.btl_cam_obj_res.AddComponent<Camera>();
+        app.btl_cam_obj_res.transform.parent = app.btl_cam_obj_res_center.transform;
+        btl_brain_set( app );
+
+        //行動順
+        app.btl_act_que_tbl = new int[ app.btl_chr_max ];
+        btl_que_set( app );
+        btl_turn_start( app );
+    }
+
+    //************************************************************
+    //行動順
+    //************************************************************
+    // One round: each living battler once, the fastest first (btl_chr_agl, the speed atk_hit_chk
+    // weighs), the party first at equal speed; -1 fills the rest (que_tbl_move_draw skips it).
+    void btl_que_set( GameLib app )
+    {
+        int i, j, n = 0;
+
+        for( i = 0 ; i < app.btl_act_que_tbl.Length ; i++ )
+        {
+            app.btl_act_que_tbl[i] = -1;
+        }
+        for( i = 0 ; i < app.btl_chr_max ; i++ )
+        {
+            if( app.btl_chr_hp[i] <= 0 )
+            {
+                continue;
+            }
+            for( j = n++ ; j > 0 && app.btl_chr_agl[ app.btl_act_que_tbl[j-1] ] < app.btl_chr_agl[i] ; j-- )
+            {
+                app.btl_act_que_tbl[j] = app.btl_act_que_tbl[j-1];
+            }
+            app.btl_act_que_tbl[j] = i;
+        }
+    }
+
+    //************************************************************
+    //ターン開始
+    //************************************************************
+    // The battler at the head of the queue takes its turn: a player chooses a command (phase 2),
+    // one in auto battle takes auto_brain_set's action, an enemy one of its skills; both go to 5.
+    void btl_turn_start( GameLib app )
+    {
+        btl_data_ini( app );
+        int act = app.btl_act_que_tbl[0];
+
+        if( act < app.btl_ply_max )
+        {
+            semi_auto_msg_get( app , act );
+            app.btl_pha = 2;
+            if( app.btl_auto_flg )
+            {
+                auto_brain_set( app , act );
+                app.btl_pha = 5;
+            }
+            return;
+        }
+
+        // A skill of btl_emy_skill at random; 0 (skill_data_tbl row 0, 通常攻撃) and skills without a row (200, monster_skill_tbl_set's nameless ones) are the normal attack.
+        int num = app.btl_emy_no[ act - app.btl_ply_max ];
+        num = ( num < monster_skill_tbl.Length && monster_skill_tbl[num].Length > 0 ) ? monster_skill_tbl[num].Length : 1;
+        int skl = app.btl_emy_skill[act][ srnd( app ) % num ];
+        //狙う味方は konran_skl_tag_chk のように無作為
+        int tag = target_reset( app , srnd( app ) % app.btl_ply_max , 0 );
+        btl_target_reset( app );
+        if( skl == 0 || skl >= skill_data_tbl.Length )
+        {
+            // As the target loop of nor_atk_tag_set (its approach motions are the party's: scr_hensu[269 + actor]).
+            btl_attack_dat_set( app );
+            app.Attack_Target = (short)tag;
+            skl_target_set( app , tag , 0 );
+            atk_hit_chk( app , act , tag , 0 );
+            app.nor_atk_hit_flg[tag] = app.attack_hit_flg;
+            app.battle_efe_idx = (short)btl_nor_atk_efe_set( app , act , tag + 1 , 0 , Vector3.zero , 0 );
+            btl_emy_animation_req( act - app.btl_ply_max , 0 , 0.0f , 0 );
+        }
+        else
+        {
+            app.skillIdxSta = app.k_skl_idx = skl;
+            app.btl_com_dat = btl_com_dat_get( app , skl );
+            app.btl_chr_skill[act] = (short)skl;
+            skl_target_set( app , tag , skill_data_tbl[skl][3] );
+        }
+        app.btl_pha = 5;
+    }
+
+    //************************************************************
+    //戦闘制御 (paint_sub phase KEY_DIR_20, before the HUD)
+    //************************************************************
+    void btl_ctrl( GameLib app )
+    {
+        int i, n, act;
+        long trg = app.joyTrg;
+
+        btl_chr_color_req_chk( app );
+        btl_chr_alpha_req_chk( app );
+        btl_chr_trans_req_chk( app );
+        btl_chr_rotate_req_chk( app );
+        btl_chr_scale_req_chk( app );
+        btl_chr_scale_req_chk2( app );
+        btl_obj_animation_chk( app );
+        battle_cam_rotate( app );
+        dam_draw_ctrl( app );
+
+        act = app.btl_act_que_tbl[0];
+        switch( app.btl_pha )
+        {
+        case 2:     //コマンド入力
+            n = -1;
+            for( i = 0 ; i < 10 ; i++ )
+            {
+                if( ( trg & ( 1L << b_key_tbl[ i / 5 ][ i % 5 ] ) ) != 0 )
+                {
+                    app.btl_com_pha = i / 5;
+                    app.selNum = app.selBtlBk = i % 5;
+                    n = get_btl_idx_to_com( app , i , 1 );
+                }
+            }
+            if( n == -1 )
+            {
+                // Left and right change the column: column 1 is drawn on the left (x KEY_DIR_2), column 0 on the right (x 876).
+                if( ( app.joyCnt & 128 ) != 0 )
+                {
+                    app.btl_com_pha = 1;
+                }
+                else if( ( app.joyCnt & 64 ) != 0 )
+                {
+                    app.btl_com_pha = 0;
+                }
+                app.selBtlBk = sel_ctrl( app );
+                app.selNum = app.selBtlBk;
+                if( ( trg & _KEY_DIR_SELECT ) != 0 )
+                {
+                    n = get_btl_idx_to_com( app , app.selBtlBk , 0 );
+                }
+            }
+            if( n == 0 || n == 6 )
+            {
+                snd_req_sub( app , KEY_DIR_11 , 1 );
+                app.ret_btl_pha[ app.ret_btl_pha_idx++ ] = app.btl_pha;
+            }
+            if( n == 0 )            //たたかう: the command btl_data_ini puts the cursor on
+            {
+                btl_attack_dat_set( app );
+                app.btl_pha = 7;
+                fast_tag_set( app , 1 );
+            }
+            else if( n == 6 )       //逃げる: shown only in a battle one can flee (btl_esc_flg)
+            {
+                app.genFlg = 0;
+                app.btl_pha = KEY_DIR_MOVE;
+            }
+            break;
+
+        case 6:     //味方を選ぶ
+        case 7:     //敵を選ぶ
+            tag_sel_draw( app );
+            n = -1;
+            for( i = 0 ; i < 4 ; i++ )
+            {
+                // The picker's keys: 14 + member (phase 6), KEY_DIR_5 + area - 5 for the enemy areas of b_chk_area (phase 7).
+                int area = ( app.btl_pha == 6 ) ? i : b_chk_area[i];
+                int key = ( app.btl_pha == 6 ) ? 14 + i : KEY_DIR_5 + area - 5;
+                if( ( trg & ( 1L << key ) ) != 0 && area_chr_idx_get( app , area ) != -1 )
+                {
+                    n = area_chr_idx_get( app , area );
+                }
+            }
+            if( n == -1 && ( trg & _KEY_DIR_SELECT ) != 0 )
+            {
+                n = app.selUse + ( ( app.btl_pha == 7 ) ? app.btl_ply_max : 0 );
+            }
+            if( n == -1 && ( app.joyTrg & DEF_KEY_MOVE ) != 0 )
+            {
+                n = ( app.btl_pha == 7 ) ? app.btl_ply_max : 0;
+                app.selUse = target_reset( app , app.selUse + n + 1 , 0 ) - n;
+                n = -1;
+            }
+            if( n != -1 )
+            {
+                snd_req_sub( app , KEY_DIR_11 , 1 );
+                app.selUse = n - ( ( app.btl_pha == 7 ) ? app.btl_ply_max : 0 );
+                if( app.btl_com_dat == 1 )
+                {
+                    app.Attack_Target = (short)nor_atk_tag_set( app , act , n );
+                }
+                else
+                {
+                    btl_target_reset( app );
+                    skl_target_set( app , n , skill_data_tbl[ app.skillIdxSta ][3] );
+                }
+                app.btl_pha = 5;
+            }
+            else if( ( trg & _KEY_DIR_CANCEL ) != 0 && app.ret_btl_pha_idx > 0 )
+            {
+                app.btl_pha = app.ret_btl_pha[ --app.ret_btl_pha_idx ];
+            }
+            break;
+
+        case 5:     //行動決定: the hit and damage checks for each target
+            btl_act_dam_set( app , act );
+            app.btl_pha = 4;
+            break;
+
+        case 4:     //行動表示
+        case 23:
+        case 32:    //能力変化表示 (stat_chg_draw)
+            tag_sel_draw( app );
+            if( app.btlaniTime > 0 )
+            {
+                app.btlaniTime -= (int)( 1.0f * ply_speed );
+                break;
+            }
+            for( i = 0 ; i < app.dam_draw_num ; i++ )
+            {
+                if( dam_draw_req_tbl[i].wait >= 0 )
+                {
+                    break;
+                }
+            }
+            if( i >= app.dam_draw_num )
+            {
+                btl_act_end( app );
+            }
+            break;
+
+        case KEY_DIR_24:        //感動のチャート
+            btl_chart_draw( app );
+            break;
+
+        case KEY_DIR_MOVE:      //逃げる はい・いいえ: genFlg 1 is the first answer (the HUD draws the cursor at genFlg + 1 & 1)
+            if( ( app.joyCnt & ( 128 | 64 ) ) != 0 )
+            {
+                app.genFlg ^= 1;
+            }
+            i = get_tap_key_idx( trg , KEY_DIR_5 , 2 );     //the two answers take keys KEY_DIR_5 + 0 / + 1 (sel_window_draw)
+            if( i >= 0 )
+            {
+                app.genFlg = (short)( ( i + 1 ) & 1 );
+                trg |= _KEY_DIR_SELECT;
+            }
+            if( ( trg & _KEY_DIR_SELECT ) != 0 )
+            {
+                snd_req_sub( app , KEY_DIR_11 , 1 );
+                if( app.genFlg == 0 )
+                {
+                    app.btl_pha = app.ret_btl_pha[ --app.ret_btl_pha_idx ];
+                }
+                else
+                {
+                    app.scr_hensu[1106]++;      //escape_flg (encounter_init clears it)
+                    btl_end( app );
+                }
+            }
+            break;
+        }
+    }
+
+    //************************************************************
+    //行動のダメージ
+    //************************************************************
+    // Each target of btl_tag_set_tbl: a miss shows 0; a hit takes btl_damage_get (physical for the
+    // normal attack and techniques, spirit for spells, btl_com_dat_get 2) through the equipment
+    // checks of a normal attack, in nor_atk_num or skl_atk_num_get hits; then the followers' blows.
+    void btl_act_dam_set( GameLib app , int act )
+    {
+        int i, tag, dam, num;
+        int flg = ( app.btl_com_dat == 1 ) ? 8 : 0;        //8: 通常攻撃 (dam_draw_req_sub)
+        int wait = skill_draw_dam_wait_get( app , app.skillIdxSta , 0 , 1 );
+
+        app.dam_draw_position = 0;
+        app.keep_atk_wait = 0;
+        for( i = 0 ; i < app.tag_set_idx_max ; i++ )
+        {
+            tag = app.btl_tag_set_tbl[i];
+            // 防御 (0) aims at the actor itself; only the other side takes damage.
+            if( tag == -1 || app.btl_com_dat == 0 || ( tag < app.btl_ply_max ) == ( act < app.btl_ply_max ) )
+            {
+                continue;
+            }
+            if( app.btl_com_dat != 1 )
+            {
+                atk_hit_chk( app , act , tag , app.btl_com_dat );
+                app.nor_atk_hit_flg[tag] = app.attack_hit_flg;
+            }
+            if( !app.nor_atk_hit_flg[tag] )
+            {
+                dam_draw_req_sub( app , tag , 0 , wait , flg );
+                continue;
+            }
+            if( app.btl_com_dat == 1 )
+            {
+                dam = nor_atk_dam_chk_chk( app , act , tag , btl_damage_get( app , act , tag , 0 , 0 ) );
+                num = app.nor_atk_num;
+            }
+            else
+            {
+                dam = btl_damage_get( app , act , tag , app.skillIdxSta , ( app.btl_com_dat == 2 ) ? 1 : 0 );
+                num = skl_atk_num_get( app , app.skillIdxSta , app.btl_chr_hp[act] , get_btl_chr_sp_write( app , act ) , 0 , act );
+            }
+            plu_hit_dam_set( app , tag , dam , wait , num , 1 , act , flg );
+            renkei_dam_set( app , tag );
+        }
+        app.btlaniTime = 30 + app.keep_atk_wait;       //30: the wait btl_data_ini gives a combo's turn
+    }
+
+    //************************************************************
+    //ダメージ表示 (dam_draw_req の読み手)
+    //************************************************************
+    // Each queued number waits its frames, then lowers (or raises) the HP of its battler, the
+    // damage and recovery of dam_draw_req_sub (colour 14); parameter changes (20) and the overkill
+    // mark (10) only show. A number stays 30 frames (the damage colour of the gauge) over its
+    // battler; wait runs below 0 while it shows.
+    void dam_draw_ctrl( GameLib app )
+    {
+        for( int i = 0 ; i < app.dam_draw_num ; i++ )
+        {
+            DAM_DRAW_REQ req = dam_draw_req_tbl[i];
+            if( req.wait < -30 )
+            {
+                continue;
+            }
+            if( req.wait-- > 0 )
+            {
+                continue;
+            }
+            if( req.wait == -1 && req.col == 14 )
+            {
+                int hp = app.btl_chr_hp[ req.idx ] + req.dam;
+                app.btl_chr_hp[ req.idx ] = app.btl_chr_hp_write[ req.idx ] = System.Math.Max( 0 , System.Math.Min( hp , app.btl_chr_hp_max[ req.idx ] ) );
+            }
+            setColor( ( req.dam < 0 ) ? 0xffffff : 0x80ff80 );
+            draw_kazu_str_sub( app , System.Math.Abs( req.dam ) , 1 ,
+                pos_x_get( app , req.idx , app.btl_chr_down_x[ req.idx ] ) ,
+                pos_y_get( app , req.idx , app.btl_chr_down_y[ req.idx ] ) - 40 - req.pos * 4 , 0 , 1 , KEY_DIR_SC_UP );
+        }
+    }
+
+    //************************************************************
+    //行動終了
+    //************************************************************
+    // After the action: a side with nobody left ends the battle, else the next battler's turn.
+    void btl_act_end( GameLib app )
+    {
+        emy_zenmetu_chk( app );
+        if( living_chr_get( app , 1 ) == 0 )
+        {
+            //勝利
+            app.btl_act_que_tbl[0] = 999 + app.btl_ply_max;    //敵全滅の印 (btl_data_ini)
+            app.btl_result_flg = app.result_start_flg = true;
+            app.steal_msg_idx = 0;
+            for( int i = app.btl_ply_max ; i < app.btl_chr_max ; i++ )
+            {
+                skill_steal_set( app , i , 0 );     //敵の持ち物 (monster_dat_tbl 16..18)
+            }
+            btl_end( app );
+            return;
+        }
+        if( living_chr_get( app , 0 ) == 0 )
+        {
+            //全滅
+            btl_end( app );
+            return;
+        }
+        do
+        {
+            for( int i = 1 ; i < app.btl_act_que_tbl.Length ; i++ )
+            {
+                app.btl_act_que_tbl[i-1] = app.btl_act_que_tbl[i];
+            }
+            app.btl_act_que_tbl[ app.btl_act_que_tbl.Length - 1 ] = -1;
+            if( app.btl_act_que_tbl[0] == -1 )
+            {
+                btl_que_set( app );
+            }
+        } while( app.btl_chr_hp[ app.btl_act_que_tbl[0] ] <= 0 );
+        btl_turn_start( app );
+    }
+
+    //************************************************************
+    //戦闘終了
+    //************************************************************
+    // The party keeps its HP and SP (written back where btl_init read them); the battlers go down
+    // out of sight (btl_end_fbx_mov) and the field comes back through the map read.
+    void btl_end( GameLib app )
+    {
+        for( int i = 0 ; i < app.btl_ply_max ; i++ )
+        {
+            int chr = app.scr_hensu[ 269 + i ];
+            sint_set2( app , app.scr_hensu , 394 + chr , 1115 + chr , app.btl_chr_hp[i] );
+            app.scr_hensu[ 410 + chr ] = (short)app.btl_chr_sp[i];
+        }
+        btl_end_fbx_mov( app );
+        app.btl_end_flg = true;
+        app.battle_flg = false;
+        GSYS.game_btl_flg = false;
+        Object.Destroy( app.btl_cam_obj_res_center );
+        app.btl_cam_obj_res = app.btl_cam_obj_res_center = null;
+        app.btl_emy_pos_num = -1;       //symbols come back only then (emy_pop_ctrl)
+        coroutine_make_flg = 1;
+        app.gamPha = KEY_DIR_SC_DN;
+    }
 }

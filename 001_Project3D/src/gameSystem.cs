@@ -274,11 +274,13 @@ partial class gameSystem {
 	///               until the read ends (coroutine_pha 0).
 	///   10          as the field; after a pause its BGM is started again (pause_bgm_flg, set by paint).
 	///   11, 32      set when a screen effect of the field ends (run_scr_sub): back to the field, whose
-	///               script takes the warp they set up (worp*, scr_hensu[6]).
+	///               script takes the warp they set up (worp*, scr_hensu[6]); 32 after an encounter
+	///               (scr_hensu[317] a monster group) starts the battle (btl_init) instead.
 	///   12          continue: ply_main_chg finishes the change of players (continue_flg), then the field.
 	///   17          left the pad setting (icade_config_ctrl): back to the screen the system menu was opened
 	///               from (bk_gamPha, saved by menu_sys_init).
-	///   34, 55, 56  battle: its HUD and message log (btl_cock_draw, btl_moji_disp).
+	///   34, 55, 56  battle: its HUD and message log (btl_cock_draw, btl_moji_disp); in 34 the battle's
+	///               control (btl_ctrl) runs first, and its end goes back to the field (13).
 	///   41          world map (world_map_show; map_img_set loads its images for this phase).
 	/// A frame on which the phase changes ends black (black_draw_chk); the new screen draws from the
 	/// next frame.
@@ -378,8 +380,17 @@ partial class gameSystem {
 			break;
 
 		case 11:
-		case KEY_DIR_18:
 			app.gamPha = KEY_DIR_SC_DN;
+			break;
+
+		case KEY_DIR_18:
+			// An encounter leaves its monster group in scr_hensu[317] (encounter_chk_3d, the symbol contact of gameSystem.25.cs).
+			if (app.scr_hensu[317] >= 0) {
+				btl_init(app);
+				app.gamPha = KEY_DIR_20;
+			} else {
+				app.gamPha = KEY_DIR_SC_DN;
+			}
 			break;
 
 		case 12:
@@ -394,6 +405,12 @@ partial class gameSystem {
 		case KEY_DIR_20:
 		case KEY_DIR_ALL:
 		case KEY_DIR_MAX:
+			if (pha == KEY_DIR_20) {
+				btl_ctrl(app);
+				if (app.gamPha != pha) {
+					break;
+				}
+			}
 			btl_cock_draw(app);
 			btl_moji_disp(app);
 			break;

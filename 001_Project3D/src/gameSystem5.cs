@@ -7,7 +7,7 @@ using UnityEngine.UI;
 		public Vector3 def_cam_pos;
 		public Quaternion def_cam_rot = Quaternion.identity;		// never set in the code: no rotation
 		public float field_of_view;
-		public float ply_speed;
+		public float ply_speed = 1f;		// the normal speed the map read sets (auto battle runs at 2)
 
 
 		private static readonly float[][][] btl_cam_ofs_tbl = System.Array.ConvertAll(new float[1][][], _ => System.Array.ConvertAll(new float[6][], __ => new float[6]));		// content not in the project; sized to the indexes read: btl_cam_ofs_idx (0 in the code), rows 0..5, columns 0..5
