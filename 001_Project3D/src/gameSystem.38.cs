@@ -279,6 +279,11 @@ public partial class gameSystem
 
 	private float emy_pos_get_sub(gameSystem.GameLib app, int emy_idx, int area, int pos, int size)
 	{
+		// Columns 3..5, the turn btl_mon_fbx_road asks for, are not in the table: no turn.
+		if (pos >= this.btl_mon_pos_dat.GetLength(1))
+		{
+			return 0f;
+		}
 		float num = this.btl_mon_pos_dat[area, pos];
 		// Rows 0 to 8 hold the base position per area; other sizes read the same area shifted by a
 		// multiple of 9. Example: area 1, size 1, pos 1 reads row 10, giving y -60, and then adds

@@ -249,13 +249,14 @@ public partial class gameSystem
         }
     }
 
-    // The model of enemy battler idx standing at area: btl_mon_fbx_road loads monster btl_emy_no with
+    // The model of enemy battler idx standing at area (5 up; btl_mon_fbx_road places by emy_pos_get's
+    // count from 0, as btl_fbx_tex_reset places with area - 5): btl_mon_fbx_road loads monster btl_emy_no with
     // the colour in the low byte of its monster data flags (monster_dat_tbl[..][KEY_DIR_7]; bit 256 is
     // another flag, gameSystem.45.cs).
     private void btl_emy_model_set(GameLib app, int idx, int area, int flg)
     {
         int no = idx - app.btl_ply_max;
-        btl_mon_fbx_road(app, app.btl_emy_no[no], flg & 0xff, no, area);
+        btl_mon_fbx_road(app, app.btl_emy_no[no], flg & 0xff, no, area - 5);
     }
 
     // The round shadow (BT_CHR1_KAGE_OBJ, object slot kage) laid under battle object chr at its feet,
