@@ -23,8 +23,8 @@ int[] kumo2_col_tbl = new int[100];		// content not in the project; sized to the
 int[,,] kumo2_ctrl_tbl = new int[8, 3, 3];		// content not in the project; sized to the indexes read: rows 0..7 (bits 24.. of map_top_obj_ptn), 3 channels, columns 0..2
 // Files of map index idx by type (0 pattern, 1 heights, 2 stops, 3 warps, 4 upper layers, 5 enemies:
 // gameSystem.17.cs). Map numbers run to 99 (worpMap 396 = map 99); the plain form names no file, which
-// map_data_read counts as read and the loaders as empty.
-string[][] map_ptn_file_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 100), i => new string[] { "", "", "", "", "", "" }));
+// map_data_read counts as read and the loaders as empty. Maps 0 and 1 have their warps (a warp each to the other).
+string[][] map_ptn_file_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 100), i => new string[] { "", "", "", (i < 2) ? "3D/Map/field0" + i + "_worp" : "", "", "" }));
 
 static int exp_event_req_flg;
 int sys_ana_touch_set_flg;

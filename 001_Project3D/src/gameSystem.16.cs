@@ -914,8 +914,7 @@ public partial class gameSystem {
         app.kaiwa_flg = false;
     }
 
-    // Map id of the 3D field for map map_no (FieldManager.TransistMap): the map number itself; the
-    // world map (0 or below) is map 0.
+    // Map id of the 3D field for map map_no (FieldManager.TransistMap): the map number itself; for the world (0 or below), whose 3D map the read hides (obj_set_active), map 0, the one FieldManager.Init loads.
     int chk_load_map(GameLib app, short map_no) {
         return (map_no > 0) ? map_no : 0;
     }

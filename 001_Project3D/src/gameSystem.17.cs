@@ -1401,6 +1401,11 @@ public partial class gameSystem {
 			app.worp_x_ofs[i] = app.worp_y_ofs[i] = 0;
 		}
 		app.worp_chr_cnt = i;
+		// The warp's character (moved onto the warp hit, its event in the map's action table): a slot of its own,
+		// the last of the 200 (worp_chr_clr takes it for one of 1..199; the map's characters fill them from 2), of
+		// the first touch type (talk_chk takes 2, 5, 9, 11, 12, 15 from under the player; event_chr_hit 2, 4, 5).
+		app.worp_chr_idx = 199;
+		app.gchr_char_type[199] = 2;
 	}
 
 	// Upper layers (gctrl_map_write put modes 1, 2 and 3): the pattern header, then two bytes per

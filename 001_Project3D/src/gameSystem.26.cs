@@ -35,7 +35,7 @@ private int[][] fall_area_tbl = new int[][] { new int[] { -1, 0, 0, 0, 0, 0 } };
 /// </summary>
 private int[][] fall_worp_tbl = System.Array.ConvertAll(new int[1][], _ => new int[5]);		// content not in the project; sized to the indexes read: row 0 is the default read at the end-marker index of fall_area_tbl, columns 0..4
 
-public static int[][] map_kurayami_tbl = new int[0][];		// content not in the project; sized to the indexes read: read only below Length
+public static int[][] map_kurayami_tbl = { new int[0], new int[] { 2 } };		// darkness by map and area; the rest is not in the project. Map 1 is dark at the sight narabi_top_hensu_set gives it (scr_hensu[162] 2)
 
 private int map_ptn_dam_get(GameLib app, int px, int py, int map_png_no)
 {

@@ -1312,7 +1312,7 @@ public partial class gameSystem {
 			return;
 		}
 		if (x >= 0 && y >= 0) {
-			gctrl_chara_worp(app, app.plyIdx, (short)(x * 60), (short)(y * 60), (short)((muki >= 0) ? muki : app.gchr_muki[app.plyIdx]));
+			scr_ply_worp(app, x * 60, y * 60, (muki >= 0) ? muki : app.gchr_muki[app.plyIdx]);
 		}
 		if (!scr_msg_start(app, label)) {
 			scr_event_end(app);
@@ -1352,8 +1352,13 @@ public partial class gameSystem {
 
 		app.worpFlg = 0;
 		app.scr_hensu[6] = 0;
+		// -1 (the item warp) names no place: the party takes the place the map entry starts it from (gctrl_play_pos_set).
+		if (app.worpPosX == -1 || app.worpPosY == -1) {
+			app.worpPosX = app.scr_hensu[3732 + ply];
+			app.worpPosY = app.scr_hensu[3734 + ply];
+		}
 		if (map == app.scr_hensu[299] && pla == app.scr_hensu[300] && app.eveChrCnt > 0) {
-			gctrl_chara_worp(app, ply, (short)app.worpPosX, (short)app.worpPosY, (short)app.worpMuki);
+			scr_ply_worp(app, app.worpPosX, app.worpPosY, app.worpMuki);
 			return;
 		}
 		app.scr_hensu[299] = (short)map;
@@ -1365,6 +1370,16 @@ public partial class gameSystem {
 		app.scr_hensu[3873] = (short)((app.worpMuki & 0xff) | ((app.worpMuki & 0xff) << 8));
 		app.eveChrCnt = 0;
 		coroutine_make_flg = 1;
+	}
+
+	// Moves the player on this map (units): the 3D player, while the field has one, through chara_worp_3d (its
+	// area, camera, sky and darkness), else the 2D one.
+	void scr_ply_worp(GameLib app, int x, int y, int muki) {
+		if (Project3D.FieldManager.Player != null) {
+			chara_worp_3d(app, (short)x, 0, (short)y, (short)muki);
+		} else {
+			gctrl_chara_worp(app, app.plyIdx, (short)x, (short)y, (short)muki);
+		}
 	}
 
 	// Party images: 2, 4, 5 and 6 are the party's figures (gchr_model_make replaces exactly these
@@ -1390,6 +1405,10 @@ public partial class gameSystem {
 				}
 				app.eveChrCnt = n + 1;
 				scr_chr_tbl_made[n] = false;
+			}
+			// The player enters the 3D map as a warp sets it down: area, camera, sky and darkness of its place.
+			if (Project3D.FieldManager.Player != null) {
+				scr_ply_worp(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx]);
 			}
 		}
 		int pos = scr_label_pos(app, scr_chr_tbl_label);

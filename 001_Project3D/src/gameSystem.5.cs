@@ -849,6 +849,12 @@ public partial class gameSystem
 		map_floor_num_draw( app );
 		top_msg_draw( app );
 		mini_map_draw( app );
+		// Soft keys 3 (sftKeyChg): the yes and no of the field's questions (world_map_ret_flg, air_submarine_pha),
+		// keys KEY_DIR_4 and KEY_DIR_5, the answers gctrl_player_main_3d takes.
+		if( app.sftKeyChg == 3 && ( app.world_map_ret_flg == 1 || app.air_submarine_pha == 1 ) )
+		{
+			sel_window_draw( app, 146, 140, null, null, 2, app.selAsk, KEY_DIR_4, 0, 0 );
+		}
 		if( app.sub_cock_draw_cancel_flg != 0 || Scr_lock_chk( app ) ) return;
 		cock_waku_draw( app, 0 );
 		typ = select_btn_typ_get( app );

@@ -378,6 +378,10 @@ partial class gameSystem {
 			break;
 
 		case 11:
+			// The warp back to the world (map_effect_mode 4: worpMap the world's) shows the world map (41) first.
+			app.gamPha = ((app.worpMap >> 2) <= 0 && app.scr_hensu[299] > 0) ? KEY_DIR_27 : KEY_DIR_SC_DN;
+			break;
+
 		case KEY_DIR_18:
 			app.gamPha = KEY_DIR_SC_DN;
 			break;
@@ -403,6 +407,12 @@ partial class gameSystem {
 				world_map_show_init(app);
 			}
 			world_map_show(app);
+			// The decide key or a tap (key 14 over the screen, as the title takes it) goes on to the field,
+			// where the warp is made.
+			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
+			if (!entry && (app.joyTrg & 0x00004800) != 0) {
+				app.gamPha = KEY_DIR_SC_DN;
+			}
 			break;
 		}
 

@@ -1219,14 +1219,12 @@ public partial class gameSystem
 		}
 	}
 
-	// The world map (scr_hensu[299] 0 or less) is played by the same field control as the maps;
-	// gctrl_player_main_3d holds its vehicles and world positions.
+	// The world (scr_hensu[299] 0 or less) is played by the field's control: gctrl_player_main_3d holds its own branches for it (world position in scr_hensu[251], [252], the submarine of map 0, the vehicles).
 	void player_world_main(GameLib app) {
 		gctrl_player_main_3d(app);
 	}
 
-	// The world map is drawn as a field map: its view (looping at the edges, scr_loop_flg) and its
-	// characters and vehicles.
+	// The world is drawn as a map: gctrl_scroll_map wraps the view at its edges (scr_loop_flg, set by gctrl_map_png_set for map 0 or less).
 	void world_point_draw(GameLib app) {
 		gctrl_v2_ctrl_draw(app);
 	}

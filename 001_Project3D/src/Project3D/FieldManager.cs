@@ -529,6 +529,17 @@ namespace Project3D
                                 if(MiniMapCamera == null) {
                                     MiniMapCamera = Instantiate(prefab, Player.transform);
                                     MiniMapCamera.transform.localPosition = new Vector3(0, 10, 0);
+                                    // The prefab the project lacks is a blank copy: its camera, and the canvas with the
+                                    // image looked up below, as uGUI.PrefabParts builds the menus' parts.
+                                    if(MiniMapCamera.GetComponent<UnityEngine.Camera>() == null) {
+                                        MiniMapCamera.AddComponent<UnityEngine.Camera>();
+                                        var canvas = new GameObject("Canvas");
+                                        canvas.transform.SetParent(MiniMapCamera.transform, false);
+                                        var image = new GameObject("RawImage");
+                                        image.transform.SetParent(canvas.transform, false);
+                                        uGUI.PrefabParts.Get<Canvas>(canvas);
+                                        uGUI.PrefabParts.Get<UnityEngine.UI.RawImage>(image);
+                                    }
 
                                     MiniMapCamera.GetComponentInChildren<Canvas>().worldCamera = GameObject.Find("camera 2").GetComponent<Camera>();
 
