@@ -25,7 +25,7 @@ public partial class gameSystem {
 
 	byte touch_mode;
 	short[] skill_fp_tbl = new short[106];		// content not in the project; sized to the indexes read: skills 0..105 (skill_data_tbl rows)
-	short[] fld_menu_idx_tbl = new short[KEY_DIR_SC_UP + 4];		// content not in the project; sized to the indexes read: icons 0..11 and KEY_DIR_SC_UP + 0..3
+	short[] fld_menu_idx_tbl = new short[KEY_DIR_SC_UP + 5];		// content not in the project; sized to the indexes read: icons 0..11 and KEY_DIR_SC_UP + 0..4 (menu_sys_draw's five buttons)
 	/**
 	 * 融合スキル自動選択
 	 */
@@ -920,8 +920,8 @@ public partial class gameSystem {
 		}
 	}
 
-	// オプションの行ごとの sys_save の番号 (-1: 無い行)。行 4 はパッドの種類 (gameSystem.14.cs pad_chg_chk)
-	short[] opt_syssave_idx = { -1, -1, -1, -1, 0x1c };
+	// オプションの行ごとの sys_save の番号 (-1: 無い行)。行 0 はタッチのパーティクル (gameSystem.50.cs: sys_save[KEY_DIR_MENU] != 0 で出す)、行 4 はパッドの種類 (gameSystem.14.cs pad_chg_chk)
+	short[] opt_syssave_idx = { KEY_DIR_MENU, -1, -1, -1, 0x1c };
 
 	/**
 	 * オプション: 行 (selOpt) を上下で選び、値 (sys_save) を左右で変えて保存する
