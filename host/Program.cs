@@ -6,7 +6,8 @@
 //   type@F:TEXT type TEXT into the name field on screen on frame F and close the keyboard
 //   ui@F:NAME  tap the part NAME (NAME#k: the k-th of that name) of the uGUI screen open on frame F
 // Prints the frame, the game phase, the lines of text and the images on screen (and the loading gauge while it shows;
-// in a battle its phase and the HP of each battler, party then enemies) whenever they change, the sounds a frame
+// in a battle its phase and the HP of each battler, party then enemies; while effects play, their names and the game's
+// camera) whenever they change, the sounds a frame
 // starts, and stops when the game quits.
 using System;
 using System.Collections.Generic;
@@ -62,7 +63,7 @@ public static class Program
 			if (input.TryGetValue(f, out var acts)) foreach (Action a in acts) a();
 			EngineLoop.Step();
 			string screen = $"phase {Host.Phase} | texts: {string.Join(" / ", Host.Texts())} | images: {string.Join(", ", Host.Images())}{Host.Ui()}"
-				+ (Host.Gauge >= 0 ? $" | gauge {Host.Gauge}%" : "") + Host.Battle();
+				+ (Host.Gauge >= 0 ? $" | gauge {Host.Gauge}%" : "") + Host.Battle() + Host.Effects();
 			string sounds = string.Join(", ", Host.Sounds());
 			if (screen != last || sounds != "") Console.WriteLine($"frame {f}: {screen}" + (sounds != "" ? $" | sounds: {sounds}" : ""));
 			last = screen;

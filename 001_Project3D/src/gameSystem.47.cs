@@ -1382,6 +1382,10 @@ public partial class gameSystem{
         app.btl_cam_obj_res = new GameObject();
         app.btl_cam_obj_res.AddComponent<Camera>();
         app.btl_cam_obj_res.transform.parent = app.btl_cam_obj_res_center.transform;
+        // Its place now is its rest, where the effects' cam_set brings it back (def_cam_pos, def_cam_rot) and the battle draws it from (_cam, _rot).
+        def_cam_pos = _cam = app.btl_cam_obj_res.transform.localPosition;
+        def_cam_rot = _rot = app.btl_cam_obj_res.transform.localRotation;
+        field_of_view = app.btl_cam_obj_res.GetComponent<Camera>().fieldOfView;
         btl_brain_set( app );
 
         //行動順

@@ -1081,6 +1081,44 @@ public partial class gameSystem
         return gcam_cam.transform.rotation;
     }
 
+    // The battle camera (btl_cam_obj_res, on the centre battle_cam_rotate turns) where the battle's requests and the
+    // effects put it (_cam, _rot, field_of_view: btl_chr_trans_req_chk, cam_set), shaken while an effect shakes it
+    // (shake_cam_chk), under the effects' flashes.
+    void btl_camera_draw(GameLib app)
+    {
+        if (app.btl_cam_obj_res == null)
+        {
+            return;
+        }
+        app.btl_cam_obj_res.transform.localPosition = shake_cam_chk(_cam);
+        app.btl_cam_obj_res.transform.localRotation = _rot;
+        app.btl_cam_obj_res.GetComponent<Camera>().fieldOfView = field_of_view;
+        cam_flush_draw();
+    }
+
+    // The effects' flashes (star2.flash_chk: colour, count and time of each slot): the screen takes the colour on the
+    // first 2 of every 4 frames until the count has been shown (the 2-frame step of shake_cam_chk).
+    void cam_flush_draw()
+    {
+        for (int i = 0; i < 3; i++)
+        {
+            if (!cam_flush_flg[i])
+            {
+                continue;
+            }
+            if ((cam_flush_tim[i] & 2) == 0)
+            {
+                Color32 c = cam_flush_col[i];
+                fillRectRGB(0, 0, 960, 640, (c.a << 24) | (c.r << 16) | (c.g << 8) | c.b, 0, 1);
+            }
+            cam_flush_tim[i]++;
+            if (cam_flush_tim[i] >= cam_flush_num[i] * 4)
+            {
+                cam_flush_flg[i] = false;
+            }
+        }
+    }
+
     Vector3 shake_cam_chk(Vector3 cam_vec)
     {
         if (cam_shake_flg)

@@ -424,6 +424,7 @@ partial class gameSystem {
 					break;
 				}
 			}
+			btl_camera_draw(app);
 			btl_cock_draw(app);
 			btl_moji_disp(app);
 			break;

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 		public Vector3 _cam;
 		public Quaternion _rot;
 		public Vector3 def_cam_pos;
-		public Quaternion def_cam_rot = Quaternion.identity;		// never set in the code: no rotation
+		public Quaternion def_cam_rot = Quaternion.identity;
 		public float field_of_view;
 		public float ply_speed = 1f;		// the normal speed the map read sets (auto battle runs at 2)
 
