@@ -4,8 +4,10 @@
 //   key@F:NAME press key NAME (a KeyCode name or number) on frame F, release on F+1
 //   back@F     press the back button (Escape) on frame F, release on F+1
 //   type@F:TEXT type TEXT into the name field on screen on frame F and close the keyboard
-// Prints the frame, the game phase, the lines of text and the images on screen whenever they change; in a battle
-// also its phase and the HP of each battler (party, then enemies).
+//   ui@F:NAME  tap the part NAME (NAME#k: the k-th of that name) of the uGUI screen open on frame F
+// Prints the frame, the game phase, the lines of text and the images on screen (and the loading gauge while it shows)
+// whenever they change, the sounds a frame starts, and stops when the game quits; in a battle also its phase and the
+// HP of each battler (party, then enemies).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -40,6 +42,10 @@ public static class Program
 					string text = fa[1];
 					At(f, () => Host.TypeName(text));
 					break;
+				case "ui":
+					string part = fa[1];
+					At(f, () => Host.TapUi(part));
+					break;
 				case "back":
 					At(f, () => InputFeed.PressKey((KeyCode)27));
 					At(f + 1, () => InputFeed.ReleaseKey((KeyCode)27));
@@ -55,9 +61,12 @@ public static class Program
 		{
 			if (input.TryGetValue(f, out var acts)) foreach (Action a in acts) a();
 			EngineLoop.Step();
-			string screen = $"phase {Host.Phase} | texts: {string.Join(" / ", Host.Texts())} | images: {string.Join(", ", Host.Images())}{Host.Battle()}";
-			if (screen != last) Console.WriteLine($"frame {f}: {screen}");
+			string screen = $"phase {Host.Phase} | texts: {string.Join(" / ", Host.Texts())} | images: {string.Join(", ", Host.Images())}{Host.Ui()}{Host.Battle()}"
+				+ (Host.Gauge >= 0 ? $" | gauge {Host.Gauge}%" : "");
+			string sounds = string.Join(", ", Host.Sounds());
+			if (screen != last || sounds != "") Console.WriteLine($"frame {f}: {screen}" + (sounds != "" ? $" | sounds: {sounds}" : ""));
 			last = screen;
+			if (EngineLoop.QuitRequested) { Console.WriteLine($"frame {f}: the game quit (Application.Quit)"); break; }
 		}
 		foreach (Exception e in EngineLoop.Errors) Console.Error.WriteLine(e);
 		return EngineLoop.Errors.Count == 0 ? 0 : 1;
