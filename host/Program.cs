@@ -7,8 +7,7 @@
 //   ui@F:NAME  tap the part NAME (NAME#k: the k-th of that name) of the uGUI screen open on frame F
 // Prints the frame, the game phase, the lines of text and the images on screen (and the loading gauge while it shows;
 // in a battle its phase and the HP of each battler, party then enemies; while effects play, their names and the game's
-// camera) whenever they change, the sounds a frame
-// starts, and stops when the game quits.
+// camera) whenever they change, the sounds a frame starts, and stops when the game quits.
 using System;
 using System.Collections.Generic;
 using System.Linq;
