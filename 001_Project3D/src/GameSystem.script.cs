@@ -976,12 +976,13 @@ public partial class gameSystem {
     app.srnd_w[0] = w;
     return (int)(w & 0x7fffffff);
   }
-  // A random number from min to max, both included.
+  // One of the max - min + 1 numbers from 0: the gacha's pick (gameSystem3.cs) asks srnd_i(app, 1, total) and takes
+  // weights off it until it goes below 0 (its example: weights 3 and 1, a roll of 3 picks the second), so it lands below total.
   int srnd_i(GameLib app, int min, int max) {
     if (max <= min) {
-      return min;
+      return 0;
     }
-    return min + srnd(app) % (max - min + 1);
+    return srnd(app) % (max - min + 1);
   }
   // Milliseconds since 1970-01-01 UTC (what GSYS keeps in suspendTime).
   public long currentTimeMillis() {

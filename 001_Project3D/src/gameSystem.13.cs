@@ -9,8 +9,9 @@ public partial class gameSystem {
 //  ショップの品物
 //==========================================================================
 // カテゴリごとの品物: (アイテム番号, 値段) の組。9 は課金ポイントで買う品物。品ぞろえのデータはプロジェクトに無い
+// 1 (map 0 の店の %H(301,1)): item 2, the first the item list takes (have_item_list_init), for 10
 short[][] shop_tbl = new short[10][] {
-	new short[0], new short[0], new short[0], new short[0], new short[0],
+	new short[0], new short[] { 2, 10 }, new short[0], new short[0], new short[0],
 	new short[0], new short[0], new short[0], new short[0], new short[0],
 };
 
@@ -35,11 +36,55 @@ private void shop_menu_make(GameLib app, int cat, int mode){
 }
 
 //!< 品物を選んで買う (selItm 2: 一覧, 3: 確かめ)。カテゴリ 9 は課金ポイント (kakin_hensu)、ほかはお金 (scr_hensu[308], time_gold_draw) で払う。
-//!< 買い終わりと戻るは selItm 1 (もう一度買うか) へ
+//!< 買い終わりと戻るは selItm 1 (もう一度買うか) へ。selItm 0 と 1 はフィールドの店 (scr_hensu[301]) のもの: 課金ショップでは kakin_chk_ctrl が受け持つ
 private void select_shop_item(GameLib app, short cat){
 	int sel_flg = 0;
 	int w1;
-	if(app.selItm == 2){
+	//!< 買えなかったダイアログは閉じるまでキーを取る (課金ショップでは menu_ctrl が先に受け持つ)
+	if(app.dialogFlg != 0){
+		dialog_ctrl(app);
+		dialog_draw(app);
+		return;
+	}
+	if(app.selItm == 0){
+		//!< 店に入った: 品ぞろえを作って一覧へ
+		shop_menu_make(app, cat, 0);
+		app.selItm = 2;
+		app.selAsk = 0;
+	}else if(app.selItm == 1){
+		//!< もう一度買うか: はい (selAsk 0) で一覧へ、いいえ・戻るで店を出る (301 を消して歩けるように)
+		app.shop_sel_flg = 1;
+		if((app.joyCnt & 2249) == 0 && (app.joyTrg & 49152) != 0){
+			w1 = get_sc_key_idx(app.joyTrg & 49152);
+			if(app.selAsk != w1){
+				app.selAsk = w1;
+				snd_req_sub(app, KEY_DIR_10, 1);
+			}else{
+				sel_flg = 1;
+			}
+		}else if((app.joyTrg & 9) != 0){
+			snd_req_sub(app, KEY_DIR_10, 1);
+			app.selAsk = (1 + app.selAsk) & 1;
+		}
+		if((app.joyTrg & _KEY_DIR_SOFT1) != 0){
+			app.selAsk = 1;
+			sel_flg = 1;
+		}
+		if((app.joyTrg & _KEY_DIR_SELECT) != 0 || sel_flg != 0){
+			snd_req_sub(app, KEY_DIR_11, 1);
+			app.shop_sel_flg = 0;
+			if(app.selAsk == 0){
+				app.selItm = 2;
+			}else{
+				app.scr_hensu[301] = 0;
+				app.selItm = 0;
+				app.sftKeyChg = 0;
+				app.map_rewrite_flg = 1;
+				return;
+			}
+		}
+		sel_window_draw(app, 146, 140, null, menu_sel_ans_str_tbl[4], 2, app.selAsk, 14, 0, 0);
+	}else if(app.selItm == 2){
 		app.shop_sel_flg = 0;
 		if((app.joyTrg & _KEY_DIR_SOFT1) != 0){
 			snd_req_sub(app, KEY_DIR_11, 1);
@@ -1765,5 +1810,61 @@ private void kakin_chk_ctrl(gameSystem.GameLib app){
 		}
 	}
 	returnLockJoy(app);
+}
+
+//==========================================================================
+//  メニュー描画 (menu_kakin_draw): kakin_chk_ctrl の読むキーを置く
+//==========================================================================
+//!< 見出しと残り (time_gold_draw) のほか、窓とボタン (その文字はプロジェクトに無い)。キー 14.. は kakin_chk_ctrl が読む順
+private void kakin_chk_draw(GameLib app){
+	menu_title_draw(app, KEY_DIR_4, 0, app.menu_title, 521);
+	time_gold_draw(app, 0, 486);
+	if(app.dialogFlg != 0){
+		//!< ダイアログ (menu_ctrl の dialog_draw) がキー 14 を取る
+	}else if(app.selSys == 0){
+		if(app.sys_save[KEY_DIR_ASTER] == 0){
+			//!< 初めての案内: 画面のどこでも (キー 14) で進む
+			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
+		}else{
+			kakin_button_draw(app, 5, app.selGrp);
+		}
+	}else if(app.selGrp == 0){
+		if(app.selItm == 0){
+			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
+		}else if(app.selItm == 1){
+			sel_window_draw(app, 146, 140, null, menu_sel_ans_str_tbl[4], 2, app.selAsk, 14, 0, 0);
+		}
+	}else if(app.selGrp == 1){
+		if(app.selItm == 0){
+			//!< 1 回, 11 回, 出るものを見る, 選ぶ (selCurSubPos 0, 1, 3 の selBtl 0, 1)
+			kakin_button_draw(app, 4, (app.selCurSubPos == 3) ? 2 + app.selBtl : app.selCurSubPos);
+		}else if(app.selItm == 9){
+			sel_window_draw(app, 146, 140, null, menu_sel_ans_str_tbl[4], 2, app.selEqu, 14, 0, 0);
+		}else if(app.selItm == 5 && app.genCnt == 0){
+			//!< 演出中: どこでも (キー 18) で飛ばす
+			sys_key_req(18, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
+		}else if((app.selItm == 5 && app.genCnt == 1) || app.selItm == 6){
+			setFont(0, 20);
+			__setColor(app, 0xffffff);
+			drawString_sub(app, app.code_put_work_str[0], 480, 300, 1);
+			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
+		}else if(app.selItm == 5){
+			sel_window_draw(app, 146, 140, null, menu_sel_ans_str_tbl[4], 2, app.selPos, 14, 0, 0);
+		}
+	}else if(app.selGrp == 2 || app.selGrp == 3){
+		sel_window_draw(app, 146, 140, null, menu_sel_ans_str_tbl[4], 2, app.selAsk, 14, 0, 0);
+	}else if(app.selGrp == 5){
+		sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
+	}
+	drawButtonKakinPointShop(app, false, app.sys_save[149] != 0 ? 0 : 1);
+	ctrlNotifySaveNow(app);
+}
+
+//!< n 個のボタンを横に並べる (cur が光る)。ボタン i はキー 14 + i
+private void kakin_button_draw(GameLib app, int n, int cur){
+	for(int i = 0; i < n; i++){
+		window_draw(app, 60 + i * 170, 200, 160, 120, (i == cur) ? 16384 : 1, 0, 100);
+		sys_key_req(14 + i, 60 + i * 170, 200, 160, 120, 1, 2);
+	}
 }
 }

@@ -29,8 +29,10 @@ private short[][][][] gatya_seed_item_tbl = new short[2][][][] { new short[0][][
 private int[] col_idx_tbl = new int[5];		// content not in the project; sized to the indexes read: slot counts 0..4 (get_wep_slot_num)
 private int[] col_idx_tbl2 = new int[5];		// content not in the project; sized to the indexes read: slot counts 0..4 (get_wep_slot_num)
 
-private static readonly short[][][][] gatya_box_item_tbl = System.Array.ConvertAll(new short[2][][][], _ => System.Array.ConvertAll(new short[10][][], __ => new short[0][]));		// content not in the project; sized to the indexes read: modes 0..1, pools 0..9 (gatya_box_list_max), entries looped by Length
-private static readonly short[][][][] gatya_box_item_tbl2 = System.Array.ConvertAll(new short[1][][][], _ => System.Array.ConvertAll(new short[10][][], __ => new short[0][]));		// content not in the project; sized to the indexes read: mode 0 only, pools 0..9 (gatya_box_list_max), entries looped by Length
+// The boxes (content not in the project): [mode][box][entry] = { counter (scr_hensu[27215 + n]), level, item, how many the box holds };
+// each mode one box of one item: item 2, the first the item list takes (have_item_list_init), once per box (gatya_item_generate refills it)
+private static readonly short[][][][] gatya_box_item_tbl = System.Array.ConvertAll(new short[2][][][], _ => new short[][][] { new short[][] { new short[] { 0, 0, 2, 1 } } });
+private static readonly short[][][][] gatya_box_item_tbl2 = new short[][][][] { new short[][][] { new short[][] { new short[] { 0, 0, 2, 1 } } } };
 
   //-----------------------------------------------------------------------------
   // ルート検索ループ（通常マップ用）
@@ -490,6 +492,11 @@ private static readonly short[][][][] gatya_box_item_tbl2 = System.Array.Convert
       case 8:
         snd_req_sub(app, KEY_DIR_11, 1);
         menu_sys_init(app);
+        break;
+      // 11: the points shop, the icon the install check (crack_flg) dims and refuses above, as the store would
+      case 11:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        menu_kakin_init(app);
         break;
       default:
         // Which screen the other icons open is not in the project (menu_main_draw only draws them).

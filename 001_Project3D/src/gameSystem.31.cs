@@ -92,7 +92,7 @@ public partial class gameSystem
     /// Picked by item number. Column 1 indexes skl_start_tbl and skl_max_tbl and is copied into
     /// use_zoku_tbl.
     /// </summary>
-    private int[][] item_dat_tbl = new int[][]
+    private int[][] item_dat_tbl = item_dat_rows(new int[][]
 {
             new int[] { 0, 128, 0 },
             new int[] { 3, 64, 1 },
@@ -126,7 +126,9 @@ public partial class gameSystem
             new int[] { 1367, 16, 2 },
             new int[] { 2, 16, 2 },
             new int[] { 1, 16, 2 }
-};
+});
+    // The rows the project holds, then rows of no data up to item ITEM_NUM_MAX - 1 (get_have_item_num is asked for item 567, gameSystem.30.cs)
+    static int[][] item_dat_rows(int[][] rows) { int[][] t = System.Array.ConvertAll(new int[ITEM_NUM_MAX][], _ => new int[3]); rows.CopyTo(t, 0); return t; }
 
     /// <summary>
     /// Picked by item number minus 400. Each triple is source (0 item group, 1 member group),

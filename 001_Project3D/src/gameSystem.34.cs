@@ -1280,7 +1280,8 @@ public partial class gameSystem {
 	}
 
 	void initNotifySaveNow(GameLib app) {
-		codeNotifySaveNow = RENTALIN.TEXT.no10204;
+		// init and the notice's end leave the code isDrawNotifySaveNow reads as none (set as no10204 / no10206, read as no10205)
+		codeNotifySaveNow = RENTALIN.TEXT.no10205;
 		timerNotifySaveNow = 0f;
 	}
 	/// <summary>
@@ -1345,7 +1346,7 @@ public partial class gameSystem {
 			if (ictrl == null || isCompletedTimer(ref timerNotifySaveNow)) {
 				offImgCtrl(codeNotifySaveNow);
 				offImgCtrl(bgCode);
-				codeNotifySaveNow = RENTALIN.TEXT.no10206;
+				codeNotifySaveNow = RENTALIN.TEXT.no10205;
 				timerNotifySaveNow = 0f;
 			}
 		}

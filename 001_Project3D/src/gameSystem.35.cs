@@ -41,14 +41,13 @@ public partial class gameSystem
 
 	private void initThanksDialog(GameLib app)
 	{
-		codeThanksDialog = TEXT.no10209;
+		// init leaves the dialog off, the code isDrawThanksDialog reads as none (set as no10209, read as no10210)
+		codeThanksDialog = TEXT.no10210;
 		timerThanksDialog = 0f;
 	}
 
 	private bool isDrawThanksDialog()
 	{
-		// The dialog shows for every code except no10210. initThanksDialog starts it at no10209,
-		// which counts as showing.
 		return !codeThanksDialog.Equals(TEXT.no10210);
 	}
 
@@ -91,6 +90,7 @@ public partial class gameSystem
 		{
 			app.sftKeyChg = 3;
 		}
+		kakin_chk_draw(app);
 	}
 
 	private void menu_kakin_ret(GameLib app)

@@ -725,6 +725,9 @@ public partial class gameSystem
 			xplay_ctrl_init();//process control
 			notify_ctrl_init();
 			priritec_kakin_init();
+			initKakinShop(gameLibWork, 0);
+			initThanksDialog(gameLibWork);
+			initNotifySaveNow(gameLibWork);
 			gameWork.gameMode = 1;
 			break;
 		case 1:

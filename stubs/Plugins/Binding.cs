@@ -1,5 +1,5 @@
 // Stand-in for the device's native plug-in bridge (`Binding`): paths point at this machine, ads show nothing, and the
-// point shop never completes a purchase (no dialog, no points added).
+// point shop never completes a purchase (no dialog, no points added) unless a test sets `paid`.
 using System.IO;
 using System.Runtime.InteropServices;
 using UnityEngine;
@@ -34,6 +34,11 @@ public static class Binding
 
 	// Point shop (billing). Nothing is ever sold: no dialog opens, a purchase or check adds no points.
 
+	/// <summary>Unpaid (0) here. A test alone sets it: the store then vouches for the install and a purchase adds
+	/// this many points.</summary>
+	public static int paid;
+	static int addPoint;
+
 	public static void priritec_plugin_init() { }
 	public static void priritec_plugin_end() { }
 
@@ -44,13 +49,13 @@ public static class Binding
 	public static int priritec_point_dialog() { return -1; }
 
 	/// <summary>Asks to buy points; there is no store here, so the purchase does not happen.</summary>
-	public static void priritec_point_buy(int item, int mode) { }
+	public static void priritec_point_buy(int item, int mode) { userPoint += paid; addPoint += paid; }
 
 	/// <summary>Asks the store for purchases not yet delivered; there are none.</summary>
 	public static void priritec_point_chk() { }
 
-	/// <summary>Points added by purchases since the last call: none, as no purchase completes here.</summary>
-	public static int user_priritec_point_add_get(int reset) { return 0; }
+	/// <summary>Points added by purchases since the last reset: none, as no purchase completes here.</summary>
+	public static int user_priritec_point_add_get(int reset) { int n = addPoint; if (reset != 0) addPoint = 0; return n; }
 
 	/// <summary>The point balance as the game last gave it.</summary>
 	public static int user_priritec_point_get() { return userPoint; }
@@ -68,8 +73,8 @@ public static class Binding
 	public static void user_ticket_add(int n) { userTicket = System.Math.Max(0, userTicket + n); }
 
 	/// <summary>The store's check that this copy is a genuine install: there is no store here to vouch for it,
-	/// so the copy counts as not verified (1).</summary>
-	public static int install_chk() { return 1; }
+	/// so the copy counts as not verified (1), but for a test that set `paid` (0).</summary>
+	public static int install_chk() { return paid > 0 ? 0 : 1; }
 
 	/// <summary>Whether the device has a slide-out game pad: none here (0).</summary>
 	public static int xplay_chk() { return 0; }
