@@ -732,6 +732,9 @@ public partial class gameSystem
 			if (data_idx_load(gameLibWork, gameLibWork.any_buff, 6, gameLibWork.kakin_hensu.Length * 2) == gameLibWork.kakin_hensu.Length * 2) {
 				data_move_byte2short(gameLibWork.kakin_hensu, gameLibWork.any_buff, 0, 0, gameLibWork.kakin_hensu.Length);
 			}
+			initKakinShop(gameLibWork, 0);
+			initThanksDialog(gameLibWork);
+			initNotifySaveNow(gameLibWork);
 			gameWork.gameMode = 1;
 			break;
 		case 1:
