@@ -14,7 +14,7 @@ public partial class gameSystem
 
 
 short[][] map_zoom_limit_tbl = System.Array.ConvertAll(new short[100][], _ => new short[0]);		// content not in the project; sized to the indexes read: one row per map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)), pairs looped by Length
-sbyte[] opt_idx_cnt = { 0, 0, 0, 0, 7 };		// values per option row; only row 4 is known: the pad type sys_save[0x1c] 0..6 (pad_ptn_tbl has 7 entries, pad_chg_chk)
+sbyte[] opt_idx_cnt = { 2, 0, 0, 0, 7 };		// values per option row: row 0 the touch particle sys_save[KEY_DIR_MENU] off 0 / on 1 (gameSystem.50.cs tests != 0), row 4 the pad type sys_save[0x1c] 0..6 (pad_ptn_tbl has 7 entries, pad_chg_chk)
 short[] title_bg_y_tbl = new short[4];		// content not in the project; sized to the indexes read: srnd % 4
 int[] title_bg_spd_tbl = new int[3];		// content not in the project; sized to the indexes read: srnd % 3
 int[][] top_half_area_tbl = new int[0][];		// content not in the project; sized to the indexes read: rows looped by Length
@@ -23,9 +23,10 @@ int[] kumo2_col_tbl = new int[100];		// content not in the project; sized to the
 int[,,] kumo2_ctrl_tbl = new int[8, 3, 3];		// content not in the project; sized to the indexes read: rows 0..7 (bits 24.. of map_top_obj_ptn), 3 channels, columns 0..2
 // Files of map index idx by type (0 pattern, 1 heights, 2 stops, 3 warps, 4 upper layers, 5 enemies:
 // gameSystem.17.cs). Map numbers run to 99 (worpMap 396 = map 99); the plain form names no file, which
-// map_data_read counts as read and the loaders as empty. Map 0 has its pattern (size and cells of field00, 14x8;
-// cell 0 floor, 1 wall, attributes from its attribute file GALMap: map_atr_file_table).
-string[][] map_ptn_file_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 100), i => new string[] { (i == 0) ? "files/Map/map00" : "", "", "", "", "", "" }));
+// map_data_read counts as read and the loaders as empty. Maps 0 and 1 have their warps (a warp each to the other);
+// map 0 has its pattern (size and cells of field00, 14x8; cell 0 floor, 1 wall, attributes from its attribute file
+// GALMap: map_atr_file_table) and its enemy file (Resources/field00_emy).
+string[][] map_ptn_file_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 100), i => new string[] { (i == 0) ? "files/Map/map00" : "", "", "", (i < 2) ? "3D/Map/field0" + i + "_worp" : "", "", (i == 0) ? "field00_emy" : "" }));
 
 static int exp_event_req_flg;
 int sys_ana_touch_set_flg;
@@ -759,6 +760,11 @@ void game_load(GameLib app, int load_no)
 		tbl_idx = tbl[1] + (load_no-3-1);
 	}
 
+	//!< 一枠に満たない (壊れた, 無い) ファイルは読まない (save_item_make はその行を空にする)
+	if( data_idx_load(app, app.any_buff, 2+tbl_idx, 62312) < 62312 ){
+		return;
+	}
+
 	//!< ワーク初期化
 	for( i=0; i<7000; i++){
 		app.mem_flg[i] = app.scr_flg[i] = 0;
@@ -766,9 +772,6 @@ void game_load(GameLib app, int load_no)
 	for( i=0; i<27656; i++){
 		app.mem_hensu[i] = app.scr_hensu[i] = 0;
 	}
-
-
-	data_idx_load(app, app.any_buff, 2+tbl_idx, 62312);
 
 	data_move_byte2byte(app.scr_flg, app.any_buff, 0, 0, 7000);
 	data_move_byte2short(app.scr_hensu, app.any_buff, 0, 7000, 27656);
@@ -1021,6 +1024,11 @@ void load_set(GameLib app, bool quick)
 	app.mnuFlg = 0;
 	menu_work_init();
 
+	//!< 名前はフラグから
+	for( int i=0; i<app.ply_name_tbl.Length; i++ ){
+		name_str_set(app, i);
+	}
+
 	//!< 持ち物リストと武器ワークの整合
 	if( have_item_list_err_chk(app) != 0 ){
 		have_item_list_init(app);
@@ -1066,7 +1074,8 @@ int getRecordName(GameLib app, string name, sbyte[] buf, int max, int ofs)
 }
 
 //!< セーブ一覧: スロット 0-4 の中身の要約を sav_tmp_dat に作る
-//!< [0] 1=あり [1] 時間 [2] 分 [3] 先頭キャラのレベル [4] マップ番号
+//!< [0] 1=あり [1] 時間 [2] 分 [3] 先頭キャラのレベル [4] マップ番号; sav_tmp_name は先頭キャラの名前 (name_flg_tbl の位置から)
+string[] sav_tmp_name = new string[5];
 void save_item_make(GameLib app)
 {
 	int[] tbl = new int[2] {0, 5};
@@ -1076,6 +1085,7 @@ void save_item_make(GameLib app)
 		for( int j=0; j<dat.Length; j++ ){
 			dat[j] = 0;
 		}
+		sav_tmp_name[i] = null;
 		if( data_idx_load(app, app.any_buff, 2+tbl_idx, 62312) < 62312 ){
 			continue;
 		}
@@ -1091,6 +1101,10 @@ void save_item_make(GameLib app)
 		if( top >= 0 ){
 			data_move_byte2short(hen, app.any_buff, 0, 7000 + (738+top)*2, 1);
 			lv = hen[0] + 1;
+		}
+		if( top >= 0 && top < name_flg_tbl.Length ){
+			int ofs = name_flg_tbl[top];
+			sav_tmp_name[i] = System.Text.Encoding.UTF8.GetString((byte[])(Array)app.any_buff, ofs + 1, app.any_buff[ofs] & 0x7f);
 		}
 		data_move_byte2short(hen, app.any_buff, 0, 7000 + 299*2, 1);
 		dat[0] = 1;

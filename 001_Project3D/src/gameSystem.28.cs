@@ -29,8 +29,10 @@ private short[][][][] gatya_seed_item_tbl = new short[2][][][] { new short[0][][
 private int[] col_idx_tbl = new int[5];		// content not in the project; sized to the indexes read: slot counts 0..4 (get_wep_slot_num)
 private int[] col_idx_tbl2 = new int[5];		// content not in the project; sized to the indexes read: slot counts 0..4 (get_wep_slot_num)
 
-private static readonly short[][][][] gatya_box_item_tbl = System.Array.ConvertAll(new short[2][][][], _ => System.Array.ConvertAll(new short[10][][], __ => new short[0][]));		// content not in the project; sized to the indexes read: modes 0..1, pools 0..9 (gatya_box_list_max), entries looped by Length
-private static readonly short[][][][] gatya_box_item_tbl2 = System.Array.ConvertAll(new short[1][][][], _ => System.Array.ConvertAll(new short[10][][], __ => new short[0][]));		// content not in the project; sized to the indexes read: mode 0 only, pools 0..9 (gatya_box_list_max), entries looped by Length
+// The boxes (content not in the project): [mode][box][entry] = { counter (scr_hensu[27215 + n]), level, item, how many the box holds };
+// each mode one box of one item: item 2, the first the item list takes (have_item_list_init), once per box (gatya_item_generate refills it)
+private static readonly short[][][][] gatya_box_item_tbl = System.Array.ConvertAll(new short[2][][][], _ => new short[][][] { new short[][] { new short[] { 0, 0, 2, 1 } } });
+private static readonly short[][][][] gatya_box_item_tbl2 = new short[][][][] { new short[][][] { new short[][] { new short[] { 0, 0, 2, 1 } } } };
 
   //-----------------------------------------------------------------------------
   // ルート検索ループ（通常マップ用）
@@ -467,19 +469,28 @@ private static readonly short[][][][] gatya_box_item_tbl2 = System.Array.Convert
       }
       switch (app.selMnu)
       {
-      // The uGUI screens stand for the status and equipment screens whose openers are missing (menu_stat_*, menu_soubi_ret
-      // end on the main menu) and for the growth board, all per character: of the icons that ask for one (men_idx_tbl: 1, 2,
-      // 5, 6, 10; 2 has the farm badge, 6 is strategy), 1 keeps the member marked in the party panel (menu_main_draw), 5
-      // hides that panel as the equipment screen shows its own stats, and 10 is left for the board.
+      // Evidence per icon: 1 skills (menu_main_draw marks the member for icon 1 only while selSys is 2, the skills screen's tab focus:
+      // chr_skill_draw, menu_skill_ret); 2 farm (its harvest badge, gameSystem.9.cs); 5 equipment (menu_main_draw hides the party
+      // panel for it, menu_soubi_ret; its uGUI screen stands in); 6 tactics (GameSystem.33.cs sets selMnu 6); 8 system (its
+      // screens set selMnu 8); 10 growth board (men_idx_tbl gives it a member choice, CockDrawFlag hides the panels for it only).
       case 1:
         snd_req_sub(app, KEY_DIR_11, 1);
-        OpenMenu(uGUI.MenuID.Status_TOP);
+        menu_skill_init(app);
+        break;
+      case 2:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        menu_farm_init(app);
         break;
       case 5:
         snd_req_sub(app, KEY_DIR_11, 1);
         OpenMenu(uGUI.MenuID.Soubi_TOP);
         break;
       case 10:
+        if (!GetChara().Exists(c => GetBoardNum(c.ID)))
+        {
+          snd_req_sub(app, KEY_DIR_10, 1);	// no member has a board to show yet
+          break;
+        }
         snd_req_sub(app, KEY_DIR_11, 1);
         OpenMenu(uGUI.MenuID.GrowthBoard_TOP);
         break;
@@ -490,6 +501,16 @@ private static readonly short[][][][] gatya_box_item_tbl2 = System.Array.Convert
       case 8:
         snd_req_sub(app, KEY_DIR_11, 1);
         menu_sys_init(app);
+        break;
+      // Save: the field's save shortcut opens it as selMnu 9 (gameSystem.25.cs:744/769), locked as icon 9 (gameSystem.9.cs:526).
+      case 9:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        menu_save_init(app);
+        break;
+      // 11: the points shop, the icon the install check (crack_flg) dims and refuses above, as the store would
+      case 11:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        menu_kakin_init(app);
         break;
       default:
         // Which screen the other icons open is not in the project (menu_main_draw only draws them).
