@@ -725,9 +725,13 @@ public partial class gameSystem
 			xplay_ctrl_init();//process control
 			notify_ctrl_init();
 			priritec_kakin_init();
-			initKakinShop(gameLibWork, 0);
-			initThanksDialog(gameLibWork);
-			initNotifySaveNow(gameLibWork);
+			// The system record (0) and the points record (6), as game_save and the others write them (whole records only).
+			if (data_idx_load(gameLibWork, gameLibWork.any_buff, 0, 0x100) == 0x100) {
+				data_move_byte2byte(gameLibWork.sys_save, gameLibWork.any_buff, 0, 0, 0x100);
+			}
+			if (data_idx_load(gameLibWork, gameLibWork.any_buff, 6, gameLibWork.kakin_hensu.Length * 2) == gameLibWork.kakin_hensu.Length * 2) {
+				data_move_byte2short(gameLibWork.kakin_hensu, gameLibWork.any_buff, 0, 0, gameLibWork.kakin_hensu.Length);
+			}
 			gameWork.gameMode = 1;
 			break;
 		case 1:
@@ -1066,8 +1070,13 @@ public partial class gameSystem
 		appCanvas (gameLibWork);
 		
 		menu_init ();
+		initKakinShop(gameLibWork, 0);
+		initThanksDialog(gameLibWork);
+		initNotifySaveNow(gameLibWork);
 		// The field manager lives from the start: paint (quit dialog) and GSYS (focus) reach it on every screen.
 		Project3D.FieldManager.Init();
+		// The map's directional light: light_obj_set (map read) and set_game_quality (game_load, field) set it up.
+		gameLibWork.d_light = new GameObject("Directional Light").AddComponent<Light>();
 		
 		pinch_flg = 0;
 	}
@@ -1099,7 +1108,7 @@ public partial class gameSystem
 		gobj2d_tbl = new GameObject[G2D_LAYER_MAX];
 		for (i = 0; i < G2D_LAYER_MAX; i++)
 		{
-			gcam_tbl[i] = new GameObject("g2d_camera" + i);
+			gcam_tbl[i] = new GameObject("camera " + i);		// the name FieldManager.MiniMapCtrl finds its canvas camera by ("camera 2")
 			gcam_cam_tbl[i] = gcam_tbl[i].AddComponent<Camera>();
 			gcam_cam_tbl[i].clearFlags = CameraClearFlags.Depth;
 			gcam_cam_tbl[i].orthographic = true;

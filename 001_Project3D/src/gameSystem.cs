@@ -152,7 +152,14 @@ partial class gameSystem {
 
 					kakin_point_add_ctrl(app);
 					snd_req_ctrl(app);
+					// A share asked for (twitter_req) takes the frame's input first and draws its screen over the phase's.
+					if (twitter_req_stat != 0) {
+						twitter_ctrl(app);
+					}
 					paint_sub(app);
+					if (twitter_req_stat != 0) {
+						twitter_draw(app);
+					}
 
 					app.paint_sub_flg = 0;
 
@@ -260,7 +267,8 @@ partial class gameSystem {
 	/// Runs the screen of app.gamPha once per frame (called by paint). The boot and title numbers are
 	/// not written anywhere else in the code; the others are the values the code sets and tests:
 	///   0           boot: asks GSYS for the system images (map_img_set_flg; GSYS loads them before the
-	///               next frame runs) and goes to the title.
+	///               next frame runs) and for the data check (coroutine_make_flg 4) under the loading gauge
+	///               (draw_gage_flg), and goes to the title once the check has ended.
 	///   5           back to the title (set by the system menu's quit, gameSystem.34.cs, and the message
 	///               code %d): closes the menus and starts the title (draw_title_init).
 	///   6           title while the logo comes in (draw_title counts logo_cnt up to -1); a tap skips it.
@@ -274,11 +282,13 @@ partial class gameSystem {
 	///               until the read ends (coroutine_pha 0).
 	///   10          as the field; after a pause its BGM is started again (pause_bgm_flg, set by paint).
 	///   11, 32      set when a screen effect of the field ends (run_scr_sub): back to the field, whose
-	///               script takes the warp they set up (worp*, scr_hensu[6]).
+	///               script takes the warp they set up (worp*, scr_hensu[6]); 32 after an encounter
+	///               (scr_hensu[317] a monster group) starts the battle (btl_init) instead.
 	///   12          continue: ply_main_chg finishes the change of players (continue_flg), then the field.
 	///   17          left the pad setting (icade_config_ctrl): back to the screen the system menu was opened
 	///               from (bk_gamPha, saved by menu_sys_init).
-	///   34, 55, 56  battle: its HUD and message log (btl_cock_draw, btl_moji_disp).
+	///   34, 55, 56  battle: its HUD and message log (btl_cock_draw, btl_moji_disp); in 34 the battle's
+	///               control (btl_ctrl) runs first, and its end goes back to the field (13).
 	///   41          world map (world_map_show; map_img_set loads its images for this phase).
 	/// A frame on which the phase changes ends black (black_draw_chk); the new screen draws from the
 	/// next frame.
@@ -295,6 +305,10 @@ partial class gameSystem {
 		case 0:
 			map_img_set_flg = 1;
 			map_img_set_cnt = 0;
+			// The boot's data check (GSYS.coroutine_make 4: coroutine_data_chk) runs under the loading gauge, which
+			// holds paint_sub back until draw_gage sees data_download_end_flg; the title follows.
+			coroutine_make_flg = 4;
+			app.draw_gage_flg = 1;
 			app.gamPha = 5;
 			break;
 
@@ -378,8 +392,18 @@ partial class gameSystem {
 			break;
 
 		case 11:
+			// The warp back to the world (map_effect_mode 4: worpMap the world's) shows the world map (41) first.
+			app.gamPha = ((app.worpMap >> 2) <= 0 && app.scr_hensu[299] > 0) ? KEY_DIR_27 : KEY_DIR_SC_DN;
+			break;
+
 		case KEY_DIR_18:
-			app.gamPha = KEY_DIR_SC_DN;
+			// An encounter leaves its monster group in scr_hensu[317] (encounter_chk_3d, the symbol contact of gameSystem.25.cs).
+			if (app.scr_hensu[317] >= 0) {
+				btl_init(app);
+				app.gamPha = KEY_DIR_20;
+			} else {
+				app.gamPha = KEY_DIR_SC_DN;
+			}
 			break;
 
 		case 12:
@@ -394,6 +418,12 @@ partial class gameSystem {
 		case KEY_DIR_20:
 		case KEY_DIR_ALL:
 		case KEY_DIR_MAX:
+			if (pha == KEY_DIR_20) {
+				btl_ctrl(app);
+				if (app.gamPha != pha) {
+					break;
+				}
+			}
 			btl_cock_draw(app);
 			btl_moji_disp(app);
 			break;
@@ -403,6 +433,12 @@ partial class gameSystem {
 				world_map_show_init(app);
 			}
 			world_map_show(app);
+			// The decide key or a tap (key 14 over the screen, as the title takes it) goes on to the field,
+			// where the warp is made.
+			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
+			if (!entry && (app.joyTrg & 0x00004800) != 0) {
+				app.gamPha = KEY_DIR_SC_DN;
+			}
 			break;
 		}
 
@@ -514,5 +550,12 @@ partial class gameSystem {
 		draw_now_loading(app, app.sysTim, 100);
 		fillRectRGB(180, 560 + screen_ofy, 600, 12, unchecked((int)0xff303030), 0, 1);
 		fillRectRGB(180, 560 + screen_ofy, 600 * len / 100, 12, unchecked((int)0xffffffff), 0, 1);
+		// The gauge follows the data coroutine's percent (drawn from the next frame) and goes once it has been drawn where
+		// the coroutine ended (data_download_end_flg 1 done, 2 or 3 failed).
+		if (data_download_end_flg != 0 && len == data_download_progress_add) {
+			app.draw_gage_flg = 0;
+			coroutine_pha = 0;
+		}
+		app.draw_gage_len = data_download_progress_add;
 	}
 }
