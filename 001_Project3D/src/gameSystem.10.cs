@@ -1348,8 +1348,9 @@ public partial class gameSystem {
 								effect.effect = GetCamera<UnityStandardAssets.ImageEffects.Bloom>();
 								effect.Init(app.msg_num);
 								ImageEffect._list.Add(effect);
-							} else if (app.msg_cmd_str == RENTALIN.TEXT.no723) {
-								// 2D画像
+							} else if (app.msg_cmd_str == RENTALIN.TEXT.no723 && LOCONNECT != 0) {
+								// 2D画像: put once, on the page's first pass (LOCONNECT, as %E starts its effect), not again by
+								// each pass that drives the page.
 								draw_2d_req_init(app);
 								// The picture is placed relative to the screen centre: offset
 								// (-100, 50) on a 1280x720 screen gives (540, 410). Draw mode 0 is
@@ -1578,7 +1579,10 @@ public partial class gameSystem {
 								}
 							} else if (app.msg_cmd_str == RENTALIN.TEXT.no735) {
 								sint_bit_set(app, app.scr_hensu, 312, 3, app.msg_num[0], 1);
-								story_notify_req(app, RENTALIN.TEXT.no736, RENTALIN.TEXT.no737);
+								// The notice is asked for once, on the page's first pass (LOCONNECT).
+								if (LOCONNECT != 0) {
+									story_notify_req(app, RENTALIN.TEXT.no736, RENTALIN.TEXT.no737);
+								}
 							} else if (app.msg_cmd_str == RENTALIN.TEXT.no738) {
 								// Copies all 7000 flags and 27656 variables into mem_flg and
 								// mem_hensu once per message through mes_clear_save_flg, then
