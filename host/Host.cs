@@ -49,11 +49,11 @@ public static class Host
 
 	/// <summary>The loading gauge's percent while it shows (draw_gage_flg), else -1.</summary>
 	public static int Gauge => Glb.Wk.game_system.gameLibWork.draw_gage_flg != 0 ? Glb.Wk.game_system.gameLibWork.draw_gage_len : -1;
-	/// <summary>While effects play (each ends itself through its star2): " | effects: NAME ... | camera (x, y, z)" (the
-	/// game's camera, _cam) with "shake" and "flash" while the effects shake and flash it, else empty.</summary>
+	/// <summary>While effects play (each ends itself through its star or star2): " | effects: NAME ... | camera (x, y, z)"
+	/// (the game's camera, _cam) with "shake" and "flash" while the effects shake and flash it, else empty.</summary>
 	public static string Effects()
 	{
-		var names = EngineLoop.AllComponents.OfType<star2>().Select(e => e.gameObject.name).ToList();
+		var names = EngineLoop.AllComponents.Where(c => c is star || c is star2).Select(e => e.gameObject.name).ToList();
 		if (names.Count == 0) return "";
 		gameSystem gs = Glb.Wk.game_system;
 		return $" | effects: {string.Join(", ", names)} | camera {gs._cam.ToString("F1")}"

@@ -1098,7 +1098,8 @@ public partial class gameSystem
 	// Particle effect id of the prefab set name at (x, y, z) + pos in the space of the current layer
 	// (draw_2d_req_draw_sub: screen pixels on the 2D camera of cam_layer), turned by rot, started
 	// after delay frames with particle size size and object scale scale; layer is the group that
-	// draw_req_effect draws. draw_2d_req has already counted it in req_efe_idx.
+	// draw_req_effect draws. Its callers count it in req_efe_idx where they wait for it (draw_2d_req
+	// for a linked row, the farm).
 	private void efe_particle_set(int id, int x, int y, int z, int delay, float size, float scale, int layer, Vector3 pos, Vector3 rot, string name)
 	{
 		this.req_efe_size = size;

@@ -1,5 +1,6 @@
 // The device's side of the program, from its start: the EULA bridge off Android, the boot's data check against the
-// server played on this machine (PROJECT3D_SERVER, EngineLoop.ServerPath).
+// server played on this machine (PROJECT3D_SERVER, EngineLoop.ServerPath), the story notices.
+using System;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -38,5 +39,25 @@ public class DeviceTests
 		} finally {
 			EngineLoop.ServerPath = server;
 		}
+	}
+
+	// Map 0's opening message asks for a story notice (%c no735) once: the frame hands it to the device's reminders
+	// (FirebaseMessaging.almOff/almOn; off Android there is no plug-in, and almOn says so).
+	[Fact]
+	public void TheStoryNoticeIsHandedToTheReminders()
+	{
+		var log = new StringWriter();
+		TextWriter stdout = Console.Out;
+		Console.SetOut(log);
+		try {
+			Play.NewGame();
+			Assert.True(Play.StepUntil(() => log.ToString().Contains("FirebaseMessaging.almOn")));
+			EngineLoop.Step(30);
+		} finally {
+			Console.SetOut(stdout);
+		}
+		Assert.Single(log.ToString().Split('\n'), l => l.StartsWith("FirebaseMessaging.almOn"));
+		Assert.Equal(0, gameSystem.story_notify_cnt);
+		Assert.Empty(EngineLoop.Errors);
 	}
 }
