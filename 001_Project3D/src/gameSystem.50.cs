@@ -732,9 +732,6 @@ public partial class gameSystem
 			if (data_idx_load(gameLibWork, gameLibWork.any_buff, 6, gameLibWork.kakin_hensu.Length * 2) == gameLibWork.kakin_hensu.Length * 2) {
 				data_move_byte2short(gameLibWork.kakin_hensu, gameLibWork.any_buff, 0, 0, gameLibWork.kakin_hensu.Length);
 			}
-			initKakinShop(gameLibWork, 0);
-			initThanksDialog(gameLibWork);
-			initNotifySaveNow(gameLibWork);
 			gameWork.gameMode = 1;
 			break;
 		case 1:
@@ -1073,8 +1070,14 @@ public partial class gameSystem
 		appCanvas (gameLibWork);
 		
 		menu_init ();
+		initKakinShop(gameLibWork, 0);
+		initThanksDialog(gameLibWork);
+		initNotifySaveNow(gameLibWork);
 		// The field manager lives from the start: paint (quit dialog) and GSYS (focus) reach it on every screen.
 		Project3D.FieldManager.Init();
+		// The pad buttons' defaults (sys_save 102..108) and their rows of icade_joy_tbl: only the options screen set them.
+		if (icade_btn_data_init_chk()) icade_btn_data_init();
+		icade_joy_data_work_set();
 		// The map's directional light: light_obj_set (map read) and set_game_quality (game_load, field) set it up.
 		gameLibWork.d_light = new GameObject("Directional Light").AddComponent<Light>();
 		
