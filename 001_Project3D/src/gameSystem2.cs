@@ -3,12 +3,13 @@ using Project3D;
 
 public partial class gameSystem {
 	// The player's jump and walk tables, picked by script variables 166 (jumps) and 167 (walk) (FieldManager.PlayerJump*,
-	// PlayerMoveSpeed); their data is not in the project: one plain row, a step of 0.1 an update, jumps of 2 cells, 1.2 high, 0.4 s.
-	public static float[] gim_jump2_tbl = { 1.2f };
-	public static int[] gim_jump_length_tbl = { 2 };
-	public static float[] gim_jump_tbl = { 1.2f };
-	public static float[] gim_jump_time_tbl = { 0.4f };
-	public static float[] gim_speed_tbl = { 0.1f };
+	// PlayerMoveSpeed): 0, then 1..6 by the leading member once the tactics screen has set them (GameSystem.33.cs); their data
+	// is not in the project: one plain row for each, a step of 0.1 an update, jumps of 2 cells, 1.2 high, 0.4 s.
+	public static float[] gim_jump2_tbl = { 1.2f, 1.2f, 1.2f, 1.2f, 1.2f, 1.2f, 1.2f };
+	public static int[] gim_jump_length_tbl = { 2, 2, 2, 2, 2, 2, 2 };
+	public static float[] gim_jump_tbl = { 1.2f, 1.2f, 1.2f, 1.2f, 1.2f, 1.2f, 1.2f };
+	public static float[] gim_jump_time_tbl = { 0.4f, 0.4f, 0.4f, 0.4f, 0.4f, 0.4f, 0.4f };
+	public static float[] gim_speed_tbl = { 0.1f, 0.1f, 0.1f, 0.1f, 0.1f, 0.1f, 0.1f };
 	int[] image_file_size = new int[3 * 2];		// width/height of system images 0..2
 	int[] monster_image_size;		// width/height pairs per monster image; the data is not in the project
 	Vector3 ply_next_pos_vec;

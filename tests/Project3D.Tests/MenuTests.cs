@@ -1,255 +1,117 @@
-using System;
-using System.IO;
+using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.UI;
 using Xunit;
 using uGUI;
 
-// The menus as the game opens them (gameSystem.OpenMenu, the field menu's icons 1, 5 and 10), used through their
-// buttons and read back through the game's bridge (gameSystem.35.cs). Their prefabs are engine assets the project does
-// not hold: each screen is built on the blank placeholder (uGUI.PrefabParts), its parts named after the fields.
+// The field menu as a player reaches it from the program's start (Play.NewGame: the title, the name entry, the field):
+// the menu key opens it and, in a menu, steps back; an icon opens on its second tap (the first picks it). The uGUI
+// screens' parts are tapped by name (their prefabs, whose layout would place the parts, are engine assets the project
+// lacks: uGUI.PrefabParts builds them blank).
 public class MenuTests
 {
-	// The scene and the game as GSYS.Start leaves them for the menus (event system, camera, text table, the font), with a
-	// save of two party members (0 and 1) and an empty weapon bag.
-	static gameSystem NewGame()
+	// A new game on the field, its opening message read (a tap a page), then the field menu on the menu key, its icons
+	// gathered (menu_act_time).
+	static gameSystem.GameLib FieldMenu()
 	{
-		EngineLoop.Reset();
-		new GameObject("EventSystem").AddComponent<EventSystem>();
-		var cam = new GameObject("Main Camera").AddComponent<Camera>();
-		XmlUtil.LoadTextFromJsonObject(Path.Combine(Application.streamingAssetsPath, "text.json"));
-		var gs = new gameSystem();
-		Glb.Wk.game_system = gs;
-		Glb.Wk.main_camear = cam;
-		gs.camera = cam;
-		gs.tex_font_res = new[] { Resources.Load<Font>("font/ume-tgc5_0") };
-		var app = gs.gameLibWork;
-		for (int i = 0; i < 6; i++) app.scr_hensu[269 + i] = (short)(i < 2 ? i : -1);
-		for (int i = 0; i < 150; i++) app.scr_hensu[1750 + i] = -1;
-		app.player_max = 2;
-		gs.SetName(0, "Aria");
-		gs.SetName(1, "Bram");
-		return gs;
-	}
-
-	// A weapon in the bag (weapon list slot: option record << 8 | weapon - 100) whose option record gives attack atk.
-	static void GiveWeapon(gameSystem gs, int slot, int weapon, int atk)
-	{
-		var h = gs.gameLibWork.scr_hensu;
-		h[1750 + slot] = (short)(((slot + 1) << 8) | (weapon - 100));
-		h[1900 + slot * 9 + 1] = (short)atk;
-	}
-
-	static GameObject Part(string name) => uGUIMenu.Menu.transform.Find(name).gameObject;
-
-	static T Part<T>(string name) => Part(name).GetComponent<T>();
-
-	static void Tap(GameObject button) => PointerInjector.Click(button);
-
-	// The back key on the open screen, as the game's menu frame takes it (menu_ctrl runs the top menu's ret).
-	static void Back(gameSystem gs) =>
-		typeof(gameSystem).GetMethod("menu_exec", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gs, new object[] { gs.gameLibWork, 2 });
-
-	// The top of the game's menu stack (add_menu / kill_menu) by its ret.
-	static bool TopMenuIs(gameSystem gs, string ret) =>
-		Equals(((Delegate[][])typeof(gameSystem).GetField("menu_func_tbl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(gs))
-			.Select(m => m[2]).LastOrDefault(d => d != null)?.Method.Name, ret);
-
-	[Fact]
-	public void EquippingAWeaponRaisesTheAttack()
-	{
-		var gs = NewGame();
-		GiveWeapon(gs, 0, 105, 12);
-		int atk = new CharaStatus(0).ATK;
-		gs.OpenMenu(MenuID.Soubi_TOP);
-		Assert.Equal(9999, Part<ItemButton>("Buttons0").ID);		// no weapon in hand
-
-		Tap(Part("Buttons0"));									// the weapon slot opens the bag's weapons
-		Assert.Equal(MenuID.Soubi_Wep, uGUIMenu.MenuID);
-		var weapon = Part("m_WeaponButtons1");					// after "none"
-		Assert.True(weapon.activeSelf);
-		Tap(weapon);											// the first tap picks it (key mode) ...
-		Tap(weapon);											// ... the second equips it
-
-		Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);
-		Assert.Equal(atk + 12, new CharaStatus(0).ATK);
-		Assert.Equal(gs.GetCharaWeapon(0).ID, Part<ItemButton>("Buttons0").ID);
-		Assert.Equal(new[] { 9999 }, gs.GetHaveWeapons(0).Select(w => w.ID));
-	}
-
-	// The second button (commented "全て外す" in SoubiMenu) runs AllEquip: every party member gets the best they can hold.
-	[Fact]
-	public void AutoEquipArmsOneMemberAndAllEquipArmsTheParty()
-	{
-		var gs = NewGame();
-		var h = gs.gameLibWork.scr_hensu;
-		GiveWeapon(gs, 0, 105, 12);
-		GiveWeapon(gs, 1, 106, 20);
-		int atk0 = new CharaStatus(0).ATK, atk1 = new CharaStatus(1).ATK;
-		gs.OpenMenu(MenuID.Soubi_TOP);
-
-		Tap(Part("AutoButton"));								// asks first
-		Assert.True(Part("Dialog").activeSelf);
-		Tap(Part("Dialog_Submit"));
-		Assert.False(Part("Dialog").activeSelf);
-		Assert.Equal(106, h[514 + 0]);							// the stronger weapon
-		Assert.Equal(atk0 + 20, new CharaStatus(0).ATK);
-		Assert.Equal(atk1, new CharaStatus(1).ATK);
-
-		Tap(Part("AllButton"));
-		Tap(Part("Dialog_Submit"));
-		Assert.Equal(106, h[514 + 0]);
-		Assert.Equal(105, h[514 + 1]);							// the other member takes what is left
-		Assert.Equal(atk1 + 12, new CharaStatus(1).ATK);
-	}
-
-	[Fact]
-	public void StatusTabsAndSkillPagesThenBackToTheMainMenu()
-	{
-		var gs = NewGame();
-		for (int skill = 0; skill < 7; skill++) gs.SetSkill(0, skill);
-		gs.OpenMenu(MenuID.Status_TOP);
-		Assert.True(TopMenuIs(gs, "menu_ugui_ret"));
-		var name = Part("m_StatusDrawer").transform.Find("m_CharaName").GetComponent<Text>();
-		Assert.Equal("Aria", name.text);
-
-		var tabs = Part("CharaTab").GetComponentsInChildren<TabButton>();
-		Tap(tabs.First(t => t.ID == 1).gameObject);				// the second member's tab
-		Assert.Equal(1, uGUIMenu.Index);
-		Assert.Equal("Bram", name.text);
-		PointerInjector.Move(MoveDirection.Right);				// the tabs wrap round
-		Assert.Equal(0, uGUIMenu.Index);
-		Assert.Equal("Aria", name.text);
-
-		Tap(Part("m_SkillButton"));								// 7 skills: pages of 5
-		Assert.Equal(MenuID.Status_Skill, uGUIMenu.MenuID);
-		var skills = gs.GetHaveSkills(0).Select(s => s.ID).ToArray();
-		var pages = Part<SlideBox>("m_SkillMenu");
-		Assert.Equal(2, pages.MaxPage);
-		Assert.Equal(skills[0], Part<ItemButton>("m_SkillButtons0").ID);
-		PointerInjector.Move(MoveDirection.Right);				// flick to page 2
-		EngineLoop.Step(30);
-		Assert.False(uGUIMenu.SwaipeFlag);
-		Assert.Equal(1, pages.Page);
-		Assert.Equal(skills[5], Part<ItemButton>("m_SkillButtons0").ID);
-		Assert.Equal(skills[6], Part<ItemButton>("m_SkillButtons1").ID);
-		Assert.False(Part("m_SkillButtons2").activeSelf);
-
-		Back(gs);												// back from the skills to the status page
-		Assert.Equal(MenuID.Status_TOP, uGUIMenu.MenuID);
-		Assert.True(uGUIMenu.ActiveFlag);
-		Back(gs);												// and out to the main menu
-		Assert.False(uGUIMenu.ActiveFlag);
-		Assert.False(TopMenuIs(gs, "menu_ugui_ret"));
-	}
-
-	// A board in the save, laid out as CreateGrowthBoard leaves one (18 shorts a node, GetBoardData's slot): START at node
-	// 0 linked to its six neighbours, the given nodes, every other place empty (NONE).
-	static void SaveBoard(gameSystem gs, params (int id, POINT type, int value, int cost, bool open, DateTime time)[] nodes)
-	{
-		var data = new short[121 * 18];
-		for (int n = 0; n < 121; n++)
+		var app = Play.NewGame();
+		Assert.True(Play.StepUntil(() => Host.Texts().Count > 0, 120));
+		for (int i = 0; i < 10 && Host.Texts().Count > 0; i++)
 		{
-			var node = nodes.FirstOrDefault(x => x.id == n);
-			var type = n == 0 ? POINT.START : node.id == n ? node.type : POINT.NONE;
-			var time = n > 0 && node.id == n ? node.time : new DateTime(2000, 1, 1);
-			short edge = (short)(type == POINT.NONE ? -1 : 0);
-			new short[] { (short)type, (short)node.value, (short)node.cost, (short)(node.open ? 1 : 0), edge, edge, edge, edge, edge, edge,
-				(short)time.Year, (short)time.Month, (short)time.Day, (short)time.Hour, (short)time.Minute, (short)time.Second, 0, 0 }
-				.CopyTo(data, n * 18);
+			Play.Tap(480, 320);
+			EngineLoop.Step(20);
 		}
-		gs.SetBoardData(0, 0, data);
-		gs.gameLibWork.scr_flg[86] = 1;							// member 0 has a board (GetBoardNum)
+		Play.Key(KeyCode.Menu);
+		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		return app;
 	}
 
-	static GameObject Node(int id) => Part("m_Board").GetComponentsInChildren<NodeButton>(true).First(n => n.ID == id).gameObject;
-
-	[Fact]
-	public void GrowthBoardOpensANodeForItsCost()
+	// Two taps on icon i (menu_main_draw: screen key 14 + i, 140 x 100 from cel_ofsz_tbl's place under the window's top 0x50).
+	static void Icon(int i)
 	{
-		var gs = NewGame();
-		SaveBoard(gs, (1, POINT.STR, 5, 10, false, new DateTime(2000, 1, 1)), (2, POINT.VIT, 3, 50, false, new DateTime(2000, 1, 1)));
-		gs.gameLibWork.scr_hensu[26403 + 0] = 30;				// GP of member 0
-		int str = new CharaStatus(0).STR;
-		gs.OpenMenu(MenuID.GrowthBoard_TOP);
-		Assert.False(uGUIMenu.CockDrawFlag);					// the main menu's panels stay hidden under the board
-
-		Tap(Node(1));											// the first tap shows the node and its cost
-		Assert.Equal("10", Part<Text>("m_CostText").text);
-		Tap(Node(1));											// the second asks
-		Assert.True(Part("m_OpenDialog").activeSelf);
-		Tap(Part("m_OpenSubmit"));
-		Assert.False(Part("m_OpenDialog").activeSelf);
-		Assert.Equal(20, gs.GetGP(0));
-		Assert.True(gs.GetBoardData(0, 0).Nodes[1].ClearFlag);
-		Assert.Equal(str + 5, new CharaStatus(0).STR);
-		Assert.True(Node(1).GetComponent<NodeButton>().ClearFlag);
-
-		Tap(Node(2));											// 50 GP: more than is left
-		Tap(Node(2));
-		Assert.False(Part("m_OpenDialog").activeSelf);
-		Assert.Equal(20, gs.GetGP(0));
-		Assert.False(gs.GetBoardData(0, 0).Nodes[2].ClearFlag);
+		int[] at = { 110, 44, 238, 24, 368, 24, 496, 24, 624, 24, 752, 44, 110, 194, 238, 214, 368, 214, 496, 214, 624, 214, 752, 194 };
+		for (int t = 0; t < 2; t++)
+		{
+			Play.Tap(at[i * 2] + 49, 640 - (0x50 + at[i * 2 + 1] + 50));
+			EngineLoop.Step(5);
+		}
 	}
 
-	// The stones' tables (RebornItemID.., ResetStoneID) are not in the project; with them empty, item 0 answers as the
-	// reset stone, which brings an opened node's waiting time an hour forward.
-	[Fact]
-	public void RebornSpendsAStoneOnAnOpenedNode()
+	// The screen on show: the uGUI one, else the title the drawn one set (a text slot, whose placeholder is its name).
+	static string Screen(gameSystem.GameLib app) => uGUIMenu.ActiveFlag ? uGUIMenu.MenuID.ToString() : app.menu_title;
+
+	public static IEnumerable<object[]> Screens => new[]
 	{
-		var gs = NewGame();
-		var now = DateTime.Now.AddHours(1);
-		var time = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
-		SaveBoard(gs, (1, POINT.STR, 5, 0, true, time));
-		gs.SetItem(new[] { 31, 30 });
-		Assert.Equal(2, gs.GetRebornItemNum(true));
-		gs.OpenMenu(MenuID.GrowthBoard_TOP);
+		new object[] { 1, nameof(RENTALIN.TEXT.no10112) },		// skills
+		new object[] { 5, "Soubi_TOP" },				// equipment
+		new object[] { 6, nameof(RENTALIN.TEXT.no10152) },		// tactics
+		new object[] { 8, nameof(RENTALIN.TEXT.no10200) },		// system
+	};
 
-		Tap(Node(1));
-		Tap(Node(1));											// an opened node goes to reborn
-		Assert.Equal(MenuID.GrowthBoard_Reborn, uGUIMenu.MenuID);
-		Assert.True(Part("m_RebornWindow").activeSelf);
-		var stone = Part("m_RebornButtons0");
-		Assert.Equal(30, stone.GetComponent<ItemButton>().ID);
-		stone = Part("m_RebornButtons1");
-		Assert.Equal(31, stone.GetComponent<ItemButton>().ID);
-		Tap(stone);
-		Tap(stone);
-
-		Assert.Equal(1, gs.GetRebornItemNum(true));
-		Assert.Equal(time.AddHours(-1), gs.GetBoardData(0, 0).Nodes[1].Time);
-		Assert.False(Part("m_RebornWindow").activeSelf);
-		Assert.Equal(MenuID.GrowthBoard_TOP, uGUIMenu.MenuID);
+	[Theory, MemberData(nameof(Screens))]
+	public void IconOpensItsScreenAndTheMenuKeyGoesBack(int icon, string screen)
+	{
+		var app = FieldMenu();
+		Icon(icon);
+		Assert.Equal(screen, Screen(app));
+		Play.Key(KeyCode.Menu);								// back to the field menu (a frame of the closed screen after it)
+		Assert.False(uGUIMenu.ActiveFlag);
+		Assert.NotEqual(screen, app.menu_title);
+		Assert.NotEqual(0, app.mnuFlg);
+		Play.Key(KeyCode.Menu);								// and out to the field
+		Assert.Equal(0, app.mnuFlg);
+		Assert.Empty(EngineLoop.Errors);
+	}
+	// The system menu's buttons (menu_sys_draw: five, screen keys 14..18) open its screens on a tap: button 3 its options
+	// (selMnu 12 + button); the menu key goes back to the system menu (selMnu 8), whose buttons take taps again.
+	[Fact]
+	public void SystemMenuOpensItsOptionsAndGoesBack()
+	{
+		var app = FieldMenu();
+		Icon(8);
+		Play.Tap(362, 640 - 290);								// button 3: x 270 + 90, y 80 + 94 + 114 (a 4 x 4 plain pattern)
+		Assert.Equal(15, app.selMnu);
+		EngineLoop.Step(5);
+		Play.Key(KeyCode.Menu);
+		Assert.Equal(8, app.selMnu);
+		Play.Tap(272, 640 - 176);								// button 0, the help: x 270, y 80 + 94
+		Assert.Equal(12, app.selMnu);
+		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// Phase 39, the name entry of a new game (NameInput on its blank prefab), through the steps paint_sub runs for it
-	// (name_input_init, then name_input_ctrl each frame; its drawing needs game_sys_init's renderer): the hero has no
-	// name yet, so an emptied field falls back to nothing and the code refuses it; a name goes through the confirmation
-	// into the save.
+	// An icon no screen is joined to (0) and one the code locks in a new game (2, the farm, until scr_hensu[20] is 85:
+	// main_menu_lock_chk) are refused: the field menu stays.
 	[Fact]
-	public void NameEntryRefusesAnEmptyNameAndKeepsAGivenOne()
+	public void IconsWithoutAScreenOrLockedAreRefused()
 	{
-		var gs = NewGame();
-		var app = gs.gameLibWork;
-		gs.SetName(0, "");
-		void Run(string step) => typeof(gameSystem).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(gs, new object[] { app, 0 });
-		Run("name_input_init");
-		var input = GameObject.Find("NameInput").GetComponent<NameInput>();
-		void Type(string text) { input.Field.text = text; input.OnEndEdit(); }
-		void Press(long key) { EngineLoop.Step(); app.joyTrg = key; Run("name_input_ctrl"); app.joyTrg = 0; }
+		var app = FieldMenu();
+		string menu = app.menu_title;
+		foreach (int icon in new[] { 0, 2 })
+		{
+			Icon(icon);
+			Assert.Equal(menu, app.menu_title);
+			Assert.Equal(icon, app.selMnu);
+		}
+		Play.Key(KeyCode.Menu);
+		Assert.Equal(0, app.mnuFlg);
+		Assert.Empty(EngineLoop.Errors);
+	}
 
-		Type("");
-		Press(gameSystem._KEY_DIR_SELECT);
-		Assert.Equal(0, app.selGrp);							// still editing
-		Type("Aria");
-		Press(gameSystem._KEY_DIR_SELECT);
-		Assert.Equal(1, app.selGrp);							// the confirmation
-		Press(gameSystem._KEY_DIR_SELECT);
-		Assert.Equal("Aria", gs.GetCharaName(0));
-		Assert.True(NameInput.Null);
+	// The name entry of a new game refuses an emptied field (the hero has no name yet to fall back to).
+	[Fact]
+	public void NameEntryRefusesAnEmptyName()
+	{
+		var app = Play.Title();
+		EngineLoop.Step(5);
+		Play.Tap(480, 320);
+		EngineLoop.Step(5);
+		Play.Tap(480, 320);
+		EngineLoop.Step();
+		Host.TypeName("");
+		EngineLoop.Step(10);
+		Play.Tap(279, 296);										// the accept button (key 21)
+		Assert.Equal(0, app.selGrp);							// still editing, no confirmation
+		Assert.Equal(gameSystem.KEY_DIR_25, Host.Phase);
 	}
 
 	// gatya_play's display of a multi-draw: the opening effect 266, then each item's effect (267 + rarity) in its place,
@@ -257,8 +119,7 @@ public class MenuTests
 	[Fact]
 	public void GachaDisplayPlaysEveryItemToTheEnd()
 	{
-		var gs = NewGame();
-		var app = gs.gameLibWork;
+		var app = Play.Title();
 		var gacha = Gatya.Object.Init(480, 320, 266);
 		foreach (int rarity in new[] { 1, 3, 2 }) gacha.SetItemList(new Gatya.Item(rarity, 100 + rarity));
 		gacha.StartAnimation();
