@@ -1038,6 +1038,7 @@ public partial class gameSystem
 
 	public void game_sys_init ()
 	{
+		gameWork = new GameWork();	// the boot (game_exec, gameMode 0: the one-time start-up step) starts with the system
 		backKeyTrg=backKeyChk=0;
 		back_enable_flg=1;	// the back key may open the quit dialog (onKeyEventBack); nothing else sets it
 		backKeyPadFlg=(byte) 0;
