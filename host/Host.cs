@@ -72,12 +72,13 @@ public static class Host
 		o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
 
 	/// <summary>The player on the field: its place (x, height, z: cells of the map, z across its rows) and whether it
-	/// is shown; empty before the field has a player.</summary>
+	/// is shown, and the numbers of the other characters shown; empty before the field has a player.</summary>
 	public static string Player()
 	{
 		var p = Project3D.FieldManager.Player;
 		if (p == null) return "";
-		return $" | player ({p.X:F1},{p.Y:F1},{p.Z:F1}){(p.gameObject.activeSelf ? "" : " hidden")}";
+		var others = Project3D.FieldManager.Objects.Where(o => o != p && o.Key >= 0 && o.Key < 200 && o.gameObject.activeSelf).Select(o => o.Key).OrderBy(k => k);
+		return $" | player ({p.X:F1},{p.Y:F1},{p.Z:F1}){(p.gameObject.activeSelf ? "" : " hidden")} | characters {string.Join(",", others)}";
 	}
 
 	/// <summary>The lines of text the last frame drew, top to bottom: the glyph quads of the 2D layers read back to their

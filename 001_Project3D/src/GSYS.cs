@@ -631,6 +631,8 @@ public class GSYS : MonoBehaviour
 				}
 			}
 
+			// The route search's wait after its reset (route_key_wait, 8 frames) counts down once a frame.
+			GSYS.route_ctrl_exec();
 			Glb.Wk.GameMode = system_exec(Glb.Wk.GameMode);
 			if (res_unload_req_pause > 0)
 			{

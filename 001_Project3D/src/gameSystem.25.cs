@@ -1050,6 +1050,17 @@ public partial class gameSystem
 										gameSystem.route_move = 0;
 									}
 								}
+								// A tap on the field (its first frame): where the camera's ray through it meets the ground
+								// at the player's height is the place to walk to (touch_pos_chg_key_3d).
+								if (this.first_touch_pos_x[0] != -1 && this.screen_touch_pos_x >= 0f && FieldManager.Camera != null)
+								{
+									Ray ray = FieldManager.Camera.GetComponent<Camera>().ScreenPointToRay(new Vector3(this.screen_touch_pos_x, this.screen_touch_pos_y, 0f));
+									float ground = FieldManager.ObjectPosGet3D((int)app.plyIdx).y;
+									if (ray.direction.y < 0f)
+									{
+										this.ply_next_pos_vec = ray.origin + ray.direction * ((ground - ray.origin.y) / ray.direction.y);
+									}
+								}
 								this.touch_pos_chg_key_3d(app, ref newKey, ref touchAngle, moveSpeed);
 								if (app.ply_next_pos_x != -1 || app.ply_next_pos_y != -1)
 								{

@@ -1399,8 +1399,10 @@ public partial class gameSystem {
 	// (scr_hensu[3732 + n], [3734 + n], facing bytes of [3873]; with none stored, by the table), and the map's characters whose flag
 	// is set; characters of the table whose flag went off are taken away.
 	void scr_chr_make(GameLib app) {
+		bool enter = app.eveChrCnt == 0;
+
 		app.chrMakChk = false;
-		if (app.eveChrCnt == 0) {
+		if (enter) {
 			for (int n = 0; n < 2; n++) {
 				int chr = app.scr_hensu[269 + n];
 				if (n > 0 && chr < 0) {
@@ -1419,17 +1421,10 @@ public partial class gameSystem {
 				app.eveChrCnt = n + 1;
 				scr_chr_tbl_made[n] = false;
 			}
-			// The player enters the 3D map as a warp sets it down: area, camera, sky and darkness of its place.
-			if (Project3D.FieldManager.Player != null) {
-				scr_ply_worp(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx]);
-			}
 		}
 		int pos = scr_label_pos(app, scr_chr_tbl_label);
 		int size = tbl_make_base[0];
-		if (!scr_rec_chk(app, pos, SCR_REC_CHR)) {
-			return;
-		}
-		int end = pos + 5 + scr_u16(app, pos + 3);
+		int end = scr_rec_chk(app, pos, SCR_REC_CHR) ? pos + 5 + scr_u16(app, pos + 3) : pos;
 		for (int p = pos + 5; p + size <= end; p += size) {
 			int num = app.scr_data[p] & 0xff;
 			if (num >= 200) {
@@ -1454,6 +1449,11 @@ public partial class gameSystem {
 					Project3D.FieldManager.DeleteObject(num);
 				}
 			}
+		}
+		// The player (of the party, or on a new game of the table) enters the 3D map as a warp sets it down: area,
+		// camera, sky and darkness of its place, its own effect ended.
+		if (enter && Project3D.FieldManager.Player != null) {
+			scr_ply_worp(app, app.gchr_x[app.plyIdx], app.gchr_y[app.plyIdx], app.gchr_muki[app.plyIdx]);
 		}
 	}
 

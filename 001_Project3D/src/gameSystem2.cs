@@ -1105,11 +1105,18 @@ public partial class gameSystem {
 			if( app.ply_next_pos_wait == 0 ) {
 				ply_next_pos_set( app,x,y,talk_id );
 				app.ply_next_pos_disp_vec = ply_next_pos_vec;
+				// The way round the walls to it (GSYS.next_map_posi_get, as touch_pos_chg_key asks it) from the player's place
+				// on the field, both on the route's half-cell grid (a field place x is the map place x*60 of a character there):
+				// its points are walked to in turn.
+				Vector3 p = FieldManager.ObjectPosGet( app.plyIdx );
+				GSYS.next_map_posi_get( Mathf.RoundToInt( p.x*2 )*30,Mathf.RoundToInt( p.z*2 )*30,Mathf.RoundToInt( ply_next_pos_vec.x*2 )*30,Mathf.RoundToInt( FieldManager.YtoZ( ply_next_pos_vec.z )*2 )*30,talk_id );
+				route_move = 1;
+				ply_next_route_point( app );
 			} else {
 				screen_touch_pos_x = -1;
 				screen_touch_pos_y = -1;
 			}
-
+			ply_next_pos_vec = Vector3.zero;
 	    }
 
 		// A tap only steers while no direction key is held; any held key cancels it below.
@@ -1128,7 +1135,9 @@ public partial class gameSystem {
 
 					// Squared lengths are compared, so no square root is needed. Closer than
 					// gim_speed_tbl[0] counts as arrived.
-					if( dif.sqrMagnitude < gim_speed_tbl[0]*gim_speed_tbl[0] ) {
+					if( dif.sqrMagnitude < gim_speed_tbl[0]*gim_speed_tbl[0] && route_move != 0 ) {
+						ply_next_route_point( app );
+					} else if( dif.sqrMagnitude < gim_speed_tbl[0]*gim_speed_tbl[0] ) {
 						app.ply_next_pos_x = -1;
 						app.ply_next_pos_y = -1;
 						FieldManager.TapClear();
@@ -1169,6 +1178,19 @@ public partial class gameSystem {
 			app.ply_next_pos_disp_vec = Vector3.zero;
 		} else {
 			app.ply_next_pos_key = mjoy;
+		}
+	}
+
+	// The next point of the route to the tapped place (GSYS.next_map_posi_ctrl, map units from the player's place on
+	// the field, on the route's half-cell grid) becomes the place walked to; after the route's last point the tapped place.
+	void ply_next_route_point( gameSystem.GameLib app ) {
+		Vector3 p = FieldManager.ObjectPosGet( app.plyIdx );
+		Pnt.Point2D v = GSYS.next_map_posi_ctrl( Mathf.RoundToInt( p.x*2 )*30,Mathf.RoundToInt( p.z*2 )*30 );
+		if( v.x != -1 ) {
+			app.ply_next_pos_disp_vec = new Vector3( v.x/60.0f,app.ply_next_pos_disp_vec.y,FieldManager.YtoZ( v.y/60.0f ) );
+		} else {
+			route_move = 0;
+			app.ply_next_pos_disp_vec = new Vector3( app.ply_next_pos_x/60.0f,app.ply_next_pos_disp_vec.y,FieldManager.YtoZ( app.ply_next_pos_y/60.0f ) );
 		}
 	}
 

@@ -1225,7 +1225,11 @@ public partial class gameSystem
 	}
 
 	// The world is drawn as a map: gctrl_scroll_map wraps the view at its edges (scr_loop_flg, set by gctrl_map_png_set for map 0 or less).
+	// On the 3D field its camera shows the world and the field moves the player (gctrl_player_main_3d): the 2D views, whose
+	// wrap would move the player's 2D place, are not scrolled.
 	void world_point_draw(GameLib app) {
-		gctrl_v2_ctrl_draw(app);
+		if (Project3D.FieldManager.MapObject == null) {
+			gctrl_v2_ctrl_draw(app);
+		}
 	}
 }
