@@ -1170,9 +1170,23 @@ public partial class gameSystem {
 							}
 						}
 					} else {
-						// In every other case the text up to the RENTALIN.TEXT.no707 terminator is
-						// still read so i moves past it.
-						str_num_get(app, menustr, app.str_num_idx, RENTALIN.TEXT.no707, 0);
+						// In every other case the list is still read to its end as above (conditions up
+						// to ':', then targets, '#' starting the next group), unused, so none of it is drawn.
+						while (app.str_end_cod != ')') {
+							if (label_mode == 0) {
+								msg_cmd_get(app, menustr, app.str_num_idx, RENTALIN.TEXT.no680);
+								label_mode = (app.msg_num_cnt > 0 && app.str_end_cod == ':') ? 1 : 0;
+							} else {
+								str_num_get(app, menustr, app.str_num_idx, RENTALIN.TEXT.no701, 0);
+								if (app.str_end_cod == ',') {
+									str_num_get(app, menustr, app.str_num_idx, RENTALIN.TEXT.no702, 0);
+									str_num_get(app, menustr, app.str_num_idx, RENTALIN.TEXT.no703, 0);
+									str_num_get(app, menustr, app.str_num_idx, RENTALIN.TEXT.no704, 0);
+									str_num_get(app, menustr, app.str_num_idx, RENTALIN.TEXT.no705, 0);
+								}
+								label_mode = (app.str_end_cod == '#') ? 0 : 1;
+							}
+						}
 					}
 					i = app.str_num_idx - 1;
 					break;
@@ -3289,6 +3303,7 @@ public partial class gameSystem {
 		if ((put_cnt != 65534) && (workstr.Length > 0) && (draw_skip == 0)) {
 			code_string_draw(app, workstr, x + put_ofs, y + ofs_y + put_ofs, colorIdx, btn, attr);
 		}
+		code_put_len = put_len;
 		// mode takes priority over the end-of-string result; i reaches mlen only when the text ran
 		// out rather than len, a reveal limit or an early break ending the loop.
 		if (mode != 0) { return mode; }

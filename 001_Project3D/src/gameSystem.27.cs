@@ -871,14 +871,18 @@ public partial class gameSystem {
 	int scr_data_end;
 	int scr_chr_tbl_label = -1;		// label of the map's character table
 	int scr_next_label = -1;		// label a jump to another map runs there
+	bool scr_next_adr;				// scr_next_label is the place of its record (a quoted label)
 	string[] scr_pages;				// pages of the running message, null when none runs
 	int scr_page_idx;
 	int scr_page_pass;				// 0 until the page's first (LOCONNECT) command pass
 	int scr_msg_win_hide;			// a page of moves only: no message window (checkHideScrWindow)
 	int scr_choice_cnt;				// choices (%@ pairs) the page showed
 	int scr_cur_label = -1;
+	int code_put_len;				// plain characters of the string _code_drawString read last
 	int[] scr_gosub_label = new int[8];		// %Z: where the calls return to
 	int[] scr_gosub_page = new int[8];
+	int[] scr_gosub_chr = new int[8];		// the event character (scr_hensu[10]) before the call
+	int[] scr_gosub_ret = new int[8];		// label the return goes on at (wk_scr_gosub_ret_key), -1 the page after the call
 	int scr_gosub_sp;
 	bool[] scr_chr_tbl_made = new bool[200];	// characters the character table made
 
@@ -939,6 +943,7 @@ public partial class gameSystem {
 		}
 		scr_pages = null;
 		scr_gosub_sp = 0;
+		app.wk_scr_gosub_cnt = -1;
 		app.scr_msg_idx = -1;
 		app.chrMakChk = true;
 	}
@@ -1049,6 +1054,10 @@ public partial class gameSystem {
 		case 3:
 			label = (scr_next_label >= 0) ? scr_next_label : 0;
 			scr_next_label = -1;
+			if (scr_next_adr) {
+				scr_next_adr = false;
+				label = scr_rec_chk(app, label, SCR_REC_MSG) ? scr_u16(app, label + 1) : -1;
+			}
 			return label;
 		case 4:
 			app.eve_chr_num = app.scr_hensu[11];
@@ -1095,11 +1104,15 @@ public partial class gameSystem {
 	}
 
 	bool scr_msg_start(GameLib app, int label) {
-		int pos = scr_label_pos(app, label);
+		return scr_msg_start_at(app, scr_label_pos(app, label));
+	}
 
+	// Starts the message whose record is at pos (its label is the record's own).
+	bool scr_msg_start_at(GameLib app, int pos) {
 		if (!scr_rec_chk(app, pos, SCR_REC_MSG)) {
 			return false;
 		}
+		int label = scr_u16(app, pos + 1);
 		int len = scr_u16(app, pos + 3);
 		byte[] buf = new byte[len];
 		System.Buffer.BlockCopy(app.scr_data, pos + 5, buf, 0, len);
@@ -1128,7 +1141,7 @@ public partial class gameSystem {
 		app.msg_if_jmp_cnt = 0;
 	}
 
-	// Starts page scr_page_idx: its lines for the history, the count of characters it reveals.
+	// Starts page scr_page_idx: its lines for the history (the count of characters it reveals comes with its first pass).
 	void scr_page_set(GameLib app) {
 		string page = scr_pages[scr_page_idx];
 		string[] lines = page.Replace("\\n", "\n").Split('\n');
@@ -1140,36 +1153,11 @@ public partial class gameSystem {
 		app.uin_cnt = 0;
 		app.sel_idx = 0;
 		app.scr_msg_put_cnt = 0;
-		app.scr_msg_cnt_max = scr_msg_char_cnt(page);
+		app.scr_msg_cnt_max = 0;
 		app.now_scr_msg[0] = RENTALIN.TEXT.no883;
 		for (int i = 1; i < app.now_scr_msg.Length; i++) {
 			app.now_scr_msg[i] = (i - 1 < lines.Length) ? lines[i - 1] : RENTALIN.TEXT.no883;
 		}
-	}
-
-	// Characters a page shows: all but the control codes (a letter, a digit, and an argument list
-	// in parentheses), backslash escapes and line breaks.
-	int scr_msg_char_cnt(string page) {
-		int cnt = 0;
-
-		for (int i = 0; i < page.Length; i++) {
-			char c = page[i];
-			if (c == '%') {
-				i++;
-				if (i + 1 < page.Length && page[i + 1] >= '0' && page[i + 1] <= '9') {
-					i++;
-				}
-				if (i + 1 < page.Length && page[i + 1] == '(') {
-					int end = page.IndexOf(')', i + 1);
-					i = (end < 0) ? page.Length : end;
-				}
-			} else if (c == '\\') {
-				i++;
-			} else if (c != '\n' && c != '\r') {
-				cnt++;
-			}
-		}
-		return cnt;
 	}
 
 	// One frame of the running page: its codes (the first pass with LOCONNECT starts moves,
@@ -1183,6 +1171,9 @@ public partial class gameSystem {
 		if (scr_page_pass == 0) {
 			scr_page_pass = 1;
 			_code_drawString(app, page, 0, 0, 48, 490 + screen_ofy, 0, 1048575);
+			// The characters the page shows: those the interpreter read as text (its codes and their
+			// arguments, line breaks and escapes are not).
+			app.scr_msg_cnt_max = code_put_len;
 		} else {
 			_code_drawString(app, page, 0, 0, 48, 490 + screen_ofy, 0, 65534);
 		}
@@ -1267,17 +1258,30 @@ public partial class gameSystem {
 				if (!scr_gosub_return(app)) scr_event_end(app);
 				return;
 			}
+			// %Z(label, character, return label) calls the label as the talk of that character (scr_hensu[10], the
+			// event character; kept while calls nest, wk_scr_gosub_cnt counting them from -1) and comes back to the
+			// page after the call, or to the return label when one is given (wk_scr_gosub_ret_key).
 			if (kind == 5 && scr_gosub_sp < scr_gosub_label.Length) {
 				scr_gosub_label[scr_gosub_sp] = scr_cur_label;
 				scr_gosub_page[scr_gosub_sp] = scr_page_idx + 1;
-				scr_gosub_sp++;
+				scr_gosub_chr[scr_gosub_sp] = app.scr_hensu[10];
+				scr_gosub_ret[scr_gosub_sp] = app.wk_scr_gosub_ret_key;
+				app.wk_scr_gosub_cnt = scr_gosub_sp++;
+				if (app.wk_scr_gosub_chr >= 0) {
+					app.scr_hensu[10] = (short)app.wk_scr_gosub_chr;
+				}
 			}
-			scr_jump(app, app.msg_jmp_map, app.msg_jmp_x, app.msg_jmp_y, app.msg_jmp_muki, app.msg_jmp_lavel);
+			// Kind 3 (a quoted label) names the place of its record in the scripts instead of a label number.
+			if (kind == 5) {
+				scr_jump(app, app.scr_hensu[299], -1, -1, -1, app.msg_jmp_lavel, false);
+			} else {
+				scr_jump(app, app.msg_jmp_map, app.msg_jmp_x, app.msg_jmp_y, app.msg_jmp_muki, app.msg_jmp_lavel, kind == 3);
+			}
 			return;
 		}
 		if (app.msg_if_jyoken >= 0 && app.msg_if_jyoken < app.msg_if_jmp_cnt) {
 			int n = app.msg_if_jyoken;
-			scr_jump(app, app.msg_if_jmp_map[n], app.msg_if_jmp_x[n], app.msg_if_jmp_y[n], app.msg_if_jmp_muki[n], app.msg_if_jmp_lavel[n]);
+			scr_jump(app, app.msg_if_jmp_map[n], app.msg_if_jmp_x[n], app.msg_if_jmp_y[n], app.msg_if_jmp_muki[n], app.msg_if_jmp_lavel[n], app.msg_if_jmp_lavel_adr[n] != 0);
 			return;
 		}
 		if (app.worpFlg == 2 || app.scr_hensu[6] == 6) {
@@ -1296,6 +1300,11 @@ public partial class gameSystem {
 	bool scr_gosub_return(GameLib app) {
 		if (scr_gosub_sp > 0) {
 			scr_gosub_sp--;
+			app.wk_scr_gosub_cnt = scr_gosub_sp - 1;
+			app.scr_hensu[10] = (short)scr_gosub_chr[scr_gosub_sp];
+			if (scr_gosub_ret[scr_gosub_sp] >= 0) {
+				return scr_msg_start(app, scr_gosub_ret[scr_gosub_sp]);
+			}
 			if (scr_msg_start(app, scr_gosub_label[scr_gosub_sp])) {
 				scr_page_idx = scr_gosub_page[scr_gosub_sp];
 				if (scr_page_idx < scr_pages.Length) {
@@ -1307,9 +1316,9 @@ public partial class gameSystem {
 		return false;
 	}
 
-	// Goes on at label of map (x, y in cells and facing, -1 where not given). Another map is
-	// warped to and the label runs there as its map script.
-	void scr_jump(GameLib app, int map, int x, int y, int muki, int label) {
+	// Goes on at label of map (x, y in cells and facing, -1 where not given; with adr the label is the
+	// place of its record). Another map is warped to and the label runs there as its map script.
+	void scr_jump(GameLib app, int map, int x, int y, int muki, int label, bool adr) {
 		if (map >= 0 && map != app.scr_hensu[299]) {
 			app.worpMap = map << 2;
 			app.worpPosX = (x >= 0) ? x * 60 : app.gchr_x[app.plyIdx];
@@ -1317,13 +1326,14 @@ public partial class gameSystem {
 			app.worpMuki = (sbyte)((muki >= 0) ? muki : app.gchr_muki[app.plyIdx]);
 			app.worpFlg = 2;
 			scr_next_label = label;
+			scr_next_adr = adr;
 			scr_event_end(app);
 			return;
 		}
 		if (x >= 0 && y >= 0) {
 			scr_ply_worp(app, x * 60, y * 60, (muki >= 0) ? muki : app.gchr_muki[app.plyIdx]);
 		}
-		if (!scr_msg_start(app, label)) {
+		if (!(adr ? scr_msg_start_at(app, label) : scr_msg_start(app, label))) {
 			scr_event_end(app);
 		}
 	}
@@ -1333,6 +1343,7 @@ public partial class gameSystem {
 	void scr_event_end(GameLib app) {
 		scr_pages = null;
 		scr_gosub_sp = 0;
+		app.wk_scr_gosub_cnt = -1;
 		scr_msg_win_hide = 0;
 		app.scr_msg_idx = -1;
 		if (app.scr_msg_wait != 3) {
