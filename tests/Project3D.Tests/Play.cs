@@ -59,4 +59,18 @@ public static class Play
 		Assert.True(StepUntil(() => Host.Phase == gameSystem.KEY_DIR_SC_DN && Glb.Wk.game_system.coroutine_pha == 0));
 		return app;
 	}
+
+	// A new game on the field with map 0's opening message read (a tap a page) until no event holds the player.
+	public static gameSystem.GameLib Field()
+	{
+		var app = NewGame();
+		Assert.True(StepUntil(() => Host.Texts().Count > 0, 120));
+		for (int i = 0; i < 10 && Glb.Wk.game_system.Scr_lock_chk(app); i++)
+		{
+			Tap(480, 320);
+			EngineLoop.Step(20);
+		}
+		Assert.False(Glb.Wk.game_system.Scr_lock_chk(app));
+		return app;
+	}
 }

@@ -7,7 +7,8 @@ namespace Project3D
 	/// </summary>
 	public class PushBoxObject : FieldObject
 	{
-
+		// A block stands in the way of whoever walks into it (walls, Collision), as of moving blocks.
+		protected override MeshType SolidType { get { return MeshType.MoveObject | MeshType.Collision; } }
 	}
 
 	/// <summary>
