@@ -1360,11 +1360,12 @@ public partial class gameSystem {
 								if (draw_mode == 0) { draw_mode = 2; }
 								draw_2d_req_draw_sub(app, draw_mode);
 							} else if (app.msg_cmd_str == RENTALIN.TEXT.no724) {
-								// The board is created only while scr_hensu[2178] is below 19602.
+								// The board is created only while scr_hensu[2178] is below 19602, on the page's first pass
+								// (LOCONNECT, as no723), not again by each pass that drives the page.
 								// The break leaves the command loop, so commands written after
 								// this one are not read and ace_soubi_hensu_chk is not called for
 								// it; i still moves to str_num_idx.
-								if (app.scr_hensu[2178] < 19602) {
+								if (LOCONNECT != 0 && app.scr_hensu[2178] < 19602) {
 									Debug.Log("BOARD="+app.msg_num[0]);
 									CreateGrowthBoard(app, app.msg_num[0], false);
 								}

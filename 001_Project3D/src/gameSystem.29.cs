@@ -6,7 +6,9 @@ public partial class gameSystem
 	/// <summary>
 	/// Indexed by weapon item id minus 100, for ids 100..219.
 	/// </summary>
-	private short[] wep_str_tbl = new short[120];		// content not in the project; sized to the indexes read: weapons 100..219 (item - 100)
+	// content not in the project; sized to the indexes read: weapons 100..219 (item - 100); weapon 100, the one map 0's opening
+	// gives, attacks with 10, the plainest value that shows in the equipment screen
+	private short[] wep_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(new short[] { 10 }, new short[119]));
 	/// <summary>
 	/// One row per weapon item id minus 100, holding the type and level pairs of its initial
 	/// effects.
@@ -715,8 +717,9 @@ public partial class gameSystem
 					// オプション
 					if (mode == 0) {	// スキル付き以外はスキル入れ替えがある
 						// Each row of wep_fast_kouka_tbl holds (type, level) pairs, so half its
-						// length is the number of initial effects.
-						para_num = wep_fast_kouka_tbl[w_no - 100].Length / 2;	// 上限1\2つ
+						// length is the number of initial effects, up to the 4 a record holds (para_1 is cut at 9: para[0]
+						// and 4 pairs; words 6 and 7 hold 4 types).
+						para_num = System.Math.Min(wep_fast_kouka_tbl[w_no - 100].Length / 2, 4);	// 上限1\2つ
 						j = para.Length + para_num * 2;
 						if (j > 9)
 							j = 9;

@@ -3,21 +3,25 @@ public partial class gameSystem {
     /// <summary>
     /// Per reward, the scr_hensu index that marks it as claimed.
     /// </summary>
-    private short[]   trophy_housyuu_get_hen_tbl = new short[0];		// content not in the project; sized to the indexes read: in parallel with trophy_housyuu_data_tbl
+    // content not in the project: the one reward's claimed mark at 4270 (free: 4270..4299 lies unused before the item counts, gameSystem_dq5.cs)
+    private short[]   trophy_housyuu_get_hen_tbl = new short[] { 4270 };
     /// <summary>
     /// Rows describe where progress is read from. [0] is the source index, [1] is 0 for a plain
     /// scr_hensu read and 1 for sint_get, and [2] set to 99 reads sys_save instead.
     /// </summary>
-    private int[][]   rireki_hen_tbl = new int[0][];		// content not in the project; sized to the indexes read: rows picked by trophy_housyuu_data_tbl column 4 (no rows), columns 0..2
+    // content not in the project: one row, the side quests cleared (121, the count rireki_hen_dat_get names)
+    private int[][]   rireki_hen_tbl = new int[][] { new int[] { 121, 0, 0 } };
     /// <summary>
     /// Columns per reward row: 0 is the target count, 1 is the reward item (98 is a special kind
     /// shown as an amount), 2 is the amount, 3 is a sys_save slot (0 means none), and 4 is the
     /// rireki_hen_tbl row that supplies progress.
     /// </summary>
-    private int[,]    trophy_housyuu_data_tbl = new int[0, 5];		// content not in the project; sized to the indexes read: rows looped by GetLength(0), columns 0..4
+    // content not in the project: one reward, the plainest that lets the history screen (menu_rireki_draw reads the row on show) run:
+    // one side quest cleared gives item 2 once, no sys_save slot, progress from rireki_hen_tbl row 0
+    private int[,]    trophy_housyuu_data_tbl = new int[,] { { 1, 2, 1, 0, 0 } };
     
     private string[]   rireki_str_tbl = new string[0];		// content not in the project; sized to the indexes read: looped by Length
-    private string[]   rireki_jyouken_str_tbl = new string[0];		// content not in the project; sized to the indexes read: one per trophy_housyuu_data_tbl row (none)
+    private string[]   rireki_jyouken_str_tbl = new string[] { "rireki_jyouken_str_tbl0" };		// content not in the project: one per trophy_housyuu_data_tbl row, a placeholder naming its slot
     
     /// <summary>
     /// Changes how reward counts are worded.

@@ -38,13 +38,6 @@ public class FieldTests
 		app.scr_hensu[(int)MapGimmickID.RollingRock] = 1;
 		app.scr_hensu[(int)MapGimmickID.Pendulum] = 1;
 		app.scr_hensu[(int)MapGimmickID.HoldObject] = 1;
-		// The player's walk and jump tables, picked by script variables 167 and 166 (here 0): a step of 0.1 an
-		// update; jumps reach 2 cells and 1.2 high, in 0.4 s.
-		gameSystem.gim_speed_tbl = new[] { 0.1f };
-		gameSystem.gim_jump_length_tbl = new[] { 2 };
-		gameSystem.gim_jump_tbl = new[] { 1.2f };
-		gameSystem.gim_jump2_tbl = new[] { 1.2f };
-		gameSystem.gim_jump_time_tbl = new[] { 0.4f };
 
 		var camera = new GameObject("Main Camera", typeof(Camera), typeof(VignetteAndChromaticAberration));
 		new GameObject("GSYS").AddComponent<FieldTicker>();

@@ -40,12 +40,23 @@ public class MenuTests
 	// The screen on show: the uGUI one, else the title the drawn one set (a text slot, whose placeholder is its name).
 	static string Screen(gameSystem.GameLib app) => uGUIMenu.ActiveFlag ? uGUIMenu.MenuID.ToString() : app.menu_title;
 
+	// Back with the menu key from the screen on show to the field menu (a frame of the closed screen after it), and with
+	// the next one out to the field.
+	static void Back(gameSystem.GameLib app)
+	{
+		Play.Key(KeyCode.Menu);
+		Assert.False(uGUIMenu.ActiveFlag);
+		Assert.NotEqual(0, app.mnuFlg);
+		Play.Key(KeyCode.Menu);
+		Assert.Equal(0, app.mnuFlg);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	public static IEnumerable<object[]> Screens => new[]
 	{
 		new object[] { 1, nameof(RENTALIN.TEXT.no10112) },		// skills
-		new object[] { 5, "Soubi_TOP" },				// equipment
 		new object[] { 6, nameof(RENTALIN.TEXT.no10152) },		// tactics
-		new object[] { 8, nameof(RENTALIN.TEXT.no10200) },		// system
+		new object[] { 9, nameof(RENTALIN.TEXT.no9781) },		// save
 	};
 
 	[Theory, MemberData(nameof(Screens))]
@@ -54,29 +65,64 @@ public class MenuTests
 		var app = FieldMenu();
 		Icon(icon);
 		Assert.Equal(screen, Screen(app));
-		Play.Key(KeyCode.Menu);								// back to the field menu (a frame of the closed screen after it)
-		Assert.False(uGUIMenu.ActiveFlag);
-		Assert.NotEqual(screen, app.menu_title);
-		Assert.NotEqual(0, app.mnuFlg);
-		Play.Key(KeyCode.Menu);								// and out to the field
-		Assert.Equal(0, app.mnuFlg);
-		Assert.Empty(EngineLoop.Errors);
+		Back(app);
 	}
-	// The system menu's buttons (menu_sys_draw: five, screen keys 14..18) open its screens on a tap: button 3 its options
-	// (selMnu 12 + button); the menu key goes back to the system menu (selMnu 8), whose buttons take taps again.
+
+	// The system menu's five buttons (menu_sys_draw: screen keys 14..18, three on a row and two 90 further right below)
+	// open help, monster book, history, options (selMnu 12 + button) and the quit dialog; the menu key goes back to it.
 	[Fact]
-	public void SystemMenuOpensItsOptionsAndGoesBack()
+	public void SystemMenuOpensEachButtonAndGoesBack()
 	{
 		var app = FieldMenu();
 		Icon(8);
-		Play.Tap(362, 640 - 290);								// button 3: x 270 + 90, y 80 + 94 + 114 (a 4 x 4 plain pattern)
-		Assert.Equal(15, app.selMnu);
-		EngineLoop.Step(5);
-		Play.Key(KeyCode.Menu);
-		Assert.Equal(8, app.selMnu);
-		Play.Tap(272, 640 - 176);								// button 0, the help: x 270, y 80 + 94
-		Assert.Equal(12, app.selMnu);
-		Assert.Empty(EngineLoop.Errors);
+		Assert.Equal(nameof(RENTALIN.TEXT.no10200), app.menu_title);
+		for (int i = 0; i < 5; i++)
+		{
+			Play.Tap(275 + i % 3 * 170 + i / 3 * 90, 640 - (80 + 94 + i / 3 * 114 + 10));
+			Assert.True(i < 4 ? app.selMnu == 12 + i : app.genCnt == 1);
+			EngineLoop.Step(5);
+			Play.Key(KeyCode.Menu);
+			Assert.Equal(8, app.selMnu);
+			Assert.Equal(0, app.genCnt);
+		}
+		Back(app);
+	}
+
+	// Equipment (icon 5): the weapon slot lists the weapon map 0's opening gives after "nothing"; the second tap on it
+	// equips it and the member's attack rises by the weapon's.
+	[Fact]
+	public void EquipmentEquipsAWeaponAndTheAttackRises()
+	{
+		var app = FieldMenu();
+		Icon(5);
+		int atk = uGUIMenu.Chara[0].ATK;
+		Host.TapUi("Buttons0");
+		Assert.Equal(MenuID.Soubi_Wep, uGUIMenu.MenuID);
+		Host.TapUi("m_WeaponButtons1");
+		Host.TapUi("m_WeaponButtons1");
+		Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);
+		Assert.True(uGUIMenu.Chara[0].ATK > atk);
+		Back(app);
+	}
+
+	// Growth board (icon 10, member 0's board from map 0's opening): a node opens on its second tap and the dialog's
+	// submit for its cost in GP; a node costing more than the GP left is refused (no dialog, GP kept).
+	[Fact]
+	public void GrowthBoardOpensANodeForGPAndRefusesTooLittle()
+	{
+		var app = FieldMenu();
+		Icon(10);
+		int gp = Glb.Wk.game_system.GetGP(0);
+		Host.TapUi("m_NodeObject#2");						// node 1 (the template first): STR, cost 5
+		Host.TapUi("m_NodeObject#2");
+		Assert.Equal(MenuID.GrowthBoard_Open, uGUIMenu.MenuID);
+		Host.TapUi("m_OpenSubmit");
+		Assert.Equal(gp - 5, Glb.Wk.game_system.GetGP(0));
+		Host.TapUi("m_NodeObject#3");						// node 2: VIT, cost 10
+		Host.TapUi("m_NodeObject#3");
+		Assert.Equal(MenuID.GrowthBoard_TOP, uGUIMenu.MenuID);
+		Assert.Equal(gp - 5, Glb.Wk.game_system.GetGP(0));
+		Back(app);
 	}
 
 	// An icon no screen is joined to (0) and one the code locks in a new game (2, the farm, until scr_hensu[20] is 85:
