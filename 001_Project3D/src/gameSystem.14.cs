@@ -1029,6 +1029,11 @@ void load_set(GameLib app, bool quick)
 		name_str_set(app, i);
 	}
 
+	//!< The saved place (294, 295, 1110: player_pos_hensu_set at the menu and in game_save) is where the map entry puts the player (3732, 3734, [3873] low byte: scr_chr_make).
+	app.scr_hensu[3732] = app.scr_hensu[294];
+	app.scr_hensu[3734] = app.scr_hensu[295];
+	app.scr_hensu[3873] = (short)((app.scr_hensu[3873] & 0xff00) | (app.scr_hensu[1110] & 0xff));
+
 	//!< 持ち物リストと武器ワークの整合
 	if( have_item_list_err_chk(app) != 0 ){
 		have_item_list_init(app);

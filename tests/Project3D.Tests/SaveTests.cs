@@ -1,0 +1,73 @@
+// Save and load from the program's start: the field menu's save (icon 9) writes a slot, a new scene of the program on
+// the same device lists it on the title's save list (name, play time) and loads it back into the field.
+using System.IO;
+using Project3D;
+using UnityEngine;
+using Xunit;
+
+public class SaveTests
+{
+	// Screen pixels (origin bottom left) of the field menu's icon 9, of save list row N and of the confirmation's "yes".
+	static void Icon9() => Play.Tap(545, 296);
+	static void Row(int n) => Play.Tap(480, 518 - n * 92);
+	static void Yes() => Play.Tap(318, 406);
+
+	[Fact]
+	public void SavedInTheFieldMenuLoadsFromTheTitleOfANewScene()
+	{
+		var app = Play.NewGame("Aria");
+		// The opening's message (its script runs while scr_hensu[0] is set): a tap a page until the player is free.
+		Assert.True(Play.StepUntil(() => app.scr_msg_wait != 0, 90));
+		for (int i = 0; i < 5 && (app.scr_msg_wait != 0 || app.scr_hensu[0] != 0); i++)
+		{
+			EngineLoop.Step(30);
+			Play.Tap(480, 320);
+			EngineLoop.Step(10);
+		}
+		Assert.True(app.scr_msg_wait == 0 && app.scr_hensu[0] == 0);
+		Play.Key(KeyCode.RightArrow, 36);
+		EngineLoop.Step(60);
+		Vector3 place = FieldManager.PlayerCellPos;
+		Assert.NotEqual(2f, place.x);								// walked off the place the map gives a new game
+		Play.Key(KeyCode.Menu);
+		EngineLoop.Step(10);
+		Icon9();
+		Icon9();
+		EngineLoop.Step(5);
+		Row(0);
+		Yes();
+		string dir = Application.persistentDataPath;
+		Assert.Equal(62312, new FileInfo(Path.Combine(dir, "no14262.bmp")).Length);		// slot 0, a file of its own
+		Assert.Equal(256, new FileInfo(Path.Combine(dir, "no14260.bmp")).Length);		// the system record
+		// The quick slot (3, the list's last row) is damaged: cut short.
+		string quick = Path.Combine(dir, "no14265.bmp");
+		File.WriteAllBytes(quick, File.ReadAllBytes(quick)[..1000]);
+
+		app = Play.Title();
+		EngineLoop.Step(5);
+		Play.Tap(480, 320);
+		EngineLoop.Step(5);
+		Play.Tap(480, 320);
+		EngineLoop.Step(5);
+		Assert.Equal(gameSystem.KEY_DIR_11, Host.Phase);
+		Assert.Contains(Host.Texts(), t => t.StartsWith("1  Aria  1  0:  00"));
+		Assert.Equal(new[] { 1, 0, 0, 0, 0 }, System.Array.ConvertAll(app.sav_tmp_dat, d => d[0]));
+		// Back on the list goes back to the title, not to the quit dialog; the next tap opens the list again.
+		Play.Key((KeyCode)27);
+		EngineLoop.Step(2);
+		Assert.Equal(7, Host.Phase);
+		Assert.Equal(0, app.game_end_flg);
+		Play.Tap(480, 320);
+		EngineLoop.Step(5);
+		Assert.Equal(gameSystem.KEY_DIR_11, Host.Phase);
+
+		Row(0);
+		Yes();
+		Assert.True(Play.StepUntil(() => FieldManager.Player != null && Glb.Wk.game_system.coroutine_pha == 0, 120));
+		EngineLoop.Step(5);
+		Assert.Equal(0, app.scr_hensu[299]);
+		Assert.Equal(place, (Vector3)FieldManager.PlayerCellPos);
+		Assert.Equal("Aria", Glb.Wk.game_system.GetCharaName(0));
+		Assert.Empty(EngineLoop.Errors);
+	}
+}
