@@ -574,10 +574,7 @@ private static readonly short[][][][] gatya_box_item_tbl2 = new short[][][][] { 
         app.selNum = n;
       }
     }
-    if (app.selNum >= max)
-    {
-      app.selNum = max - 1;
-    }
+    // a choice set past max by a tap stays (the points shop's group 4 of kakin_sel_ctrl_init's 4, reached by its key alone)
     return app.selNum;
   }
 

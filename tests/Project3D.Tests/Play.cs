@@ -59,4 +59,31 @@ public static class Play
 		Assert.True(StepUntil(() => Host.Phase == gameSystem.KEY_DIR_SC_DN && Glb.Wk.game_system.coroutine_pha == 0));
 		return app;
 	}
+
+	// A new game on the field, its opening message read (a tap a page), then the field menu on the menu key, its icons in
+	// place (menu_act_time).
+	public static gameSystem.GameLib FieldMenu()
+	{
+		var app = NewGame();
+		Assert.True(StepUntil(() => Host.Texts().Count > 0, 120));
+		for (int i = 0; i < 10 && Host.Texts().Count > 0; i++)
+		{
+			Tap(480, 320);
+			EngineLoop.Step(20);
+		}
+		Key(KeyCode.Menu);
+		Assert.True(StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		return app;
+	}
+
+	// Two taps on the field menu's icon i (menu_main_draw: screen key 14 + i, 140 x 100 from cel_ofsz_tbl's place under 0x50).
+	public static void Icon(int i)
+	{
+		int[] at = { 110, 44, 238, 24, 368, 24, 496, 24, 624, 24, 752, 44, 110, 194, 238, 214, 368, 214, 496, 214, 624, 214, 752, 194 };
+		for (int t = 0; t < 2; t++)
+		{
+			Tap(at[i * 2] + 49, 640 - (0x50 + at[i * 2 + 1] + 50));
+			EngineLoop.Step(5);
+		}
+	}
 }
