@@ -35,11 +35,12 @@ private void shop_menu_make(GameLib app, int cat, int mode){
 	app.shop_sel_flg = 0;
 }
 
-//!< 品物を選んで買う (selItm 2: 一覧, 3: 確かめ)。カテゴリ 9 は課金ポイント (kakin_hensu)、ほかはお金 (scr_hensu[308], time_gold_draw) で払う。
-//!< 買い終わりと戻るは selItm 1 (もう一度買うか) へ。selItm 0 と 1 はフィールドの店 (scr_hensu[301]) のもの: 課金ショップでは kakin_chk_ctrl が受け持つ
+//!< 品物を選んで買う・売る (selItm 2: 一覧, 3: 確かめ)。カテゴリ 9 は課金ポイント (kakin_hensu)、ほかはお金 (scr_hensu[308], time_gold_draw) で払う。
+//!< 買い終わり・売り終わりと戻るは selItm 1 (買うか売るか) へ。selItm 0 と 1 はフィールドの店 (scr_hensu[301]) のもの: 課金ショップでは kakin_chk_ctrl が受け持つ
 private void select_shop_item(GameLib app, short cat){
 	int sel_flg = 0;
 	int w1;
+	bool sell = cat != 9 && app.selOpt != 0;	//!< フィールドの店で selItm 1 に売る (1) と答えた
 	//!< 買えなかったダイアログは閉じるまでキーを取る (課金ショップでは menu_ctrl が先に受け持つ)
 	if(app.dialogFlg != 0){
 		dialog_ctrl(app);
@@ -47,12 +48,12 @@ private void select_shop_item(GameLib app, short cat){
 		return;
 	}
 	if(app.selItm == 0){
-		//!< 店に入った: 品ぞろえを作って一覧へ
+		//!< 店に入った: 品ぞろえを作って買うか売るかを聞く
 		shop_menu_make(app, cat, 0);
-		app.selItm = 2;
+		app.selItm = 1;
 		app.selAsk = 0;
 	}else if(app.selItm == 1){
-		//!< もう一度買うか: はい (selAsk 0) で一覧へ、いいえ・戻るで店を出る (301 を消して歩けるように)
+		//!< 買う (selAsk 0) か売る (1) か: どちらも品ぞろえの一覧へ。戻るで店を出る (301 を消して歩けるように)
 		app.shop_sel_flg = 1;
 		if((app.joyCnt & 2249) == 0 && (app.joyTrg & 49152) != 0){
 			w1 = get_sc_key_idx(app.joyTrg & 49152);
@@ -66,16 +67,14 @@ private void select_shop_item(GameLib app, short cat){
 			snd_req_sub(app, KEY_DIR_10, 1);
 			app.selAsk = (1 + app.selAsk) & 1;
 		}
-		if((app.joyTrg & _KEY_DIR_SOFT1) != 0){
-			app.selAsk = 1;
-			sel_flg = 1;
-		}
-		if((app.joyTrg & _KEY_DIR_SELECT) != 0 || sel_flg != 0){
+		if((app.joyTrg & _KEY_DIR_SOFT1) != 0 || (app.joyTrg & _KEY_DIR_SELECT) != 0 || sel_flg != 0){
 			snd_req_sub(app, KEY_DIR_11, 1);
 			app.shop_sel_flg = 0;
-			if(app.selAsk == 0){
+			if((app.joyTrg & _KEY_DIR_SOFT1) == 0){
+				app.selOpt = app.selAsk;
 				app.selItm = 2;
 			}else{
+				app.selOpt = 0;
 				app.scr_hensu[301] = 0;
 				app.selItm = 0;
 				app.sftKeyChg = 0;
@@ -107,7 +106,8 @@ private void select_shop_item(GameLib app, short cat){
 			if((app.joyTrg & _KEY_DIR_SELECT) != 0 || sel_flg != 0){
 				int price = app.shop_price_list[app.itemIdx] * app.shop_buy_num_list[app.itemIdx];
 				int have = (cat == 9) ? sint_get(app, app.kakin_hensu, 0) : sint_get(app, app.scr_hensu, 308);
-				if(price > have){
+				//!< 売るときは持っている数を見る
+				if(sell ? item_get(app, app.shop_item_list[app.itemIdx]) < app.shop_buy_num_list[app.itemIdx] : price > have){
 					app.dialogFlg = 2;
 					dialog(app, item_nam_tbl[app.shop_item_list[app.itemIdx]]);
 					snd_req_sub(app, KEY_DIR_10, 1);
@@ -145,15 +145,21 @@ private void select_shop_item(GameLib app, short cat){
 			snd_req_sub(app, KEY_DIR_11, 1);
 			if(app.selAsk == 0){
 				int price = app.shop_price_list[app.itemIdx] * app.shop_buy_num_list[app.itemIdx];
-				if(cat == 9){
-					sint_add(app, app.kakin_hensu, 0, -price);
-					data_idx_save_short(app, app.kakin_hensu, 6, 0, app.kakin_hensu.Length);
-					kakin_point_update(app);
-				}else{
-					sint_add(app, app.scr_hensu, 308, -price);
-				}
 				app.item_chk_cnt = app.shop_buy_num_list[app.itemIdx];
-				item_chk(app, app.shop_item_list[app.itemIdx], 1);
+				if(sell){
+					//!< 一覧の値段で引き取る (売値の表はプロジェクトに無い)
+					item_chk(app, app.shop_item_list[app.itemIdx], 0);
+					hen_gold_add(app, price);
+				}else{
+					if(cat == 9){
+						sint_add(app, app.kakin_hensu, 0, -price);
+						data_idx_save_short(app, app.kakin_hensu, 6, 0, app.kakin_hensu.Length);
+						kakin_point_update(app);
+					}else{
+						sint_add(app, app.scr_hensu, 308, -price);
+					}
+					item_chk(app, app.shop_item_list[app.itemIdx], 1);
+				}
 				app.selItm = 4;
 			}else{
 				app.selItm = 2;
@@ -162,7 +168,7 @@ private void select_shop_item(GameLib app, short cat){
 		string[] ans = (menu_sel_ans_str_tbl != null && menu_sel_ans_str_tbl.Length > 4) ? menu_sel_ans_str_tbl[4] : null;
 		sel_window_draw(app, 146, 140, new string[] { item_nam_tbl[app.shop_item_list[app.itemIdx]] }, ans, 2, app.selAsk, 14, 0, 0);
 	}else if(app.selItm == 4){
-		//!< 買い終わり: もう一度買うかを聞く
+		//!< 買い終わり・売り終わり: 買うか売るかをまた聞く
 		app.shop_sel_flg = 0;
 		app.selItm = 1;
 		app.selAsk = 0;
