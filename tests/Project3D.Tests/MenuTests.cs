@@ -52,11 +52,11 @@ public class MenuTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	// (icon 9, the save, is SaveTests'.)
 	public static IEnumerable<object[]> Screens => new[]
 	{
 		new object[] { 1, nameof(RENTALIN.TEXT.no10112) },		// skills
 		new object[] { 6, nameof(RENTALIN.TEXT.no10152) },		// tactics
-		new object[] { 9, nameof(RENTALIN.TEXT.no9781) },		// save
 	};
 
 	[Theory, MemberData(nameof(Screens))]
