@@ -1262,6 +1262,12 @@ public partial class gameSystem{
 
         app.battle_flg = true;
         GSYS.game_btl_flg = true;
+        // The field stands still under the battle (as the focus pause stops it; run_scr_sub starts it again), and the
+        // map read after it puts the player back where it stood: scr_hensu[3732]/[3734], its place times 60 (gctrl_chara_worp_3d).
+        Project3D.FieldManager.UpdateFlag = false;
+        Vector3 ply_pos = Project3D.FieldManager.ObjectPosGet( app.plyIdx );
+        app.scr_hensu[ 3732 + app.plyIdx ] = (short)( ply_pos.x * 60.0f );
+        app.scr_hensu[ 3734 + app.plyIdx ] = (short)( ply_pos.z * 60.0f );
         app.btl_esc_flg = true;         //逃げられる戦闘 (the HUD offers command 6 only then)
         app.btl_result_flg = app.result_start_flg = app.btl_end_flg = false;
         app.btl_auto_flg = app.btl_auto_flg_keep = app.btl_start_mov = app.bcombo_ply_flg = false;

@@ -895,8 +895,15 @@ public partial class gameSystem
 	// when the player came up behind the symbol (both face the same way and the symbol is ahead), 2
 	// when the symbol came up behind the player, 0 otherwise (facings 0 right, 1 up, 2 left, 3
 	// down).
+	// On the 3D field the contact is the player's box against the symbol's (FieldManager.GetEnemyID: object
+	// 5000 + slot, emy_obj_make; its mode 1 facing each other, 2 both facing away).
 	private int emy_pos_hit_chk(GameLib app, int x, int y)
 	{
+		if (Project3D.FieldManager.Player != null)
+		{
+			int id = Project3D.FieldManager.GetEnemyID(out int mode);
+			return (id < 5000) ? 0 : (mode << 12) | (id - 5000 + 1);
+		}
 		int px = x + 30;
 		int py = y + 30;
 		int pm = app.gchr_muki[app.plyIdx] & 3;

@@ -1,0 +1,97 @@
+// Battles from the program's start: a new game, the opening message tapped away, the player walked into map 0's
+// symbol (2, 1), two cells up from where a new game starts; the battle's command buttons and enemy picker tapped where the HUD registers their keys.
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+	static readonly Vector2 Attack = new Vector2(878, 332), Enemy = new Vector2(891, 297), Escape = new Vector2(25, 490);
+	static readonly Vector2 Yes = new Vector2(318, 376), No = new Vector2(632, 376);
+
+	static void Tap(Vector2 p) => Play.Tap(p.x, p.y);
+
+	// Taps the field's message away, waits WAIT frames on the field, then walks up and down until the symbol is touched and
+	// the battle waits for a command.
+	static gameSystem.GameLib Encounter(gameSystem.GameLib app, int wait = 0)
+	{
+		for (int i = 0; i < 20 && Glb.Wk.game_system.Scr_lock_chk(app); i++)
+		{
+			EngineLoop.Step(10);
+			Tap(new Vector2(480, 320));
+		}
+		EngineLoop.Step(wait);
+		// Toward the symbol first: row 1 is z 6 on the field (8 rows, z counted from the bottom).
+		int first = Project3D.FieldManager.Player.Z < 6f ? 0 : 1;
+		for (int f = first; f < first + 10 && !app.battle_flg; f++) Play.Key(f % 2 == 0 ? KeyCode.UpArrow : KeyCode.DownArrow, 20);
+		Assert.True(Play.StepUntil(() => app.battle_flg && app.btl_pha == 2));
+		return app;
+	}
+
+	static bool BackInField(gameSystem.GameLib app) =>
+		Play.StepUntil(() => Host.Phase == gameSystem.KEY_DIR_SC_DN && Glb.Wk.game_system.coroutine_pha == 0 && !app.battle_flg, 200);
+
+	// Attack and the enemy are tapped on each of the party's turns until the battle ends.
+	static void Fight(gameSystem.GameLib app)
+	{
+		for (int turn = 0; turn < 20 && app.battle_flg; turn++)
+		{
+			Tap(Attack);
+			Tap(Enemy);
+			Play.StepUntil(() => !app.battle_flg || app.btl_pha == 2, 200);
+		}
+	}
+
+	[Fact]
+	public void AttackLowersTheEnemysHpTheEnemyStrikesBackAndTheWinReturnsToTheField()
+	{
+		var app = Encounter(Play.NewGame());
+		float x = Project3D.FieldManager.Player.X;
+		Assert.Equal(new[] { 40, 30 }, new[] { app.btl_chr_hp[0], app.btl_chr_hp[1] });
+		Tap(Attack);
+		Assert.Equal(7, app.btl_pha);
+		Tap(Enemy);
+		Assert.True(Play.StepUntil(() => app.btl_chr_hp[1] < 30));
+		Assert.True(Play.StepUntil(() => app.btl_chr_hp[0] < 40, 100));
+		Fight(app);
+		Assert.True(BackInField(app));
+		Assert.Equal(0, app.btl_chr_hp[1]);
+		Assert.True(app.btl_chr_hp[0] > 0);
+		Assert.Equal(app.btl_chr_hp[0], app.scr_hensu[394]);
+		Assert.Equal(x, Project3D.FieldManager.Player.X, 1);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void EscapeAnsweredNoGoesBackToTheCommandsAndYesLeavesForTheField()
+	{
+		var app = Encounter(Play.NewGame());
+		Tap(Escape);
+		Assert.Equal(gameSystem.KEY_DIR_MOVE, app.btl_pha);
+		Tap(No);
+		Assert.Equal(2, app.btl_pha);
+		Assert.True(app.battle_flg);
+		Tap(Escape);
+		Tap(Yes);
+		Assert.True(BackInField(app));
+		Assert.Equal(1, app.scr_hensu[1106]);
+		Assert.Equal(40, app.scr_hensu[394]);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// The party keeps its HP from battle to battle; the battle it falls in ends and the field comes back. After a battle the
+	// player stands by the symbol, which it touches again once the contact's 3 seconds (PlayerObject.noHitEnemyTime) are out.
+	[Fact]
+	public void AWipedOutPartyEndsTheBattle()
+	{
+		var app = Play.NewGame();
+		for (int battle = 0; battle < 4 && app.scr_hensu[394] > 0; battle++)
+		{
+			Encounter(app, battle == 0 ? 0 : 190);
+			Fight(app);
+			Assert.True(BackInField(app));
+		}
+		Assert.Equal(0, app.scr_hensu[394]);
+		Assert.True(app.btl_chr_hp[1] > 0);
+		Assert.Empty(EngineLoop.Errors);
+	}
+}
