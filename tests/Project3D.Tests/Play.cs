@@ -60,9 +60,8 @@ public static class Play
 		return app;
 	}
 
-	// A new game on the field, its opening message read (a tap a page), then the field menu on the menu key, its icons in
-	// place (menu_act_time).
-	public static gameSystem.GameLib FieldMenu()
+	// A new game on the field, its opening message read (a tap a page).
+	public static gameSystem.GameLib Field()
 	{
 		var app = NewGame();
 		Assert.True(StepUntil(() => Host.Texts().Count > 0, 120));
@@ -71,6 +70,13 @@ public static class Play
 			Tap(480, 320);
 			EngineLoop.Step(20);
 		}
+		return app;
+	}
+
+	// The field, then the field menu on the menu key, its icons in place (menu_act_time).
+	public static gameSystem.GameLib FieldMenu()
+	{
+		var app = Field();
 		Key(KeyCode.Menu);
 		Assert.True(StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
 		return app;

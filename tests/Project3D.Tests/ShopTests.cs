@@ -1,5 +1,6 @@
-// The shops as a player reaches them from the program's start: the points shop on the field menu's icon 11 (refused
-// on this unverified install) and its gacha behind a paid store, which a test alone sets (Binding.paid).
+// The shops as a player reaches them from the program's start: the field shop through map 0's shopkeeper, the points shop on
+// the field menu's icon 11 (refused on this unverified install) and its gacha behind a paid store, which a test alone sets
+// (Binding.paid).
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,6 +13,47 @@ public class ShopTests
 	// (sel_window_draw at 146, 140: keys 14 and 15), each tapped twice (the first picks it).
 	static void Button(int i) { for (int t = 0; t < 2; t++) { Play.Tap(140 + 170 * i, 640 - 260); EngineLoop.Step(6); } }
 	static void Answer(int i) { for (int t = 0; t < 2; t++) { Play.Tap(318 + 314 * i, 640 - 204); EngineLoop.Step(6); } }
+
+	static int Gold(gameSystem.GameLib app) => app.scr_hensu[308];
+	static int Held(gameSystem.GameLib app) => app.scr_hensu[4300 + 2];		// item 2 (shop_tbl row 1): ITEM_NUM_HENSU + item
+
+	// One tap on what is already chosen (the first answer, the first row) confirms it.
+	static void Once(float x, float y) { Play.Tap(x, y); EngineLoop.Step(6); }
+	static void Ask(int i) => Once(318 + 314 * i, 640 - 204);		// the shop's question: buy 0, sell 1 (as Answer)
+	static void Row() => Once(282, 640 - 242);						// row 0 of item_list_draw2 (94, 206, 376 x 72)
+	static void SoftKey() => Once(30, 60);							// the cockpit's soft key (menu_ckpt_item_draw: key 8, back)
+
+	// Map 0's shopkeeper (character 3 at cell 5, 1 of its script) is tapped: the player walks there and talks; its message sets
+	// %H(301,1) and the shop asks buy or sell. The opening gave 15 gold: one item at 10, then a refusal whose dialog (the item's
+	// name) shows and closes; back to the question, the item sold; the soft key leaves, and the player walks again.
+	[Fact(Skip = "the walk and talk on a tap (touch_pos_chg_key, helper A's stage 2) is not on main yet")]
+	public void ShopkeeperOpensTheShopToBuyAndSell()
+	{
+		var app = Play.Field();
+		Play.Tap(390, 470);										// cell (5, 1): (x - scr_x) / 60, (640 - y - scr_y) / 60 with scr -60, -80
+		Assert.True(Play.StepUntil(() => app.scr_hensu[301] == 1 && app.selItm == 1, 600));
+		EngineLoop.Step(6);
+		Ask(0);
+		Row();
+		Ask(0);
+		Assert.Equal((5, 1), (Gold(app), Held(app)));
+		Ask(0);
+		Row();
+		Assert.Equal(new[] { nameof(RENTALIN.TEXT.no2336) }, Host.Texts());
+		Once(480, 320);
+		Assert.Equal(0, app.dialogFlg);
+		SoftKey();
+		Ask(1);
+		Row();
+		Ask(0);
+		Assert.Equal((15, 0), (Gold(app), Held(app)));
+		SoftKey();
+		Assert.Equal(0, app.scr_hensu[301]);
+		var at = Project3D.FieldManager.Player.transform.position;
+		Play.Tap(210, 350);										// the start cell (2, 3)
+		Assert.True(Play.StepUntil(() => Project3D.FieldManager.Player.transform.position != at, 120));
+		Assert.Empty(EngineLoop.Errors);
+	}
 
 	[Fact]
 	public void PointsShopIsRefusedOnAnUnverifiedInstall()
