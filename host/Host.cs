@@ -72,12 +72,17 @@ public static class Host
 		o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
 
 	/// <summary>The player on the field: its place (x, height, z: cells of the map, z across its rows) and whether it
-	/// is shown; empty before the field has a player.</summary>
+	/// is shown, the map (scr_hensu[299]), the field camera's sight vignette when dark, the minimap camera's place while it
+	/// shows; empty before the field has a player.</summary>
 	public static string Player()
 	{
 		var p = Project3D.FieldManager.Player;
 		if (p == null) return "";
-		return $" | player ({p.X:F1},{p.Y:F1},{p.Z:F1}){(p.gameObject.activeSelf ? "" : " hidden")}";
+		var sight = Project3D.FieldManager.Camera?.GetComponent<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>();
+		var mini = Project3D.FieldManager.MiniMapCamera;
+		return $" | player ({p.X:F1},{p.Y:F1},{p.Z:F1}){(p.gameObject.activeSelf ? "" : " hidden")} map {Glb.Wk.game_system.gameLibWork.scr_hensu[299]}"
+			+ (sight != null && sight.intensity > 0.05f ? $" dark {sight.intensity:F1}" : "")
+			+ (mini != null && mini.activeInHierarchy ? $" | minimap camera ({mini.transform.position.x:F1},{mini.transform.position.y:F1},{mini.transform.position.z:F1})" : "");
 	}
 
 	/// <summary>The lines of text the last frame drew, top to bottom: the glyph quads of the 2D layers read back to their

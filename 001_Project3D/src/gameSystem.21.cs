@@ -296,7 +296,8 @@ public partial class gameSystem
 			{
 			sx = x;
 			sy = y;
-			switch(move_point_tbl2[vec&3][i])
+			// Each corner in turn (flg 1 counts all four; a move_point_tbl2 row names only the two of one edge).
+			switch(i)
 				{
 				case 1:	sx +=sizx;	break;
 				case 2:	sy +=sizy;	break;

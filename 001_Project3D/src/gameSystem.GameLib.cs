@@ -875,7 +875,7 @@ public partial class gameSystem
 		public int[,] obj_ani_end_req_dat;
 		public string[] obj_ani_end_req_name;
 		public int obj_chr_idx;
-		public int old_ply_act_num;
+		public int old_ply_act_num = -1;		// -1: no hero kept aside for an action character (every clear sets -1; chara_worp_3d restores one otherwise)
 		public int old_speed;
 		public int OldmapNum;
 		public int[] oldMapX;
@@ -906,8 +906,8 @@ public partial class gameSystem
 		public int ply_buf_chk;
 		public int ply_chg_flg;
 		public int[] ply_dam;
-		public int ply_efe_cnt;
-		public int ply_efe_num;
+		public int ply_efe_cnt = -1;		// -1: no player effect running (ply_efe_draw_clr and the warps clear both to -1)
+		public int ply_efe_num = -1;
 		public int ply_ent_flg;
 		public int ply_fal_flg;
 		public int ply_fbx_load_idx;

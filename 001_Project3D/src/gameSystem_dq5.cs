@@ -1224,8 +1224,11 @@ public partial class gameSystem
 		gctrl_player_main_3d(app);
 	}
 
-	// The world is drawn as a map: gctrl_scroll_map wraps the view at its edges (scr_loop_flg, set by gctrl_map_png_set for map 0 or less).
+	// paint_scr draws the world apart from the maps' views (gctrl_v2_ctrl_draw, whose scroll would move a looping
+	// world's player 600 units off its edges on the 3D field's small map 0): only its characters.
 	void world_point_draw(GameLib app) {
-		gctrl_v2_ctrl_draw(app);
+		char_disp(app);
+		char_disp_sub(app);
+		char_disp_sub2(app);
 	}
 }
