@@ -22,6 +22,8 @@ public static class Host
 		var touch = new GameObject("TouchParticle");
 		// Its particles (0 while touching, 1 as a touch begins) are prefabs the project does not hold: blank placeholders.
 		touch.AddComponent<ParticleScript>().particle_tbl = new[] { Resources.Load<Particle>("TouchParticle0"), Resources.Load<Particle>("TouchParticle1") };
+		// The camera the field's minimap canvas draws with (FieldManager.MiniMapCtrl looks it up by name).
+		new GameObject("camera 2").AddComponent<Camera>();
 		var cam = new GameObject("Main Camera");
 		cam.tag = "MainCamera";
 		cam.SetActive(false);
@@ -72,7 +74,7 @@ public static class Host
 		o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(o);
 
 	/// <summary>The player on the field: its place (x, height, z: cells of the map, z across its rows) and whether it
-	/// is shown, the map (scr_hensu[299]), the field camera's sight vignette when dark, the minimap camera's place while it
+	/// is shown, the map (scr_hensu[299]), the ride (scr_flg[37]: 1 ship, 2 airship), the field camera's sight vignette when dark, the minimap camera's place while it
 	/// shows; empty before the field has a player.</summary>
 	public static string Player()
 	{
@@ -80,7 +82,9 @@ public static class Host
 		if (p == null) return "";
 		var sight = Project3D.FieldManager.Camera?.GetComponent<UnityStandardAssets.ImageEffects.VignetteAndChromaticAberration>();
 		var mini = Project3D.FieldManager.MiniMapCamera;
-		return $" | player ({p.X:F1},{p.Y:F1},{p.Z:F1}){(p.gameObject.activeSelf ? "" : " hidden")} map {Glb.Wk.game_system.gameLibWork.scr_hensu[299]}"
+		var app = Glb.Wk.game_system.gameLibWork;
+		return $" | player ({p.X:F1},{p.Y:F1},{p.Z:F1}){(p.gameObject.activeSelf ? "" : " hidden")} map {app.scr_hensu[299]}"
+			+ (app.scr_flg[37] != 0 ? $" ride {app.scr_flg[37]}" : "")
 			+ (sight != null && sight.intensity > 0.05f ? $" dark {sight.intensity:F1}" : "")
 			+ (mini != null && mini.activeInHierarchy ? $" | minimap camera ({mini.transform.position.x:F1},{mini.transform.position.y:F1},{mini.transform.position.z:F1})" : "");
 	}

@@ -1342,6 +1342,9 @@ public partial class gameSystem {
 		app.scr_hensu[0] = 0;
 		app.scr_hensu[3] = 0;
 		app.scr_flg[36] = 0;
+		// The decide key that closed the last page is not the field's as well: gctrl_player_main_3d takes it out of
+		// this frame's keys while sys_msg_key_wait lasts (sys_touch_ctrl counts it down a frame at a time).
+		sys_msg_key_wait = 1;
 		if (app.makParCnt >= 3) {
 			app.worpPosX = app.makParDat[0] * 60;
 			app.worpPosY = app.makParDat[1] * 60;
@@ -1599,8 +1602,14 @@ public partial class gameSystem {
 		return 2;
 	}
 
-	// Cell under the player's centre, or false when it lies outside the map.
+	// Cell under the player's centre, or false when it lies outside the map. On the 3D field the player walks there
+	// (gchr holds where a warp last set it down): its place is the field's first, as chara_worp_3d takes it.
 	bool ride_cell_get(GameLib app, out int cx, out int cy) {
+		if (Project3D.FieldManager.Player != null) {
+			Vector3 pos = Project3D.FieldManager.ObjectPosGet(app.plyIdx);
+			app.gchr_x[app.plyIdx] = app.gchr_object_x[app.plyIdx] = (short)(pos.x * 60.0f);
+			app.gchr_y[app.plyIdx] = app.gchr_object_y[app.plyIdx] = (short)(pos.z * 60.0f);
+		}
 		cx = (app.gchr_x[app.plyIdx] + app.gchr_atr_size_x[app.plyIdx] / 2) / 60;
 		cy = (app.gchr_y[app.plyIdx] + app.gchr_atr_size_y[app.plyIdx] / 2) / 60;
 		return cx >= 0 && cy >= 0 && cx < app.map_size_x && cy < app.map_size_y;

@@ -1112,7 +1112,7 @@ public partial class gameSystem
 		gobj2d_tbl = new GameObject[G2D_LAYER_MAX];
 		for (i = 0; i < G2D_LAYER_MAX; i++)
 		{
-			gcam_tbl[i] = new GameObject("camera " + i);		// the name FieldManager.MiniMapCtrl finds its canvas camera by ("camera 2")
+			gcam_tbl[i] = new GameObject("g2d_camera" + i);
 			gcam_cam_tbl[i] = gcam_tbl[i].AddComponent<Camera>();
 			gcam_cam_tbl[i].clearFlags = CameraClearFlags.Depth;
 			gcam_cam_tbl[i].orthographic = true;

@@ -1,5 +1,6 @@
 // Map change from the program's start: a new game walks (arrow keys) onto map 0's warp, map 1 is read with the
-// player at the warp's target, dark under the field camera's sight vignette, and map 1's warp leads back.
+// player at the warp's target, dark under the field camera's sight vignette, and map 1's warp leads back; the
+// return-to-world question shows the world map; map 0's airship is boarded and left; the minimap camera follows.
 using Project3D;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
@@ -7,6 +8,16 @@ using Xunit;
 
 public class MapTests
 {
+	// A new game on the field with the opening message of map 0 read, page by page.
+	static gameSystem.GameLib Free()
+	{
+		var app = Play.NewGame();
+		var gs = Glb.Wk.game_system;
+		for (int i = 0; i < 10 && gs.Scr_lock_chk(app); i++) { EngineLoop.Step(15); Play.Key(KeyCode.Return); }
+		Assert.False(gs.Scr_lock_chk(app));
+		return app;
+	}
+
 	static bool MapRead(gameSystem.GameLib app, int map)
 	{
 		return Play.StepUntil(() => app.scr_hensu[299] == map && Glb.Wk.game_system.coroutine_pha == 0 && FieldManager.Player != null, 200);
@@ -15,12 +26,7 @@ public class MapTests
 	[Fact]
 	public void WarpToMap1AndBack()
 	{
-		var app = Play.NewGame();
-		var gs = Glb.Wk.game_system;
-		// The opening message of map 0, page by page.
-		for (int i = 0; i < 10 && gs.Scr_lock_chk(app); i++) { EngineLoop.Step(15); Play.Key(KeyCode.Return); }
-		Assert.False(gs.Scr_lock_chk(app));
-
+		var app = Free();
 		Play.Key(KeyCode.DownArrow, 30);
 		Assert.True(MapRead(app, 1));
 		Vector3 p = FieldManager.ObjectPosGet(app.plyIdx);
@@ -34,5 +40,56 @@ public class MapTests
 		p = FieldManager.ObjectPosGet(app.plyIdx);
 		Assert.Equal((3f, 6f), (p.x, p.z));
 		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// On map 1 the X key asks to go back to the world; Return answers yes: the world map (41), then the decide key reads
+	// the world (map 0).
+	[Fact]
+	public void WorldMapAnsweredYesAndBack()
+	{
+		var app = Free();
+		Play.Key(KeyCode.DownArrow, 30);
+		Assert.True(MapRead(app, 1));
+		Play.Key(KeyCode.X);
+		Assert.Equal(1, app.world_map_ret_flg);
+		Play.Key(KeyCode.Return);
+		Assert.True(Play.StepUntil(() => Host.Phase == gameSystem.KEY_DIR_27));
+		EngineLoop.Step(10);
+		Play.Key(KeyCode.Return);
+		Assert.True(MapRead(app, 0));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// The airship beside the player (map 0's slot 5) boards on a talk; Return on the ground lands it and the map's music
+	// plays again.
+	[Fact]
+	public void AirshipBoardedAndLeft()
+	{
+		var app = Free();
+		Play.Key(KeyCode.LeftArrow, 3);
+		Play.Key(KeyCode.Return);
+		Assert.True(Play.StepUntil(() => app.scr_flg[37] == 2, 10));
+		EngineLoop.Step(10);
+		Play.Key(KeyCode.Return);
+		Play.Key(KeyCode.DownArrow, 10);
+		Assert.Equal(2, app.scr_flg[37]);
+		Host.Sounds();
+		Play.Key(KeyCode.Return);
+		Assert.True(Play.StepUntil(() => app.scr_flg[37] == 0, 10));
+		Assert.Equal(4f, FieldManager.ObjectPosGet(app.plyIdx).z);		// set down on the cell it flew to
+		Assert.Contains("bgm000", Host.Sounds());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	[Fact]
+	public void MinimapCameraFollowsThePlayer()
+	{
+		Free();
+		Play.Key(KeyCode.L);
+		Play.Key(KeyCode.RightArrow, 12);
+		var mini = FieldManager.MiniMapCamera;
+		Assert.True(mini.activeInHierarchy);
+		Assert.Equal(FieldManager.Player.transform.position.x, mini.transform.position.x, 3);
+		Assert.True(FieldManager.Player.X > 2.5f);
 	}
 }
