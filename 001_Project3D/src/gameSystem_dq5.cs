@@ -1226,10 +1226,14 @@ public partial class gameSystem
 
 	// The world is drawn as a map: gctrl_scroll_map wraps the view at its edges (scr_loop_flg, set by gctrl_map_png_set for map 0 or less).
 	// On the 3D field its camera shows the world and the field moves the player (gctrl_player_main_3d): the 2D views, whose
-	// wrap would move the player's 2D place, are not scrolled.
+	// wrap would move the player's 2D place, are not scrolled; only the characters are drawn.
 	void world_point_draw(GameLib app) {
 		if (Project3D.FieldManager.MapObject == null) {
 			gctrl_v2_ctrl_draw(app);
+			return;
 		}
+		char_disp(app);
+		char_disp_sub(app);
+		char_disp_sub2(app);
 	}
 }
