@@ -1,5 +1,5 @@
 // Battles from the program's start: a new game, the opening message tapped away, the player walked into map 0's
-// symbol (2, 1), two cells up from where a new game starts; the battle's command buttons and enemy picker tapped where the HUD registers their keys.
+// symbol (6, 6), right of where a new game starts and down by the wall; the battle's command buttons and enemy picker tapped where the HUD registers their keys.
 using UnityEngine;
 using Xunit;
 
@@ -10,7 +10,7 @@ public class BattleTests
 
 	static void Tap(Vector2 p) => Play.Tap(p.x, p.y);
 
-	// Taps the field's message away, waits WAIT frames on the field, then walks up and down until the symbol is touched and
+	// Taps the field's message away, waits WAIT frames on the field, then walks right, down and up until the symbol is touched and
 	// the battle waits for a command.
 	static gameSystem.GameLib Encounter(gameSystem.GameLib app, int wait = 0)
 	{
@@ -20,10 +20,11 @@ public class BattleTests
 			Tap(new Vector2(480, 320));
 		}
 		EngineLoop.Step(wait);
-		// Toward the symbol first: row 1 is z 6 on the field (8 rows, z counted from the bottom).
-		int first = Project3D.FieldManager.Player.Z < 6f ? 0 : 1;
-		for (int f = first; f < first + 10 && !app.battle_flg; f++) Play.Key(f % 2 == 0 ? KeyCode.UpArrow : KeyCode.DownArrow, 20);
-		Assert.True(Play.StepUntil(() => app.battle_flg && app.btl_pha == 2));
+		// To the wall on the right, then down toward the symbol first (row 6 is near z 1 on the field: 8 rows, z counted from the bottom).
+		if (Project3D.FieldManager.Player.X < 6f) Play.Key(KeyCode.RightArrow, 45);
+		int first = Project3D.FieldManager.Player.Z > 1.5f ? 0 : 1;
+		for (int f = first; f < first + 10 && !app.battle_flg; f++) Play.Key(f % 2 == 0 ? KeyCode.DownArrow : KeyCode.UpArrow, 35);
+		Assert.True(Play.StepUntil(() => app.battle_flg && app.btl_pha == 2), $"{Project3D.FieldManager.Player.X} {Project3D.FieldManager.Player.Z} {Host.Phase} {app.battle_flg} " + string.Join(";", System.Linq.Enumerable.Select(Project3D.FieldManager.Objects, o => o.Key + ":" + o.X + "," + o.Z + ":" + o.gameObject.activeSelf)));
 		return app;
 	}
 

@@ -17,20 +17,31 @@ public class ShopTests
 	static int Gold(gameSystem.GameLib app) => app.scr_hensu[308];
 	static int Held(gameSystem.GameLib app) => app.scr_hensu[4300 + 2];		// item 2 (shop_tbl row 1): ITEM_NUM_HENSU + item
 
+	// A tap on the field's place (x, 0, z), where the camera shows it.
+	static void Tap(float x, float z)
+	{
+		Vector3 at = Project3D.FieldManager.Camera.GetComponent<Camera>().WorldToScreenPoint(new Vector3(x, 0f, z));
+		Play.Tap(at.x, at.y);
+	}
+
 	// One tap on what is already chosen (the first answer, the first row) confirms it.
 	static void Once(float x, float y) { Play.Tap(x, y); EngineLoop.Step(6); }
 	static void Ask(int i) => Once(318 + 314 * i, 640 - 204);		// the shop's question: buy 0, sell 1 (as Answer)
 	static void Row() => Once(282, 640 - 242);						// row 0 of item_list_draw2 (94, 206, 376 x 72)
 	static void SoftKey() => Once(30, 60);							// the cockpit's soft key (menu_ckpt_item_draw: key 8, back)
 
-	// Map 0's shopkeeper (character 3 at cell 5, 1 of its script) is tapped: the player walks there and talks; its message sets
+	// The player walks to map 0's shopkeeper (character 3 at cell 5, 1 of its script) and talks; its message sets
 	// %H(301,1) and the shop asks buy or sell. The opening gave 15 gold: one item at 10, then a refusal whose dialog (the item's
 	// name) shows and closes; back to the question, the item sold; the soft key leaves, and the player walks again.
-	[Fact(Skip = "the walk and talk on a tap (touch_pos_chg_key, helper A's stage 2) is not on main yet")]
+	[Fact]
 	public void ShopkeeperOpensTheShopToBuyAndSell()
 	{
 		var app = Play.Field();
-		Play.Tap(390, 470);										// cell (5, 1): (x - scr_x) / 60, (640 - y - scr_y) / 60 with scr -60, -80
+		Play.Key(KeyCode.RightArrow, 21);						// to cell (5, 1), row 1 is z 6 on the field: right, up, and facing it
+		Play.Key(KeyCode.UpArrow, 21);
+		Play.Key(KeyCode.RightArrow, 5);
+		Play.Key(KeyCode.Return);								// the first key after a touch only wakes the keys
+		Play.Key(KeyCode.Return);
 		Assert.True(Play.StepUntil(() => app.scr_hensu[301] == 1 && app.selItm == 1, 600));
 		EngineLoop.Step(6);
 		Ask(0);
@@ -50,7 +61,7 @@ public class ShopTests
 		SoftKey();
 		Assert.Equal(0, app.scr_hensu[301]);
 		var at = Project3D.FieldManager.Player.transform.position;
-		Play.Tap(210, 350);										// the start cell (2, 3)
+		Tap(2f, 4f);											// where a new game starts
 		Assert.True(Play.StepUntil(() => Project3D.FieldManager.Player.transform.position != at, 120));
 		Assert.Empty(EngineLoop.Errors);
 	}
