@@ -1,5 +1,5 @@
 // Battles from the program's start: a new game, the opening message tapped away, the player walked into map 0's
-// symbol (6, 6), right of where a new game starts and down by the wall; the battle's command buttons and enemy picker tapped where the HUD registers their keys.
+// symbol (at (6, 6) or (6, 1) of its enemy file: field (6, 1) or (6, 6)), right of where a new game starts and down or up by the wall; the battle's command buttons and enemy picker tapped where the HUD registers their keys.
 using UnityEngine;
 using Xunit;
 
@@ -10,20 +10,20 @@ public class BattleTests
 
 	static void Tap(Vector2 p) => Play.Tap(p.x, p.y);
 
-	// Taps the field's message away, waits WAIT frames on the field, then walks right, down and up until the symbol is touched and
-	// the battle waits for a command.
-	static gameSystem.GameLib Encounter(gameSystem.GameLib app, int wait = 0)
+	// Taps the map's opening message away (it runs at each map read), then walks right to the wall and up or down toward
+	// the symbol until it is touched and the battle waits for a command.
+	static gameSystem.GameLib Encounter(gameSystem.GameLib app)
 	{
+		Play.StepUntil(() => Glb.Wk.game_system.Scr_lock_chk(app));
 		for (int i = 0; i < 20 && Glb.Wk.game_system.Scr_lock_chk(app); i++)
 		{
 			EngineLoop.Step(10);
 			Tap(new Vector2(480, 320));
 		}
-		EngineLoop.Step(wait);
-		// To the wall on the right, then down toward the symbol first (row 6 is near z 1 on the field: 8 rows, z counted from the bottom).
 		if (Project3D.FieldManager.Player.X < 6f) Play.Key(KeyCode.RightArrow, 45);
-		int first = Project3D.FieldManager.Player.Z > 1.5f ? 0 : 1;
-		for (int f = first; f < first + 10 && !app.battle_flg; f++) Play.Key(f % 2 == 0 ? KeyCode.DownArrow : KeyCode.UpArrow, 35);
+		Project3D.FieldObject Symbol() => System.Linq.Enumerable.FirstOrDefault(Project3D.FieldManager.Objects, o => o.Key >= 5000);
+		Assert.True(Play.StepUntil(() => Symbol() != null));
+		for (int f = 0; f < 10 && !app.battle_flg; f++) Play.Key(Symbol().Z < Project3D.FieldManager.Player.Z ? KeyCode.DownArrow : KeyCode.UpArrow, 35);
 		Assert.True(Play.StepUntil(() => app.battle_flg && app.btl_pha == 2), $"{Project3D.FieldManager.Player.X} {Project3D.FieldManager.Player.Z} {Host.Phase} {app.battle_flg} " + string.Join(";", System.Linq.Enumerable.Select(Project3D.FieldManager.Objects, o => o.Key + ":" + o.X + "," + o.Z + ":" + o.gameObject.activeSelf)));
 		return app;
 	}
@@ -80,14 +80,14 @@ public class BattleTests
 	}
 
 	// The party keeps its HP from battle to battle; the battle it falls in ends and the field comes back. After a battle the
-	// player stands by the symbol, which it touches again once the contact's 3 seconds (PlayerObject.noHitEnemyTime) are out.
+	// map read puts the symbol back on its place away from the player (emy_pos_get), where the player touches it again.
 	[Fact]
 	public void AWipedOutPartyEndsTheBattle()
 	{
 		var app = Play.NewGame();
 		for (int battle = 0; battle < 4 && app.scr_hensu[394] > 0; battle++)
 		{
-			Encounter(app, battle == 0 ? 0 : 190);
+			Encounter(app);
 			Fight(app);
 			Assert.True(BackInField(app));
 		}
