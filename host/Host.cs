@@ -75,7 +75,8 @@ public static class Host
 
 	/// <summary>The player on the field: its place (x, height, z: cells of the map, z across its rows) and whether it
 	/// is shown, the numbers of the other characters shown, the map (scr_hensu[299]), the ride (scr_flg[37]: 1 ship, 2 airship),
-	/// the field camera's sight vignette when dark, the minimap camera's place while it shows; empty before the field has a player.</summary>
+	/// the field camera's sight vignette when dark, the minimap camera's place while it shows, the field shop's category (scr_hensu[301]),
+	/// step (selItm) and gold (scr_hensu[308]) while it is open; empty before the field has a player.</summary>
 	public static string Player()
 	{
 		var p = Project3D.FieldManager.Player;
@@ -88,6 +89,7 @@ public static class Host
 			+ (app.scr_flg[37] != 0 ? $" ride {app.scr_flg[37]}" : "")
 			+ (sight != null && sight.intensity > 0.05f ? $" dark {sight.intensity:F1}" : "")
 			+ $" | characters {string.Join(",", others)}"
+			+ (app.scr_hensu[301] != 0 ? $" | shop {app.scr_hensu[301]} step {app.selItm} gold {app.scr_hensu[308]}" : "")
 			+ (mini != null && mini.activeInHierarchy ? $" | minimap camera ({mini.transform.position.x:F1},{mini.transform.position.y:F1},{mini.transform.position.z:F1})" : "");
 	}
 

@@ -42,8 +42,10 @@ public class ShopTests
 		Play.Key(KeyCode.RightArrow, 5);
 		Play.Key(KeyCode.Return);								// the first key after a touch only wakes the keys
 		Play.Key(KeyCode.Return);
-		Assert.True(Play.StepUntil(() => app.scr_hensu[301] == 1 && app.selItm == 1, 600));
-		EngineLoop.Step(6);
+		Assert.True(Play.StepUntil(() => app.scr_hensu[301] == 1, 60));	// its message sets it as it begins; the page, once written, closes on a tap
+		EngineLoop.Step(10);
+		Once(480, 320);
+		Assert.Equal(1, app.selItm);
 		Ask(0);
 		Row();
 		Ask(0);
