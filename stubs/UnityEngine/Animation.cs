@@ -40,17 +40,8 @@ namespace UnityEngine
 		internal float m_NormalizedTime;
 		internal float m_Length;
 
-		public int fullPathHash { get { return m_FullPath; } }
-		public int shortNameHash { get { return m_ShortName; } }
 		public float normalizedTime { get { return m_NormalizedTime; } }
 		public float length { get { return m_Length; } }
-
-		// name may be the state's own name or "Layer.State".
-		public bool IsName(string name)
-		{
-			int h = Animator.StringToHash(name);
-			return h == m_FullPath || h == m_ShortName;
-		}
 	}
 
 	// Parameters by name hash, of the type first set; the state per layer is the one last played, held at the
@@ -100,31 +91,14 @@ namespace UnityEngine
 			m_Params[id] = new Param { type = type, value = value };
 		}
 
-		float Get(int id, AnimatorControllerParameterType type)
-		{
-			Param p;
-			return m_Params.TryGetValue(id, out p) && p.type == type ? p.value : 0f;
-		}
-
 		public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
 		public void SetBool(int id, bool value) { Set(id, AnimatorControllerParameterType.Bool, value ? 1f : 0f); }
-		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-		// Also reads a trigger (set or not).
-		public bool GetBool(int id)
-		{
-			Param p;
-			return m_Params.TryGetValue(id, out p) && (p.type == AnimatorControllerParameterType.Bool || p.type == AnimatorControllerParameterType.Trigger) && p.value != 0f;
-		}
 
 		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
 		public void SetFloat(int id, float value) { Set(id, AnimatorControllerParameterType.Float, value); }
-		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-		public float GetFloat(int id) { return Get(id, AnimatorControllerParameterType.Float); }
 
 		public void SetInteger(string name, int value) { SetInteger(StringToHash(name), value); }
 		public void SetInteger(int id, int value) { Set(id, AnimatorControllerParameterType.Int, value); }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-		public int GetInteger(int id) { return (int)Get(id, AnimatorControllerParameterType.Int); }
 
 		// A trigger stays set (no transition here consumes it).
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
@@ -226,30 +200,6 @@ namespace UnityEngine
 				AnimationState s;
 				return m_States.TryGetValue(name, out s) ? s : null;
 			}
-		}
-
-		public bool isPlaying
-		{
-			get
-			{
-				foreach (AnimationState s in m_States.Values) if (s.enabled) return true;
-				return false;
-			}
-		}
-
-		public bool Play()
-		{
-			return m_Clip != null && Play(m_Clip.name);
-		}
-
-		public bool Play(string animation)
-		{
-			AnimationState s = this[animation];
-			if (s == null) return false;
-			foreach (AnimationState o in m_States.Values) o.enabled = false;
-			s.enabled = true;
-			s.time = 0f;
-			return true;
 		}
 
 		public bool IsPlaying(string name)

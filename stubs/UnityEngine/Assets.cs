@@ -143,12 +143,6 @@ namespace UnityEngine
 		}
 
 		public static void SetGlobalFloat(int nameID, float value) { s_GlobalFloats[nameID] = value; }
-
-		public static float GetGlobalFloat(int nameID)
-		{
-			float v;
-			return s_GlobalFloats.TryGetValue(nameID, out v) ? v : 0f;
-		}
 	}
 
 	// Property values by name. A material "has" a property once a value for it is set (on it or on the material
@@ -232,12 +226,6 @@ namespace UnityEngine
 		readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
 
 		public void SetColor(string name, Color value) { m_Colors[name] = value; }
-
-		public Color GetColor(string name)
-		{
-			Color c;
-			return m_Colors.TryGetValue(name, out c) ? c : default(Color);
-		}
 
 		public void Clear()
 		{

@@ -25,8 +25,7 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
 	public sealed class AddComponentMenu : Attribute
 	{
-		public AddComponentMenu(string menuName) { componentMenu = menuName; }
-		public string componentMenu { get; }
+		public AddComponentMenu(string menuName) { }
 	}
 
 	[AttributeUsage(AttributeTargets.Class, Inherited = false)]

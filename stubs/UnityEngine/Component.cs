@@ -28,7 +28,6 @@ namespace UnityEngine
 		public T GetComponent<T>() => m_GameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
 		public Component GetComponent(string type) => m_GameObject.GetComponent(type);
-		public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
 		public T GetComponentInChildren<T>() => m_GameObject.GetComponentInChildren<T>();
 		public T[] GetComponentsInChildren<T>() => m_GameObject.GetComponentsInChildren<T>();
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject.GetComponentsInChildren<T>(includeInactive);

@@ -149,11 +149,6 @@ namespace UnityEngine
 			return ViewportToScreenPoint(WorldToViewportPoint(position));
 		}
 
-		public Vector3 ScreenToWorldPoint(Vector3 position)
-		{
-			return ViewportToWorldPoint(ScreenToViewportPoint(position));
-		}
-
 		// The ray starts on the near plane and runs away from the camera through the viewport point.
 		public Ray ViewportPointToRay(Vector3 position)
 		{
@@ -312,8 +307,6 @@ namespace UnityEngine
 		static int s_Level = s_Names.Length - 1;
 
 		public static string[] names { get { return (string[])s_Names.Clone(); } }
-
-		public static int GetQualityLevel() { return s_Level; }
 
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
 		{

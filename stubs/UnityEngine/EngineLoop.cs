@@ -47,21 +47,8 @@ namespace UnityEngine
 		// Length of one frame in seconds (Time.deltaTime is this times Time.timeScale).
 		public static float FrameDelta { get; set; } = DefaultFrameDelta;
 
-		// Time.realtimeSinceStartup; a test may set it so that time-bounded searches are deterministic.
-		public static float RealtimeSinceStartup
-		{
-			get { return (float)Time.s_Realtime; }
-			set { Time.s_Realtime = value; }
-		}
-
-		// Frames completed since the last Reset (same as Time.frameCount).
-		public static int FrameCount => s_Frame;
-
 		// Application.Quit was called.
 		public static bool QuitRequested { get; internal set; }
-
-		// Every URL given to Application.OpenURL, in order.
-		public static IReadOnlyList<string> OpenedUrls => s_OpenedUrls;
 
 		// Every exception thrown out of a message or a coroutine (each is also written by Debug.LogException).
 		public static IReadOnlyList<Exception> Errors => s_Errors;
@@ -81,9 +68,6 @@ namespace UnityEngine
 
 		// Live scene components (not destroyed), in the order they were added.
 		public static IReadOnlyList<Component> AllComponents => s_Components.FindAll(c => !c.m_Destroyed);
-
-		// Live scene objects (not destroyed), in the order they were made.
-		public static IReadOnlyList<GameObject> AllGameObjects => s_GameObjects.FindAll(g => !g.m_Destroyed);
 
 		static string RepositoryProjectDir()
 		{
@@ -180,9 +164,6 @@ namespace UnityEngine
 
 		// OnApplicationFocus(bool) to every enabled behaviour of an active object.
 		public static void SendApplicationFocus(bool hasFocus) => SendToAll("OnApplicationFocus", hasFocus);
-
-		// OnApplicationPause(bool) to every enabled behaviour of an active object.
-		public static void SendApplicationPause(bool paused) => SendToAll("OnApplicationPause", paused);
 
 		static void SendToAll(string message, bool value)
 		{

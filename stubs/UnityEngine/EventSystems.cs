@@ -244,23 +244,5 @@ namespace UnityEngine.EventSystems
 			Down(target);
 			Up(target);
 		}
-
-		// A direction key: OnMove on the selected object.
-		public static bool Move(MoveDirection direction)
-		{
-			EventSystem es = EventSystem.current;
-			if (es == null || es.currentSelectedGameObject == null) return false;
-			AxisEventData e = new AxisEventData(es);
-			e.moveDir = direction;
-			return ExecuteEvents.Execute<IMoveHandler>(es.currentSelectedGameObject, e, (h, d) => h.OnMove((AxisEventData)d));
-		}
-
-		// The submit key: OnSubmit on the selected object.
-		public static bool Submit()
-		{
-			EventSystem es = EventSystem.current;
-			if (es == null || es.currentSelectedGameObject == null) return false;
-			return ExecuteEvents.Execute<ISubmitHandler>(es.currentSelectedGameObject, new BaseEventData(es), (h, d) => h.OnSubmit(d));
-		}
 	}
 }

@@ -128,12 +128,7 @@ namespace UnityEngine
 		}
 
 		internal static void PostKey(KeyCode key, bool press) => Post(press ? Kind.KeyPress : Kind.KeyRelease, key: key);
-		internal static void PostButton(string name, bool press) => Post(press ? Kind.ButtonPress : Kind.ButtonRelease, name: name);
-		internal static void PostAxis(string name, float value) => Post(Kind.Axis, name: name, value: value);
-		internal static void PostMouseMove(Vector2 position) => Post(Kind.MouseMove, position: position);
-		internal static void PostMouseButton(int button, bool press) => Post(press ? Kind.MousePress : Kind.MouseRelease, index: button);
 		internal static void PostTouchDown(int fingerId, Vector2 position) => Post(Kind.TouchDown, index: fingerId, position: position);
-		internal static void PostTouchMove(int fingerId, Vector2 position) => Post(Kind.TouchMove, index: fingerId, position: position);
 		internal static void PostTouchUp(int fingerId) => Post(Kind.TouchUp, index: fingerId);
 
 		// Applies the injected events in order. A second change of the same key, button or finger waits for the next
@@ -253,22 +248,8 @@ namespace UnityEngine
 		public static void PressKey(KeyCode key) => Input.PostKey(key, true);
 		public static void ReleaseKey(KeyCode key) => Input.PostKey(key, false);
 
-		// Virtual buttons and axes by name (Input.GetButton*, Input.GetAxisRaw).
-		public static void PressButton(string buttonName) => Input.PostButton(buttonName, true);
-		public static void ReleaseButton(string buttonName) => Input.PostButton(buttonName, false);
-		public static void SetAxis(string axisName, float value) => Input.PostAxis(axisName, value);
-
-		// Mouse (buttons 0-2); the position holds until moved again.
-		public static void MoveMouse(Vector2 position) => Input.PostMouseMove(position);
-		public static void PressMouse(int button) => Input.PostMouseButton(button, true);
-		public static void ReleaseMouse(int button) => Input.PostMouseButton(button, false);
-
 		// Touches: Began on the frame of TouchDown, Moved/Stationary while held, Ended on the frame of TouchUp.
 		public static void TouchDown(int fingerId, Vector2 position) => Input.PostTouchDown(fingerId, position);
-		public static void TouchMove(int fingerId, Vector2 position) => Input.PostTouchMove(fingerId, position);
 		public static void TouchUp(int fingerId) => Input.PostTouchUp(fingerId);
-
-		// Drops queued events and releases everything at once (no Up edges).
-		public static void Clear() => Input.ResetAll();
 	}
 }

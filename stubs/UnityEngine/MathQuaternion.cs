@@ -14,15 +14,7 @@ namespace UnityEngine
 
 		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
-		public float this[int index]
-		{
-			get { switch (index) { case 0: return x; case 1: return y; case 2: return z; case 3: return w; default: throw new IndexOutOfRangeException("Invalid Quaternion index!"); } }
-			set { switch (index) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; case 3: w = value; break; default: throw new IndexOutOfRangeException("Invalid Quaternion index!"); } }
-		}
-
 		public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
-
-		public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
 
 		public static float Dot(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
 
@@ -33,8 +25,6 @@ namespace UnityEngine
 				return identity;
 			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
-		public Quaternion normalized => Normalize(this);
-		public void Normalize() { this = Normalize(this); }
 
 		public static Quaternion Inverse(Quaternion q)
 		{
@@ -217,21 +207,6 @@ namespace UnityEngine
 			return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
 		}
 
-		/// <summary>Angle in degrees between two rotations.</summary>
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 1f - kEpsilon ? 0f : (float)Math.Acos(d) * 2f * Mathf.Rad2Deg;
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f)
-				return to;
-			return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
-		}
-
 		/// <summary>Combined rotation: rhs is applied first, then lhs.</summary>
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs) => new Quaternion(
 			lhs.w * rhs.x + lhs.x * rhs.w + lhs.y * rhs.z - lhs.z * rhs.y,
@@ -334,12 +309,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		public static Vector4 operator *(Matrix4x4 a, Vector4 v) => new Vector4(
-			a.m00 * v.x + a.m01 * v.y + a.m02 * v.z + a.m03 * v.w,
-			a.m10 * v.x + a.m11 * v.y + a.m12 * v.z + a.m13 * v.w,
-			a.m20 * v.x + a.m21 * v.y + a.m22 * v.z + a.m23 * v.w,
-			a.m30 * v.x + a.m31 * v.y + a.m32 * v.z + a.m33 * v.w);
-
 		/// <summary>Transforms a point, with the projective divide.</summary>
 		public Vector3 MultiplyPoint(Vector3 p)
 		{
@@ -350,18 +319,6 @@ namespace UnityEngine
 			pw = 1f / pw;
 			return new Vector3(px * pw, py * pw, pz * pw);
 		}
-
-		/// <summary>Transforms a point by the affine part only.</summary>
-		public Vector3 MultiplyPoint3x4(Vector3 p) => new Vector3(
-			m00 * p.x + m01 * p.y + m02 * p.z + m03,
-			m10 * p.x + m11 * p.y + m12 * p.z + m13,
-			m20 * p.x + m21 * p.y + m22 * p.z + m23);
-
-		/// <summary>Transforms a direction (no translation).</summary>
-		public Vector3 MultiplyVector(Vector3 v) => new Vector3(
-			m00 * v.x + m01 * v.y + m02 * v.z,
-			m10 * v.x + m11 * v.y + m12 * v.z,
-			m20 * v.x + m21 * v.y + m22 * v.z);
 
 		/// <summary>The inverse by cofactors; the zero matrix when singular.</summary>
 		public Matrix4x4 inverse
@@ -413,8 +370,6 @@ namespace UnityEngine
 				h = h * 31 + this[i].GetHashCode();
 			return h;
 		}
-		public static bool operator ==(Matrix4x4 a, Matrix4x4 b) => a.Equals(b);
-		public static bool operator !=(Matrix4x4 a, Matrix4x4 b) => !a.Equals(b);
 
 		public override string ToString()
 		{

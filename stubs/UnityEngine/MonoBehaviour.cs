@@ -53,7 +53,5 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(IEnumerator routine) => EngineLoop.StopCoroutines(this, routine);
-
-		public void StopAllCoroutines() => EngineLoop.StopCoroutines(this, null);
 	}
 }

@@ -61,17 +61,6 @@ namespace UnityEngine
 			m_Paused = true;
 		}
 
-		public void Stop()
-		{
-			bool wasRunning = m_Playing || m_Paused;
-			m_Playing = false;
-			m_Paused = false;
-			time = 0f;
-			if (!wasRunning) return;
-			if (m_StopAction == ParticleSystemStopAction.Destroy) Object.Destroy(gameObject);
-			else if (m_StopAction == ParticleSystemStopAction.Disable) gameObject.SetActive(false);
-		}
-
 		public bool IsAlive()
 		{
 			return m_Playing || m_Paused;

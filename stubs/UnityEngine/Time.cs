@@ -12,16 +12,7 @@ namespace UnityEngine
 		static float s_FixedDeltaTime = 0.02f;
 
 		public static float deltaTime => EngineLoop.FrameDelta * s_TimeScale;
-		public static float time => (float)s_Time;
-		public static float unscaledTime => (float)s_UnscaledTime;
 		public static float realtimeSinceStartup => (float)s_Realtime;
-		public static int frameCount => s_FrameCount;
-
-		public static float timeScale
-		{
-			get { return s_TimeScale; }
-			set { s_TimeScale = value < 0f ? 0f : value; }
-		}
 
 		public static float fixedDeltaTime
 		{

@@ -61,12 +61,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 localEulerAngles
 		{
 			get { return m_LocalRotation.eulerAngles; }
@@ -178,22 +172,6 @@ namespace UnityEngine
 			m_Parent = parent;
 			parent?.m_Children.Add(this);
 		}
-
-		public Transform root
-		{
-			get
-			{
-				Transform t = this;
-				while (t.m_Parent != null) t = t.m_Parent;
-				return t;
-			}
-		}
-
-		public int childCount => m_Children.Count;
-
-		public Transform GetChild(int index) => m_Children[index];
-
-		public int GetSiblingIndex() => m_Parent == null ? 0 : m_Parent.m_Children.IndexOf(this);
 
 		public void SetSiblingIndex(int index)
 		{

@@ -48,9 +48,6 @@ namespace UnityEngine.UI
 		readonly List<UIVertex> m_Verts = new List<UIVertex>();
 		readonly List<int> m_Indices = new List<int>();
 
-		public int currentVertCount { get { return m_Verts.Count; } }
-		public int currentIndexCount { get { return m_Indices.Count; } }
-
 		public void Clear()
 		{
 			m_Verts.Clear();
@@ -294,12 +291,6 @@ namespace UnityEngine.UI
 		{
 			get { return m_Navigation; }
 			set { m_Navigation = value; }
-		}
-
-		public bool interactable
-		{
-			get { return m_Interactable; }
-			set { m_Interactable = value; }
 		}
 
 		// The graphic on the same object unless one was set (as the editor fills it in when the component is added).
