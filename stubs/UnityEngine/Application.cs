@@ -36,8 +36,8 @@ namespace UnityEngine
 		// The player stops after this frame; here the host sees EngineLoop.QuitRequested.
 		public static void Quit() => EngineLoop.QuitRequested = true;
 
-		// Nothing is opened; the URL is recorded in EngineLoop.OpenedUrls.
-		public static void OpenURL(string url) => EngineLoop.RecordUrl(url);
+		// Nothing is opened.
+		public static void OpenURL(string url) { }
 	}
 
 	public sealed class SleepTimeout

@@ -33,7 +33,6 @@ namespace UnityEngine
 		static int s_AllObjectsPruneAt = 4096;
 		internal static bool s_Dirty;
 		static readonly List<Exception> s_Errors = new List<Exception>();
-		static readonly List<string> s_OpenedUrls = new List<string>();
 		// Index of the frame that runs now (or runs next, between steps).
 		static int s_Frame;
 		static bool s_InEndOfFrame;
@@ -83,7 +82,7 @@ namespace UnityEngine
 		}
 
 		// Destroys every scene object at once (OnDisable/OnDestroy as at a scene unload), stops all coroutines, and
-		// clears time, input, loaded resources, the quit flag, opened URLs and recorded errors.
+		// clears time, input, loaded resources, the quit flag and recorded errors.
 		public static void Reset()
 		{
 			foreach (GameObject go in s_GameObjects.ToArray())
@@ -105,7 +104,6 @@ namespace UnityEngine
 			s_Frame = 0;
 			s_InEndOfFrame = false;
 			QuitRequested = false;
-			s_OpenedUrls.Clear();
 			s_Errors.Clear();
 		}
 
@@ -514,9 +512,5 @@ namespace UnityEngine
 				Advance(co);
 			}
 		}
-
-		// ---- application ----
-
-		internal static void RecordUrl(string url) => s_OpenedUrls.Add(url);
 	}
 }

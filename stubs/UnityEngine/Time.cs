@@ -5,9 +5,7 @@ namespace UnityEngine
 	public class Time
 	{
 		internal static double s_Time;
-		internal static double s_UnscaledTime;
 		internal static double s_Realtime;
-		internal static int s_FrameCount;
 		static float s_TimeScale = 1f;
 		static float s_FixedDeltaTime = 0.02f;
 
@@ -23,15 +21,12 @@ namespace UnityEngine
 		internal static void Advance(float frame)
 		{
 			s_Time += frame * s_TimeScale;
-			s_UnscaledTime += frame;
 			s_Realtime += frame;
-			s_FrameCount++;
 		}
 
 		internal static void ResetAll()
 		{
-			s_Time = s_UnscaledTime = s_Realtime = 0;
-			s_FrameCount = 0;
+			s_Time = s_Realtime = 0;
 			s_TimeScale = 1f;
 			s_FixedDeltaTime = 0.02f;
 		}
