@@ -33,7 +33,6 @@ namespace UnityEngine
 		static int s_AllObjectsPruneAt = 4096;
 		internal static bool s_Dirty;
 		static readonly List<Exception> s_Errors = new List<Exception>();
-		static readonly List<string> s_OpenedUrls = new List<string>();
 		// Index of the frame that runs now (or runs next, between steps).
 		static int s_Frame;
 		static bool s_InEndOfFrame;
@@ -47,21 +46,8 @@ namespace UnityEngine
 		// Length of one frame in seconds (Time.deltaTime is this times Time.timeScale).
 		public static float FrameDelta { get; set; } = DefaultFrameDelta;
 
-		// Time.realtimeSinceStartup; a test may set it so that time-bounded searches are deterministic.
-		public static float RealtimeSinceStartup
-		{
-			get { return (float)Time.s_Realtime; }
-			set { Time.s_Realtime = value; }
-		}
-
-		// Frames completed since the last Reset (same as Time.frameCount).
-		public static int FrameCount => s_Frame;
-
 		// Application.Quit was called.
 		public static bool QuitRequested { get; internal set; }
-
-		// Every URL given to Application.OpenURL, in order.
-		public static IReadOnlyList<string> OpenedUrls => s_OpenedUrls;
 
 		// Every exception thrown out of a message or a coroutine (each is also written by Debug.LogException).
 		public static IReadOnlyList<Exception> Errors => s_Errors;
@@ -82,9 +68,6 @@ namespace UnityEngine
 		// Live scene components (not destroyed), in the order they were added.
 		public static IReadOnlyList<Component> AllComponents => s_Components.FindAll(c => !c.m_Destroyed);
 
-		// Live scene objects (not destroyed), in the order they were made.
-		public static IReadOnlyList<GameObject> AllGameObjects => s_GameObjects.FindAll(g => !g.m_Destroyed);
-
 		static string RepositoryProjectDir()
 		{
 			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
@@ -99,7 +82,7 @@ namespace UnityEngine
 		}
 
 		// Destroys every scene object at once (OnDisable/OnDestroy as at a scene unload), stops all coroutines, and
-		// clears time, input, loaded resources, the quit flag, opened URLs and recorded errors.
+		// clears time, input, loaded resources, the quit flag and recorded errors.
 		public static void Reset()
 		{
 			foreach (GameObject go in s_GameObjects.ToArray())
@@ -121,7 +104,6 @@ namespace UnityEngine
 			s_Frame = 0;
 			s_InEndOfFrame = false;
 			QuitRequested = false;
-			s_OpenedUrls.Clear();
 			s_Errors.Clear();
 		}
 
@@ -180,9 +162,6 @@ namespace UnityEngine
 
 		// OnApplicationFocus(bool) to every enabled behaviour of an active object.
 		public static void SendApplicationFocus(bool hasFocus) => SendToAll("OnApplicationFocus", hasFocus);
-
-		// OnApplicationPause(bool) to every enabled behaviour of an active object.
-		public static void SendApplicationPause(bool paused) => SendToAll("OnApplicationPause", paused);
 
 		static void SendToAll(string message, bool value)
 		{
@@ -533,9 +512,5 @@ namespace UnityEngine
 				Advance(co);
 			}
 		}
-
-		// ---- application ----
-
-		internal static void RecordUrl(string url) => s_OpenedUrls.Add(url);
 	}
 }
