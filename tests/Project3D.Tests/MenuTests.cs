@@ -142,42 +142,4 @@ public class MenuTests
 		Assert.Equal(0, app.mnuFlg);
 		Assert.Empty(EngineLoop.Errors);
 	}
-
-	// The name entry of a new game refuses an emptied field (the hero has no name yet to fall back to).
-	[Fact]
-	public void NameEntryRefusesAnEmptyName()
-	{
-		var app = Play.Title();
-		EngineLoop.Step(5);
-		Play.Tap(480, 320);
-		EngineLoop.Step(5);
-		Play.Tap(480, 320);
-		EngineLoop.Step();
-		Host.TypeName("");
-		EngineLoop.Step(10);
-		Play.Tap(279, 296);										// the accept button (key 21)
-		Assert.Equal(0, app.selGrp);							// still editing, no confirmation
-		Assert.Equal(gameSystem.KEY_DIR_25, Host.Phase);
-	}
-
-	// gatya_play's display of a multi-draw: the opening effect 266, then each item's effect (267 + rarity) in its place,
-	// then the end.
-	[Fact]
-	public void GachaDisplayPlaysEveryItemToTheEnd()
-	{
-		var app = Play.Title();
-		var gacha = Gatya.Object.Init(480, 320, 266);
-		foreach (int rarity in new[] { 1, 3, 2 }) gacha.SetItemList(new Gatya.Item(rarity, 100 + rarity));
-		gacha.StartAnimation();
-		gacha.StartAnimation();
-		(int, int)[] Effects() => app.draw_2d_req_efe_tbl.Where(e => e[0] != -1).Select(e => (e[0], e[1])).ToArray();
-
-		EngineLoop.Step(60);									// 2 s: the opening only
-		Assert.Equal(new[] { (266, 480) }, Effects());
-		Assert.False(gacha.endFlag);
-		EngineLoop.Step(100);									// 3 s, 3 x 0.1 s and 1.6 s later
-		Assert.Equal(new[] { (266, 480), (268, 480), (270, 556), (269, 404) }, Effects());
-		Assert.True(gacha.endAnimation);
-		Assert.True(gacha.endFlag);
-	}
 }

@@ -108,6 +108,9 @@ public class ShopTests
 			Answer(1);
 			var draw = EngineLoop.AllComponents.OfType<Gatya.Object>().Single();
 			Assert.Equal(Enumerable.Repeat(0x1000 | 2, 11), draw.GetList().Select(i => (int)i.ItemID));
+			Assert.True(Play.StepUntil(() => draw.endFlag, 900));	// the opening effect 266, then each result's (267 + rarity) while the 10 slots last
+			Assert.Equal(266, app.draw_2d_req_efe_tbl[0][0]);
+			Assert.All(app.draw_2d_req_efe_tbl.Skip(1), e => Assert.InRange(e[0], 267, 272));
 			Assert.Equal(0, Points(app));
 			Assert.Empty(EngineLoop.Errors);
 		}

@@ -42,8 +42,9 @@ public class StartTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// A new game's name entry (39): the name typed into the field (Host.TypeName), then the accept button (key 21) and the
-	// confirmation's (key 21) tapped: the game goes to the field (13) and the map read puts map 0 on the field's map.
+	// A new game's name entry (39): an emptied field is refused (the hero has no name yet to fall back to); the name typed
+	// into the field (Host.TypeName), then the accept button (key 21) and the confirmation's (key 21) tapped: the game goes
+	// to the field (13) and the map read puts map 0 on the field's map.
 	[Fact]
 	public void NameEntryLeadsIntoTheField()
 	{
@@ -54,6 +55,10 @@ public class StartTests
 		Play.Tap(480, 320);
 		EngineLoop.Step();
 		Assert.Equal(gameSystem.KEY_DIR_25, Host.Phase);
+		Host.TypeName("");
+		EngineLoop.Step(10);
+		Play.Tap(279, 296);
+		Assert.Equal(0, app.selGrp);							// still editing, no confirmation
 		Host.TypeName("Aria");
 		EngineLoop.Step(10);
 		Play.Tap(279, 296);
