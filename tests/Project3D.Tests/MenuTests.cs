@@ -125,6 +125,34 @@ public class MenuTests
 		Back(app);
 	}
 
+	// The farm (icon 2) opens once the story reaches 85 (main_menu_lock_chk): map 0's townsperson's second talk (label 11,
+	// after the choice's first answer) sets it.
+	[Fact]
+	public void FarmOpensAfterTheTownspersonsSecondTalk()
+	{
+		var app = Play.Field();
+		Play.Key(KeyCode.RightArrow, 21);
+		EngineLoop.Step(5);
+		Play.Key(KeyCode.DownArrow, 12);
+		EngineLoop.Step(5);
+		for (int talk = 0; talk < 2; talk++)
+		{
+			Play.Key(KeyCode.Return);
+			Play.Key(KeyCode.Return);
+			for (int i = 0; i < 10 && !Glb.Wk.game_system.Scr_lock_chk(app); i++) EngineLoop.Step(5);
+			for (int i = 0; i < 10 && Glb.Wk.game_system.Scr_lock_chk(app); i++)
+			{
+				Play.Tap(300, Host.Texts().Count == 3 ? 640 - 526 : 320);	// the first answer's row on the choice's page
+				EngineLoop.Step(30);
+			}
+		}
+		Play.Key(KeyCode.Menu);
+		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Icon(2);
+		Assert.Equal(nameof(RENTALIN.TEXT.no10329), app.menu_title);
+		Back(app);
+	}
+
 	// An icon no screen is joined to (0) and one the code locks in a new game (2, the farm, until scr_hensu[20] is 85:
 	// main_menu_lock_chk) are refused: the field menu stays.
 	[Fact]
