@@ -36,6 +36,21 @@ public class FieldTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
+	// The engine keeps no check of the map's bounds: past a floor's last cell the player would step off and fall for
+	// good (no ground, so no steering and no menu). Field00's outer cells are walls: the player stops at their face.
+	[Fact]
+	public void WalkingUpStopsAtTheMapsEdgeAndTheMenuStillOpens()
+	{
+		var app = Play.Field();
+		var player = Walk(KeyCode.UpArrow, 60);
+
+		Assert.InRange(player.Z, 6.2f, 6.25f);
+		Assert.True(player.isGround);
+		Play.Key(KeyCode.Menu);
+		Assert.True(Play.StepUntil(() => app.mnuFlg != 0));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	[Fact]
 	public void ThePlayerStopsAtTheFaceOfABox()
 	{
