@@ -1,4 +1,4 @@
-// Stand-in for the engine's animation types (Animator, AnimatorStateInfo, RuntimeAnimatorController, StateMachineBehaviour, legacy Animation/AnimationState/AnimationClip, AnimationCurve): animators keep parameters and the state last played; nothing moves by itself.
+// Stand-in for the engine's animation types (Animator, AnimatorStateInfo, RuntimeAnimatorController, StateMachineBehaviour, legacy Animation/AnimationState/AnimationClip, AnimationCurve): animators keep parameters and the time a state was last played at; nothing moves by itself.
 using System;
 using System.Collections.Generic;
 using System.Text;
@@ -35,8 +35,6 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		internal int m_FullPath;
-		internal int m_ShortName;
 		internal float m_NormalizedTime;
 		internal float m_Length;
 
@@ -44,8 +42,8 @@ namespace UnityEngine
 		public float length { get { return m_Length; } }
 	}
 
-	// Parameters by name hash, of the type first set; the state per layer is the one last played, held at the
-	// time it was played at (no clip data: its length is 0).
+	// Parameters by name hash, of the type first set; each layer holds the time its state was last played at (no clip
+	// data: its length is 0).
 	public class Animator : Behaviour
 	{
 		struct Param
@@ -56,8 +54,6 @@ namespace UnityEngine
 
 		class LayerState
 		{
-			public int shortName;
-			public int fullPath;
 			public float normalizedTime;
 		}
 
@@ -116,34 +112,23 @@ namespace UnityEngine
 			return s;
 		}
 
-		// A name may be "State" or "Layer.State"; layer -1 is the first layer.
+		// Layer -1 is the first layer; the state played only restarts the layer's time (no clip data).
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
 			LayerState s = Layer(layer);
-			int dot = stateName.LastIndexOf('.');
-			s.shortName = StringToHash(dot >= 0 ? stateName.Substring(dot + 1) : stateName);
-			s.fullPath = StringToHash(dot >= 0 ? stateName : "Base Layer." + stateName);
 			s.normalizedTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
 		}
 
 		// stateNameHash 0 is the current state; the time is in seconds (0 while no clip gives a length).
 		public void PlayInFixedTime(int stateNameHash, int layer = -1, float fixedTime = float.NegativeInfinity)
 		{
-			LayerState s = Layer(layer);
-			if (stateNameHash != 0)
-			{
-				s.shortName = stateNameHash;
-				s.fullPath = stateNameHash;
-			}
-			s.normalizedTime = 0f;
+			Layer(layer).normalizedTime = 0f;
 		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			LayerState s = Layer(layerIndex);
 			AnimatorStateInfo info = new AnimatorStateInfo();
-			info.m_FullPath = s.fullPath;
-			info.m_ShortName = s.shortName;
 			info.m_NormalizedTime = s.normalizedTime;
 			info.m_Length = 0f;
 			return info;

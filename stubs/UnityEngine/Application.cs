@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application, Screen and SystemInfo: a desktop player (LinuxPlayer, neither Android nor
-// iOS) with a fixed 960x640 screen (the game's own layout size); Quit and OpenURL are recorded on EngineLoop.
+// iOS) with a fixed 960x640 screen (the game's own layout size); Quit is recorded on EngineLoop, OpenURL opens nothing.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;

@@ -112,7 +112,6 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Shader> s_Shaders = new Dictionary<string, Shader>();
 		static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
-		static readonly Dictionary<int, float> s_GlobalFloats = new Dictionary<int, float>();
 
 		Shader(string shaderName)
 		{
@@ -142,7 +141,8 @@ namespace UnityEngine
 			return id;
 		}
 
-		public static void SetGlobalFloat(int nameID, float value) { s_GlobalFloats[nameID] = value; }
+		// No shader reads it here.
+		public static void SetGlobalFloat(int nameID, float value) { }
 	}
 
 	// Property values by name. A material "has" a property once a value for it is set (on it or on the material

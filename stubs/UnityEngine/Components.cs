@@ -304,14 +304,11 @@ namespace UnityEngine
 	public static class QualitySettings
 	{
 		static readonly string[] s_Names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-		static int s_Level = s_Names.Length - 1;
 
 		public static string[] names { get { return (string[])s_Names.Clone(); } }
 
-		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
-		{
-			s_Level = Mathf.Clamp(index, 0, s_Names.Length - 1);
-		}
+		// Nothing renders here: the level changes nothing.
+		public static void SetQualityLevel(int index, bool applyExpensiveChanges) { }
 	}
 
 	// No vibration motor here: a call is only counted.

@@ -43,7 +43,7 @@ namespace UnityEngine
 		static int s_TypesAssemblyCount;
 		static readonly Type[] s_BoolSignature = { typeof(bool) };
 
-		// Length of one frame in seconds (Time.deltaTime is this times Time.timeScale).
+		// Length of one frame in seconds (Time.deltaTime).
 		public static float FrameDelta { get; set; } = DefaultFrameDelta;
 
 		// Application.Quit was called.

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input (keys, virtual buttons and axes, mouse, touches). It answers only what the host
-// or a test injects through InputFeed; injected events take effect at the start of the next EngineLoop.Step.
+// or a test injects through InputFeed (keys and touches: no device gives buttons, axes or a mouse); injected events take effect at the start of the next EngineLoop.Step.
 // Positions are in screen pixels with the origin at the bottom left, as in the engine.
 using System.Collections.Generic;
 
@@ -61,16 +61,14 @@ namespace UnityEngine
 
 	public class Input
 	{
-		enum Kind { KeyPress, KeyRelease, ButtonPress, ButtonRelease, Axis, MouseMove, MousePress, MouseRelease, TouchDown, TouchMove, TouchUp }
+		enum Kind { KeyPress, KeyRelease, TouchDown, TouchUp }
 
 		struct Event
 		{
 			public Kind kind;
 			public KeyCode key;
-			public string name;
 			public int index;
 			public Vector2 position;
-			public float value;
 
 			// Events that change a state (press/release, touch down/up) apply one per thing per frame.
 			public string Transition
@@ -80,8 +78,6 @@ namespace UnityEngine
 					switch (kind)
 					{
 						case Kind.KeyPress: case Kind.KeyRelease: return "k" + (int)key;
-						case Kind.ButtonPress: case Kind.ButtonRelease: return "b" + name;
-						case Kind.MousePress: case Kind.MouseRelease: return "m" + index;
 						case Kind.TouchDown: case Kind.TouchUp: return "t" + index;
 						default: return null;
 					}
@@ -92,14 +88,6 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_KeysDown = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_KeysUp = new HashSet<KeyCode>();
-		static readonly HashSet<string> s_Buttons = new HashSet<string>();
-		static readonly HashSet<string> s_ButtonsDown = new HashSet<string>();
-		static readonly HashSet<string> s_ButtonsUp = new HashSet<string>();
-		static readonly Dictionary<string, float> s_Axes = new Dictionary<string, float>();
-		static readonly bool[] s_Mouse = new bool[3];
-		static readonly bool[] s_MouseDown = new bool[3];
-		static readonly bool[] s_MouseUp = new bool[3];
-		static Vector3 s_MousePosition;
 		static readonly List<Touch> s_Touches = new List<Touch>();
 		static readonly List<Event> s_Pending = new List<Event>();
 
@@ -107,39 +95,35 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => s_KeysUp.Contains(key);
 
-		public static bool GetButton(string buttonName) => s_Buttons.Contains(buttonName);
-		public static bool GetButtonDown(string buttonName) => s_ButtonsDown.Contains(buttonName);
-		public static bool GetButtonUp(string buttonName) => s_ButtonsUp.Contains(buttonName);
+		// No device gives virtual buttons, axes or a mouse: they read as idle.
+		public static bool GetButton(string buttonName) => false;
+		public static bool GetButtonDown(string buttonName) => false;
+		public static bool GetButtonUp(string buttonName) => false;
+		public static float GetAxisRaw(string axisName) => 0f;
 
-		// An axis nobody has set reads 0 (no device moves it).
-		public static float GetAxisRaw(string axisName) => s_Axes.TryGetValue(axisName, out float v) ? v : 0f;
-
-		public static Vector3 mousePosition => s_MousePosition;
-		public static bool GetMouseButton(int button) => button >= 0 && button < 3 && s_Mouse[button];
-		public static bool GetMouseButtonDown(int button) => button >= 0 && button < 3 && s_MouseDown[button];
-		public static bool GetMouseButtonUp(int button) => button >= 0 && button < 3 && s_MouseUp[button];
+		public static Vector3 mousePosition => Vector3.zero;
+		public static bool GetMouseButton(int button) => false;
+		public static bool GetMouseButtonDown(int button) => false;
+		public static bool GetMouseButtonUp(int button) => false;
 
 		public static int touchCount => s_Touches.Count;
 		public static Touch GetTouch(int index) => s_Touches[index];
 
-		static void Post(Kind kind, KeyCode key = KeyCode.None, string name = null, int index = 0, Vector2 position = default(Vector2), float value = 0f)
+		static void Post(Kind kind, KeyCode key = KeyCode.None, int index = 0, Vector2 position = default(Vector2))
 		{
-			s_Pending.Add(new Event { kind = kind, key = key, name = name, index = index, position = position, value = value });
+			s_Pending.Add(new Event { kind = kind, key = key, index = index, position = position });
 		}
 
 		internal static void PostKey(KeyCode key, bool press) => Post(press ? Kind.KeyPress : Kind.KeyRelease, key: key);
 		internal static void PostTouchDown(int fingerId, Vector2 position) => Post(Kind.TouchDown, index: fingerId, position: position);
 		internal static void PostTouchUp(int fingerId) => Post(Kind.TouchUp, index: fingerId);
 
-		// Applies the injected events in order. A second change of the same key, button or finger waits for the next
+		// Applies the injected events in order. A second change of the same key or finger waits for the next
 		// frame (with everything after it), so a press and a release given together give a Down frame, then an Up frame.
 		internal static void BeginFrame()
 		{
 			s_KeysDown.Clear();
 			s_KeysUp.Clear();
-			s_ButtonsDown.Clear();
-			s_ButtonsUp.Clear();
-			for (int b = 0; b < 3; b++) s_MouseDown[b] = s_MouseUp[b] = false;
 			s_Touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
 			for (int i = 0; i < s_Touches.Count; i++)
 			{
@@ -171,34 +155,9 @@ namespace UnityEngine
 				case Kind.KeyRelease:
 					if (s_Keys.Remove(e.key)) s_KeysUp.Add(e.key);
 					break;
-				case Kind.ButtonPress:
-					if (s_Buttons.Add(e.name)) s_ButtonsDown.Add(e.name);
-					break;
-				case Kind.ButtonRelease:
-					if (s_Buttons.Remove(e.name)) s_ButtonsUp.Add(e.name);
-					break;
-				case Kind.Axis:
-					s_Axes[e.name] = e.value;
-					break;
-				case Kind.MouseMove:
-					s_MousePosition = new Vector3(e.position.x, e.position.y, 0f);
-					break;
-				case Kind.MousePress:
-					if (e.index >= 0 && e.index < 3 && !s_Mouse[e.index]) s_Mouse[e.index] = s_MouseDown[e.index] = true;
-					break;
-				case Kind.MouseRelease:
-					if (e.index >= 0 && e.index < 3 && s_Mouse[e.index])
-					{
-						s_Mouse[e.index] = false;
-						s_MouseUp[e.index] = true;
-					}
-					break;
 				case Kind.TouchDown:
 					if (FindTouch(e.index) >= 0) MoveTouch(e.index, e.position);
 					else s_Touches.Add(new Touch { fingerId = e.index, position = e.position, deltaPosition = Vector2.zero, phase = TouchPhase.Began });
-					break;
-				case Kind.TouchMove:
-					MoveTouch(e.index, e.position);
 					break;
 				case Kind.TouchUp:
 					int i = FindTouch(e.index);
@@ -231,12 +190,6 @@ namespace UnityEngine
 			s_Keys.Clear();
 			s_KeysDown.Clear();
 			s_KeysUp.Clear();
-			s_Buttons.Clear();
-			s_ButtonsDown.Clear();
-			s_ButtonsUp.Clear();
-			s_Axes.Clear();
-			for (int b = 0; b < 3; b++) s_Mouse[b] = s_MouseDown[b] = s_MouseUp[b] = false;
-			s_MousePosition = Vector3.zero;
 			s_Touches.Clear();
 		}
 	}

@@ -6,10 +6,9 @@ namespace UnityEngine
 	{
 		internal static double s_Time;
 		internal static double s_Realtime;
-		static float s_TimeScale = 1f;
 		static float s_FixedDeltaTime = 0.02f;
 
-		public static float deltaTime => EngineLoop.FrameDelta * s_TimeScale;
+		public static float deltaTime => EngineLoop.FrameDelta;
 		public static float realtimeSinceStartup => (float)s_Realtime;
 
 		public static float fixedDeltaTime
@@ -20,14 +19,13 @@ namespace UnityEngine
 
 		internal static void Advance(float frame)
 		{
-			s_Time += frame * s_TimeScale;
+			s_Time += frame;
 			s_Realtime += frame;
 		}
 
 		internal static void ResetAll()
 		{
 			s_Time = s_Realtime = 0;
-			s_TimeScale = 1f;
 			s_FixedDeltaTime = 0.02f;
 		}
 	}

@@ -9,7 +9,7 @@ namespace UnityEngine
 	{
 	}
 
-	// Resumes once Time.time has moved on by the given seconds (scaled time).
+	// Resumes once the engine's clock has moved on by the given seconds.
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal readonly float m_Seconds;
