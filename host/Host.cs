@@ -1,6 +1,6 @@
 // The host: plays the engine's part for a run of the game and no more. It builds the scene that GSYS looks up,
 // sends the engine's messages through the stand-in's frame loop, injects the input given to it and reads what
-// the frame drew from the game's own draw queue.
+// the frame drew (the 2D layers' meshes, the field, the battle, the sounds played).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,7 +11,7 @@ using UnityEngine.EventSystems;
 public static class Host
 {
 	/// <summary>The scene of the game: "Main Camera" (Camera, AudioSource, GSYS) with its child "SEObject",
-	/// "TouchParticle" and an EventSystem. Awake/OnEnable run as the objects come alive, as in the engine.</summary>
+	/// "TouchParticle", "camera 2" (the minimap's) and an EventSystem. Awake/OnEnable run as the objects come alive, as in the engine.</summary>
 	public static GSYS BuildScene()
 	{
 		EngineLoop.Reset();
