@@ -38,12 +38,11 @@ public static class Host
 		return gsys;
 	}
 
-	/// <summary>The player types TEXT into the name field on screen (NameInput's input field) and closes the keyboard:
-	/// the field's end of edit goes to NameInput.OnEndEdit, as the "3D/NameInput" prefab (an engine asset the project
-	/// does not hold) wires it.</summary>
+	/// <summary>The player types TEXT into the input field on screen (the name field) and closes the keyboard, which
+	/// ends the edit.</summary>
 	public static void TypeName(string text)
 	{
-		foreach (NameInput n in EngineLoop.AllComponents.OfType<NameInput>().ToList()) { n.Field.text = text; n.OnEndEdit(); }
+		foreach (var f in EngineLoop.AllComponents.OfType<UnityEngine.UI.InputField>().Where(f => f.gameObject.activeInHierarchy).ToList()) f.Type(text);
 	}
 
 	/// <summary>The phase the game is in.</summary>

@@ -153,7 +153,8 @@ public class NameInput : MonoBehaviour
     }
     /// <summary>
     /// "3D/NameInput" is an engine asset; a blank copy of it (the prefab absent) gets the parts Init reads: this
-    /// component with the camera, canvas and scaler, and the input field with its text. The field sits beside the object
+    /// component with the camera, canvas and scaler, and the input field with its text, whose end of edit goes to
+    /// OnEndEdit. The field sits beside the object
     /// that Enabled switches off, as Delete reads the field's text after name_input_ctrl has switched it off.
     /// </summary>
     static void Build(GameObject obj)
@@ -168,7 +169,9 @@ public class NameInput : MonoBehaviour
         field.AddComponent<RectTransform>();
         field.transform.SetParent(obj.transform, false);
         new GameObject("Text").AddComponent<Text>().transform.SetParent(field.transform, false);
-        main.AddComponent<NameInput>().Field = field.AddComponent<InputField>();
+        var input = main.AddComponent<NameInput>();
+        input.Field = field.AddComponent<InputField>();
+        input.Field.onEndEdit.AddListener(_ => input.OnEndEdit());
         main.SetActive(true);
     }
 

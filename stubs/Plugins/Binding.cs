@@ -32,7 +32,7 @@ public static class Binding
 	/// <summary>Hides the offline banner ad; no ad is ever shown here.</summary>
 	public static void offline_bunner_view_off() { }
 
-	// Point shop (billing). Nothing is ever sold: no dialog opens, a purchase or check adds no points.
+	// Point shop (billing). Unpaid: no dialog opens, a purchase or check adds no points (unless a test sets `paid`).
 
 	/// <summary>Unpaid (0) here. A test alone sets it: the store then vouches for the install and a purchase adds
 	/// this many points.</summary>
@@ -48,13 +48,13 @@ public static class Binding
 	/// <summary>The state of the point dialog, -1 while none is open (always, here).</summary>
 	public static int priritec_point_dialog() { return -1; }
 
-	/// <summary>Asks to buy points; there is no store here, so the purchase does not happen.</summary>
+	/// <summary>Asks to buy points: adds `paid` (0, no purchase, unless a test sets it).</summary>
 	public static void priritec_point_buy(int item, int mode) { userPoint += paid; addPoint += paid; }
 
 	/// <summary>Asks the store for purchases not yet delivered; there are none.</summary>
 	public static void priritec_point_chk() { }
 
-	/// <summary>Points added by purchases since the last reset: none, as no purchase completes here.</summary>
+	/// <summary>Points added by purchases since the last reset (none while unpaid).</summary>
 	public static int user_priritec_point_add_get(int reset) { int n = addPoint; if (reset != 0) addPoint = 0; return n; }
 
 	/// <summary>The point balance as the game last gave it.</summary>

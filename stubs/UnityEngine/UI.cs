@@ -411,6 +411,11 @@ namespace UnityEngine.UI
 
 		public bool isFocused { get; private set; }
 
+		public class SubmitEvent : UnityEngine.Events.UnityEvent<string> { }
+
+		/// <summary>Called with the text when the user ends an edit (the keyboard closed).</summary>
+		public SubmitEvent onEndEdit { get; } = new SubmitEvent();
+
 		public string text
 		{
 			get { return m_Text; }
@@ -433,6 +438,14 @@ namespace UnityEngine.UI
 		{
 			isFocused = false;
 			base.OnDeselect(eventData);
+		}
+
+		/// <summary>The user types TEXT on the keyboard over the field and closes it: the text is set and the edit ends.</summary>
+		public void Type(string typed)
+		{
+			text = typed;
+			isFocused = false;
+			onEndEdit.Invoke(text);
 		}
 	}
 

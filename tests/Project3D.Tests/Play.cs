@@ -51,6 +51,7 @@ public static class Play
 		Tap(480, 320);
 		EngineLoop.Step();
 		Assert.Equal(gameSystem.KEY_DIR_25, Host.Phase);
+		EngineLoop.Step(2);										// the field shows a frame after the entry opens
 		Host.TypeName(name);
 		EngineLoop.Step(10);
 		Tap(279, 296);

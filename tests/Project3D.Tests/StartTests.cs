@@ -55,6 +55,7 @@ public class StartTests
 		Play.Tap(480, 320);
 		EngineLoop.Step();
 		Assert.Equal(gameSystem.KEY_DIR_25, Host.Phase);
+		EngineLoop.Step(2);
 		Host.TypeName("");
 		EngineLoop.Step(10);
 		Play.Tap(279, 296);

@@ -130,7 +130,6 @@ namespace RENTALIN {
 		public static string no704{ get; private set; }
 		public static string no705{ get; private set; }
 		public static string no706{ get; private set; }
-		public static string no707{ get; private set; }
 		public static string no709{ get; private set; }
 		public static string no710{ get; private set; }
 		public static string no711{ get; private set; }
@@ -623,22 +622,6 @@ namespace RENTALIN {
 		public static string no2225{ get; private set; }
 		public static string no2226{ get; private set; }
 		public static string no2227{ get; private set; }
-		public static string no2234{ get; private set; }
-		public static string no2235{ get; private set; }
-		public static string no2236{ get; private set; }
-		public static string no2237{ get; private set; }
-		public static string no2238{ get; private set; }
-		public static string no2239{ get; private set; }
-		public static string no2240{ get; private set; }
-		public static string no2241{ get; private set; }
-		public static string no2242{ get; private set; }
-		public static string no2243{ get; private set; }
-		public static string no2244{ get; private set; }
-		public static string no2245{ get; private set; }
-		public static string no2246{ get; private set; }
-		public static string no2247{ get; private set; }
-		public static string no2248{ get; private set; }
-		public static string no2249{ get; private set; }
 		public static string no2250{ get; private set; }
 		public static string no2251{ get; private set; }
 		public static string no2252{ get; private set; }
@@ -669,60 +652,6 @@ namespace RENTALIN {
 		public static string no2277{ get; private set; }
 		public static string no2278{ get; private set; }
 		public static string no2279{ get; private set; }
-		public static string no2280{ get; private set; }
-		public static string no2281{ get; private set; }
-		public static string no2282{ get; private set; }
-		public static string no2283{ get; private set; }
-		public static string no2284{ get; private set; }
-		public static string no2285{ get; private set; }
-		public static string no2286{ get; private set; }
-		public static string no2287{ get; private set; }
-		public static string no2288{ get; private set; }
-		public static string no2289{ get; private set; }
-		public static string no2290{ get; private set; }
-		public static string no2291{ get; private set; }
-		public static string no2292{ get; private set; }
-		public static string no2293{ get; private set; }
-		public static string no2294{ get; private set; }
-		public static string no2295{ get; private set; }
-		public static string no2296{ get; private set; }
-		public static string no2297{ get; private set; }
-		public static string no2298{ get; private set; }
-		public static string no2299{ get; private set; }
-		public static string no2300{ get; private set; }
-		public static string no2301{ get; private set; }
-		public static string no2302{ get; private set; }
-		public static string no2303{ get; private set; }
-		public static string no2304{ get; private set; }
-		public static string no2305{ get; private set; }
-		public static string no2306{ get; private set; }
-		public static string no2307{ get; private set; }
-		public static string no2308{ get; private set; }
-		public static string no2309{ get; private set; }
-		public static string no2310{ get; private set; }
-		public static string no2311{ get; private set; }
-		public static string no2312{ get; private set; }
-		public static string no2313{ get; private set; }
-		public static string no2314{ get; private set; }
-		public static string no2315{ get; private set; }
-		public static string no2316{ get; private set; }
-		public static string no2317{ get; private set; }
-		public static string no2318{ get; private set; }
-		public static string no2319{ get; private set; }
-		public static string no2320{ get; private set; }
-		public static string no2321{ get; private set; }
-		public static string no2322{ get; private set; }
-		public static string no2323{ get; private set; }
-		public static string no2324{ get; private set; }
-		public static string no2325{ get; private set; }
-		public static string no2326{ get; private set; }
-		public static string no2327{ get; private set; }
-		public static string no2328{ get; private set; }
-		public static string no2329{ get; private set; }
-		public static string no2330{ get; private set; }
-		public static string no2331{ get; private set; }
-		public static string no2332{ get; private set; }
-		public static string no2333{ get; private set; }
 		public static string no2334{ get; private set; }
 		public static string no2335{ get; private set; }
 		public static string no2336{ get; private set; }
