@@ -30,8 +30,8 @@ private int[] col_idx_tbl = new int[5];		// content not in the project; sized to
 private int[] col_idx_tbl2 = new int[5];		// content not in the project; sized to the indexes read: slot counts 0..4 (get_wep_slot_num)
 
 // The boxes (content not in the project): [mode][box][entry] = { counter (scr_hensu[27215 + n]), level, item, how many the box holds };
-// each mode one box of one item: item 2, the first the item list takes (have_item_list_init), once per box (gatya_item_generate refills it)
-private static readonly short[][][][] gatya_box_item_tbl = System.Array.ConvertAll(new short[2][][][], _ => new short[][][] { new short[][] { new short[] { 0, 0, 2, 1 } } });
+// each mode one box of two items: item 2 eight times and item 3 three times, drawn by those weights (gatya_item_generate) until the box is empty
+private static readonly short[][][][] gatya_box_item_tbl = System.Array.ConvertAll(new short[2][][][], _ => new short[][][] { new short[][] { new short[] { 0, 0, 2, 8 }, new short[] { 1, 0, 3, 3 } } });
 private static readonly short[][][][] gatya_box_item_tbl2 = new short[][][][] { new short[][][] { new short[][] { new short[] { 0, 0, 2, 1 } } } };
 
   //-----------------------------------------------------------------------------

@@ -78,7 +78,7 @@ public class ShopTests
 	}
 
 	// A paid store: the first visit's notice leads to the save screen (menu key back), group 2 buys points through the
-	// store, group 4 opens the web view, group 1's eleven draw takes them and shows its eleven results through Gatya.Object (the one box's item 2).
+	// store, group 4 opens the web view, group 1's eleven draw takes them and shows its eleven results through Gatya.Object (the box's items by their weights).
 	[Fact]
 	public void PaidPointsBuyAnElevenDrawShownThroughGatyaObject()
 	{
@@ -107,7 +107,8 @@ public class ShopTests
 			Button(1);
 			Answer(1);
 			var draw = EngineLoop.AllComponents.OfType<Gatya.Object>().Single();
-			Assert.Equal(Enumerable.Repeat(0x1000 | 2, 11), draw.GetList().Select(i => (int)i.ItemID));
+			var drawn = draw.GetList().Select(i => (int)i.ItemID).ToList();	// the box's eleven: item 2 eight times, item 3 three
+			Assert.Equal((8, 3, 11), (drawn.Count(i => i == (0x1000 | 2)), drawn.Count(i => i == (0x1000 | 3)), drawn.Count));
 			Assert.True(Play.StepUntil(() => draw.endFlag, 900));	// the opening effect 266, then each result's (267 + rarity) while the 10 slots last
 			Assert.Equal(266, app.draw_2d_req_efe_tbl[0][0]);
 			Assert.All(app.draw_2d_req_efe_tbl.Skip(1), e => Assert.InRange(e[0], 267, 272));

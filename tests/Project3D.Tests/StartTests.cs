@@ -77,13 +77,6 @@ public class StartTests
 	}
 
 	[Fact]
-	public void TheLogoComesInAndTheTitleWaits()
-	{
-		Play.Title();
-		Assert.True(Play.StepUntil(() => Host.Phase == 7, 100));
-	}
-
-	[Fact]
 	public void BackOpensTheQuitDialogAndASecondPressClosesIt()
 	{
 		var app = Play.Title();
@@ -99,12 +92,14 @@ public class StartTests
 		Assert.Equal(logo, app.logo_cnt);
 		Assert.Equal(6, Host.Phase);
 
-		// Second press: cancelled (4) and closed (0); the title goes on and the game does not quit.
+		// Second press: cancelled (4) and closed (0); the title goes on, its logo comes in to its end and the title
+		// waits for a tap (7); the game does not quit.
 		Play.Key(Back);
 		Assert.Equal(0, app.game_end_flg);
 		EngineLoop.Step(5);
 		Assert.True(app.logo_cnt > logo);
 		Assert.Equal(6, Host.Phase);
+		Assert.True(Play.StepUntil(() => Host.Phase == 7, 100));
 		Assert.False(EngineLoop.QuitRequested);
 		Assert.Empty(EngineLoop.Errors);
 	}
