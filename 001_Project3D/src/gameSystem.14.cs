@@ -782,6 +782,7 @@ void game_load(GameLib app, int load_no)
 
 
 	rireki_trophy_housyuu_init(app);
+	msg_rireki_init(app);
 
 	//シェアリング限定BGM
 	if (shared_data.crack_flg == 0) app.scr_flg[29] = 0; else app.scr_flg[29] = 1;

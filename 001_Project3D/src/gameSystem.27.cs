@@ -1071,7 +1071,10 @@ public partial class gameSystem {
 	// view_scrl_ctrl move them only then), and (re)makes the characters.
 	void scr_go(GameLib app, int mode) {
 		if (scr_pages != null) {
-			scr_msg_ctrl(app);
+			// The history (rireki_ctrl opens it on its key, rireki_draw shows and closes it) holds the page.
+			if (app.rireki_disp_flg == 0 && rireki_ctrl(app) == 0) {
+				scr_msg_ctrl(app);
+			}
 			return;
 		}
 		if (app.scr_hensu[0] == 0) {
@@ -1522,6 +1525,11 @@ public partial class gameSystem {
 				return 0;
 			}
 			app.scr_hensu[276] = 0;
+		}
+		// The message history holds the screen as well (0) while it shows.
+		if (app.rireki_disp_flg != 0) {
+			rireki_draw(app);
+			return 0;
 		}
 		if (scr_pages == null || app.scr_msg_idx == -1 || scr_msg_win_hide != 0 || app.mnuFlg != 0) {
 			return 1;

@@ -375,6 +375,7 @@ partial class gameSystem {
 				// Member 0's stats of level 1 (scr_hensu[738] 0), HP and SP filled: lvup_dat_set, as the level command (no732) gives them.
 				lvup_dat_set(app, 0, 2);
 				app.startGameTime = currentTimeMillis();
+				msg_rireki_init(app);
 				app.new_game_flg = 1;
 				app.gamPha = KEY_DIR_SC_DN;
 			}

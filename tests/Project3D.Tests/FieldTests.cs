@@ -123,4 +123,50 @@ public class FieldTests
 		Assert.True(Play.StepUntil(() => string.Concat(Host.Texts()).Contains("1no8471no847_no847pno847ano847gno847eno8471"), 60));
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	// The message history (rireki_ctrl on L, pad button 9: hp_history_btn_chk(1)) while a page runs: three talks answered
+	// no (the second answer, label 21, sets no flag, so the talk starts again) fill it past a screen; in the fourth, after
+	// two pages, it opens at its bottom on those pages, a tap on its bar scrolls it to the top, the menu key closes it and
+	// the talk goes on. With no message running the key opens nothing.
+	[Fact]
+	public void TheHistoryKeyShowsThePagesReadScrollsAndClosesBackToTheTalk()
+	{
+		var app = Play.Field();
+		Walk(KeyCode.RightArrow, 21);
+		Walk(KeyCode.DownArrow, 12);
+		for (int talk = 0; talk < 4; talk++)
+		{
+			Play.Key(KeyCode.Return);
+			Play.Key(KeyCode.Return);
+			Assert.True(Play.StepUntil(() => Host.Texts().Count > 0, 60));
+			EngineLoop.Step(30);
+			Play.Tap(480, 320);
+			EngineLoop.Step(30);
+			Play.Tap(480, 320);
+			EngineLoop.Step(30);
+			if (talk == 3)
+			{
+				Play.Key(KeyCode.L);
+				Assert.True(Play.StepUntil(() => Host.Texts().Count == 17, 30));
+				Assert.Equal(1, app.rireki_disp_flg);
+				Assert.Equal(new[] { "msg10_page1", "msg10_page2" }, Host.Texts().Skip(15));
+				Play.Tap(860, 540);
+				EngineLoop.Step();
+				Assert.StartsWith("%M000msg0_page2", Host.Texts()[0]);
+				Play.Key(KeyCode.Menu);
+				Assert.Equal(0, app.rireki_disp_flg);
+				Assert.Equal(3, Host.Texts().Count);		// page 3 again: its line and the two answers
+			}
+			Play.Tap(300, 80);							// the second answer's line, below the first answer's key
+			Assert.True(Play.StepUntil(() => string.Concat(Host.Texts()).Contains("2no8471no847_no847pno847ano847gno847eno8471"), 30));
+			Play.Tap(480, 320);
+			EngineLoop.Step(20);
+		}
+		Assert.False(Glb.Wk.game_system.Scr_lock_chk(app));
+		Play.Key(KeyCode.L);
+		EngineLoop.Step(15);
+		Assert.Equal(0, app.rireki_disp_flg);
+		Assert.Empty(Host.Texts());
+		Assert.Empty(EngineLoop.Errors);
+	}
 }
