@@ -829,6 +829,8 @@ public partial class gameSystem
 		menu_ckpt_item_draw( app, menu_item, (int)app.sys_save[149] * 864, 542, 2, 0, 8 );
 	}
 
+	string[] world_map_ret_str_tbl = { "world_map_ret_str_tbl0" };		// content not in the project: the field's question before the way back to the world (world_map_ret_flg 1), a placeholder naming its place
+
 	// フィールドのコックピット: what the field shows over the map (paint_scr). The requests for the
 	// top layer come first (over map and characters); an open menu (mnuFlg bit 0x10, the menu stack of
 	// gameSystem.28.cs) is drawn in place of the rest, which is: speech balloons, the map name banner,
@@ -850,10 +852,10 @@ public partial class gameSystem
 		top_msg_draw( app );
 		mini_map_draw( app );
 		// Soft keys 3 (sftKeyChg): the yes and no of the field's questions (world_map_ret_flg, air_submarine_pha),
-		// keys KEY_DIR_4 and KEY_DIR_5, the answers gctrl_player_main_3d takes.
+		// keys KEY_DIR_4 and KEY_DIR_5, the answers gctrl_player_main_3d takes (the yes and no of menu_sel_ans_str_tbl[4]).
 		if( app.sftKeyChg == 3 && ( app.world_map_ret_flg == 1 || app.air_submarine_pha == 1 ) )
 		{
-			sel_window_draw( app, 146, 140, null, null, 2, app.selAsk, KEY_DIR_4, 0, 0 );
+			sel_window_draw( app, 146, 140, ( app.world_map_ret_flg == 1 ) ? world_map_ret_str_tbl : null, menu_sel_ans_str_tbl[4], 2, app.selAsk, KEY_DIR_4, 0, 0 );
 		}
 		if( app.sub_cock_draw_cancel_flg != 0 || Scr_lock_chk( app ) ) return;
 		cock_waku_draw( app, 0 );

@@ -17,8 +17,13 @@ public partial class gameSystem
 	int[,] world_point_str_pos_tbl = new int[0, 2];		// content not in the project; sized to the indexes read: rows in parallel with world_point_tbl, x and y
 	short[][] map_pos_tbl = System.Array.ConvertAll(new short[100][], _ => new short[2]);		// content not in the project; sized to the indexes read: maps 0..99 (scr_hensu[299], as map_ptn_file_tbl), x and y
 	string[] seisoku_point_name = System.Array.ConvertAll(new string[1], _ => "");		// content not in the project; sized to the indexes read: index zukan_monster_dat_tbl[5] (no bound in the code; 0 in the plain monster table); empty strings
-	string[][] menu_sel_str_tbl = System.Array.ConvertAll(new string[79][], _ => System.Array.ConvertAll(new string[2], __ => ""));		// content not in the project; sized to the indexes read: rows up to 78 (gameSystem.32.cs), two lines; empty strings
-	string[][] menu_sel_ans_str_tbl = System.Array.ConvertAll(new string[79][], _ => System.Array.ConvertAll(new string[2], __ => ""));		// content not in the project; sized to the indexes read: rows up to 78 (gameSystem.32.cs), two answers; empty strings
+	string[][] menu_sel_str_tbl = menu_sel_tbl_make("menu_sel_str_tbl4_0");		// content not in the project; sized to the indexes read: rows up to 78 (gameSystem.32.cs), two lines; empty strings but row 4 (the quit question): a placeholder naming its place
+	string[][] menu_sel_ans_str_tbl = menu_sel_tbl_make("menu_sel_ans_str_tbl4_0", "menu_sel_ans_str_tbl4_1");		// content not in the project; sized to the indexes read: rows up to 78 (gameSystem.32.cs), two answers; empty strings but row 4 (the yes and no of the quit dialog, the save's and the shop's questions): placeholders naming their place
+	static string[][] menu_sel_tbl_make(params string[] row4) {
+		string[][] tbl = System.Array.ConvertAll(new string[79][], _ => System.Array.ConvertAll(new string[2], __ => ""));
+		tbl[4] = row4;
+		return tbl;
+	}
 	static int efe_wait_set_wait;
 	static int last_encount_idx;
 	static readonly string[] mini_map_str = System.Array.ConvertAll(new string[100], _ => "");		// content not in the project; sized to the indexes read: in parallel with world_point_tbl and map_bit_tbl (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)); empty strings

@@ -52,6 +52,7 @@ public class MapTests
 		Assert.True(MapRead(app, 1));
 		Play.Key(KeyCode.X);
 		Assert.Equal(1, app.world_map_ret_flg);
+		Assert.Equal(new[] { "world_map_ret_str_tbl0", "menu_sel_ans_str_tbl4_0  menu_sel_ans_str_tbl4_1" }, Host.Texts());	// its question, yes and no
 		Play.Key(KeyCode.Return);
 		Assert.True(Play.StepUntil(() => Host.Phase == gameSystem.KEY_DIR_27));
 		EngineLoop.Step(10);

@@ -46,6 +46,7 @@ public class ShopTests
 		EngineLoop.Step(10);
 		Once(480, 320);
 		Assert.Equal(1, app.selItm);
+		Assert.Equal(new[] { "menu_sel_ans_str_tbl4_0  menu_sel_ans_str_tbl4_1" }, Host.Texts());	// buy or sell
 		Ask(0);
 		Row();
 		Ask(0);

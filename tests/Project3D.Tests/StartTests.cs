@@ -92,6 +92,7 @@ public class StartTests
 		// First press: onKeyEventBack sets 1, paint darkens the frame (2), the dialog opens (3). The title stands still.
 		Play.Key(Back);
 		Assert.Equal(3, app.game_end_flg);
+		Assert.Equal(new[] { "menu_sel_str_tbl4_0", "menu_sel_ans_str_tbl4_0  menu_sel_ans_str_tbl4_1" }, Host.Texts());	// its question, yes and no
 		int logo = app.logo_cnt;
 		EngineLoop.Step(5);
 		Assert.Equal(3, app.game_end_flg);
