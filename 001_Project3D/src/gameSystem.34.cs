@@ -763,8 +763,8 @@ public partial class gameSystem {
 	// システムの下の画面: ヘルプ・図鑑・オプション (履歴は gameSystem.32.cs)
 	//==========================================================================
 
-	// ヘルプの頁: 頁ごとの行。文面はプロジェクトに無い
-	string[][] help_str_tbl = new string[0][];
+	// ヘルプの頁: 頁ごとの行。文面はプロジェクトに無い: 送りが見える最少の 2 頁、各 1 行 (その場所の名の仮文字)
+	string[][] help_str_tbl = { new string[] { "help_str_tbl0_0" }, new string[] { "help_str_tbl1_0" } };
 
 	/**
 	 * ヘルプ: 頁 (selOpt) を左右で送る

@@ -88,6 +88,21 @@ public class MenuTests
 		Back(app);
 	}
 
+	// Help (the system menu's first button): its first page, R turns to the next and L back (menu_help_ctrl).
+	[Fact]
+	public void HelpShowsItsPagesAndTurnsThem()
+	{
+		FieldMenu();
+		Icon(8);
+		Play.Tap(275, 640 - 184);
+		Assert.Contains("help_str_tbl0_0", Host.Texts());
+		Play.Key(KeyCode.R);
+		Assert.Contains("help_str_tbl1_0", Host.Texts());
+		Play.Key(KeyCode.L);
+		Assert.Contains("help_str_tbl0_0", Host.Texts());
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	// Equipment (icon 5): the weapon slot lists the weapon map 0's opening gives after "nothing"; the second tap on it
 	// equips it and the member's attack rises by the weapon's.
 	[Fact]
