@@ -1068,7 +1068,7 @@ private int save_menu_no_get( int e )
 	return ( e == 3 ) ? 4 : 3 ;
 }
 
-//!< セーブ / ロード画面 (title_jump 0 以外はタイトルからのロード)。行はキー 14 から、確認は 0: はい 1: いいえ
+//!< セーブ / ロード画面 (title_jump 0 以外はタイトルからのロード、空いた行は新しいゲーム)。行はキー 14 から、確認は 0: はい 1: いいえ
 private void menu_save_ctrl( GameLib app )
 {
 	int max = ( app.title_jump != 0 ) ? app.selEqu : 4 ;
@@ -1105,15 +1105,9 @@ private void menu_save_ctrl( GameLib app )
 			app.menu_csr++ ;
 		}
 		if( ( app.joyTrg & _KEY_DIR_SELECT ) != 0 || sel_flg != 0 ) {
-			int no = save_menu_no_get( app.menu_csr ) ;
-			//!< ロードはデータのある行だけ
-			if( app.title_jump != 0 && app.sav_tmp_dat[ no ][ 0 ] == 0 ) {
-				snd_req_sub( app, KEY_DIR_10, 1 ) ;
-			} else {
-				snd_req_sub( app, KEY_DIR_11, 1 ) ;
-				app.selAsk = 0 ;
-				app.genCnt = 1 ;
-			}
+			snd_req_sub( app, KEY_DIR_11, 1 ) ;
+			app.selAsk = 0 ;
+			app.genCnt = 1 ;
 		}
 	} else {
 		if( ( app.joyCnt & 0x8C9L ) == 0 && ( app.joyTrg & 0xC000L ) != 0 ) {
@@ -1134,15 +1128,18 @@ private void menu_save_ctrl( GameLib app )
 			if( app.selAsk == 0 ) {
 				int no = save_menu_no_get( app.menu_csr ) ;
 				if( app.title_jump != 0 ) {
-					//!< ロードしてフィールドへ
-					game_load( app, no ) ;
+					//!< データのある行はロードしてフィールドへ、空いた行は新しいゲームの名前入力へ (タイトルでセーブが無いときと同じ)
+					bool load_flg = ( app.sav_tmp_dat[ no ][ 0 ] != 0 ) ;
+					if( load_flg ) {
+						game_load( app, no ) ;
+					}
 					app.title_jump = 0 ;
 					backKeyChk = 0 ;
 					app.sftKeyChg = 0 ;
 					app.sftKeyChg2 = 0 ;
 					app.mnuFlg = 0 ;
 					kill_menu_all() ;
-					app.gamPha = KEY_DIR_SC_DN ;
+					app.gamPha = load_flg ? KEY_DIR_SC_DN : KEY_DIR_25 ;
 				} else {
 					//!< セーブして控え (スロット 3) も取る
 					long use_time = now_get_game_time( app ) ;
@@ -1178,7 +1175,7 @@ private void menu_save_draw( GameLib app )
 		int[] dat = app.sav_tmp_dat[ no ] ;
 		int ey = y + e * 92 ;
 		bool cur = ( e == app.menu_csr ) ;
-		window_draw( app, x, ey, 896, 84, cur ? 16384 : 1, 0, ( app.title_jump != 0 && dat[ 0 ] == 0 ) ? KEY_DIR_ANA_ALL : 100 ) ;
+		window_draw( app, x, ey, 896, 84, cur ? 16384 : 1, 0, 100 ) ;
 		__setColor( app, cur ? 0xffff00 : 0xffffff ) ;
 		draw_kazu_str_sub( app, e + 1, 1, x + 40, ey + 30, 0, 8, 10 ) ;
 		if( dat[ 0 ] != 0 ) {
@@ -1218,6 +1215,8 @@ private void menu_save_ret( GameLib app )
 	} else {
 		sel_ctrl_sub_init( app, app.bk_selVec, app.bk_selNum, app.bk_selMax, app.bk_selXlen, app.bk_selLoopMode ) ;
 		app.sub_cock_draw_cancel_flg = 0 ;
+		//!< メニューの見出しに戻す (フィールドのメニューを開くときの見出し, gameSystem.25.cs)
+		app.menu_title = japan ? "メニュー" : "Menu" ;
 		kill_menu() ;
 	}
 }

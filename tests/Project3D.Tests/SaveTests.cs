@@ -70,4 +70,78 @@ public class SaveTests
 		Assert.Equal("Aria", Glb.Wk.game_system.GetCharaName(0));
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	// The field menu's save (icon 9), leaving its opening message unread (a tap a page), row n, yes.
+	static void SaveIn(int n)
+	{
+		Assert.True(Play.StepUntil(() => Host.Texts().Count > 0, 120));
+		for (int i = 0; i < 10 && Host.Texts().Count > 0; i++)
+		{
+			Play.Tap(480, 320);
+			EngineLoop.Step(20);
+		}
+		Play.Key(KeyCode.Menu);
+		EngineLoop.Step(10);
+		Icon9();
+		Icon9();
+		EngineLoop.Step(5);
+		Row(n);
+		Row(n);
+		Yes();
+	}
+
+	// With a save on the device the title's save list starts a new game on an empty row (its confirmation, then the name
+	// entry); that game is saved in the other slot, and the next start lists both and loads the new one.
+	[Fact]
+	public void ANewGameFromTheSaveListIsSavedInAnotherSlotAndBothLoad()
+	{
+		Play.NewGame("Aria");
+		SaveIn(0);
+		Play.Title();
+		EngineLoop.Step(5);
+		Play.Tap(480, 320);
+		EngineLoop.Step(5);
+		Play.Tap(480, 320);
+		EngineLoop.Step(5);
+		Row(1);
+		Row(1);
+		Yes();
+		EngineLoop.Step();
+		Assert.Equal(gameSystem.KEY_DIR_25, Host.Phase);
+		Host.TypeName("Bea");
+		EngineLoop.Step(10);
+		Play.Tap(279, 296);
+		EngineLoop.Step(10);
+		Play.Tap(279, 300);
+		Assert.Equal(gameSystem.KEY_DIR_SC_DN, Host.Phase);
+		SaveIn(1);
+
+		Play.Title();
+		EngineLoop.Step(5);
+		Play.Tap(480, 320);
+		EngineLoop.Step(5);
+		Play.Tap(480, 320);
+		EngineLoop.Step(5);
+		Assert.Contains(Host.Texts(), t => t.StartsWith("1  Aria"));
+		Assert.Contains(Host.Texts(), t => t.StartsWith("2  Bea"));
+		Row(1);
+		Yes();
+		Assert.True(Play.StepUntil(() => FieldManager.Player != null && Glb.Wk.game_system.coroutine_pha == 0, 120));
+		Assert.Equal("Bea", Glb.Wk.game_system.GetCharaName(0));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// Back from the save screen (the menu key) the field menu has its own title again, not the save screen's.
+	[Fact]
+	public void TheFieldMenuHasItsTitleBackAfterTheSaveScreen()
+	{
+		var app = Play.FieldMenu();
+		string menu = app.menu_title;
+		Icon9();
+		Icon9();
+		Assert.Equal(nameof(RENTALIN.TEXT.no9781), app.menu_title);
+		Play.Key(KeyCode.Menu);
+		Assert.Equal(menu, Host.Texts()[0]);
+		Assert.Empty(EngineLoop.Errors);
+	}
 }
