@@ -76,7 +76,8 @@ public static class Host
 	/// <summary>The player on the field: its place (x, height, z: cells of the map, z across its rows) and whether it
 	/// is shown, the numbers of the other characters shown, the map (scr_hensu[299]), the ride (scr_flg[37]: 1 ship, 2 airship),
 	/// the field camera's sight vignette when dark, the minimap camera's place while it shows, the field shop's category (scr_hensu[301]),
-	/// step (selItm) and gold (scr_hensu[308]) while it is open, the symbols' places (objects 5000 + slot); empty before the field has a player.</summary>
+	/// step (selItm) and gold (scr_hensu[308]) while it is open, the symbols' places (objects 5000 + slot); the player's move mode (ladders, hold,
+	/// jump, auto) and what it holds, a pendulum's knock-back and, after a hurt, the leader's HP; the places of the blocks and rocks that move; empty before the field has a player.</summary>
 	public static string Player()
 	{
 		var p = Project3D.FieldManager.Player;
@@ -88,8 +89,12 @@ public static class Host
 		return $" | player ({p.X:F1},{p.Y:F1},{p.Z:F1}){(p.gameObject.activeSelf ? "" : " hidden")} map {app.scr_hensu[299]}"
 			+ (app.scr_flg[37] != 0 ? $" ride {app.scr_flg[37]}" : "")
 			+ (sight != null && sight.intensity > 0.05f ? $" dark {sight.intensity:F1}" : "")
+			+ (p.MoveMode != Project3D.MoveMode.Ground ? $" {p.MoveMode}" : "") + (p.HoldObject != null ? $" holds {p.HoldObject.Key}" : "")
+			+ (p.MoveFlag ? " knocked back" : "") + (p.DamageCount > 0 ? $" hurt hp {(app.scr_hensu[394 + app.scr_hensu[269]] & 0xffff) | (app.scr_hensu[1115 + app.scr_hensu[269]] << 16)}" : "")
 			+ $" | characters {string.Join(",", others)}"
 			+ (app.scr_hensu[301] != 0 ? $" | shop {app.scr_hensu[301]} step {app.selItm} gold {app.scr_hensu[308]}" : "")
+			+ string.Concat(Project3D.FieldManager.Objects.Where(o => o.Type == Project3D.ObjectID.HoldObject || o.Type == Project3D.ObjectID.MoveObject || o.Type == Project3D.ObjectID.RollingRock)
+				.Select(o => $" | {o.Type} {o.Key} ({o.transform.position.x:F1},{o.transform.position.y:F1},{o.transform.position.z:F1})"))
 			+ string.Concat(Project3D.FieldManager.Objects.Where(o => o.Key >= 5000 && o.gameObject.activeSelf).Select(o => $" | symbol ({o.X:F0},{o.Z:F0})"))
 			+ (mini != null && mini.activeInHierarchy ? $" | minimap camera ({mini.transform.position.x:F1},{mini.transform.position.y:F1},{mini.transform.position.z:F1})" : "");
 	}

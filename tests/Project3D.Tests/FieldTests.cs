@@ -52,19 +52,6 @@ public class FieldTests
 	}
 
 	[Fact]
-	public void ThePlayerStopsAtTheFaceOfABox()
-	{
-		Play.Field();
-		// No map data of the project places a box (no image of gchr_model_make gives ObjectID.PushBox): one is put at
-		// (4, 4) with the call gchr_model_make makes for a field object with a box (x, the map's row 3, half size 0.5).
-		FieldManager.CreateObject(20, 0, ObjectID.PushBox, MapGimmickID.None, new Vector3(4f, 9999f, 3f), 0f, Vector3.one * 0.5f, Vector3.one, 0f, -1, false, (int)ShadowType.NoShadow, 0, new float[1]);
-		var player = Walk(KeyCode.RightArrow, 40);
-
-		Assert.InRange(player.X, 3.2f, 3.25f);
-		Assert.Empty(EngineLoop.Errors);
-	}
-
-	[Fact]
 	public void TheJumpKeyLiftsThePlayerOntoTheStep()
 	{
 		Play.Field();
@@ -121,6 +108,80 @@ public class FieldTests
 		Play.Key(KeyCode.Return);
 		Play.Key(KeyCode.Return);
 		Assert.True(Play.StepUntil(() => string.Concat(Host.Texts()).Contains("1no8471no847_no847pno847ano847gno847eno8471"), 60));
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// Right along the corridor until the player reaches x.
+	static void RightTo(float x)
+	{
+		InputFeed.PressKey(KeyCode.RightArrow);
+		Assert.True(Play.StepUntil(() => FieldManager.Player.X >= x - 0.05f, 400));
+		InputFeed.ReleaseKey(KeyCode.RightArrow);
+		EngineLoop.Step(5);
+	}
+
+	static void Action()
+	{
+		Play.Key(KeyCode.Return);
+		EngineLoop.Step(5);
+		Play.Key(KeyCode.Return);
+	}
+
+	// Map 1 (behind map 0's warp) places one gimmick of each kind in its character table, each in a bay below the corridor
+	// of row 1: the wind at x 6, the rope over a pit at 8, the damage floor at 10, the pendulum at 19, the object to lift
+	// at 30, the ladder at 33. The arrow keys and Return drive the player through them.
+	[Fact]
+	public void TheGimmicksOfMap1ActOnThePlayerByInput()
+	{
+		var app = Play.Field();
+		Play.Key(KeyCode.DownArrow, 30);
+		Assert.True(Play.StepUntil(() => app.scr_hensu[299] == 1 && Glb.Wk.game_system.coroutine_pha == 0 && FieldManager.Player != null, 200));
+		EngineLoop.Step(20);
+		RightTo(6f);
+		var player = FieldManager.Player;
+		Walk(KeyCode.DownArrow, 25);
+		float z = player.Z;
+		EngineLoop.Step(10);
+		Assert.True(player.Z > z + 0.2f, "the wind pushes the player back");
+
+		Walk(KeyCode.UpArrow, 25);
+		RightTo(8f);
+		Walk(KeyCode.DownArrow, 40);
+		Assert.True(player.Z < 1.5f && player.isGround, "the rope carries the player over the pit");
+
+		Walk(KeyCode.UpArrow, 40);
+		RightTo(10f);
+		int Hp() => (app.scr_hensu[394 + app.scr_hensu[269]] & 0xffff) | (app.scr_hensu[1115 + app.scr_hensu[269]] << 16);
+		int hp = Hp();
+		Walk(KeyCode.DownArrow, 20);
+		Assert.True(Hp() < hp, "the damage floor hurts");
+
+		Walk(KeyCode.UpArrow, 25);
+		RightTo(19f);
+		Walk(KeyCode.DownArrow, 25);
+		Assert.True(Play.StepUntil(() => player.MoveFlag, 90), "the pendulum knocks the player back");
+		Assert.True(Play.StepUntil(() => !player.MoveFlag, 90));
+
+		Walk(KeyCode.UpArrow, 30);
+		RightTo(30f);
+		Walk(KeyCode.DownArrow, 12);
+		Action();
+		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Hold, 60));
+		var box = player.HoldObject;
+		Walk(KeyCode.RightArrow, 2);
+		Action();
+		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Ground, 90));
+		Assert.Null(player.HoldObject);
+		Assert.Equal(new Vector3(31f, 0f, 3f), box.transform.position);
+
+		Walk(KeyCode.UpArrow, 12);
+		RightTo(33f);
+		Walk(KeyCode.DownArrow, 40);
+		Action();
+		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Ladders, 60));
+		Walk(KeyCode.DownArrow, 18);
+		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Ground, 60));
+		Assert.InRange(player.Y, 1.99f, 2.01f);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

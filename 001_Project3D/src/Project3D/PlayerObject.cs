@@ -1023,6 +1023,11 @@ namespace Project3D
 					() => FieldManager.UpdateStream.Skip(30).Take(1).Subscribe(_ => { MoveFlag = false; }).AddTo(this))
 					.AddTo(this);
 			}
+			else if (hitData.isHit && AddForceCheck(hitData))
+			{
+				// The wind pushes along its facing at the speed of the push tiles (D_Push is the wind gimmick too).
+				UpdatePosition(GetNextPos(hitData.obj.forward * PlayerData.PushTileSpeed));
+			}
 
 			if (MoveMode == MoveMode.Hold) SetAnimation(Anim_Hold, true);
 
