@@ -50,15 +50,22 @@ public static class Play
 		EngineLoop.Step(5);
 		Tap(480, 320);
 		EngineLoop.Step();
+		Name(name);
+		Assert.True(StepUntil(() => Host.Phase == gameSystem.KEY_DIR_SC_DN && Glb.Wk.game_system.coroutine_pha == 0));
+		return app;
+	}
+
+	// On the name entry (39): NAME typed into the field (shown a frame after the entry opens), the accept button (key 21)
+	// and the confirmation's tapped.
+	public static void Name(string name)
+	{
 		Assert.Equal(gameSystem.KEY_DIR_25, Host.Phase);
-		EngineLoop.Step(2);										// the field shows a frame after the entry opens
+		EngineLoop.Step(2);
 		Host.TypeName(name);
 		EngineLoop.Step(10);
 		Tap(279, 296);
 		EngineLoop.Step(10);
 		Tap(279, 300);
-		Assert.True(StepUntil(() => Host.Phase == gameSystem.KEY_DIR_SC_DN && Glb.Wk.game_system.coroutine_pha == 0));
-		return app;
 	}
 
 	// A new game on the field with map 0's opening message read (a tap a page) until no event holds the player.

@@ -107,12 +107,7 @@ public class SaveTests
 		Row(1);
 		Yes();
 		EngineLoop.Step();
-		Assert.Equal(gameSystem.KEY_DIR_25, Host.Phase);
-		Host.TypeName("Bea");
-		EngineLoop.Step(10);
-		Play.Tap(279, 296);
-		EngineLoop.Step(10);
-		Play.Tap(279, 300);
+		Play.Name("Bea");
 		Assert.Equal(gameSystem.KEY_DIR_SC_DN, Host.Phase);
 		SaveIn(1);
 
