@@ -75,6 +75,7 @@ public static class Host
 
 	/// <summary>The player on the field: its place (x, height, z: cells of the map, z across its rows) and whether it
 	/// is shown, the numbers of the other characters shown, the map (scr_hensu[299]), the ride (scr_flg[37]: 1 ship, 2 airship),
+	/// the airship's place (gchr 2) while the party rides it or the map keeps it where it was set down (scr_flg[58]),
 	/// the field camera's sight vignette when dark, the minimap camera's place while it shows, the field shop's category (scr_hensu[301]),
 	/// step (selItm) and gold (scr_hensu[308]) while it is open, the symbols' places (objects 5000 + slot); empty before the field has a player.</summary>
 	public static string Player()
@@ -89,6 +90,7 @@ public static class Host
 			+ (app.scr_flg[37] != 0 ? $" ride {app.scr_flg[37]}" : "")
 			+ (sight != null && sight.intensity > 0.05f ? $" dark {sight.intensity:F1}" : "")
 			+ $" | characters {string.Join(",", others)}"
+			+ ((app.scr_flg[37] == 2 || app.scr_flg[58] != 0) && Project3D.FieldManager.Object(2) is var ship && ship != null ? $" | airship ({ship.X:F1},{ship.Y:F1},{ship.Z:F1})" : "")
 			+ (app.scr_hensu[301] != 0 ? $" | shop {app.scr_hensu[301]} step {app.selItm} gold {app.scr_hensu[308]}" : "")
 			+ string.Concat(Project3D.FieldManager.Objects.Where(o => o.Key >= 5000 && o.gameObject.activeSelf).Select(o => $" | symbol ({o.X:F0},{o.Z:F0})"))
 			+ (mini != null && mini.activeInHierarchy ? $" | minimap camera ({mini.transform.position.x:F1},{mini.transform.position.y:F1},{mini.transform.position.z:F1})" : "");

@@ -1830,6 +1830,9 @@ public partial class gameSystem {
 										ride_pos = app.gchr_y[app.plyIdx];
 										app.gchr_y[2] = ride_pos;
 										app.scr_hensu[94] = ride_pos;
+										if (FieldManager.MapObject != null) {
+											FieldManager.ObjectPosSet(2, app.gchr_x[2] / 60f, 9999f, ride_pos / 60f, 9999f);
+										}
 										world_flg_ride_map_set(app, 2, 1);
 										world_ride_pos_set(app, 1, 0, app.scr_hensu[93]);
 										world_ride_pos_set(app, 1, 1, app.scr_hensu[94]);

@@ -36,6 +36,12 @@ public partial class gameSystem
 		Vector3 playerPos = FieldManager.ObjectPosGet((int)app.plyIdx);
 		app.before_player_old_pos = app.player_old_pos;
 		app.player_old_pos = playerPos;
+		// The airship (gchr 2) goes with the party while it rides it, as high above it as the code flies it
+		// (air_ship_ofy, 60 a cell); the map ride (no750) parks it where the party sets down.
+		if (app.scr_flg[gameSystem.KEY_DIR_23] == 2 && FieldManager.Object(2) != null)
+		{
+			FieldManager.ObjectPosSet(2, playerPos.x, playerPos.y + app.air_ship_ofy / 60f, playerPos.z, 9999f);
+		}
 		if (gameSystem.chk_quality != 0)
 		{
 			this.set_game_quality(app, 0);
@@ -1396,6 +1402,11 @@ public partial class gameSystem
 							if (moveSpeed >= 60)
 							{
 								moveSpeed = gameSystem.KEY_DIR_16;
+							}
+							// Riding, the 3D player goes at the ride's speed too: moveSpeed against a walk's step.
+							if (app.scr_flg[gameSystem.KEY_DIR_23] != 0)
+							{
+								FieldManager.InputVelocity *= moveSpeed / (60f / gameSystem.cel_move_cnt);
 							}
 							app.player_walk_end_flg = 1;
 							if (app.ply_fal_flg == 0 && slipFlag == 0)

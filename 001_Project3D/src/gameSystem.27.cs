@@ -1447,8 +1447,15 @@ public partial class gameSystem {
 			int flg = scr_u16(app, p + tbl_make_makFlg[0]);
 			bool on = (flg == 0) || (flg < app.scr_flg.Length && app.scr_flg[flg] != 0);
 			if (on && (app.gchr_flg[num] & 1) == 0) {
+				int x = scr_u16(app, p + 4) * 60, y = scr_u16(app, p + 6) * 60;
+				// The airship (gchr 2) stands where the party set it down while the world keeps it there (flag 58,
+				// scr_hensu[93], [94]: world_ride_pos_set at the landing).
+				if (num == 2 && world_flg_ride_map_get(app, 2) != 0) {
+					x = world_ride_pos_get(app, 1, 0);
+					y = world_ride_pos_get(app, 1, 1);
+				}
 				scr_gchr_set(app, num, app.scr_data[p + 1] & 0xff, app.scr_data[p + 2] & 0xff,
-					scr_u16(app, p + 4) * 60, scr_u16(app, p + 6) * 60, app.scr_data[p + 3] & 0xff,
+					x, y, app.scr_data[p + 3] & 0xff,
 					app.scr_data[p + 10] & 0xff, app.scr_data[p + 11] & 0xff, app.scr_data[p + 12] & 0xff);
 				scr_chr_tbl_made[num] = true;
 				if (app.eveChrCnt <= num) {

@@ -1,6 +1,6 @@
 // Map change from the program's start: a new game walks (arrow keys) onto map 0's warp, map 1 is read with the
 // player at the warp's target, dark under the field camera's sight vignette, and map 1's warp leads back; the
-// return-to-world question shows the world map; map 0's airship is boarded and left; the minimap camera follows.
+// return-to-world question shows the world map; map 0's airship is boarded, carried and left; the minimap camera follows.
 using Project3D;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
@@ -60,12 +60,14 @@ public class MapTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// The airship beside the player (map 0's slot 5) boards on a talk; Return on the ground lands it and the map's music
-	// plays again.
+	// The airship beside the player (map 0's slot 2, where the ride code keeps it) boards on a talk and goes with the
+	// party at twice a walk's speed; Return on the ground lands it: the map's music plays again, the airship stands on
+	// the landing cell, the townsperson where it stood, and the airship is still there after a map read (map 1 and back).
 	[Fact]
-	public void AirshipBoardedAndLeft()
+	public void AirshipBoardedCarriedAndLeft()
 	{
 		var app = Free();
+		Vector3 townsperson = FieldManager.ObjectPosGet(5);
 		Play.Key(KeyCode.LeftArrow, 3);
 		Play.Key(KeyCode.Return);
 		Assert.True(Play.StepUntil(() => app.scr_flg[37] == 2, 10));
@@ -73,11 +75,24 @@ public class MapTests
 		Play.Key(KeyCode.Return);
 		Play.Key(KeyCode.DownArrow, 10);
 		Assert.Equal(2, app.scr_flg[37]);
+		Assert.True(Vector3.Distance(FieldManager.ObjectPosGet(app.plyIdx), FieldManager.ObjectPosGet(2)) < 0.01f);
 		Host.Sounds();
 		Play.Key(KeyCode.Return);
 		Assert.True(Play.StepUntil(() => app.scr_flg[37] == 0, 10));
-		Assert.Equal(4f, FieldManager.ObjectPosGet(app.plyIdx).z);		// set down on the cell it flew to
+		Vector3 p = FieldManager.ObjectPosGet(app.plyIdx), ship = FieldManager.ObjectPosGet(2);
+		Assert.Equal((2f, 5f), (p.x, p.z));				// set down on the cell it flew to, two cells on
+		Assert.Equal((2f, 5f), (ship.x, ship.z));
+		Assert.Equal(townsperson, FieldManager.ObjectPosGet(5));
 		Assert.Contains("bgm000", Host.Sounds());
+
+		Play.Key(KeyCode.RightArrow, 5);
+		Play.Key(KeyCode.DownArrow, 20);
+		Assert.True(MapRead(app, 1));
+		Play.Key(KeyCode.RightArrow, 30);
+		Play.Key(KeyCode.DownArrow, 30);
+		Assert.True(MapRead(app, 0));
+		ship = FieldManager.ObjectPosGet(2);
+		Assert.Equal((2f, 5f), (ship.x, ship.z));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
