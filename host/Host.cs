@@ -62,12 +62,15 @@ public static class Host
 			+ (gs.cam_shake_flg ? " shake" : "") + (gs.cam_flush_flg.Any(f => f) ? " flash" : "");
 	}
 
-	/// <summary>In a battle, " | battle: phase P | hp H/MAX ..." (the party, then the enemies), else empty.</summary>
+	/// <summary>In a battle, " | battle: phase P | hp H/MAX ..." (the party, then the enemies) and, for each number drawn
+	/// alone on its line (the damage shown over a battler), " | number N at (X,Y)": its first glyph's place in screen
+	/// pixels, origin bottom left as for taps; else empty.</summary>
 	public static string Battle()
 	{
 		var app = Glb.Wk.game_system.gameLibWork;
 		if (!app.battle_flg) return "";
-		return $" | battle: phase {app.btl_pha} | hp " + string.Join(" ", Enumerable.Range(0, app.btl_chr_max).Select(i => $"{app.btl_chr_hp[i]}/{app.btl_chr_hp_max[i]}"));
+		return $" | battle: phase {app.btl_pha} | hp " + string.Join(" ", Enumerable.Range(0, app.btl_chr_max).Select(i => $"{app.btl_chr_hp[i]}/{app.btl_chr_hp_max[i]}"))
+			+ string.Concat(TextsAt().Where(t => t.text.All(char.IsDigit)).Select(t => $" | number {t.text} at ({t.x},{640 - t.y})"));
 	}
 
 	static object Field(object o, string name) =>
@@ -94,14 +97,19 @@ public static class Host
 			+ (mini != null && mini.activeInHierarchy ? $" | minimap camera ({mini.transform.position.x:F1},{mini.transform.position.y:F1},{mini.transform.position.z:F1})" : "");
 	}
 
-	/// <summary>The lines of text the last frame drew, top to bottom: the glyph quads of the 2D layers read back to their
-	/// characters through the font's glyph table (the quad's texture place), those on one row joined left to right.</summary>
-	public static List<string> Texts()
+	/// <summary>The lines of text the last frame drew, top to bottom (TextsAt without their places).</summary>
+	public static List<string> Texts() => TextsAt().Select(t => t.text).ToList();
+
+	/// <summary>The lines of text the last frame drew, top to bottom, each with its place on the screen (its first glyph's,
+	/// in the game's 960x640 layout, y down): the glyph quads of the 2D layers read back to their characters
+	/// through the font's glyph table (the quad's texture place), those on one row joined left to right.</summary>
+	public static List<(string text, int x, int y)> TextsAt()
 	{
 		var layers = (GameObject[])Field(Glb.Wk.game_system, "gobj2d_tbl");
 		var fonts = (Font[])Field(Glb.Wk.game_system, "tex_font_res");
 		var glyphs = new List<(int y, float x, float r, char c)>();
-		if (layers == null || fonts == null) return new List<string>();
+		var lines = new List<(string text, int x, int y)>();
+		if (layers == null || fonts == null) return lines;
 		foreach (GameObject layer in layers.Where(l => l != null && l.activeInHierarchy))
 		{
 			Mesh mesh = layer.GetComponent<MeshFilter>().mesh;
@@ -125,7 +133,6 @@ public static class Host
 		}
 		// A glyph drawn again within 3 pixels (a shadow or an outline) is one glyph.
 		glyphs = glyphs.Where((g, i) => !glyphs.Take(i).Any(h => h.c == g.c && Math.Abs(h.y - g.y) <= 3 && Math.Abs(h.x - g.x) <= 3)).ToList();
-		var lines = new List<string>();
 		foreach (var row in glyphs.GroupBy(g => g.y).OrderBy(r => r.Key))
 		{
 			string line = "";
@@ -136,7 +143,7 @@ public static class Host
 				line += g.c;
 				right = g.r;
 			}
-			lines.Add(line);
+			lines.Add((line, (int)Math.Round(row.Min(g => g.x)), row.Key));
 		}
 		return lines;
 	}

@@ -6,7 +6,7 @@
 //   type@F:TEXT type TEXT into the name field on screen on frame F and close the keyboard
 //   ui@F:NAME  tap the part NAME (NAME#k: the k-th of that name) of the uGUI screen open on frame F
 // Prints the frame, the game phase, the lines of text and the images on screen (and the loading gauge while it shows;
-// in a battle its phase and the HP of each battler, party then enemies; while effects play, their names and the game's
+// in a battle its phase, the HP of each battler, party then enemies, and the damage numbers with their places; while effects play, their names and the game's
 // camera; on the field the player's place) whenever they change, the sounds a frame starts, and stops when the game quits.
 using System;
 using System.Collections.Generic;
