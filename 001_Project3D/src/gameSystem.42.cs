@@ -869,14 +869,15 @@ public partial class gameSystem {
 	}
 
 	/// <summary>
-	/// Screen x (960 wide layout) of the feet of battler idx, from its model through the main
-	/// camera; kept in btl_chr_down_x for the drawings that read it directly. Without a model or a
-	/// camera, or behind the camera, x comes back unchanged.
+	/// Screen x (960 wide layout) of the feet of battler idx, from its model through the camera the
+	/// battle is seen with (btl_cam_obj_res; the main camera when there is none); kept in btl_chr_down_x
+	/// for the drawings that read it directly. Without a model or a camera, or behind the camera, x
+	/// comes back unchanged.
 	/// </summary>
 	private int pos_x_get(gameSystem.GameLib app, int idx, int x)
 	{
 		GameObject obj	= btl_chr_obj_get(app, idx);
-		Camera cam		= Camera.main;
+		Camera cam		= (app.btl_cam_obj_res != null) ? app.btl_cam_obj_res.GetComponent<Camera>() : Camera.main;
 		if(obj == null || cam == null || Screen.width <= 0){
 			return x;
 		}
@@ -896,7 +897,7 @@ public partial class gameSystem {
 	private int pos_y_get(gameSystem.GameLib app, int idx, int y)
 	{
 		GameObject obj	= btl_chr_obj_get(app, idx);
-		Camera cam		= Camera.main;
+		Camera cam		= (app.btl_cam_obj_res != null) ? app.btl_cam_obj_res.GetComponent<Camera>() : Camera.main;
 		if(obj == null || cam == null || Screen.height <= 0){
 			return y;
 		}

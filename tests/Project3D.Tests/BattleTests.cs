@@ -42,6 +42,10 @@ public class BattleTests
 		}
 	}
 
+	// The damage a battler took shows on the screen (the battle camera's view of the battler hit) within a few frames.
+	static bool NumberShown(int dam) =>
+		Play.StepUntil(() => System.Linq.Enumerable.Any(Host.TextsAt(), t => t.text == dam.ToString() && t.x >= 0 && t.x < 960 && t.y >= 0 && t.y < 640), 5);
+
 	[Fact]
 	public void AttackLowersTheEnemysHpTheEnemyStrikesBackAndTheWinReturnsToTheField()
 	{
@@ -52,7 +56,9 @@ public class BattleTests
 		Assert.Equal(7, app.btl_pha);
 		Tap(Enemy);
 		Assert.True(Play.StepUntil(() => app.btl_chr_hp[1] < 30));
+		Assert.True(NumberShown(30 - app.btl_chr_hp[1]));
 		Assert.True(Play.StepUntil(() => app.btl_chr_hp[0] < 40, 100));
+		Assert.True(NumberShown(40 - app.btl_chr_hp[0]));
 		Fight(app);
 		Assert.True(BackInField(app));
 		Assert.Equal(0, app.btl_chr_hp[1]);
