@@ -11,7 +11,9 @@ public partial class gameSystem
 	// KEY_DIR_25, KEY_DIR_26, KEY_DIR_17).
 	private short[,] world_ride_map_flg_idx_tbl = { { -1 }, { KEY_SENSOR_INIT }, { 58 }, { 65 } };
 	private short[,] world_ride_pos_idx_tbl = { { 253 }, { 254 }, { 93 }, { 94 }, { 95 }, { 96 }, { KEY_DIR_25 }, { KEY_DIR_26 }, { KEY_DIR_17 } };
-	private int[][][] prologue_img_tbl = System.Array.ConvertAll(new int[2][][], _ => new int[0][]);		// content not in the project; sized to the indexes read: mode 0..1 (no bound in the code), images looped by Length
+	// Content not in the project; sized to the indexes read: mode 0..1 (iniMesFlg 1..2), images looped by Length. The
+	// fewest rows: the new game's opening (mode 0) loads one picture, file 0 of no1429; mode 1 has none.
+	private int[][][] prologue_img_tbl = { new int[][] { new int[] { 0 } }, new int[0][] };
 	private short[][] map_floor_tbl = System.Array.ConvertAll(new short[100][], _ => new short[1]);		// content not in the project; sized to the indexes read: one row per map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)), column 0 read
 	private short[][] face_pos_tbl = System.Array.ConvertAll(new short[9][], _ => new short[4]);		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs), columns 0..3
 	private short[] face_ptn_ofs_tbl = new short[KEY_DIR_22 + 4];		// content not in the project; sized to the indexes read: face and mouth types 0..3 (hyouzyou_tbl) from 0, KEY_DIR_1 and KEY_DIR_22

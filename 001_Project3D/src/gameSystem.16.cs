@@ -576,6 +576,11 @@ public partial class gameSystem {
         app.mapNum = (int)((app.scr_hensu[299]<<2)+app.scr_hensu[300]);
         gctrl_gchr_init(app);
         gchr_init(app);
+        // A new game (new_game_flg, set where the name entry ends and kept until the player's first spawn) has
+        // its opening once: system event 4 (iniMesFlg 1) on the first frame the player stands on the field.
+        if (app.new_game_flg != 0) {
+            app.iniMesFlg = 1;
+        }
 
         System.GC.Collect();
         System.GC.WaitForPendingFinalizers();

@@ -382,6 +382,8 @@ public partial class gameSystem
 					this.eve_msg_go_chk(app);
 				}
 				app.scr_hensu[0] = 1;
+				// Its pictures: prologue_img_tbl's mode 0 for event 4, 1 for event 22 (freed at the event's end, scr_event_end).
+				this.prologue_img_set(app, app.iniMesFlg - 1);
 				app.iniMesFlg = 0;
 				return result;
 			}

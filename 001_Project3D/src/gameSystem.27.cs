@@ -877,6 +877,7 @@ public partial class gameSystem {
 	int scr_page_pass;				// 0 until the page's first (LOCONNECT) command pass
 	int scr_msg_win_hide;			// a page of moves only: no message window (checkHideScrWindow)
 	int scr_choice_cnt;				// choices (%@ pairs) the page showed
+	bool scr_msg_skip;				// the back key skips the running message (prologue_skip_chk)
 	int scr_cur_label = -1;
 	int code_put_len;				// plain characters of the string _code_drawString read last
 	int[] scr_gosub_label = new int[8];		// %Z: where the calls return to
@@ -1201,6 +1202,20 @@ public partial class gameSystem {
 		app.msg_next_lock = 0;
 		if (app.scr_msg_cnt_max > 0 && scr_msg_win_hide == 0) {
 			app.scr_msg_idx = scr_page_idx;
+			// While prologue_skip_chk allows it (events 4 and 22), the back key (soft key 1 through backKeyChk) skips the
+			// message: its pages go by at once, each still running its codes, up to a choice or the event's end.
+			if (prologue_skip_chk(app) != 0) {
+				backKeyChk = _KEY_DIR_SOFT1;
+				if ((app.joyTrg & _KEY_DIR_SOFT1) != 0) {
+					scr_msg_skip = true;
+				}
+			}
+			if (scr_msg_skip && scr_choice_cnt > 0) {
+				scr_msg_skip = false;
+			} else if (scr_msg_skip) {
+				app.scr_msg_put_cnt = app.scr_msg_cnt_max;
+				key = true;
+			}
 			if (app.scr_msg_put_cnt < app.scr_msg_cnt_max) {
 				app.scr_msg_put_cnt = key ? app.scr_msg_cnt_max : app.scr_msg_put_cnt + 2;
 				if (app.scr_msg_put_cnt > app.scr_msg_cnt_max) {
@@ -1341,6 +1356,14 @@ public partial class gameSystem {
 	// The event is over: the player is free again, and the warp its parameters named is made
 	// (makParDat: x, y in cells, facing, and with 5 values map and place).
 	void scr_event_end(GameLib app) {
+		// The opening (system event 4 or 22 that iniMesFlg started) frees its pictures (prologue_img_set).
+		if (app.scr_hensu[0] == 1 && (app.scr_hensu[3] == 4 || app.scr_hensu[3] == KEY_DIR_8)) {
+			prologue_img_clr(app);
+		}
+		if (backKeyChk == _KEY_DIR_SOFT1) {
+			backKeyChk = 0;
+		}
+		scr_msg_skip = false;
 		scr_pages = null;
 		scr_gosub_sp = 0;
 		app.wk_scr_gosub_cnt = -1;

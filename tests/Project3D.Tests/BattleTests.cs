@@ -10,7 +10,7 @@ public class BattleTests
 
 	static void Tap(Vector2 p) => Play.Tap(p.x, p.y);
 
-	// Taps the map's opening message away (it runs at each map read), then walks right to the wall and up or down toward
+	// Taps the new game's opening message away while it shows (no map read after a battle runs it), then walks right to the wall and up or down toward
 	// the symbol until it is touched and the battle waits for a command.
 	static gameSystem.GameLib Encounter(gameSystem.GameLib app)
 	{

@@ -41,7 +41,7 @@ public class DeviceTests
 		}
 	}
 
-	// Map 0's opening message asks for a story notice (%c no735) once: the frame hands it to the device's reminders
+	// The new game's opening message asks for a story notice (%c no735) once: the frame hands it to the device's reminders
 	// (FirebaseMessaging.almOff/almOn; off Android there is no plug-in, and almOn says so).
 	[Fact]
 	public void TheStoryNoticeIsHandedToTheReminders()

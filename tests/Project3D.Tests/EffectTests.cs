@@ -9,7 +9,7 @@ public class EffectTests
 {
 	static Component[] Effects() => EngineLoop.AllComponents.Where(c => c is star || c is star2).ToArray();
 
-	// Map 0's opening message puts a 2D picture (%c no723: effect 4 at the screen's centre) on its first pass: the
+	// The new game's opening message puts a 2D picture (%c no723: effect 4 at the screen's centre) on its first pass: the
 	// effect plays once on the 2D layer and ends.
 	[Fact]
 	public void TheOpeningMessagesPictureEffectPlaysOnceAndEnds()

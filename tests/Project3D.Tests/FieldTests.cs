@@ -90,7 +90,7 @@ public class FieldTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// Map 0's opening script: the townsperson (character 2, at (4, 2)) talks two pages and asks; the first answer sets flag
+	// Map 0's script: the townsperson (character 2, at (4, 2)) talks two pages and asks; the first answer sets flag
 	// 1000, which shows its line and makes character 4 appear; the next talk to it gives the other line.
 	[Fact]
 	public void TalkShowsTheMessageTheChoiceSetsTheFlagAndTheNextTalkDiffers()

@@ -8,7 +8,7 @@ using Xunit;
 
 public class MapTests
 {
-	// A new game on the field with the opening message of map 0 read, page by page.
+	// A new game on the field, its opening message read page by page.
 	static gameSystem.GameLib Free()
 	{
 		var app = Play.NewGame();

@@ -88,7 +88,7 @@ public class MenuTests
 		Back(app);
 	}
 
-	// Equipment (icon 5): the weapon slot lists the weapon map 0's opening gives after "nothing"; the second tap on it
+	// Equipment (icon 5): the weapon slot lists the weapon the new game's opening gives after "nothing"; the second tap on it
 	// equips it and the member's attack rises by the weapon's.
 	[Fact]
 	public void EquipmentEquipsAWeaponAndTheAttackRises()
@@ -105,7 +105,7 @@ public class MenuTests
 		Back(app);
 	}
 
-	// Growth board (icon 10, member 0's board from map 0's opening): a node opens on its second tap and the dialog's
+	// Growth board (icon 10, member 0's board from the new game's opening): a node opens on its second tap and the dialog's
 	// submit for its cost in GP; a node costing more than the GP left is refused (no dialog, GP kept).
 	[Fact]
 	public void GrowthBoardOpensANodeForGPAndRefusesTooLittle()

@@ -60,7 +60,7 @@ public static class Play
 		return app;
 	}
 
-	// A new game on the field with map 0's opening message read (a tap a page) until no event holds the player.
+	// A new game on the field with its opening message read (a tap a page) until no event holds the player.
 	public static gameSystem.GameLib Field()
 	{
 		var app = NewGame();

@@ -70,4 +70,49 @@ public class SaveTests
 		Assert.Equal("Aria", Glb.Wk.game_system.GetCharaName(0));
 		Assert.Empty(EngineLoop.Errors);
 	}
+
+	// The new game's opening (system event 4 that iniMesFlg starts once), skipped by the back key, gives its gold, GP and
+	// weapon once: a warp to map 1 and back, then the save loaded on the title, read map 0 again with no opening and the
+	// gifts as they were.
+	[Fact]
+	public void TheOpeningsGiftsComeOnceAcrossAWarpAndALoad()
+	{
+		var app = Play.NewGame();
+		var gs = Glb.Wk.game_system;
+		Assert.True(Play.StepUntil(() => app.scr_msg_idx != -1, 120));
+		EngineLoop.Step(10);
+		Play.Key((KeyCode)27);
+		Assert.True(Play.StepUntil(() => !gs.Scr_lock_chk(app), 10));
+		(int, int, int) Gifts() => (app.scr_hensu[308], gs.GetGP(0), System.Linq.Enumerable.Count(gs.GetHaveWeapons(0)));	// weapons: "nothing" and the opening's
+		bool MapRead(int map) => Play.StepUntil(() => app.scr_hensu[299] == map && gs.coroutine_pha == 0 && FieldManager.Player != null, 200);
+		Assert.Equal((15, 10, 2), Gifts());
+		Play.Key(KeyCode.DownArrow, 30);
+		Assert.True(MapRead(1));
+		Play.Key(KeyCode.RightArrow, 30);
+		Play.Key(KeyCode.DownArrow, 30);
+		Assert.True(MapRead(0));
+		Assert.False(Play.StepUntil(() => app.scr_msg_idx != -1, 60));
+		Assert.Equal((15, 10, 2), Gifts());
+		Play.Key(KeyCode.Menu);
+		EngineLoop.Step(10);
+		Icon9();
+		Icon9();
+		EngineLoop.Step(5);
+		Row(0);
+		Yes();
+
+		app = Play.Title();
+		gs = Glb.Wk.game_system;
+		EngineLoop.Step(5);
+		Play.Tap(480, 320);
+		EngineLoop.Step(5);
+		Play.Tap(480, 320);
+		EngineLoop.Step(5);
+		Row(0);
+		Yes();
+		Assert.True(MapRead(0));
+		Assert.False(Play.StepUntil(() => app.scr_msg_idx != -1, 60));
+		Assert.Equal((15, 10, 2), Gifts());
+		Assert.Empty(EngineLoop.Errors);
+	}
 }
