@@ -139,7 +139,7 @@ public class FieldTests
 				Assert.Equal(new[] { "msg10_page1", "msg10_page2" }, Host.Texts().Skip(15));
 				Play.Tap(860, 540);
 				EngineLoop.Step();
-				Assert.StartsWith("%M000msg0_page2", Host.Texts()[0]);
+				Assert.StartsWith("msg0_page2", Host.Texts()[0]);
 				Play.Key(KeyCode.Menu);
 				Assert.Equal(0, app.rireki_disp_flg);
 				Assert.Equal(3, Host.Texts().Count);		// page 3 again: its line and the two answers
