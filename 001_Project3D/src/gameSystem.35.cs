@@ -995,12 +995,14 @@ public partial class gameSystem
 		System.Collections.Generic.List<uGUI.WeaponData> list = new System.Collections.Generic.List<uGUI.WeaponData>();
 		soubi_list_set(cApp, chr, 0);
 		return from x in from x in cApp.have_item_list.Take(cApp.have_item_list_max)
+				// x is a weapon-list index (soubi_list_set_sub, as saikyou_soubi_set reads it): the item is its entry's low byte + 100, and
+				// the id handed on is the packed (record << 16 | item) that GetCharaWeapon gives and SetEquip's preview writes back
 				select new
 				{
-					EquipID = x,
-					EquipNum = x / 512
+					EquipID = (x == 9999) ? x : (short)((cApp.scr_hensu[1750 + x] & 0xff) + 100),
+					EquipNum = (int)x
 				}
-			select (x.EquipID == 9999) ? new uGUI.WeaponData(9999, TEXT.no10230, TEXT.no10233, TEXT.no10231, -1) : new uGUI.WeaponData((int)x.EquipID, getName(x.EquipID, x.EquipNum), getATK(x.EquipID, x.EquipNum), getText(x.EquipID), getIconID(x.EquipID));
+			select (x.EquipID == 9999) ? new uGUI.WeaponData(9999, TEXT.no10230, TEXT.no10233, TEXT.no10231, -1) : new uGUI.WeaponData(((cApp.scr_hensu[1750 + x.EquipNum] >> 8) & 0xff) << 16 | x.EquipID, getName(x.EquipID, x.EquipNum), getATK(x.EquipID, x.EquipNum), getText(x.EquipID), getIconID(x.EquipID));
 		string getName(short ID, int index)
 		{
 			int num = get_have_wep_atk(cApp, index, 2);

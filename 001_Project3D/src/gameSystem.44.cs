@@ -19,7 +19,7 @@ public partial class gameSystem {
 		RENTALIN.TEXT.no2226
 	};
 
-	static	string[]	item_nam_tbl = {
+	static	string[]	item_nam_tbl = item_nam_rows(new string[] {
 		RENTALIN.TEXT.no2334,
 		RENTALIN.TEXT.no2335,
 		RENTALIN.TEXT.no2336,
@@ -93,7 +93,10 @@ public partial class gameSystem {
 		RENTALIN.TEXT.no2404,
 		RENTALIN.TEXT.no2405,
 		RENTALIN.TEXT.no2406
-	};
+	});
+	// The names the project holds (items 0..72), then up to ITEM_NUM_MAX - 1, which the code reads by item number (the weapons
+	// 100..219: GetCharaWeapon, get_wep_name_code): content not in the project, a placeholder named after its place
+	static string[] item_nam_rows(string[] rows) { string[] t = new string[ITEM_NUM_MAX]; for (int i = 0; i < t.Length; i++) t[i] = (i < rows.Length) ? rows[i] : "item_nam_tbl" + i; return t; }
 
 	/// <summary>
 	/// Marks all ten slots free and resets both counters.

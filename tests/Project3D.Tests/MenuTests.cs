@@ -105,6 +105,51 @@ public class MenuTests
 		Back(app);
 	}
 
+	// Equipment with two weapons: map 0's opening gives one at each read of the map, so a walk to map 1 and back (MapTests)
+	// brings the second. Equipping one, changing to the other and removing it keeps both in the bag (the list, "nothing"
+	// first, holds the other each time and both at the end) and the attack follows; the other weapon tried in the list (its
+	// first tap) and the list left keeps the weapon on and the other in the bag.
+	[Fact]
+	public void EquipmentChangesAndRemovesAWeaponAndKeepsBoth()
+	{
+		var app = Play.Field();
+		var gs = Glb.Wk.game_system;
+		Play.Key(KeyCode.DownArrow, 30);
+		Assert.True(Play.StepUntil(() => app.scr_hensu[299] == 1 && gs.coroutine_pha == 0, 200));
+		Play.Key(KeyCode.RightArrow, 30);
+		Play.Key(KeyCode.DownArrow, 30);
+		Assert.True(Play.StepUntil(() => app.scr_hensu[299] == 0 && gs.coroutine_pha == 0 && gs.Scr_lock_chk(app), 200));
+		for (int i = 0; i < 10 && gs.Scr_lock_chk(app); i++)
+		{
+			Play.Tap(480, 320);
+			EngineLoop.Step(20);
+		}
+		Play.Key(KeyCode.Menu);
+		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Icon(5);
+		int atk = uGUIMenu.Chara[0].ATK;
+		Assert.Equal(3, gs.GetHaveWeapons(0).Count());
+		foreach (var (button, bag, up) in new[] { ("m_WeaponButtons1", 2, true), ("m_WeaponButtons1", 2, true), ("m_WeaponButtons0", 3, false) })
+		{
+			Host.TapUi("Buttons0");
+			Host.TapUi(button);
+			Host.TapUi(button);
+			Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);
+			Assert.Equal(bag, gs.GetHaveWeapons(0).Count());
+			Assert.Equal(up, uGUIMenu.Chara[0].ATK > atk);
+			if (up)
+			{
+				Host.TapUi("Buttons0");
+				Host.TapUi("m_WeaponButtons1");
+				Play.Key(KeyCode.Menu);
+				Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);
+				Assert.Equal(bag, gs.GetHaveWeapons(0).Count());
+				Assert.True(uGUIMenu.Chara[0].ATK > atk);
+			}
+		}
+		Back(app);
+	}
+
 	// Growth board (icon 10, member 0's board from map 0's opening): a node opens on its second tap and the dialog's
 	// submit for its cost in GP; a node costing more than the GP left is refused (no dialog, GP kept).
 	[Fact]
