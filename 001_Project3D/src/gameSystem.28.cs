@@ -473,6 +473,22 @@ private static readonly short[][][][] gatya_box_item_tbl2 = new short[][][][] { 
       // chr_skill_draw, menu_skill_ret); 2 farm (its harvest badge, gameSystem.9.cs); 5 equipment (menu_main_draw hides the party
       // panel for it, menu_soubi_ret; its uGUI screen stands in); 6 tactics (GameSystem.33.cs sets selMnu 6); 8 system (its
       // screens set selMnu 8); 10 growth board (men_idx_tbl gives it a member choice, CockDrawFlag hides the panels for it only).
+      // 0, 3, 4 and 7 are the icons with neither a screen above nor a member choice (men_idx_tbl -1); the code names no icon for the
+      // status screen, the memo and the missions, which nothing else opens, so they take them in order: 0 the status screen (uGUI
+      // Status_TOP with its own member tabs), 3 the memo (menu_memo_ret goes back to this menu: sel_ctrl_sub_init on selMnu) and 4
+      // the missions beside it (the memo's second tab draws the missions' title picture 516, menu_memo_draw's bonus_tbl); 7 none.
+      case 0:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        OpenMenu(uGUI.MenuID.Status_TOP);
+        break;
+      case 3:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        menu_memo_init(app);
+        break;
+      case 4:
+        snd_req_sub(app, KEY_DIR_11, 1);
+        menu_mission_init(app);
+        break;
       case 1:
         snd_req_sub(app, KEY_DIR_11, 1);
         menu_skill_init(app);

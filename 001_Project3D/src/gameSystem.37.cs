@@ -5,7 +5,7 @@ public partial class gameSystem
 {
 	int last_accept_quest_no;
 	int[][] quest_chg_set;		// packed change words per quest; the data is not in the project
-	int[][] quest_make_tbl;		// packed list conditions per quest; the data is not in the project
+	int[][] quest_make_tbl = new int[0][];		// packed list conditions per quest (by place in quest_narabi_tbl[1]); the data is not in the project: no rows, no quest listed
 	string[] quest_name_tbl;		// quest names, indexed like quest_setumei_tbl; its data is not in the project
 
 	/////////////////////////////////////////////////////////////////
@@ -587,6 +587,21 @@ public partial class gameSystem
 		app.menu_title = RENTALIN.TEXT.no10356;
 		menu_flick_init(app);
 		page_window_touch_init(app);
+		add_menu(menu_mission_ctrl, menu_mission_draw, menu_mission_ret);
+	}
+
+	// Back key (the menus call ret for it, not ctrl): the steps menu_mission_ctrl's soft key takes (the result 3 to the list, 4 to
+	// the question, the others one back); from the list, back to the main menu as the memo goes (menu_memo_ret).
+	private void menu_mission_ret( GameLib app )
+	{
+		if ( app.selUse == 0 )
+		{
+			menu_memo_ret( app );
+		}
+		else
+		{
+			app.selUse = ( app.selUse == 3 ) ? 0 : ( app.selUse == 4 ) ? 1 : app.selUse - 1;
+		}
 	}
 
 	private void menu_mission_ctrl( GameLib app )

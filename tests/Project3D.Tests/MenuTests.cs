@@ -57,6 +57,8 @@ public class MenuTests
 	{
 		new object[] { 1, nameof(RENTALIN.TEXT.no10112) },		// skills
 		new object[] { 6, nameof(RENTALIN.TEXT.no10152) },		// tactics
+		new object[] { 3, nameof(RENTALIN.TEXT.no10074) },		// memo (its quest list's title, menu_quest_init)
+		new object[] { 4, nameof(RENTALIN.TEXT.no10356) },		// missions
 	};
 
 	[Theory, MemberData(nameof(Screens))]
@@ -65,6 +67,21 @@ public class MenuTests
 		var app = FieldMenu();
 		Icon(icon);
 		Assert.Equal(screen, Screen(app));
+		Back(app);
+	}
+
+	// The status screen (icon 0) shows member 0 and opens its skill page; the menu key goes back to the status, then out.
+	[Fact]
+	public void StatusOpensItsSkillPageAndGoesBack()
+	{
+		var app = FieldMenu();
+		Icon(0);
+		Assert.Equal(MenuID.Status_TOP, uGUIMenu.MenuID);
+		Assert.Contains(" m_CharaName=Aria ", Host.Ui());
+		Host.TapUi("m_SkillButton");
+		Assert.Equal(MenuID.Status_Skill, uGUIMenu.MenuID);
+		Play.Key(KeyCode.Menu);
+		Assert.Equal(MenuID.Status_TOP, uGUIMenu.MenuID);
 		Back(app);
 	}
 
@@ -198,14 +215,14 @@ public class MenuTests
 		Back(app);
 	}
 
-	// An icon no screen is joined to (0) and one the code locks in a new game (2, the farm, until scr_hensu[20] is 85:
+	// An icon no screen is joined to (7) and one the code locks in a new game (2, the farm, until scr_hensu[20] is 85:
 	// main_menu_lock_chk) are refused: the field menu stays.
 	[Fact]
 	public void IconsWithoutAScreenOrLockedAreRefused()
 	{
 		var app = FieldMenu();
 		string menu = app.menu_title;
-		foreach (int icon in new[] { 0, 2 })
+		foreach (int icon in new[] { 7, 2 })
 		{
 			Icon(icon);
 			Assert.Equal(menu, app.menu_title);
