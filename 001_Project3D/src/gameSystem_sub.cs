@@ -31,7 +31,7 @@ public partial class gameSystem
 	DateTime photon_www_time_out;
 	string sdcard_path;
 	int storage_mode;
-	double[] ueki_syuukaku_time;		// hours per plant type; the data is not in the project
+	double[] ueki_syuukaku_time = new double[10];		// hours per plant type (seeds KEY_DIR_9..KEY_DIR_18); the data is not in the project: 0, ripe once planted
 	// one labelled line of the version text (ver_text_chk)
 	public class VER_DATA
 	{

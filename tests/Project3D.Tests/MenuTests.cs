@@ -192,6 +192,16 @@ public class MenuTests
 	[Fact]
 	public void FarmOpensAfterTheTownspersonsSecondTalk()
 	{
+		var app = TalkTwice();
+		Play.Key(KeyCode.Menu);
+		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Icon(2);
+		Assert.Equal(nameof(RENTALIN.TEXT.no10329), app.menu_title);
+		Back(app);
+	}
+
+	static gameSystem.GameLib TalkTwice()
+	{
 		var app = Play.Field();
 		Play.Key(KeyCode.RightArrow, 21);
 		EngineLoop.Step(5);
@@ -208,10 +218,97 @@ public class MenuTests
 				EngineLoop.Step(30);
 			}
 		}
+		return app;
+	}
+
+	static void Twice(float x, float y) { for (int t = 0; t < 2; t++) { Play.Tap(x, y); EngineLoop.Step(6); } }
+
+	// Facing map 0's shopkeeper: its page tapped away, the field shop's rows 1..3 are bought (shop_tbl: the farm's seed 23,
+	// the reborn stone 30 and the reset stone 31, 1 gold each; ShopTests buy row 0): buy (the question's first answer), the
+	// row (picked, then taken), yes; then the soft key leaves.
+	static void BuySeedAndStones(gameSystem.GameLib app)
+	{
+		Play.Key(KeyCode.Return);
+		Play.Key(KeyCode.Return);
+		Assert.True(Play.StepUntil(() => app.scr_hensu[301] == 1, 60));
+		EngineLoop.Step(10);
+		Play.Tap(480, 320);
+		EngineLoop.Step(6);
+		for (int row = 1; row < 4; row++)
+		{
+			Play.Tap(318, 640 - 204);
+			EngineLoop.Step(6);
+			Twice(row % 2 == 0 ? 282 : 672, 640 - 242 - row / 2 * 80);	// item_list_draw2 (94, 206, 376 x 72, 390 x 80 apart)
+			Play.Tap(318, 640 - 204);
+			EngineLoop.Step(6);
+		}
+		Play.Tap(30, 60);
+		EngineLoop.Step(6);
+		Assert.Equal(0, app.scr_hensu[301]);
+		Assert.Equal(new short[] { 1, 1, 1 }, new[] { 23, 30, 31 }.Select(i => app.scr_hensu[4300 + i]));	// ITEM_NUM_HENSU + item
+	}
+
+	// The farm with the shop's seed: a plot's tap lists the seeds held (items 23..32, the stones among them), the seed's tap
+	// asks and yes plants it (its growth time, ueki_syuukaku_time, is 0: ripe at once); the plot's tap harvests (the effect
+	// 433 ends, star2) its crop, item 36, and empties the plot.
+	[Fact]
+	public void FarmPlantsAndHarvestsTheShopsSeed()
+	{
+		var app = TalkTwice();
+		Play.Key(KeyCode.UpArrow, 33);
+		Play.Key(KeyCode.RightArrow, 5);
+		BuySeedAndStones(app);
 		Play.Key(KeyCode.Menu);
 		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
 		Icon(2);
+		Play.Tap(186, 69);											// plot 0 (screen key 14)
+		EngineLoop.Step(6);
+		Assert.Equal(new short[] { 23, 30, 31 }, app.have_item_list.Take(app.have_item_list_max));
+		Play.Tap(282, 640 - 242);
+		EngineLoop.Step(6);
+		Twice(318, 640 - 264);										// the question's first answer (two lines of question above it)
+		Assert.Equal((23, 0), (app.scr_hensu[3401], app.scr_hensu[4300 + 23]));
+		Play.Tap(186, 69);
+		Assert.True(Play.StepUntil(() => app.dialogFlg != 0, 120));
+		Assert.Equal(0, app.scr_hensu[3401]);
+		Assert.InRange(app.scr_hensu[4300 + 36], 2, 4);
+		EngineLoop.Step(30);										// the dialog takes a tap once it has shown a while
+		Play.Tap(480, 320);
+		EngineLoop.Step(6);
+		Assert.Equal(0, app.dialogFlg);
 		Assert.Equal(nameof(RENTALIN.TEXT.no10329), app.menu_title);
+		Back(app);
+	}
+
+	// A reborn on the growth board with the shop's stones: node 1 opened for GP, its second press lists the stones; the reset
+	// stone ends the hour the opened node waits, then the reborn stone (UP, odds 100) adds the node's STR again. Both are spent.
+	[Fact]
+	public void GrowthBoardRebornWithTheShopsStones()
+	{
+		var app = Play.Field();
+		Play.Key(KeyCode.RightArrow, 21);							// to the shopkeeper (ShopTests)
+		Play.Key(KeyCode.UpArrow, 21);
+		Play.Key(KeyCode.RightArrow, 5);
+		BuySeedAndStones(app);
+		Play.Key(KeyCode.Menu);
+		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Icon(10);
+		Host.TapUi("m_NodeObject#2");
+		Host.TapUi("m_NodeObject#2");
+		Host.TapUi("m_OpenSubmit");
+		int str = uGUIMenu.Chara[0].STR;
+		foreach (string stone in new[] { "m_RebornButtons1", "m_RebornButtons0" })
+		{
+			Host.TapUi("m_NodeObject#2");
+			Host.TapUi("m_NodeObject#2");
+			Assert.Equal(MenuID.GrowthBoard_Reborn, uGUIMenu.MenuID);
+			Host.TapUi(stone);
+			EngineLoop.Step(2);
+			Host.TapUi(stone);
+			Assert.Equal(MenuID.GrowthBoard_TOP, uGUIMenu.MenuID);
+		}
+		Assert.Equal(str + 1, uGUIMenu.Chara[0].STR);
+		Assert.Equal((0, 0), (app.scr_hensu[4300 + 30], app.scr_hensu[4300 + 31]));
 		Back(app);
 	}
 
