@@ -57,6 +57,8 @@ public class MenuTests
 	{
 		new object[] { 1, nameof(RENTALIN.TEXT.no10112) },		// skills
 		new object[] { 6, nameof(RENTALIN.TEXT.no10152) },		// tactics
+		new object[] { 3, nameof(RENTALIN.TEXT.no10074) },		// memo (its quest list's title, menu_quest_init)
+		new object[] { 4, nameof(RENTALIN.TEXT.no10356) },		// missions
 	};
 
 	[Theory, MemberData(nameof(Screens))]
@@ -65,6 +67,21 @@ public class MenuTests
 		var app = FieldMenu();
 		Icon(icon);
 		Assert.Equal(screen, Screen(app));
+		Back(app);
+	}
+
+	// The status screen (icon 0) shows member 0 and opens its skill page; the menu key goes back to the status, then out.
+	[Fact]
+	public void StatusOpensItsSkillPageAndGoesBack()
+	{
+		var app = FieldMenu();
+		Icon(0);
+		Assert.Equal(MenuID.Status_TOP, uGUIMenu.MenuID);
+		Assert.Contains(" m_CharaName=Aria ", Host.Ui());
+		Host.TapUi("m_SkillButton");
+		Assert.Equal(MenuID.Status_Skill, uGUIMenu.MenuID);
+		Play.Key(KeyCode.Menu);
+		Assert.Equal(MenuID.Status_TOP, uGUIMenu.MenuID);
 		Back(app);
 	}
 
@@ -120,7 +137,52 @@ public class MenuTests
 		Back(app);
 	}
 
-	// Growth board (icon 10, member 0's board from the new game's opening): a node opens on its second tap and the dialog's
+	// Equipment with two weapons: map 0's opening gives one at each read of the map, so a walk to map 1 and back (MapTests)
+	// brings the second. Equipping one, changing to the other and removing it keeps both in the bag (the list, "nothing"
+	// first, holds the other each time and both at the end) and the attack follows; the other weapon tried in the list (its
+	// first tap) and the list left keeps the weapon on and the other in the bag.
+	[Fact]
+	public void EquipmentChangesAndRemovesAWeaponAndKeepsBoth()
+	{
+		var app = Play.Field();
+		var gs = Glb.Wk.game_system;
+		Play.Key(KeyCode.DownArrow, 30);
+		Assert.True(Play.StepUntil(() => app.scr_hensu[299] == 1 && gs.coroutine_pha == 0, 200));
+		Play.Key(KeyCode.RightArrow, 30);
+		Play.Key(KeyCode.DownArrow, 30);
+		Assert.True(Play.StepUntil(() => app.scr_hensu[299] == 0 && gs.coroutine_pha == 0 && gs.Scr_lock_chk(app), 200));
+		for (int i = 0; i < 10 && gs.Scr_lock_chk(app); i++)
+		{
+			Play.Tap(480, 320);
+			EngineLoop.Step(20);
+		}
+		Play.Key(KeyCode.Menu);
+		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Icon(5);
+		int atk = uGUIMenu.Chara[0].ATK;
+		Assert.Equal(3, gs.GetHaveWeapons(0).Count());
+		foreach (var (button, bag, up) in new[] { ("m_WeaponButtons1", 2, true), ("m_WeaponButtons1", 2, true), ("m_WeaponButtons0", 3, false) })
+		{
+			Host.TapUi("Buttons0");
+			Host.TapUi(button);
+			Host.TapUi(button);
+			Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);
+			Assert.Equal(bag, gs.GetHaveWeapons(0).Count());
+			Assert.Equal(up, uGUIMenu.Chara[0].ATK > atk);
+			if (up)
+			{
+				Host.TapUi("Buttons0");
+				Host.TapUi("m_WeaponButtons1");
+				Play.Key(KeyCode.Menu);
+				Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);
+				Assert.Equal(bag, gs.GetHaveWeapons(0).Count());
+				Assert.True(uGUIMenu.Chara[0].ATK > atk);
+			}
+		}
+		Back(app);
+	}
+
+	// Growth board (icon 10, member 0's board from the new game's opening): a node opens on its second tap and the dialog's: a node opens on its second tap and the dialog's
 	// submit for its cost in GP; a node costing more than the GP left is refused (no dialog, GP kept).
 	[Fact]
 	public void GrowthBoardOpensANodeForGPAndRefusesTooLittle()
@@ -145,6 +207,16 @@ public class MenuTests
 	[Fact]
 	public void FarmOpensAfterTheTownspersonsSecondTalk()
 	{
+		var app = TalkTwice();
+		Play.Key(KeyCode.Menu);
+		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Icon(2);
+		Assert.Equal(nameof(RENTALIN.TEXT.no10329), app.menu_title);
+		Back(app);
+	}
+
+	static gameSystem.GameLib TalkTwice()
+	{
 		var app = Play.Field();
 		Play.Key(KeyCode.RightArrow, 21);
 		EngineLoop.Step(5);
@@ -161,21 +233,108 @@ public class MenuTests
 				EngineLoop.Step(30);
 			}
 		}
+		return app;
+	}
+
+	static void Twice(float x, float y) { for (int t = 0; t < 2; t++) { Play.Tap(x, y); EngineLoop.Step(6); } }
+
+	// Facing map 0's shopkeeper: its page tapped away, the field shop's rows 1..3 are bought (shop_tbl: the farm's seed 23,
+	// the reborn stone 30 and the reset stone 31, 1 gold each; ShopTests buy row 0): buy (the question's first answer), the
+	// row (picked, then taken), yes; then the soft key leaves.
+	static void BuySeedAndStones(gameSystem.GameLib app)
+	{
+		Play.Key(KeyCode.Return);
+		Play.Key(KeyCode.Return);
+		Assert.True(Play.StepUntil(() => app.scr_hensu[301] == 1, 60));
+		EngineLoop.Step(10);
+		Play.Tap(480, 320);
+		EngineLoop.Step(6);
+		for (int row = 1; row < 4; row++)
+		{
+			Play.Tap(318, 640 - 204);
+			EngineLoop.Step(6);
+			Twice(row % 2 == 0 ? 282 : 672, 640 - 242 - row / 2 * 80);	// item_list_draw2 (94, 206, 376 x 72, 390 x 80 apart)
+			Play.Tap(318, 640 - 204);
+			EngineLoop.Step(6);
+		}
+		Play.Tap(30, 60);
+		EngineLoop.Step(6);
+		Assert.Equal(0, app.scr_hensu[301]);
+		Assert.Equal(new short[] { 1, 1, 1 }, new[] { 23, 30, 31 }.Select(i => app.scr_hensu[4300 + i]));	// ITEM_NUM_HENSU + item
+	}
+
+	// The farm with the shop's seed: a plot's tap lists the seeds held (items 23..32, the stones among them), the seed's tap
+	// asks and yes plants it (its growth time, ueki_syuukaku_time, is 0: ripe at once); the plot's tap harvests (the effect
+	// 433 ends, star2) its crop, item 36, and empties the plot.
+	[Fact]
+	public void FarmPlantsAndHarvestsTheShopsSeed()
+	{
+		var app = TalkTwice();
+		Play.Key(KeyCode.UpArrow, 33);
+		Play.Key(KeyCode.RightArrow, 5);
+		BuySeedAndStones(app);
 		Play.Key(KeyCode.Menu);
 		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
 		Icon(2);
+		Play.Tap(186, 69);											// plot 0 (screen key 14)
+		EngineLoop.Step(6);
+		Assert.Equal(new short[] { 23, 30, 31 }, app.have_item_list.Take(app.have_item_list_max));
+		Play.Tap(282, 640 - 242);
+		EngineLoop.Step(6);
+		Twice(318, 640 - 264);										// the question's first answer (two lines of question above it)
+		Assert.Equal((23, 0), (app.scr_hensu[3401], app.scr_hensu[4300 + 23]));
+		Play.Tap(186, 69);
+		Assert.True(Play.StepUntil(() => app.dialogFlg != 0, 120));
+		Assert.Equal(0, app.scr_hensu[3401]);
+		Assert.InRange(app.scr_hensu[4300 + 36], 2, 4);
+		EngineLoop.Step(30);										// the dialog takes a tap once it has shown a while
+		Play.Tap(480, 320);
+		EngineLoop.Step(6);
+		Assert.Equal(0, app.dialogFlg);
 		Assert.Equal(nameof(RENTALIN.TEXT.no10329), app.menu_title);
 		Back(app);
 	}
 
-	// An icon no screen is joined to (0) and one the code locks in a new game (2, the farm, until scr_hensu[20] is 85:
+	// A reborn on the growth board with the shop's stones: node 1 opened for GP, its second press lists the stones; the reset
+	// stone ends the hour the opened node waits, then the reborn stone (UP, odds 100) adds the node's STR again. Both are spent.
+	[Fact]
+	public void GrowthBoardRebornWithTheShopsStones()
+	{
+		var app = Play.Field();
+		Play.Key(KeyCode.RightArrow, 21);							// to the shopkeeper (ShopTests)
+		Play.Key(KeyCode.UpArrow, 21);
+		Play.Key(KeyCode.RightArrow, 5);
+		BuySeedAndStones(app);
+		Play.Key(KeyCode.Menu);
+		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Icon(10);
+		Host.TapUi("m_NodeObject#2");
+		Host.TapUi("m_NodeObject#2");
+		Host.TapUi("m_OpenSubmit");
+		int str = uGUIMenu.Chara[0].STR;
+		foreach (string stone in new[] { "m_RebornButtons1", "m_RebornButtons0" })
+		{
+			Host.TapUi("m_NodeObject#2");
+			Host.TapUi("m_NodeObject#2");
+			Assert.Equal(MenuID.GrowthBoard_Reborn, uGUIMenu.MenuID);
+			Host.TapUi(stone);
+			EngineLoop.Step(2);
+			Host.TapUi(stone);
+			Assert.Equal(MenuID.GrowthBoard_TOP, uGUIMenu.MenuID);
+		}
+		Assert.Equal(str + 1, uGUIMenu.Chara[0].STR);
+		Assert.Equal((0, 0), (app.scr_hensu[4300 + 30], app.scr_hensu[4300 + 31]));
+		Back(app);
+	}
+
+	// An icon no screen is joined to (7) and one the code locks in a new game (2, the farm, until scr_hensu[20] is 85:
 	// main_menu_lock_chk) are refused: the field menu stays.
 	[Fact]
 	public void IconsWithoutAScreenOrLockedAreRefused()
 	{
 		var app = FieldMenu();
 		string menu = app.menu_title;
-		foreach (int icon in new[] { 0, 2 })
+		foreach (int icon in new[] { 7, 2 })
 		{
 			Icon(icon);
 			Assert.Equal(menu, app.menu_title);
