@@ -182,7 +182,7 @@ public class MenuTests
 		Back(app);
 	}
 
-	// Growth board (icon 10, member 0's board from the new game's opening): a node opens on its second tap and the dialog's: a node opens on its second tap and the dialog's
+	// Growth board (icon 10, member 0's board from the new game's opening): a node opens on its second tap and the dialog's
 	// submit for its cost in GP; a node costing more than the GP left is refused (no dialog, GP kept).
 	[Fact]
 	public void GrowthBoardOpensANodeForGPAndRefusesTooLittle()
