@@ -52,14 +52,17 @@ public static class Host
 	/// <summary>The loading gauge's percent while it shows (draw_gage_flg), else -1.</summary>
 	public static int Gauge => Glb.Wk.game_system.gameLibWork.draw_gage_flg != 0 ? Glb.Wk.game_system.gameLibWork.draw_gage_len : -1;
 	/// <summary>While effects play (each ends itself through its star or star2): " | effects: NAME ... | camera (x, y, z)"
-	/// (the game's camera, _cam) with "shake" and "flash" while the effects shake and flash it, else empty.</summary>
+	/// (the game's camera, _cam) with "shake" and "flash" while the effects shake and flash it, else empty; then
+	/// " | touch particles N" while N particles that touches made (ParticleScript under "TouchParticle") play.</summary>
 	public static string Effects()
 	{
+		int touch = EngineLoop.AllComponents.Count(c => c is Particle && c.transform.parent?.name == "TouchParticle");
+		string made = touch == 0 ? "" : $" | touch particles {touch}";
 		var names = EngineLoop.AllComponents.Where(c => c is star || c is star2).Select(e => e.gameObject.name).ToList();
-		if (names.Count == 0) return "";
+		if (names.Count == 0) return made;
 		gameSystem gs = Glb.Wk.game_system;
 		return $" | effects: {string.Join(", ", names)} | camera {gs._cam.ToString("F1")}"
-			+ (gs.cam_shake_flg ? " shake" : "") + (gs.cam_flush_flg.Any(f => f) ? " flash" : "");
+			+ (gs.cam_shake_flg ? " shake" : "") + (gs.cam_flush_flg.Any(f => f) ? " flash" : "") + made;
 	}
 
 	/// <summary>In a battle, " | battle: phase P | hp H/MAX ..." (the party, then the enemies), else empty.</summary>

@@ -1209,10 +1209,10 @@ public partial class gameSystem {
 				return;
 			}
 			if (scr_choice_cnt > 0) {
-				if ((app.joyTrg & 1) != 0 && app.sel_idx > 0) {
+				if ((app.joyCnt & 1) != 0 && app.sel_idx > 0) {
 					app.sel_idx--;
 					snd_req_sub(app, KEY_DIR_10, 1);
-				} else if ((app.joyTrg & 8) != 0 && app.sel_idx < scr_choice_cnt - 1) {
+				} else if ((app.joyCnt & 8) != 0 && app.sel_idx < scr_choice_cnt - 1) {
 					app.sel_idx++;
 					snd_req_sub(app, KEY_DIR_10, 1);
 				}
@@ -1547,7 +1547,9 @@ public partial class gameSystem {
 		} else {
 			for (int r = 0; r < scr_choice_cnt; r++) {
 				short[] row = app.uin_posi[r];
+				app.sys_key_req_hosei_flg = 0;
 				sys_key_req(14 + r, row[0], row[1], System.Math.Max(row[2] - row[0], 1), app.fontHeight, 1, 1);
+				app.sys_key_req_hosei_flg = 1;
 			}
 		}
 		return 1;

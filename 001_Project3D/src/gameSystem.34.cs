@@ -939,10 +939,20 @@ public partial class gameSystem {
 	void menu_option_ctrl( GameLib app ) {
 		int n = opt_syssave_idx.Length;
 		int row = app.selOpt;
+		int sel_flg = 0;
 		if( row >= n ) {
 			return;
 		}
-		if( ( app.joyCnt & 9 ) != 0 ) {
+		// A tap on a row (key 14 + row, as menu_option_draw registers them) takes it; on the row taken, steps its value.
+		if( ( app.joyCnt & 0x8C9L ) == 0 && ( app.joyTrg & ( 0x1fL << 14 ) ) != 0 ) {
+			int idx = get_sc_key_idx( app.joyTrg & ( 0x1fL << 14 ) );
+			if( idx == row ) {
+				sel_flg = 1;
+			} else if( idx >= 0 && idx < n ) {
+				snd_req_sub( app, KEY_DIR_10, 1 );
+				app.selOpt = idx;
+			}
+		} else if( ( app.joyCnt & 9 ) != 0 ) {
 			int step = ( ( app.joyCnt & 1 ) != 0 ) ? -1 : 1;
 			for( int r = row + step; r >= 0 && r < n; r += step ) {
 				if( opt_syssave_idx[ r ] >= 0 && opt_idx_cnt[ r ] > 0 ) {
@@ -952,6 +962,9 @@ public partial class gameSystem {
 				}
 			}
 		} else if( ( app.joyCnt & 0xC0 ) != 0 ) {
+			sel_flg = 1;
+		}
+		if( sel_flg != 0 ) {
 			int idx = opt_syssave_idx[ row ];
 			int cnt = opt_idx_cnt[ row ];
 			int v = app.sys_save[ idx ] + ( ( ( app.joyCnt & 128 ) != 0 ) ? -1 : 1 );
@@ -972,6 +985,7 @@ public partial class gameSystem {
 				continue;
 			}
 			window_draw( app, 64, y, 832, 60, ( r == app.selOpt ) ? 16384 : 1, 0, 100 );
+			sys_key_req( 14 + r, 64, y, 832, 60, 1, 2 );
 			__setColor( app, ( r == app.selOpt ) ? 0xffff00 : 0xffffff );
 			draw_kazu_str_sub( app, r + 1, 1, 100, y + 18, 0, 8, 10 );
 			draw_kazu_str_sub( app, app.sys_save[ opt_syssave_idx[ r ] ], 1, 820, y + 18, 0, 8, 10 );

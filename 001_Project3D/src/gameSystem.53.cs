@@ -610,6 +610,19 @@ public partial class gameSystem {
 			}
 		}
 
+		// joyCnt, the cursor keys of the menus: the direction keys (the screen's in key, the pad's and the keyboard's in
+		// chk_real_ana_key, as the field joins them in gameSystem.25.cs) on their press, then while held again 6 frames
+		// later and every 5 after, at the pace of the pad's repeat (joyCntPad, gameSystem.55.cs); none while input is held off.
+		long dir = ( key | chk_real_ana_key ) & DEF_KEY_MOVE;
+		if( dir == 0 || ( dir & ~( app.joyOld | chk_real_ana_key_old ) ) != 0 ) {
+			app.joyCntCnt = 0;
+		}
+		app.joyCnt = 0;
+		if( dir != 0 && ( app.joyCntCnt == 0 || --app.joyCntCnt < 5 ) ) {
+			app.joyCntCnt += ( app.joyCntCnt == 0 ) ? 10 : 5;
+			app.joyCnt = ( app.joy_wait > 0 ) ? 0 : dir;
+		}
+
 		app.joyAddOld = app.joyAdd;
 		// joyOld keeps the unmasked key, so a key held through the masked frames gives no new
 		// press edge when masking ends.

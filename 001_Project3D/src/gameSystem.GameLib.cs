@@ -545,6 +545,7 @@ public partial class gameSystem
 		public long joyAddOld;
 		public long joyAddTrg;
 		public long joyCnt;
+		public long joyCntCnt;
 		public long joyCntPad;
 		public long joyCntPadCnt;
 		public long joyJustTrg;

@@ -510,7 +510,7 @@ partial class gameSystem {
 		} else if ((app.joyTrg & (1L << 15)) != 0) {
 			end_dialog_sel = 1;
 			app.joyTrg |= _KEY_DIR_SELECT;
-		} else if ((app.joyTrg & 0x00000009L) != 0) {
+		} else if ((app.joyCnt & 0x00000009L) != 0) {
 			end_dialog_sel ^= 1;
 		}
 		if ((app.joyTrg & _KEY_DIR_SELECT) != 0) {
