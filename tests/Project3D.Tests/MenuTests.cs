@@ -153,6 +153,85 @@ public class MenuTests
 		Back(app);
 	}
 
+	// Map 0's townsperson talked to up to its choice (page 3: its line and the two answers, rows 24 high from y 514).
+	static void TownspersonsChoice(gameSystem.GameLib app)
+	{
+		Play.Key(KeyCode.RightArrow, 21);
+		EngineLoop.Step(5);
+		Play.Key(KeyCode.DownArrow, 12);
+		EngineLoop.Step(5);
+		Play.Key(KeyCode.Return);
+		Play.Key(KeyCode.Return);
+		for (int i = 0; i < 4 && Host.Texts().Count != 3; i++)
+		{
+			Play.Tap(480, 320);
+			EngineLoop.Step(30);
+		}
+		Assert.Equal(3, Host.Texts().Count);
+	}
+
+	// The second answer's page (label 21: msg21_page1, its glyphs read back one by one).
+	static bool SecondAnswer() => string.Concat(Host.Texts()).Contains("2no8471no847_no847pno847ano847gno847eno8471");
+
+	// The options (the system menu's fourth button, selMnu 15) after the choice's page is tapped away.
+	static void Options(gameSystem.GameLib app)
+	{
+		Play.Tap(480, 320);
+		Assert.True(Play.StepUntil(() => !Glb.Wk.game_system.Scr_lock_chk(app), 30));
+		Play.Key(KeyCode.Menu);
+		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Icon(8);
+		Play.Tap(365, 640 - (80 + 94 + 114 + 10));
+		Assert.Equal(15, app.selMnu);
+		Assert.True(Play.StepUntil(() => app.joy_wait == 0));			// input held off while the screen changes
+		EngineLoop.Step();
+	}
+
+	// The cursor keys (joyCnt, made by _key_make from the arrows): Down moves the choice to its second answer, which
+	// Return takes (the first key after a touch only wakes the keys); on the options Right turns the touch particle on
+	// (row 0, sys_save[46]), Down goes to the pad's row and Left steps its value back round to 6.
+	[Fact]
+	public void ArrowKeysMoveTheChoiceAndTheOptionsCursors()
+	{
+		var app = Play.Field();
+		TownspersonsChoice(app);
+		Play.Key(KeyCode.DownArrow);
+		Assert.Equal(1, app.sel_idx);
+		for (int i = 0; i < 3 && !SecondAnswer(); i++)
+		{
+			Play.Key(KeyCode.Return);
+			EngineLoop.Step(5);
+		}
+		Assert.True(SecondAnswer());
+		Options(app);
+		Play.Key(KeyCode.RightArrow);
+		Assert.Equal(1, app.sys_save[gameSystem.KEY_DIR_MENU]);
+		Play.Key(KeyCode.DownArrow);
+		Play.Key(KeyCode.LeftArrow);
+		Assert.Equal(1, app.sys_save[gameSystem.KEY_DIR_MENU]);
+		Assert.Equal(6, app.sys_save[0x1c]);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// Taps: one on the second answer's own line (y 538, over the first row's widened zone before) takes it; on the
+	// options a tap on the row taken steps its value, so the touch particle comes on and a tap then makes one.
+	[Fact]
+	public void TapsTakeTheChoicesSecondRowAndTurnTheTouchParticleOn()
+	{
+		var app = Play.Field();
+		TownspersonsChoice(app);
+		Play.Tap(300, 640 - 545);
+		Assert.True(Play.StepUntil(SecondAnswer, 30));
+		Assert.Equal(0, app.scr_flg[1000]);
+		Options(app);
+		Play.Tap(480, 640 - 140);
+		Assert.Equal(1, app.sys_save[gameSystem.KEY_DIR_MENU]);
+		int made = EngineLoop.AllComponents.Count(c => c is Particle);
+		Play.Tap(480, 640 - 320);
+		Assert.True(EngineLoop.AllComponents.Count(c => c is Particle) > made);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
 	// An icon no screen is joined to (0) and one the code locks in a new game (2, the farm, until scr_hensu[20] is 85:
 	// main_menu_lock_chk) are refused: the field menu stays.
 	[Fact]
