@@ -181,7 +181,7 @@ public class FieldTests
 	{
 		var app = Play.Field();
 		Play.Key(KeyCode.DownArrow, 30);
-		Assert.True(Play.StepUntil(() => app.scr_hensu[299] == 1 && Glb.Wk.game_system.coroutine_pha == 0 && FieldManager.Player != null, 200));
+		Assert.True(Play.MapRead(app, 1));
 		EngineLoop.Step(20);
 		RightTo(6f);
 		var player = FieldManager.Player;

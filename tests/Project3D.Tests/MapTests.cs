@@ -8,27 +8,12 @@ using Xunit;
 
 public class MapTests
 {
-	// A new game on the field, its opening message read page by page.
-	static gameSystem.GameLib Free()
-	{
-		var app = Play.NewGame();
-		var gs = Glb.Wk.game_system;
-		for (int i = 0; i < 10 && gs.Scr_lock_chk(app); i++) { EngineLoop.Step(15); Play.Key(KeyCode.Return); }
-		Assert.False(gs.Scr_lock_chk(app));
-		return app;
-	}
-
-	static bool MapRead(gameSystem.GameLib app, int map)
-	{
-		return Play.StepUntil(() => app.scr_hensu[299] == map && Glb.Wk.game_system.coroutine_pha == 0 && FieldManager.Player != null, 200);
-	}
-
 	[Fact]
 	public void WarpToMap1AndBack()
 	{
-		var app = Free();
+		var app = Play.Field();
 		Play.Key(KeyCode.DownArrow, 30);
-		Assert.True(MapRead(app, 1));
+		Assert.True(Play.MapRead(app, 1));
 		Vector3 p = FieldManager.ObjectPosGet(app.plyIdx);
 		Assert.Equal((1f, 1f), (p.x, p.z));
 		var sight = FieldManager.Camera.GetComponent<VignetteAndChromaticAberration>();
@@ -36,7 +21,7 @@ public class MapTests
 
 		Play.Key(KeyCode.RightArrow, 30);
 		Play.Key(KeyCode.DownArrow, 30);
-		Assert.True(MapRead(app, 0));
+		Assert.True(Play.MapRead(app, 0));
 		p = FieldManager.ObjectPosGet(app.plyIdx);
 		Assert.Equal((3f, 6f), (p.x, p.z));
 		Assert.Empty(EngineLoop.Errors);
@@ -47,9 +32,10 @@ public class MapTests
 	[Fact]
 	public void WorldMapAnsweredYesAndBack()
 	{
-		var app = Free();
+		var app = Play.Field();
+		Play.Key(KeyCode.Return);								// the first key after the taps only wakes the keys
 		Play.Key(KeyCode.DownArrow, 30);
-		Assert.True(MapRead(app, 1));
+		Assert.True(Play.MapRead(app, 1));
 		Play.Key(KeyCode.X);
 		Assert.Equal(1, app.world_map_ret_flg);
 		Assert.Equal(new[] { "world_map_ret_str_tbl0", "menu_sel_ans_str_tbl4_0  menu_sel_ans_str_tbl4_1" }, Host.Texts());	// its question, yes and no
@@ -57,7 +43,7 @@ public class MapTests
 		Assert.True(Play.StepUntil(() => Host.Phase == gameSystem.KEY_DIR_27));
 		EngineLoop.Step(10);
 		Play.Key(KeyCode.Return);
-		Assert.True(MapRead(app, 0));
+		Assert.True(Play.MapRead(app, 0));
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -67,7 +53,8 @@ public class MapTests
 	[Fact]
 	public void AirshipBoardedCarriedAndLeft()
 	{
-		var app = Free();
+		var app = Play.Field();
+		Play.Key(KeyCode.Return);								// the first key after the taps only wakes the keys
 		Vector3 townsperson = FieldManager.ObjectPosGet(5);
 		Play.Key(KeyCode.LeftArrow, 3);
 		Play.Key(KeyCode.Return);
@@ -88,10 +75,10 @@ public class MapTests
 
 		Play.Key(KeyCode.RightArrow, 5);
 		Play.Key(KeyCode.DownArrow, 20);
-		Assert.True(MapRead(app, 1));
+		Assert.True(Play.MapRead(app, 1));
 		Play.Key(KeyCode.RightArrow, 30);
 		Play.Key(KeyCode.DownArrow, 30);
-		Assert.True(MapRead(app, 0));
+		Assert.True(Play.MapRead(app, 0));
 		ship = FieldManager.ObjectPosGet(2);
 		Assert.Equal((2f, 5f), (ship.x, ship.z));
 		Assert.Empty(EngineLoop.Errors);
@@ -100,12 +87,13 @@ public class MapTests
 	[Fact]
 	public void MinimapCameraFollowsThePlayer()
 	{
-		Free();
+		Play.Field();
 		Play.Key(KeyCode.L);
 		Play.Key(KeyCode.RightArrow, 12);
 		var mini = FieldManager.MiniMapCamera;
 		Assert.True(mini.activeInHierarchy);
 		Assert.Equal(FieldManager.Player.transform.position.x, mini.transform.position.x, 3);
 		Assert.True(FieldManager.Player.X > 2.5f);
+		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -4,39 +4,12 @@ using UnityEngine;
 using Xunit;
 using uGUI;
 
-// The field menu as a player reaches it from the program's start (Play.NewGame: the title, the name entry, the field):
+// The field menu as a player reaches it from the program's start (Play.FieldMenu: the title, the name entry, the field):
 // the menu key opens it and, in a menu, steps back; an icon opens on its second tap (the first picks it). The uGUI
 // screens' parts are tapped by name (their prefabs, whose layout would place the parts, are engine assets the project
 // lacks: uGUI.PrefabParts builds them blank).
 public class MenuTests
 {
-	// A new game on the field, its opening message read (a tap a page), then the field menu on the menu key, its icons
-	// gathered (menu_act_time).
-	static gameSystem.GameLib FieldMenu()
-	{
-		var app = Play.NewGame();
-		Assert.True(Play.StepUntil(() => Host.Texts().Count > 0, 120));
-		for (int i = 0; i < 10 && Host.Texts().Count > 0; i++)
-		{
-			Play.Tap(480, 320);
-			EngineLoop.Step(20);
-		}
-		Play.Key(KeyCode.Menu);
-		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
-		return app;
-	}
-
-	// Two taps on icon i (menu_main_draw: screen key 14 + i, 140 x 100 from cel_ofsz_tbl's place under the window's top 0x50).
-	static void Icon(int i)
-	{
-		int[] at = { 110, 44, 238, 24, 368, 24, 496, 24, 624, 24, 752, 44, 110, 194, 238, 214, 368, 214, 496, 214, 624, 214, 752, 194 };
-		for (int t = 0; t < 2; t++)
-		{
-			Play.Tap(at[i * 2] + 49, 640 - (0x50 + at[i * 2 + 1] + 50));
-			EngineLoop.Step(5);
-		}
-	}
-
 	// The screen on show: the uGUI one, else the title the drawn one set (a text slot, whose placeholder is its name).
 	static string Screen(gameSystem.GameLib app) => uGUIMenu.ActiveFlag ? uGUIMenu.MenuID.ToString() : app.menu_title;
 
@@ -64,8 +37,8 @@ public class MenuTests
 	[Theory, MemberData(nameof(Screens))]
 	public void IconOpensItsScreenAndTheMenuKeyGoesBack(int icon, string screen)
 	{
-		var app = FieldMenu();
-		Icon(icon);
+		var app = Play.FieldMenu();
+		Play.Icon(icon);
 		Assert.Equal(screen, Screen(app));
 		Back(app);
 	}
@@ -74,8 +47,8 @@ public class MenuTests
 	[Fact]
 	public void StatusOpensItsSkillPageAndGoesBack()
 	{
-		var app = FieldMenu();
-		Icon(0);
+		var app = Play.FieldMenu();
+		Play.Icon(0);
 		Assert.Equal(MenuID.Status_TOP, uGUIMenu.MenuID);
 		Assert.Contains(" m_CharaName=Aria ", Host.Ui());
 		Host.TapUi("m_SkillButton");
@@ -90,8 +63,8 @@ public class MenuTests
 	[Fact]
 	public void SystemMenuOpensEachButtonAndGoesBack()
 	{
-		var app = FieldMenu();
-		Icon(8);
+		var app = Play.FieldMenu();
+		Play.Icon(8);
 		Assert.Equal(nameof(RENTALIN.TEXT.no10200), app.menu_title);
 		for (int i = 0; i < 5; i++)
 		{
@@ -109,8 +82,8 @@ public class MenuTests
 	[Fact]
 	public void HelpShowsItsPagesAndTurnsThem()
 	{
-		FieldMenu();
-		Icon(8);
+		Play.FieldMenu();
+		Play.Icon(8);
 		Play.Tap(275, 640 - 184);
 		Assert.Contains("help_str_tbl0_0", Host.Texts());
 		Play.Key(KeyCode.R);
@@ -125,8 +98,8 @@ public class MenuTests
 	[Fact]
 	public void EquipmentEquipsAWeaponAndTheAttackRises()
 	{
-		var app = FieldMenu();
-		Icon(5);
+		var app = Play.FieldMenu();
+		Play.Icon(5);
 		int atk = uGUIMenu.Chara[0].ATK;
 		Host.TapUi("Buttons0");
 		Assert.Equal(MenuID.Soubi_Wep, uGUIMenu.MenuID);
@@ -158,7 +131,7 @@ public class MenuTests
 		}
 		Play.Key(KeyCode.Menu);
 		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
-		Icon(5);
+		Play.Icon(5);
 		int atk = uGUIMenu.Chara[0].ATK;
 		Assert.Equal(3, gs.GetHaveWeapons(0).Count());
 		foreach (var (button, bag, up) in new[] { ("m_WeaponButtons1", 2, true), ("m_WeaponButtons1", 2, true), ("m_WeaponButtons0", 3, false) })
@@ -187,8 +160,8 @@ public class MenuTests
 	[Fact]
 	public void GrowthBoardOpensANodeForGPAndRefusesTooLittle()
 	{
-		var app = FieldMenu();
-		Icon(10);
+		var app = Play.FieldMenu();
+		Play.Icon(10);
 		int gp = Glb.Wk.game_system.GetGP(0);
 		Host.TapUi("m_NodeObject#2");						// node 1 (the template first): STR, cost 5
 		Host.TapUi("m_NodeObject#2");
@@ -210,7 +183,7 @@ public class MenuTests
 		var app = TalkTwice();
 		Play.Key(KeyCode.Menu);
 		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
-		Icon(2);
+		Play.Icon(2);
 		Assert.Equal(nameof(RENTALIN.TEXT.no10329), app.menu_title);
 		Back(app);
 	}
@@ -275,7 +248,7 @@ public class MenuTests
 		BuySeedAndStones(app);
 		Play.Key(KeyCode.Menu);
 		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
-		Icon(2);
+		Play.Icon(2);
 		Play.Tap(186, 69);											// plot 0 (screen key 14)
 		EngineLoop.Step(6);
 		Assert.Equal(new short[] { 23, 30, 31 }, app.have_item_list.Take(app.have_item_list_max));
@@ -307,7 +280,7 @@ public class MenuTests
 		BuySeedAndStones(app);
 		Play.Key(KeyCode.Menu);
 		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
-		Icon(10);
+		Play.Icon(10);
 		Host.TapUi("m_NodeObject#2");
 		Host.TapUi("m_NodeObject#2");
 		Host.TapUi("m_OpenSubmit");
@@ -354,7 +327,7 @@ public class MenuTests
 		Assert.True(Play.StepUntil(() => !Glb.Wk.game_system.Scr_lock_chk(app), 30));
 		Play.Key(KeyCode.Menu);
 		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
-		Icon(8);
+		Play.Icon(8);
 		Play.Tap(365, 640 - (80 + 94 + 114 + 10));
 		Assert.Equal(15, app.selMnu);
 		Assert.True(Play.StepUntil(() => app.joy_wait == 0));			// input held off while the screen changes
@@ -406,19 +379,20 @@ public class MenuTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// An icon no screen is joined to (7) and one the code locks in a new game (2, the farm, until scr_hensu[20] is 85:
-	// main_menu_lock_chk) are refused: the field menu stays.
+	// An icon no screen is joined to (7), one the code locks in a new game (2, the farm, until scr_hensu[20] is 85:
+	// main_menu_lock_chk) and the points shop (11) on this unverified install are refused: the field menu stays.
 	[Fact]
 	public void IconsWithoutAScreenOrLockedAreRefused()
 	{
-		var app = FieldMenu();
+		var app = Play.FieldMenu();
 		string menu = app.menu_title;
-		foreach (int icon in new[] { 7, 2 })
+		foreach (int icon in new[] { 7, 2, 11 })
 		{
-			Icon(icon);
+			Play.Icon(icon);
 			Assert.Equal(menu, app.menu_title);
 			Assert.Equal(icon, app.selMnu);
 		}
+		Assert.Equal(0, app.kakin_shop_flg);
 		Play.Key(KeyCode.Menu);
 		Assert.Equal(0, app.mnuFlg);
 		Assert.Empty(EngineLoop.Errors);

@@ -82,6 +82,12 @@ public static class Play
 		return app;
 	}
 
+	// Steps until map MAP is read and its player stands on the field.
+	public static bool MapRead(gameSystem.GameLib app, int map)
+	{
+		return StepUntil(() => app.scr_hensu[299] == map && Glb.Wk.game_system.coroutine_pha == 0 && Project3D.FieldManager.Player != null, 200);
+	}
+
 	// The field (Field), then the field menu on the menu key, its icons in place (menu_act_time).
 	public static gameSystem.GameLib FieldMenu()
 	{

@@ -153,13 +153,12 @@ public class SaveTests
 		Play.Key((KeyCode)27);
 		Assert.True(Play.StepUntil(() => !gs.Scr_lock_chk(app), 10));
 		(int, int, int) Gifts() => (app.scr_hensu[308], gs.GetGP(0), System.Linq.Enumerable.Count(gs.GetHaveWeapons(0)));	// weapons: "nothing" and the opening's
-		bool MapRead(int map) => Play.StepUntil(() => app.scr_hensu[299] == map && gs.coroutine_pha == 0 && FieldManager.Player != null, 200);
 		Assert.Equal((15, 10, 2), Gifts());
 		Play.Key(KeyCode.DownArrow, 30);
-		Assert.True(MapRead(1));
+		Assert.True(Play.MapRead(app, 1));
 		Play.Key(KeyCode.RightArrow, 30);
 		Play.Key(KeyCode.DownArrow, 30);
-		Assert.True(MapRead(0));
+		Assert.True(Play.MapRead(app, 0));
 		Assert.False(Play.StepUntil(() => app.scr_msg_idx != -1, 60));
 		Assert.Equal((15, 10, 2), Gifts());
 		Play.Key(KeyCode.Menu);
@@ -179,7 +178,7 @@ public class SaveTests
 		EngineLoop.Step(5);
 		Row(0);
 		Yes();
-		Assert.True(MapRead(0));
+		Assert.True(Play.MapRead(app, 0));
 		Assert.False(Play.StepUntil(() => app.scr_msg_idx != -1, 60));
 		Assert.Equal((15, 10, 2), Gifts());
 		Assert.Empty(EngineLoop.Errors);

@@ -1,5 +1,5 @@
 // The shops as a player reaches them from the program's start: the field shop through map 0's shopkeeper, the points shop on
-// the field menu's icon 11 (refused on this unverified install) and its gacha behind a paid store, which a test alone sets
+// the field menu's icon 11 (refused on this unverified install: MenuTests) and its gacha behind a paid store, which a test alone sets
 // (Binding.paid).
 using System.Linq;
 using UnityEngine;
@@ -66,15 +66,6 @@ public class ShopTests
 		var at = Project3D.FieldManager.Player.transform.position;
 		Tap(2f, 4f);											// where a new game starts
 		Assert.True(Play.StepUntil(() => Project3D.FieldManager.Player.transform.position != at, 120));
-		Assert.Empty(EngineLoop.Errors);
-	}
-
-	[Fact]
-	public void PointsShopIsRefusedOnAnUnverifiedInstall()
-	{
-		var app = Play.FieldMenu();
-		Play.Icon(11);
-		Assert.Equal(0, app.kakin_shop_flg);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
