@@ -12,6 +12,18 @@ public class SaveTests
 	static void Row(int n) => Play.Tap(480, 518 - n * 92);
 	static void Yes() => Play.Tap(318, 406);
 
+	// A new scene of the program on the same device: the title, its two taps, and the save list it shows.
+	static gameSystem.GameLib SaveList()
+	{
+		var app = Play.Title();
+		EngineLoop.Step(5);
+		Play.Tap(480, 320);
+		EngineLoop.Step(5);
+		Play.Tap(480, 320);
+		EngineLoop.Step(5);
+		return app;
+	}
+
 	[Fact]
 	public void SavedInTheFieldMenuLoadsFromTheTitleOfANewScene()
 	{
@@ -43,12 +55,7 @@ public class SaveTests
 		string quick = Path.Combine(dir, "no14265.bmp");
 		File.WriteAllBytes(quick, File.ReadAllBytes(quick)[..1000]);
 
-		app = Play.Title();
-		EngineLoop.Step(5);
-		Play.Tap(480, 320);
-		EngineLoop.Step(5);
-		Play.Tap(480, 320);
-		EngineLoop.Step(5);
+		app = SaveList();
 		Assert.Equal(gameSystem.KEY_DIR_11, Host.Phase);
 		Assert.Contains(Host.Texts(), t => t.StartsWith("1  Aria  1  0:  00"));
 		Assert.Equal(new[] { 1, 0, 0, 0, 0 }, System.Array.ConvertAll(app.sav_tmp_dat, d => d[0]));
@@ -97,12 +104,7 @@ public class SaveTests
 	{
 		Play.NewGame("Aria");
 		SaveIn(0);
-		Play.Title();
-		EngineLoop.Step(5);
-		Play.Tap(480, 320);
-		EngineLoop.Step(5);
-		Play.Tap(480, 320);
-		EngineLoop.Step(5);
+		SaveList();
 		Row(1);
 		Row(1);
 		Yes();
@@ -111,12 +113,7 @@ public class SaveTests
 		Assert.Equal(gameSystem.KEY_DIR_SC_DN, Host.Phase);
 		SaveIn(1);
 
-		Play.Title();
-		EngineLoop.Step(5);
-		Play.Tap(480, 320);
-		EngineLoop.Step(5);
-		Play.Tap(480, 320);
-		EngineLoop.Step(5);
+		SaveList();
 		Assert.Contains(Host.Texts(), t => t.StartsWith("1  Aria"));
 		Assert.Contains(Host.Texts(), t => t.StartsWith("2  Bea"));
 		Row(1);
@@ -169,13 +166,8 @@ public class SaveTests
 		Row(0);
 		Yes();
 
-		app = Play.Title();
+		app = SaveList();
 		gs = Glb.Wk.game_system;
-		EngineLoop.Step(5);
-		Play.Tap(480, 320);
-		EngineLoop.Step(5);
-		Play.Tap(480, 320);
-		EngineLoop.Step(5);
 		Row(0);
 		Yes();
 		Assert.True(Play.MapRead(app, 0));
