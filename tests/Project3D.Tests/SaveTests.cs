@@ -41,13 +41,7 @@ public class SaveTests
 		EngineLoop.Step(60);
 		Vector3 place = FieldManager.PlayerCellPos;
 		Assert.NotEqual(2f, place.x);								// walked off the place the map gives a new game
-		Play.Key(KeyCode.Menu);
-		EngineLoop.Step(10);
-		Icon9();
-		Icon9();
-		EngineLoop.Step(5);
-		Row(0);
-		Yes();
+		Save(0);
 		string dir = Application.persistentDataPath;
 		Assert.Equal(62312, new FileInfo(Path.Combine(dir, "no14262.bmp")).Length);		// slot 0, a file of its own
 		Assert.Equal(256, new FileInfo(Path.Combine(dir, "no14260.bmp")).Length);		// the system record
@@ -78,15 +72,9 @@ public class SaveTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// The field menu's save (icon 9), leaving its opening message unread (a tap a page), row n, yes.
-	static void SaveIn(int n)
+	// The field menu's save (icon 9): row n picked and taken, yes.
+	static void Save(int n)
 	{
-		Assert.True(Play.StepUntil(() => Host.Texts().Count > 0, 120));
-		for (int i = 0; i < 10 && Host.Texts().Count > 0; i++)
-		{
-			Play.Tap(480, 320);
-			EngineLoop.Step(20);
-		}
 		Play.Key(KeyCode.Menu);
 		EngineLoop.Step(10);
 		Icon9();
@@ -95,6 +83,18 @@ public class SaveTests
 		Row(n);
 		Row(n);
 		Yes();
+	}
+
+	// The same after the opening's message read (a tap a page).
+	static void SaveIn(int n)
+	{
+		Assert.True(Play.StepUntil(() => Host.Texts().Count > 0, 120));
+		for (int i = 0; i < 10 && Host.Texts().Count > 0; i++)
+		{
+			Play.Tap(480, 320);
+			EngineLoop.Step(20);
+		}
+		Save(n);
 	}
 
 	// With a save on the device the title's save list starts a new game on an empty row (its confirmation, then the name
@@ -158,13 +158,7 @@ public class SaveTests
 		Assert.True(Play.MapRead(app, 0));
 		Assert.False(Play.StepUntil(() => app.scr_msg_idx != -1, 60));
 		Assert.Equal((15, 10, 2), Gifts());
-		Play.Key(KeyCode.Menu);
-		EngineLoop.Step(10);
-		Icon9();
-		Icon9();
-		EngineLoop.Step(5);
-		Row(0);
-		Yes();
+		Save(0);
 
 		app = SaveList();
 		gs = Glb.Wk.game_system;
