@@ -129,8 +129,7 @@ public class MenuTests
 			Play.Tap(480, 320);
 			EngineLoop.Step(20);
 		}
-		Play.Key(KeyCode.Menu);
-		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Play.Menu(app);
 		Play.Icon(5);
 		int atk = uGUIMenu.Chara[0].ATK;
 		Assert.Equal(3, gs.GetHaveWeapons(0).Count());
@@ -181,8 +180,7 @@ public class MenuTests
 	public void FarmOpensAfterTheTownspersonsSecondTalk()
 	{
 		var app = TalkTwice();
-		Play.Key(KeyCode.Menu);
-		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Play.Menu(app);
 		Play.Icon(2);
 		Assert.Equal(nameof(RENTALIN.TEXT.no10329), app.menu_title);
 		Back(app);
@@ -246,8 +244,7 @@ public class MenuTests
 		Play.Key(KeyCode.UpArrow, 33);
 		Play.Key(KeyCode.RightArrow, 5);
 		BuySeedAndStones(app);
-		Play.Key(KeyCode.Menu);
-		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Play.Menu(app);
 		Play.Icon(2);
 		Play.Tap(186, 69);											// plot 0 (screen key 14)
 		EngineLoop.Step(6);
@@ -278,8 +275,7 @@ public class MenuTests
 		Play.Key(KeyCode.UpArrow, 21);
 		Play.Key(KeyCode.RightArrow, 5);
 		BuySeedAndStones(app);
-		Play.Key(KeyCode.Menu);
-		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Play.Menu(app);
 		Play.Icon(10);
 		Host.TapUi("m_NodeObject#2");
 		Host.TapUi("m_NodeObject#2");
@@ -325,8 +321,7 @@ public class MenuTests
 	{
 		Play.Tap(480, 320);
 		Assert.True(Play.StepUntil(() => !Glb.Wk.game_system.Scr_lock_chk(app), 30));
-		Play.Key(KeyCode.Menu);
-		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
+		Play.Menu(app);
 		Play.Icon(8);
 		Play.Tap(365, 640 - (80 + 94 + 114 + 10));
 		Assert.Equal(15, app.selMnu);

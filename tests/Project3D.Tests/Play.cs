@@ -88,13 +88,19 @@ public static class Play
 		return StepUntil(() => app.scr_hensu[299] == map && Glb.Wk.game_system.coroutine_pha == 0 && Project3D.FieldManager.Player != null, 200);
 	}
 
-	// The field (Field), then the field menu on the menu key, its icons in place (menu_act_time).
+	// The field (Field), then the field menu (Menu).
 	public static gameSystem.GameLib FieldMenu()
 	{
 		var app = Field();
+		Menu(app);
+		return app;
+	}
+
+	// The field menu on the menu key, its icons in place (menu_act_time).
+	public static void Menu(gameSystem.GameLib app)
+	{
 		Key(KeyCode.Menu);
 		Assert.True(StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
-		return app;
 	}
 
 	// Two taps on the field menu's icon i (menu_main_draw: screen key 14 + i, 140 x 100 from cel_ofsz_tbl's place under 0x50).
