@@ -211,7 +211,8 @@ public static class Host
 	public static void TapUi(string name)
 	{
 		string[] nk = name.Split('#');
-		var parts = uGUI.uGUIMenu.Main.GetComponentsInChildren<Transform>().Where(t => t.name == nk[0] || t.name == nk[0] + "(Clone)").ToList();
-		PointerInjector.Click(parts[nk.Length > 1 ? int.Parse(nk[1]) : 0].gameObject);
+		int k = nk.Length > 1 ? int.Parse(nk[1]) : 0;
+		var parts = uGUI.uGUIMenu.Main?.GetComponentsInChildren<Transform>().Where(t => t.name == nk[0] || t.name == nk[0] + "(Clone)").ToList();
+		if (parts != null && k < parts.Count) PointerInjector.Click(parts[k].gameObject);		// a part not on screen: the tap meets nothing
 	}
 }
