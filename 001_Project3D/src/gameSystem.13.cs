@@ -10,9 +10,10 @@ public partial class gameSystem {
 //==========================================================================
 // カテゴリごとの品物: (アイテム番号, 値段) の組。9 は課金ポイントで買う品物。品ぞろえのデータはプロジェクトに無い
 // 1 (map 0 の店の %H(301,1)): item 2, the first the item list takes (have_item_list_init), for 10; the farm's first seed (23,
-// the seed list's KEY_DIR_9..KEY_DIR_18), the reborn stone (RebornItemID 30) and the reset stone (ResetStoneID 31), for 1 each
+// the seed list's KEY_DIR_9..KEY_DIR_18), the reborn stone (RebornItemID 30) and the reset stone (ResetStoneID 31), for 1 each;
+// weapon 101 (weapons 100..219, the second row of wep_fast_kouka_tbl), for 5
 short[][] shop_tbl = new short[10][] {
-	new short[0], new short[] { 2, 10, 23, 1, 30, 1, 31, 1 }, new short[0], new short[0], new short[0],
+	new short[0], new short[] { 2, 10, 23, 1, 30, 1, 31, 1, 101, 5 }, new short[0], new short[0], new short[0],
 	new short[0], new short[0], new short[0], new short[0], new short[0],
 };
 

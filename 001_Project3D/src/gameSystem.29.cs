@@ -7,8 +7,8 @@ public partial class gameSystem
 	/// Indexed by weapon item id minus 100, for ids 100..219.
 	/// </summary>
 	// content not in the project; sized to the indexes read: weapons 100..219 (item - 100); weapon 100, the one map 0's opening
-	// gives, attacks with 10, the plainest value that shows in the equipment screen
-	private short[] wep_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(new short[] { 10 }, new short[119]));
+	// gives, attacks with 10, the plainest value that shows in the equipment screen; weapon 101, the field shop's, with 20
+	private short[] wep_str_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(new short[] { 10, 20 }, new short[118]));
 	/// <summary>
 	/// One row per weapon item id minus 100, holding the type and level pairs of its initial
 	/// effects.

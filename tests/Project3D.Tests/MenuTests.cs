@@ -137,46 +137,40 @@ public class MenuTests
 		Back(app);
 	}
 
-	// Equipment with two weapons: map 0's opening gives one at each read of the map, so a walk to map 1 and back (MapTests)
-	// brings the second. Equipping one, changing to the other and removing it keeps both in the bag (the list, "nothing"
-	// first, holds the other each time and both at the end) and the attack follows; the other weapon tried in the list (its
-	// first tap) and the list left keeps the weapon on and the other in the bag.
+	// Equipment with two weapons: the opening's weapon 100 (attack 10) and weapon 101 (20) bought at the field shop. Equipping
+	// one, changing to the other and removing it keeps both in the bag (the list, "nothing" first, holds the other each time
+	// and both at the end) and the attack follows; the other weapon tried in the list (its first tap) and the list left keeps
+	// the weapon on and the other in the bag.
 	[Fact]
 	public void EquipmentChangesAndRemovesAWeaponAndKeepsBoth()
 	{
 		var app = Play.Field();
 		var gs = Glb.Wk.game_system;
-		Play.Key(KeyCode.DownArrow, 30);
-		Assert.True(Play.StepUntil(() => app.scr_hensu[299] == 1 && gs.coroutine_pha == 0, 200));
-		Play.Key(KeyCode.RightArrow, 30);
-		Play.Key(KeyCode.DownArrow, 30);
-		Assert.True(Play.StepUntil(() => app.scr_hensu[299] == 0 && gs.coroutine_pha == 0 && gs.Scr_lock_chk(app), 200));
-		for (int i = 0; i < 10 && gs.Scr_lock_chk(app); i++)
-		{
-			Play.Tap(480, 320);
-			EngineLoop.Step(20);
-		}
+		Play.Key(KeyCode.RightArrow, 21);							// to the shopkeeper (ShopTests)
+		Play.Key(KeyCode.UpArrow, 21);
+		Play.Key(KeyCode.RightArrow, 5);
+		Buy(app, 4);
 		Play.Key(KeyCode.Menu);
 		Assert.True(Play.StepUntil(() => app.mnuFlg != 0 && app.menu_act_time == 0));
 		Icon(5);
 		int atk = uGUIMenu.Chara[0].ATK;
 		Assert.Equal(3, gs.GetHaveWeapons(0).Count());
-		foreach (var (button, bag, up) in new[] { ("m_WeaponButtons1", 2, true), ("m_WeaponButtons1", 2, true), ("m_WeaponButtons0", 3, false) })
+		foreach (var (button, bag, add) in new[] { ("m_WeaponButtons1", 2, 10), ("m_WeaponButtons1", 2, 20), ("m_WeaponButtons0", 3, 0) })
 		{
 			Host.TapUi("Buttons0");
 			Host.TapUi(button);
 			Host.TapUi(button);
 			Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);
 			Assert.Equal(bag, gs.GetHaveWeapons(0).Count());
-			Assert.Equal(up, uGUIMenu.Chara[0].ATK > atk);
-			if (up)
+			Assert.Equal(atk + add, uGUIMenu.Chara[0].ATK);
+			if (add != 0)
 			{
 				Host.TapUi("Buttons0");
 				Host.TapUi("m_WeaponButtons1");
 				Play.Key(KeyCode.Menu);
 				Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);
 				Assert.Equal(bag, gs.GetHaveWeapons(0).Count());
-				Assert.True(uGUIMenu.Chara[0].ATK > atk);
+				Assert.Equal(atk + add, uGUIMenu.Chara[0].ATK);
 			}
 		}
 		Back(app);
@@ -238,10 +232,10 @@ public class MenuTests
 
 	static void Twice(float x, float y) { for (int t = 0; t < 2; t++) { Play.Tap(x, y); EngineLoop.Step(6); } }
 
-	// Facing map 0's shopkeeper: its page tapped away, the field shop's rows 1..3 are bought (shop_tbl: the farm's seed 23,
-	// the reborn stone 30 and the reset stone 31, 1 gold each; ShopTests buy row 0): buy (the question's first answer), the
-	// row (picked, then taken), yes; then the soft key leaves.
-	static void BuySeedAndStones(gameSystem.GameLib app)
+	// Facing map 0's shopkeeper: its page tapped away, the field shop's rows are bought (shop_tbl row 1: item 2; the farm's seed
+	// 23, the reborn stone 30 and the reset stone 31, 1 gold each; weapon 101, 5; ShopTests buy row 0): buy (the question's
+	// first answer), the row (picked, then taken), yes; then the soft key leaves.
+	static void Buy(gameSystem.GameLib app, params int[] rows)
 	{
 		Play.Key(KeyCode.Return);
 		Play.Key(KeyCode.Return);
@@ -249,7 +243,7 @@ public class MenuTests
 		EngineLoop.Step(10);
 		Play.Tap(480, 320);
 		EngineLoop.Step(6);
-		for (int row = 1; row < 4; row++)
+		foreach (int row in rows)
 		{
 			Play.Tap(318, 640 - 204);
 			EngineLoop.Step(6);
@@ -260,6 +254,11 @@ public class MenuTests
 		Play.Tap(30, 60);
 		EngineLoop.Step(6);
 		Assert.Equal(0, app.scr_hensu[301]);
+	}
+
+	static void BuySeedAndStones(gameSystem.GameLib app)
+	{
+		Buy(app, 1, 2, 3);
 		Assert.Equal(new short[] { 1, 1, 1 }, new[] { 23, 30, 31 }.Select(i => app.scr_hensu[4300 + i]));	// ITEM_NUM_HENSU + item
 	}
 
