@@ -9,8 +9,10 @@ public partial class gameSystem
     /// Base offsets into scr_hensu, picked through soubi_tbl or soubi_tbl2. Adding the member id
     /// gives the equipped item's entry.
     /// </summary>
-    // [0] the weapon: 514 + chr, where the equip step (item_soubi_sub mode 0), get_equ_wep_atk and wep_work_err_chk keep it
-    private int[] soubi_idx_tbl = new int[] { 514, 64, 6 };
+    // [0] the weapon: 514 + chr, where the equip step (item_soubi_sub mode 0), get_equ_wep_atk and wep_work_err_chk keep it;
+    // [1] the armour: 522 + chr, whose defence (amr_def_tbl) the status's DEF adds (GetCharaStatus), where get_have_item_num counts
+    // it and gamesystem_new.cs's compare (soubi_idx_tbl[mode] == 522, DEF) looks for it (64 + chr is the board's GetBoardOpenHensu)
+    private int[] soubi_idx_tbl = new int[] { 514, 522, 6 };
     private int[] soubi_type_tbl = new int[] { 4, 21, 28, 22, 23, 27, 29 };
     /// <summary>
     /// Read through soubi_tbl2. Only the values 1 and 2 change the empty-slot icon.

@@ -364,12 +364,15 @@ partial class gameSystem {
 			name_input_draw(app, 0);
 			if (app.selGrp == 2) {
 				// The new game: map 0, place 0 (the player's place and facing come from the map's character
-				// table, scr_chr_make), member 0 alone in the party (269..274, -1 empty), an empty weapon
+				// table, scr_chr_make), member 0 alone in the party (269..274, -1 empty), no armour, an empty weapon
 				// work, the play time counted from now; new_game_flg makes the first spawn of the player.
 				app.scr_hensu[299] = app.scr_hensu[300] = 0;
 				app.scr_hensu[269] = 0;
 				for (i = 270; i <= 274; i++) {
 					app.scr_hensu[i] = -1;
+				}
+				for (i = 0; i < 6; i++) {
+					app.scr_hensu[soubi_idx_tbl[1] + i] = -1;	// no armour (-1: the empty slot GetCharaItem and item_soubi_sub read and write)
 				}
 				wep_work_init(app);
 				// Member 0's stats of level 1 (scr_hensu[738] 0), HP and SP filled: lvup_dat_set, as the level command (no732) gives them.

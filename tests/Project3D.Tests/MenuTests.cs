@@ -70,7 +70,8 @@ public class MenuTests
 		Back(app);
 	}
 
-	// The status screen (icon 0) shows member 0 and opens its skill page; the menu key goes back to the status, then out.
+	// The status screen (icon 0) shows member 0, no armour on a new game (the slot's empty title, not item 0), and opens its
+	// skill page; the menu key goes back to the status, then out.
 	[Fact]
 	public void StatusOpensItsSkillPageAndGoesBack()
 	{
@@ -78,6 +79,7 @@ public class MenuTests
 		Icon(0);
 		Assert.Equal(MenuID.Status_TOP, uGUIMenu.MenuID);
 		Assert.Contains(" m_CharaName=Aria ", Host.Ui());
+		Assert.Contains(" m_EquipName1=" + nameof(RENTALIN.TEXT.no10221) + " ", Host.Ui());
 		Host.TapUi("m_SkillButton");
 		Assert.Equal(MenuID.Status_Skill, uGUIMenu.MenuID);
 		Play.Key(KeyCode.Menu);
