@@ -228,6 +228,21 @@ public class FieldTests
 		Walk(KeyCode.DownArrow, 18);
 		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Ground, 60));
 		Assert.InRange(player.Y, 1.99f, 2.01f);
+
+		// The ladder leads onto the wall; the moving block (x 35-37) below it is found by a jump's landing search only
+		// from above its top (0.9): a jump from the wall lands on it, and it carries the player.
+		RightTo(36f);
+		var block = FieldManager.Objects.First(o => o.Type == ObjectID.MoveObject);
+		Assert.True(Play.StepUntil(() => Mathf.Abs(block.X - 36.5f) < 0.1f, 400));
+		InputFeed.PressKey(KeyCode.UpArrow);
+		EngineLoop.Step(2);
+		Play.Key(KeyCode.B);
+		InputFeed.ReleaseKey(KeyCode.UpArrow);
+		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Ground, 60));
+		Assert.InRange(player.Y, 0.89f, 0.91f);
+		float x = player.X;
+		Assert.True(Play.StepUntil(() => Mathf.Abs(player.X - x) > 1f, 400), "the block carries the player");
+		Assert.InRange(player.X - block.X, -0.05f, 0.05f);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }
