@@ -1012,7 +1012,9 @@ public partial class gameSystem {
 
 	// The field asks about the event object key it touches or faces (FieldManager.GetCharaID,
 	// PlayerObject). A touch object (character types 2, 4, 5: collision events) starts its event at
-	// once; any other character only has to have one (it starts when the player talks).
+	// once, but not before scr_go has done what the last event left to do between events (its warp,
+	// the characters its flags make or take away); any other character only has to have one (it
+	// starts when the player talks).
 	public static bool event_chr_hit(int key) {
 		gameSystem gs = Glb.Wk.game_system;
 		if (gs == null || key < 0) {
@@ -1024,7 +1026,7 @@ public partial class gameSystem {
 		}
 		int type = app.gchr_char_type[key];
 		if (type == 2 || type == 4 || type == 5) {
-			if (gs.Scr_lock_chk(app) || app.scr_msg_wait != 0 || app.mnuFlg != 0 || event_hit_flg != 0) {
+			if (gs.Scr_lock_chk(app) || app.scr_msg_wait != 0 || app.mnuFlg != 0 || event_hit_flg != 0 || app.worpFlg == 2 || app.chrMakChk) {
 				return false;
 			}
 			app.scr_hensu[11] = (short)app.plyIdx;

@@ -202,14 +202,45 @@ public class FieldTests
 		Walk(KeyCode.DownArrow, 20);
 		Assert.True(Hp() < hp, "the damage floor hurts");
 
+		// The rolling rock crosses the corridor at x 13: its touch runs its event (map 1's label 13), which hurts the
+		// party and sends the player back to the corridor's start; the player crosses while it rolls in its bay.
 		Walk(KeyCode.UpArrow, 25);
+		var rock = FieldManager.Objects.First(o => o.Type == ObjectID.RollingRock);
+		hp = Hp();
+		RightTo(12.8f);
+		Assert.True(Play.StepUntil(() => player.X < 6f, 300), "the rock sends the player back");
+		Assert.Equal(hp - 10, Hp());
+		RightTo(12f);
+		Assert.True(Play.StepUntil(() => rock.Z < 1.2f, 300), "the rock rolls on after its event");
 		RightTo(19f);
-		Walk(KeyCode.DownArrow, 25);
-		Assert.True(Play.StepUntil(() => player.MoveFlag, 90), "the pendulum knocks the player back");
+		Walk(KeyCode.DownArrow, 20);
+		Assert.True(Play.StepUntil(() => player.MoveFlag, 150), "the pendulum knocks the player back");
 		Assert.True(Play.StepUntil(() => !player.MoveFlag, 90));
 
+		// The coin (x 22) is taken and counted, the ladder to lift (x 24) lifted and put down, the stone (x 26) broken,
+		// by their touch events (labels 16, 18); the small hole (x 28, label 19) drops the player out at the next bay.
 		Walk(KeyCode.UpArrow, 30);
-		RightTo(30f);
+		RightTo(22f);
+		Walk(KeyCode.DownArrow, 25);
+		Assert.Equal(1, app.scr_hensu[255]);
+		Assert.Null(FieldManager.Object(16));
+		Walk(KeyCode.UpArrow, 25);
+		RightTo(24f);
+		Walk(KeyCode.DownArrow, 12);
+		Action();
+		Assert.True(Play.StepUntil(() => player.HoldObject?.Key == 21, 60));
+		Walk(KeyCode.UpArrow, 5);
+		Walk(KeyCode.DownArrow, 2);
+		Action();
+		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Ground && player.HoldObject == null, 90));
+		Walk(KeyCode.UpArrow, 12);
+		RightTo(26f);
+		Walk(KeyCode.DownArrow, 25);
+		Assert.Null(FieldManager.Object(18));
+		Walk(KeyCode.UpArrow, 25);
+		RightTo(28f);
+		Walk(KeyCode.DownArrow, 25);
+		Assert.InRange(player.X, 29.95f, 30.05f);
 		Walk(KeyCode.DownArrow, 12);
 		Action();
 		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Hold, 60));

@@ -110,6 +110,11 @@ namespace Project3D
 			Model.transform.RotateAround(Center, Model.transform.right, deltaTime * rotSpeed * dir);
 		}
 
+		// An event only holds the rock (OnNext); it rolls on after it, its velocity kept.
+		public override void OnEvent()
+		{
+		}
+
 		public override HitObjectData GetEventData(Box box, MeshType type)
 		{
 			HitData hit = ShapeUtility.GetHitData(Box, box);
