@@ -1813,6 +1813,12 @@ public class GSYS : MonoBehaviour
 			route_ctrl.route_old_pos.y = yw;
 		}
 	}
+	// Whether the route's point (ox, oy) is reached from (px, py), map units, in a straight line round no wall; true once the route has ended.
+	public static bool next_map_posi_straight(int px, int py, int ox, int oy)
+	{
+		return route_ctrl == null || route_ctrl.isStraight(px / 30, py / 30, ox / 30, oy / 30);
+	}
+
 	public static Pnt.Point2D next_map_posi_ctrl(int xw, int yw)
 	{
 		if (next_goal_pos_init != 0)

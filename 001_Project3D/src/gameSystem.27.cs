@@ -1215,7 +1215,8 @@ public partial class gameSystem {
 					scr_msg_skip = true;
 				}
 			}
-			if (scr_msg_skip && scr_choice_cnt > 0) {
+			// A page that holds a choice (its %@ pairs, counted by the draw only once shown) stops the skip.
+			if (scr_msg_skip && (scr_choice_cnt > 0 || page.IndexOf("%@", System.StringComparison.Ordinal) >= 0)) {
 				scr_msg_skip = false;
 			} else if (scr_msg_skip) {
 				app.scr_msg_put_cnt = app.scr_msg_cnt_max;

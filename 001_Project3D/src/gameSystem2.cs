@@ -1109,9 +1109,21 @@ public partial class gameSystem {
 				// on the field, both on the route's half-cell grid (a field place x is the map place x*60 of a character there):
 				// its points are walked to in turn.
 				Vector3 p = FieldManager.ObjectPosGet( app.plyIdx );
-				GSYS.next_map_posi_get( Mathf.RoundToInt( p.x*2 )*30,Mathf.RoundToInt( p.z*2 )*30,Mathf.RoundToInt( ply_next_pos_vec.x*2 )*30,Mathf.RoundToInt( FieldManager.YtoZ( ply_next_pos_vec.z )*2 )*30,talk_id );
-				route_move = 1;
-				ply_next_route_point( app );
+				// A place off the map or one the route can't reach (a negative point, as touch_pos_chg_key takes it; on column 0 only its y is) drops the tap.
+				Pnt.Point2D goal;
+				int gx = Mathf.RoundToInt( ply_next_pos_vec.x*2 )*30, gy = Mathf.RoundToInt( FieldManager.YtoZ( ply_next_pos_vec.z )*2 )*30;
+				if( gx < 0 || gy < 0 || gx >= app.map_size_x*60 || gy >= app.map_size_y*60
+				 || ( goal = GSYS.next_map_posi_get( Mathf.RoundToInt( p.x*2 )*30,Mathf.RoundToInt( p.z*2 )*30,gx,gy,talk_id ) ).x < 0 || goal.y < 0 ) {
+					ply_next_pos_init_3d( app );
+					FieldManager.TapClear();
+				} else {
+					route_move = 1;
+					if( !ply_next_route_point( app ) ) {
+						// The route's first point not walked to in a straight line: it found no way there (it gives the place itself).
+						ply_next_pos_init_3d( app );
+						FieldManager.TapClear();
+					}
+				}
 			} else {
 				screen_touch_pos_x = -1;
 				screen_touch_pos_y = -1;
@@ -1183,15 +1195,18 @@ public partial class gameSystem {
 
 	// The next point of the route to the tapped place (GSYS.next_map_posi_ctrl, map units from the player's place on
 	// the field, on the route's half-cell grid) becomes the place walked to; after the route's last point the tapped place.
-	void ply_next_route_point( gameSystem.GameLib app ) {
+	// Whether that point is walked to in a straight line round the walls (GSYS.next_map_posi_straight).
+	bool ply_next_route_point( gameSystem.GameLib app ) {
 		Vector3 p = FieldManager.ObjectPosGet( app.plyIdx );
-		Pnt.Point2D v = GSYS.next_map_posi_ctrl( Mathf.RoundToInt( p.x*2 )*30,Mathf.RoundToInt( p.z*2 )*30 );
+		int px = Mathf.RoundToInt( p.x*2 )*30, py = Mathf.RoundToInt( p.z*2 )*30;
+		Pnt.Point2D v = GSYS.next_map_posi_ctrl( px,py );
 		if( v.x != -1 ) {
 			app.ply_next_pos_disp_vec = new Vector3( v.x/60.0f,app.ply_next_pos_disp_vec.y,FieldManager.YtoZ( v.y/60.0f ) );
-		} else {
-			route_move = 0;
-			app.ply_next_pos_disp_vec = new Vector3( app.ply_next_pos_x/60.0f,app.ply_next_pos_disp_vec.y,FieldManager.YtoZ( app.ply_next_pos_y/60.0f ) );
+			return GSYS.next_map_posi_straight( px,py,v.x,v.y );
 		}
+		route_move = 0;
+		app.ply_next_pos_disp_vec = new Vector3( app.ply_next_pos_x/60.0f,app.ply_next_pos_disp_vec.y,FieldManager.YtoZ( app.ply_next_pos_y/60.0f ) );
+		return true;
 	}
 
 	/*************************************************************/

@@ -112,7 +112,7 @@ public class FieldTests
 	}
 
 	// The message history (rireki_ctrl on L, pad button 9: hp_history_btn_chk(1)) while a page runs: three talks answered
-	// no (the second answer, label 21, sets no flag, so the talk starts again) fill it past a screen; in the fourth, after
+	// no (the second answer, label 21, sets no flag, so the talk starts again; the first skipped to its question) fill it past a screen; in the fourth, after
 	// two pages, it opens at its bottom on those pages, a tap on its bar scrolls it to the top, the menu key closes it and
 	// the talk goes on. With no message running the key opens nothing.
 	[Fact]
@@ -127,6 +127,20 @@ public class FieldTests
 			Play.Key(KeyCode.Return);
 			Assert.True(Play.StepUntil(() => Host.Texts().Count > 0, 60));
 			EngineLoop.Step(30);
+			if (talk == 0)
+			{
+				// The back key (the menu key here) skips the pages up to the question, and stops there: Down, Return answer.
+				Play.Key(KeyCode.Menu);
+				EngineLoop.Step(10);
+				Assert.Equal(3, Host.Texts().Count);
+				Assert.Equal(0, app.scr_flg[1000]);
+				Play.Key(KeyCode.DownArrow);
+				Play.Key(KeyCode.Return);
+				Assert.True(Play.StepUntil(() => string.Concat(Host.Texts()).Contains("2no8471no847_no847pno847ano847gno847eno8471"), 30));
+				Play.Tap(480, 320);
+				EngineLoop.Step(20);
+				continue;
+			}
 			Play.Tap(480, 320);
 			EngineLoop.Step(30);
 			Play.Tap(480, 320);

@@ -1,5 +1,5 @@
 // The route search (GSYS.next_map_posi_get / next_map_posi_ctrl, RouteSearch, People) from the program's start: a tap on
-// the field walks the player to the tapped place along the route round a wall.
+// the field walks the player to the tapped place along the route round a wall; a place it can't reach walks nobody.
 using Project3D;
 using UnityEngine;
 using Xunit;
@@ -32,6 +32,31 @@ public class RouteSearchTests
 		Assert.InRange(player.Z, 5.8f, 6.1f);
 		Assert.True(low < 5.5f);
 		Assert.True(high < 0.01f);
+		Assert.Empty(EngineLoop.Errors);
+	}
+
+	// A tap on a wall (2, 7), the townsperson's cell (4, 2), the area behind the wall column (9, 4) or off the map (-3, 4)
+	// sets no place to walk to: the player stays and the arrows walk it at once.
+	[Fact]
+	public void ATapThatTheRouteCantReachWalksNobodyAndTheArrowsStillWalk()
+	{
+		var app = Play.Field();
+		var player = FieldManager.Player;
+		var camera = FieldManager.Camera.GetComponent<Camera>();
+		foreach (var place in new[] { new Vector3(2f, 0f, 7f), new Vector3(4f, 0f, 2f), new Vector3(9f, 0f, 4f), new Vector3(-3f, 0f, 4f) })
+		{
+			Vector3 at = camera.WorldToScreenPoint(place), from = player.transform.position;
+			Assert.InRange(at.x, 0f, 960f);
+			Assert.InRange(at.y, 0f, 640f);
+			Play.Tap(at.x, at.y);
+			EngineLoop.Step(30);
+			Assert.True((player.transform.position - from).sqrMagnitude < 0.0001f, $"{place}: {player.transform.position}");
+			Assert.Equal(-1, app.ply_next_pos_x);
+			Play.Key(KeyCode.DownArrow, 3);
+			Assert.True(player.Z < from.z - 0.1f, $"{place}: the arrow walks");
+			Play.Key(KeyCode.UpArrow, 3);
+			EngineLoop.Step(5);
+		}
 		Assert.Empty(EngineLoop.Errors);
 	}
 }
