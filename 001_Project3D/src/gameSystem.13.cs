@@ -65,7 +65,7 @@ private void select_shop_item(GameLib app, short cat){
 			}else{
 				sel_flg = 1;
 			}
-		}else if((app.joyTrg & 9) != 0){
+		}else if((app.joyCnt & 9) != 0){
 			snd_req_sub(app, KEY_DIR_10, 1);
 			app.selAsk = (1 + app.selAsk) & 1;
 		}
@@ -136,7 +136,7 @@ private void select_shop_item(GameLib app, short cat){
 			}else{
 				sel_flg = 1;
 			}
-		}else if((app.joyTrg & 9) != 0){
+		}else if((app.joyCnt & 9) != 0){
 			snd_req_sub(app, KEY_DIR_10, 1);
 			app.selAsk = (1 + app.selAsk) & 1;
 		}
@@ -438,7 +438,7 @@ private void kakin_chk_ctrl(gameSystem.GameLib app){
 						app.menu_title = RENTALIN.TEXT.no893;
 						kakin_sel_ctrl_init(app, app.selGrp);
 					}
-				}else if((app.joyTrg & 9) != 0){
+				}else if((app.joyCnt & 9) != 0){
 					snd_req_sub(app, KEY_DIR_10, 1);
 					app.selAsk = (1+app.selAsk) & 1;
 				}
@@ -740,7 +740,7 @@ private void kakin_chk_ctrl(gameSystem.GameLib app){
 							}else{
 								app.gatya_reset_flg = 0;
 							}
-						}else if((app.joyTrg & 9) != 0){
+						}else if((app.joyCnt & 9) != 0){
 							snd_req_sub(app, KEY_DIR_10, 1);
 							// 初期化しない/初期化する
 							app.gatya_reset_sel = (sbyte)((1+app.gatya_reset_sel) & 1);
@@ -1718,7 +1718,7 @@ private void kakin_chk_ctrl(gameSystem.GameLib app){
 				}else{
 					returnPhasePointShop(app);
 				}
-			}else if((app.joyTrg & 9) != 0){
+			}else if((app.joyCnt & 9) != 0){
 				snd_req_sub(app, KEY_DIR_10, 1);
 				app.selAsk = (1+app.selAsk) & 1;
 			}
@@ -1752,7 +1752,7 @@ private void kakin_chk_ctrl(gameSystem.GameLib app){
 					app.sftKeyChg = 4;
 					app.menu_title = RENTALIN.TEXT.no1187;
 				}
-			}else if((app.joyTrg & 9) != 0){
+			}else if((app.joyCnt & 9) != 0){
 				snd_req_sub(app, KEY_DIR_10, 1);
 				app.selAsk = (1+app.selAsk) & 1;
 			}

@@ -38,7 +38,9 @@ public partial class gameSystem {
 	int key_up_down_flg;
 	long menuKeyTrg;
 	long old_key;
-	string[] sftKeyTbl = new string[5];		// soft-key labels [0..4]; their text is not in the project
+	// Soft-key labels, picked by sftKeyChg (0..9) and sftKeyChg2 / menu_item_ptn_tbl (up to KEY_DIR_27, 41); their text is
+	// not in the project: empty, but the ones key_ctrl tells apart (1 the end label, 3 and 4 the menu labels), placeholders naming their place.
+	string[] sftKeyTbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 42), i => i == 1 || i == 3 || i == 4 ? "sftKeyTbl" + i : ""));
 	static int sys_move_key_to_select_flg;
 	int sys_move_key_to_select_set;
 	static int sys_msg_key_wait;
@@ -445,6 +447,9 @@ public partial class gameSystem {
 
 		gameLibWork.menu_return[0] = gameLibWork.menu_return[1] = 0;
 		gameLibWork.menu_end[0] = gameLibWork.menu_end[1] = 0;
+
+		// The first soft key shows the label the screen names (sftKeyChg).
+		gameLibWork.soft_label[0] = sftKeyTbl[gameLibWork.sftKeyChg];
 
 		if( gameLibWork.soft_label[0] != null ){
 		// Label 0 also matches sftKeyTbl[4]; label 1 matches only [3].

@@ -1657,7 +1657,7 @@ public partial class gameSystem
 			mst_no_keep_tbl = new short[4];
 			nor_atk_cri_flg = new bool[BTL_WORK];
 			nor_atk_hit_flg = new bool[BTL_WORK];
-			now_monster_group_tbl = new short[4];
+			now_monster_group_tbl = new short[] { -1, -1, -1, -1 };		// empty (-1), as the battle setup (gameSystem.45.cs) leaves it
 			now_scr_msg = new string[11];
 			obj_ani_end_req_dat = new int[50, 2];
 			obj_ani_end_req_name = new string[50];

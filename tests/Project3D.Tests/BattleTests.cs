@@ -65,6 +65,12 @@ public class BattleTests
 		Assert.True(app.btl_chr_hp[0] > 0);
 		Assert.Equal(app.btl_chr_hp[0], app.scr_hensu[394]);
 		Assert.Equal(x, Project3D.FieldManager.Player.X, 1);
+		EngineLoop.Step(30);
+		Play.Menu(app);											// the monster book (the system menu's second button) lists the one fought
+		Play.Icon(8);
+		Play.Tap(445, 640 - 184);
+		EngineLoop.Step(5);
+		Assert.Equal((3, "1"), (Host.Texts().Count, Host.Texts()[2]));
 		Assert.Empty(EngineLoop.Errors);
 	}
 

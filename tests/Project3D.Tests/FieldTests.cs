@@ -113,8 +113,8 @@ public class FieldTests
 
 	// The message history (rireki_ctrl on L, pad button 9: hp_history_btn_chk(1)) while a page runs: three talks answered
 	// no (the second answer, label 21, sets no flag, so the talk starts again; the first skipped to its question) fill it past a screen; in the fourth, after
-	// two pages, it opens at its bottom on those pages, a tap on its bar scrolls it to the top, the menu key closes it and
-	// the talk goes on. With no message running the key opens nothing.
+	// two pages, it opens at its bottom on those pages, a tap on its bar scrolls it to the top, the menu key closes it (again
+	// after a second opening) and the talk goes on. With no message running the key opens nothing.
 	[Fact]
 	public void TheHistoryKeyShowsThePagesReadScrollsAndClosesBackToTheTalk()
 	{
@@ -157,6 +157,11 @@ public class FieldTests
 				Play.Key(KeyCode.Menu);
 				Assert.Equal(0, app.rireki_disp_flg);
 				Assert.Equal(3, Host.Texts().Count);		// page 3 again: its line and the two answers
+				Play.Key(KeyCode.L);						// opened again in the same talk, it closes again
+				Assert.True(Play.StepUntil(() => Host.Texts().Count == 17, 30));
+				Play.Key(KeyCode.Menu);
+				Assert.Equal(0, app.rireki_disp_flg);
+				Assert.Equal(3, Host.Texts().Count);
 			}
 			Play.Tap(300, 80);							// the second answer's line, below the first answer's key
 			Assert.True(Play.StepUntil(() => string.Concat(Host.Texts()).Contains("2no8471no847_no847pno847ano847gno847eno8471"), 30));

@@ -73,6 +73,7 @@ public class MenuTests
 			Play.Tap(275 + i % 3 * 170 + i / 3 * 90, 640 - (80 + 94 + i / 3 * 114 + 10));
 			Assert.True(i < 4 ? app.selMnu == 12 + i : app.genCnt == 1);
 			EngineLoop.Step(5);
+			if (i == 1) Assert.Equal(new[] { nameof(RENTALIN.TEXT.no10200), "0" }, Host.Texts());	// the book lists no monster before a battle
 			Play.Key(KeyCode.Menu);
 			Assert.Equal(8, app.selMnu);
 			Assert.Equal(0, app.genCnt);
@@ -151,7 +152,7 @@ public class MenuTests
 	}
 
 	// Growth board (icon 10, member 0's board from the new game's opening): a node opens on its second tap and the dialog's
-	// submit for its cost in GP; a node costing more than the GP left is refused (no dialog, GP kept).
+	// submit for its cost in GP (not on cancel; once closed, the dialog's buttons take no tap); a node costing more than the GP left is refused (no dialog, GP kept).
 	[Fact]
 	public void GrowthBoardOpensANodeForGPAndRefusesTooLittle()
 	{
@@ -161,8 +162,15 @@ public class MenuTests
 		Host.TapUi("m_NodeObject#2");						// node 1 (the template first): STR, cost 5
 		Host.TapUi("m_NodeObject#2");
 		Assert.Equal(MenuID.GrowthBoard_Open, uGUIMenu.MenuID);
+		Host.TapUi("m_OpenCancel");
+		Host.TapUi("m_OpenSubmit");							// closed with its dialog: nothing opens
+		Assert.Equal((MenuID.GrowthBoard_TOP, gp), (uGUIMenu.MenuID, Glb.Wk.game_system.GetGP(0)));
+		Host.TapUi("m_NodeObject#2");
+		Host.TapUi("m_NodeObject#2");
 		Host.TapUi("m_OpenSubmit");
-		Assert.Equal(gp - 5, Glb.Wk.game_system.GetGP(0));
+		int str = uGUIMenu.Chara[0].STR;
+		Host.TapUi("m_OpenSubmit");
+		Assert.Equal((gp - 5, str), (Glb.Wk.game_system.GetGP(0), uGUIMenu.Chara[0].STR));
 		Host.TapUi("m_NodeObject#3");						// node 2: VIT, cost 10
 		Host.TapUi("m_NodeObject#3");
 		Assert.Equal(MenuID.GrowthBoard_TOP, uGUIMenu.MenuID);
@@ -287,6 +295,7 @@ public class MenuTests
 			Host.TapUi("m_NodeObject#2");
 			Host.TapUi("m_NodeObject#2");
 			Assert.Equal(MenuID.GrowthBoard_Reborn, uGUIMenu.MenuID);
+			EngineLoop.Step(2);										// its odds show a frame after it opens (RebornObject.Update)
 			Host.TapUi(stone);
 			EngineLoop.Step(2);
 			Host.TapUi(stone);

@@ -32,7 +32,7 @@ public class ShopTests
 
 	// The player walks to map 0's shopkeeper (character 3 at cell 5, 1 of its script) and talks; its message sets
 	// %H(301,1) and the shop asks buy or sell. The opening gave 15 gold: one item at 10, then a refusal whose dialog (the item's
-	// name) shows and closes; back to the question, the item sold; the soft key leaves, and the player walks again.
+	// name) shows and closes; back to the question, the item sold; then the same by keys, and the player walks again.
 	[Fact]
 	public void ShopkeeperOpensTheShopToBuyAndSell()
 	{
@@ -61,7 +61,27 @@ public class ShopTests
 		Row();
 		Ask(0);
 		Assert.Equal((15, 0), (Gold(app), Held(app)));
-		SoftKey();
+
+		// By keys (the first only wakes them): Down picks sell, whose list the menu key leaves; Up picks buy, Down on the
+		// item's question no, which buys nothing; the menu key leaves each screen, the shop last.
+		Play.Key(KeyCode.Return);
+		Play.Key(KeyCode.DownArrow);
+		Assert.Equal((1, 1), (app.selItm, app.selAsk));
+		Play.Key(KeyCode.Return);
+		Assert.Equal((2, 1), (app.selItm, app.selOpt));
+		Play.Key(KeyCode.Menu);
+		Assert.Equal(1, app.selItm);
+		Play.Key(KeyCode.UpArrow);
+		Play.Key(KeyCode.Return);
+		Assert.Equal((2, 0), (app.selItm, app.selOpt));
+		Play.Key(KeyCode.Return);
+		Play.Key(KeyCode.DownArrow);
+		Assert.Equal((3, 1), (app.selItm, app.selAsk));
+		Play.Key(KeyCode.Return);
+		Assert.Equal((2, 15, 0), (app.selItm, Gold(app), Held(app)));
+		Play.Key(KeyCode.Menu);
+		Assert.Equal(1, app.selItm);
+		Play.Key(KeyCode.Menu);
 		Assert.Equal(0, app.scr_hensu[301]);
 		var at = Project3D.FieldManager.Player.transform.position;
 		Tap(2f, 4f);											// where a new game starts

@@ -43,6 +43,19 @@ namespace uGUI
 			{ "SoubiMenu.Buttons0", typeof(WeaponButton) },
 		};
 
+		// Parts that stand inside a window the code shows and hides (SetActive), so that they go with it: the growth board's
+		// open dialog and reborn window, the equipment's and the name entry's confirm dialogs, the status's name dialog.
+		static readonly Dictionary<string, string> s_In = new Dictionary<string, string>
+		{
+			{ "GrowthBoardMenu.m_OpenText", "m_OpenDialog" }, { "GrowthBoardMenu.m_OpenSubmit", "m_OpenDialog" },
+			{ "GrowthBoardMenu.m_OpenCancel", "m_OpenDialog" }, { "GrowthBoardMenu.m_Reborn", "m_RebornWindow" },
+			{ "GrowthBoardMenu.m_RebornButtons", "m_RebornWindow" }, { "SoubiMenu.Dialog_Submit", "Dialog" },
+			{ "SoubiMenu.Dialog_Cancel", "Dialog" }, { "SoubiMenu.Dialog_Text", "Dialog" },
+			{ "TextInputMenu.m_DialogSubmit", "m_Dialog" }, { "TextInputMenu.m_DialogCancel", "m_Dialog" },
+			{ "TextInputMenu.m_DialogText", "m_Dialog" }, { "StatusMenu.m_TextInput", "m_NameDialog" },
+			{ "StatusMenu.m_InputText", "m_NameDialog" }, { "StatusMenu.m_NameOKButton", "m_NameDialog" },
+		};
+
 		// Links that the code sets itself before it reads them: the selected button, a tab's list, the sliding panel.
 		static readonly string[] s_SetByCode = { "m_SelectButton", "SelectTab", "tabList", "m_Panel" };
 
@@ -185,7 +198,10 @@ namespace uGUI
 			}
 			var o = new GameObject(name);
 			o.AddComponent<RectTransform>();
-			o.transform.SetParent(owner.transform, false);
+			string window;
+			o.transform.SetParent(s_In.TryGetValue(key.TrimEnd("0123456789".ToCharArray()), out window)
+				? ((GameObject)owner.GetType().GetField(window, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner)).transform
+				: owner.transform, false);
 			Type with;
 			if (s_With.TryGetValue(key.TrimEnd("0123456789".ToCharArray()), out with))
 			{
