@@ -417,9 +417,9 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// The entered name as it is stored, or null when it cannot be a name: empty once the blanks
-	/// (half- and full-width) around it are cut, holding a control character, or longer than the
-	/// 127 UTF-8 bytes that name_data_set's one length byte can read back.
+	/// Null when the entered name cannot be a name: empty once the blanks (half- and full-width)
+	/// around it are cut, holding a control character, or longer than the 127 UTF-8 bytes that
+	/// name_data_set's one length byte can read back; else the name with those blanks cut.
 	/// </summary>
 	private string chk_input_string(string str)
 	{

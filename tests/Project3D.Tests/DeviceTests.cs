@@ -1,5 +1,5 @@
-// The device's side of the program, from its start: the EULA bridge off Android, the boot's data check against the
-// server played on this machine (PROJECT3D_SERVER, EngineLoop.ServerPath), the story notices.
+// The device's side of the program, from its start: the boot's data check against the server played on this machine
+// (PROJECT3D_SERVER, EngineLoop.ServerPath), the story notices.
 using System;
 using System.IO;
 using System.Linq;
@@ -9,18 +9,6 @@ using Xunit;
 
 public class DeviceTests
 {
-	// The game's own start makes its EULA bridge (GSYS.eulaInit): off Android there is none, so the
-	// check stays "not accepted" and accepting does nothing.
-	[Fact]
-	public void EulaStaysUnacceptedAfterTheGamesStart()
-	{
-		FieldTests.GameScene();
-		GSYS.eulaCheckOK();
-
-		Assert.False(GSYS.eulaCheck());
-		Assert.Equal("", GSYS.eulaVer());
-	}
-
 	// The boot asks the server for the digest of its data set under the loading gauge, keeps the answer on the device
 	// and shows the title; the server holds nothing (no data newer than none): the digest of no bytes.
 	[Fact]

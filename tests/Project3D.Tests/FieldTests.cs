@@ -8,14 +8,6 @@ using Xunit;
 
 public class FieldTests
 {
-	// The scene the host builds (Host.BuildScene); the first frame runs GSYS.Start.
-	internal static GSYS GameScene()
-	{
-		GSYS gsys = Host.BuildScene();
-		EngineLoop.Step();
-		return gsys;
-	}
-
 	static PlayerObject Walk(KeyCode key, int frames)
 	{
 		Play.Key(key, frames);

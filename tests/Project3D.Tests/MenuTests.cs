@@ -96,25 +96,8 @@ public class MenuTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// Equipment (icon 5): the weapon slot lists the weapon the new game's opening gives after "nothing"; the second tap on it
-	// equips it and the member's attack rises by the weapon's.
-	[Fact]
-	public void EquipmentEquipsAWeaponAndTheAttackRises()
-	{
-		var app = Play.FieldMenu();
-		Play.Icon(5);
-		int atk = uGUIMenu.Chara[0].ATK;
-		Host.TapUi("Buttons0");
-		Assert.Equal(MenuID.Soubi_Wep, uGUIMenu.MenuID);
-		Host.TapUi("m_WeaponButtons1");
-		Host.TapUi("m_WeaponButtons1");
-		Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);
-		Assert.True(uGUIMenu.Chara[0].ATK > atk);
-		Back(app);
-	}
-
-	// Equipment with two weapons: the opening's weapon 100 (attack 10) and weapon 101 (20) bought at the field shop. Equipping
-	// one, changing to the other and removing it keeps both in the bag (the list, "nothing" first, holds the other each time
+	// Equipment (icon 5) with two weapons: the opening's weapon 100 (attack 10) and weapon 101 (20) bought at the field shop. The
+	// weapon slot opens the weapon list; equipping one (its second tap), changing to the other and removing it keeps both in the bag (the list, "nothing" first, holds the other each time
 	// and both at the end) and the attack follows; the other weapon tried in the list (its first tap) and the list left keeps
 	// the weapon on and the other in the bag.
 	[Fact]
@@ -133,6 +116,7 @@ public class MenuTests
 		foreach (var (button, bag, add) in new[] { ("m_WeaponButtons1", 2, 10), ("m_WeaponButtons1", 2, 20), ("m_WeaponButtons0", 3, 0) })
 		{
 			Host.TapUi("Buttons0");
+			Assert.Equal(MenuID.Soubi_Wep, uGUIMenu.MenuID);
 			Host.TapUi(button);
 			Host.TapUi(button);
 			Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);
@@ -175,18 +159,6 @@ public class MenuTests
 		Host.TapUi("m_NodeObject#3");
 		Assert.Equal(MenuID.GrowthBoard_TOP, uGUIMenu.MenuID);
 		Assert.Equal(gp - 5, Glb.Wk.game_system.GetGP(0));
-		Back(app);
-	}
-
-	// The farm (icon 2) opens once the story reaches 85 (main_menu_lock_chk): map 0's townsperson's second talk (label 11,
-	// after the choice's first answer) sets it.
-	[Fact]
-	public void FarmOpensAfterTheTownspersonsSecondTalk()
-	{
-		var app = TalkTwice();
-		Play.Menu(app);
-		Play.Icon(2);
-		Assert.Equal(nameof(RENTALIN.TEXT.no10329), app.menu_title);
 		Back(app);
 	}
 
@@ -243,7 +215,8 @@ public class MenuTests
 		Assert.Equal(new short[] { 1, 1, 1 }, new[] { 23, 30, 31 }.Select(i => app.scr_hensu[4300 + i]));	// ITEM_NUM_HENSU + item
 	}
 
-	// The farm with the shop's seed: a plot's tap lists the seeds held (items 23..32, the stones among them), the seed's tap
+	// The farm (icon 2) opens once the story reaches 85 (main_menu_lock_chk): map 0's townsperson's second talk (label 11,
+	// after the choice's first answer) sets it. With the shop's seed: a plot's tap lists the seeds held (items 23..32, the stones among them), the seed's tap
 	// asks and yes plants it (its growth time, ueki_syuukaku_time, is 0: ripe at once); the plot's tap harvests (the effect
 	// 433 ends, star2) its crop, item 36, and empties the plot.
 	[Fact]
@@ -255,6 +228,7 @@ public class MenuTests
 		BuySeedAndStones(app);
 		Play.Menu(app);
 		Play.Icon(2);
+		Assert.Equal(nameof(RENTALIN.TEXT.no10329), app.menu_title);
 		Play.Tap(186, 69);											// plot 0 (screen key 14)
 		EngineLoop.Step(6);
 		Assert.Equal(new short[] { 23, 30, 31 }, app.have_item_list.Take(app.have_item_list_max));
@@ -365,7 +339,7 @@ public class MenuTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	// Taps: one on the second answer's own line (y 538, over the first row's widened zone before) takes it; on the
+	// Taps: one on the second answer's own line (y 538) takes it; on the
 	// options a tap on the row taken steps its value, so the touch particle comes on and a tap then makes one.
 	[Fact]
 	public void TapsTakeTheChoicesSecondRowAndTurnTheTouchParticleOn()
