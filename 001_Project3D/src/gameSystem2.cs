@@ -1109,20 +1109,18 @@ public partial class gameSystem {
 				// on the field, both on the route's half-cell grid (a field place x is the map place x*60 of a character there):
 				// its points are walked to in turn.
 				Vector3 p = FieldManager.ObjectPosGet( app.plyIdx );
-				// A place off the map or one the route can't reach (a negative point, as touch_pos_chg_key takes it; on column 0 only its y is) drops the tap.
+				// A place off the map, one the route can't reach (a negative point, as touch_pos_chg_key takes it; on column 0
+				// only its y is) or one whose first route point is not walked to in a straight line (the route found no way
+				// there: it gives the place itself) drops the tap.
 				Pnt.Point2D goal;
 				int gx = Mathf.RoundToInt( ply_next_pos_vec.x*2 )*30, gy = Mathf.RoundToInt( FieldManager.YtoZ( ply_next_pos_vec.z )*2 )*30;
+				route_move = 1;
 				if( gx < 0 || gy < 0 || gx >= app.map_size_x*60 || gy >= app.map_size_y*60
-				 || ( goal = GSYS.next_map_posi_get( Mathf.RoundToInt( p.x*2 )*30,Mathf.RoundToInt( p.z*2 )*30,gx,gy,talk_id ) ).x < 0 || goal.y < 0 ) {
+				 || ( goal = GSYS.next_map_posi_get( Mathf.RoundToInt( p.x*2 )*30,Mathf.RoundToInt( p.z*2 )*30,gx,gy,talk_id ) ).x < 0 || goal.y < 0
+				 || !ply_next_route_point( app ) ) {
+					route_move = 0;
 					ply_next_pos_init_3d( app );
 					FieldManager.TapClear();
-				} else {
-					route_move = 1;
-					if( !ply_next_route_point( app ) ) {
-						// The route's first point not walked to in a straight line: it found no way there (it gives the place itself).
-						ply_next_pos_init_3d( app );
-						FieldManager.TapClear();
-					}
 				}
 			} else {
 				screen_touch_pos_x = -1;

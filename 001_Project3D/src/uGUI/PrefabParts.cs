@@ -198,12 +198,12 @@ namespace uGUI
 			}
 			var o = new GameObject(name);
 			o.AddComponent<RectTransform>();
-			string window;
-			o.transform.SetParent(s_In.TryGetValue(key.TrimEnd("0123456789".ToCharArray()), out window)
+			string field = key.TrimEnd("0123456789".ToCharArray()), window;
+			o.transform.SetParent(s_In.TryGetValue(field, out window)
 				? ((GameObject)owner.GetType().GetField(window, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner)).transform
 				: owner.transform, false);
 			Type with;
-			if (s_With.TryGetValue(key.TrimEnd("0123456789".ToCharArray()), out with))
+			if (s_With.TryGetValue(field, out with))
 			{
 				o.AddComponent(with);
 			}
