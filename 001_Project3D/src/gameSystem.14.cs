@@ -24,9 +24,9 @@ int[,,] kumo2_ctrl_tbl = new int[8, 3, 3];		// content not in the project; sized
 // Files of map index idx by type (0 pattern, 1 heights, 2 stops, 3 warps, 4 upper layers, 5 enemies:
 // gameSystem.17.cs). Map numbers run to 99 (worpMap 396 = map 99); the plain form names no file, which
 // map_data_read counts as read and the loaders as empty. Maps 0 and 1 have their warps (a warp each to the other)
-// and their patterns (map 1: field01's 6x6 of floor);
-// map 0 has its pattern (size and cells of field00, 14x8; cell 0 floor, 1 wall, attributes from its attribute file
-// GALMap: map_atr_file_table) and its enemy file (Resources/field00_emy).
+// and their patterns (size and cells of field00, 14x8, and field01, 40x6; cell 0 floor, 1 wall, attributes from the
+// map's attribute file in map_atr_file_table: GALMap, files/Map/Yuka_1);
+// map 0 has its enemy file (Resources/field00_emy).
 string[][] map_ptn_file_tbl = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(System.Linq.Enumerable.Range(0, 100), i => new string[] { (i < 2) ? "files/Map/map0" + i : "", "", "", (i < 2) ? "3D/Map/field0" + i + "_worp" : "", "", (i == 0) ? "field00_emy" : "" }));
 
 static int exp_event_req_flg;

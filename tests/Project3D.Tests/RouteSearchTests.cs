@@ -57,6 +57,19 @@ public class RouteSearchTests
 			Play.Key(KeyCode.UpArrow, 3);
 			EngineLoop.Step(5);
 		}
+
+		// Map 1's cells by its own attribute file: a tap on its wall column (5, 2) walks nobody, one on its warp (4, 1)
+		// walks there round the room and back to map 0.
+		Play.Key(KeyCode.DownArrow, 30);
+		Assert.True(Play.MapRead(app, 1));
+		EngineLoop.Step(20);
+		Vector3 start = player.transform.position, wall = camera.WorldToScreenPoint(new Vector3(5f, 0f, 2f));
+		Play.Tap(wall.x, wall.y);
+		EngineLoop.Step(30);
+		Assert.True((player.transform.position - start).sqrMagnitude < 0.0001f, $"{player.transform.position}");
+		Vector3 warp = camera.WorldToScreenPoint(new Vector3(4f, 0f, 1f));
+		Play.Tap(warp.x, warp.y);
+		Assert.True(Play.StepUntil(() => app.scr_hensu[299] == 0, 150));
 		Assert.Empty(EngineLoop.Errors);
 	}
 }
