@@ -308,10 +308,12 @@ public partial class gameSystem
 	/// <summary>
 	/// Opens a uGUI screen (status, equipment, growth board) from the field menu: a new menu root
 	/// (PrefabData.uGUIMenu) takes the party (GetChara) and shows the screen, which goes on the menu stack so
-	/// that the frames and the back key reach it (menu_ugui_ctrl / draw / ret).
+	/// that the frames and the back key reach it (menu_ugui_ctrl / draw / ret); it names the menu label, as the
+	/// other screens do, so that the back key steps back as the menu key.
 	/// </summary>
 	public void OpenMenu(uGUI.MenuID id)
 	{
+		gameLibWork.sftKeyChg = 3;
 		if (!uGUI.uGUIMenu.ActiveFlag)
 		{
 			add_menu(menu_ugui_ctrl, menu_ugui_draw, menu_ugui_ret);

@@ -13,14 +13,17 @@ public class MenuTests
 	// The screen on show: the uGUI one, else the title the drawn one set (a text slot, whose placeholder is its name).
 	static string Screen(gameSystem.GameLib app) => uGUIMenu.ActiveFlag ? uGUIMenu.MenuID.ToString() : app.menu_title;
 
-	// Back with the menu key from the screen on show to the field menu (a frame of the closed screen after it), and with
-	// the next one out to the field.
-	static void Back(gameSystem.GameLib app)
+	// Whether the part NAME of the uGUI screen is on show (active with the windows it stands in).
+	static bool Shows(string name) => uGUIMenu.Main.GetComponentsInChildren<Transform>().Any(t => t.name == name);
+
+	// Back with the menu key (or KEY, the back key, which the screen's menu label turns into the menu key's step back) from
+	// the screen on show to the field menu (a frame of the closed screen after it), and with the next one out to the field.
+	static void Back(gameSystem.GameLib app, KeyCode key = KeyCode.Menu)
 	{
-		Play.Key(KeyCode.Menu);
+		Play.Key(key);
 		Assert.False(uGUIMenu.ActiveFlag);
 		Assert.NotEqual(0, app.mnuFlg);
-		Play.Key(KeyCode.Menu);
+		Play.Key(key);
 		Assert.Equal(0, app.mnuFlg);
 		Assert.Empty(EngineLoop.Errors);
 	}
@@ -44,7 +47,9 @@ public class MenuTests
 	}
 
 	// The status screen (icon 0) shows member 0, no armour on a new game (the slot's empty title, not item 0), and opens its
-	// skill page; the menu key goes back to the status, then out.
+	// skill page; the menu key goes back to the status, then the back key out. The name dialog's OK takes no tap until the
+	// name button shows it; in it an empty entry keeps the name, a blank one and one of 130 letters are refused (OK does
+	// nothing), a good one is stored.
 	[Fact]
 	public void StatusOpensItsSkillPageAndGoesBack()
 	{
@@ -57,7 +62,17 @@ public class MenuTests
 		Assert.Equal(MenuID.Status_Skill, uGUIMenu.MenuID);
 		Play.Key(KeyCode.Menu);
 		Assert.Equal(MenuID.Status_TOP, uGUIMenu.MenuID);
-		Back(app);
+		Host.TapUi("m_NameOKButton");
+		foreach (var (typed, name) in new[] { ("", "Aria"), ("   ", "Aria"), (new string('a', 130), "Aria"), ("Bob", "Bob") })
+		{
+			if (!Shows("m_NameOKButton")) Host.TapUi("m_NameButton");
+			Host.TypeName(typed);
+			Host.TapUi("m_NameOKButton");
+			Assert.Equal(name, Glb.Wk.game_system.GetCharaName(0));
+		}
+		Assert.False(Shows("m_NameOKButton"));
+		Assert.Contains(" m_CharaName=Bob ", Host.Ui());
+		Back(app, (KeyCode)27);
 	}
 
 	// The system menu's five buttons (menu_sys_draw: screen keys 14..18, three on a row and two 90 further right below)
@@ -99,7 +114,8 @@ public class MenuTests
 	// Equipment (icon 5) with two weapons: the opening's weapon 100 (attack 10) and weapon 101 (20) bought at the field shop. The
 	// weapon slot opens the weapon list; equipping one (its second tap), changing to the other and removing it keeps both in the bag (the list, "nothing" first, holds the other each time
 	// and both at the end) and the attack follows; the other weapon tried in the list (its first tap) and the list left keeps
-	// the weapon on and the other in the bag.
+	// the weapon on and the other in the bag. The list's buttons show only while it is open, the top's slots only while it is
+	// closed; the confirm dialog only between its button and its cancel. The back key goes out.
 	[Fact]
 	public void EquipmentChangesAndRemovesAWeaponAndKeepsBoth()
 	{
@@ -113,10 +129,13 @@ public class MenuTests
 		Play.Icon(5);
 		int atk = uGUIMenu.Chara[0].ATK;
 		Assert.Equal(3, gs.GetHaveWeapons(0).Count());
+		Assert.False(Shows("Dialog_Submit"));
 		foreach (var (button, bag, add) in new[] { ("m_WeaponButtons1", 2, 10), ("m_WeaponButtons1", 2, 20), ("m_WeaponButtons0", 3, 0) })
 		{
+			Assert.Equal((true, false), (Shows("Buttons0"), Shows("m_WeaponButtons0")));
 			Host.TapUi("Buttons0");
 			Assert.Equal(MenuID.Soubi_Wep, uGUIMenu.MenuID);
+			Assert.Equal((false, true), (Shows("Buttons0"), Shows("m_WeaponButtons0")));
 			Host.TapUi(button);
 			Host.TapUi(button);
 			Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);
@@ -132,11 +151,17 @@ public class MenuTests
 				Assert.Equal(atk + add, uGUIMenu.Chara[0].ATK);
 			}
 		}
-		Back(app);
+		Host.TapUi("AutoButton");
+		Assert.True(Shows("Dialog_Submit"));
+		Host.TapUi("Dialog_Cancel");
+		Host.TapUi("Dialog_Submit");
+		Assert.Equal((3, atk), (gs.GetHaveWeapons(0).Count(), uGUIMenu.Chara[0].ATK));
+		Back(app, (KeyCode)27);
 	}
 
 	// Growth board (icon 10, member 0's board from the new game's opening): a node opens on its second tap and the dialog's
 	// submit for its cost in GP (not on cancel; once closed, the dialog's buttons take no tap); a node costing more than the GP left is refused (no dialog, GP kept).
+	// The back key goes out.
 	[Fact]
 	public void GrowthBoardOpensANodeForGPAndRefusesTooLittle()
 	{
@@ -159,7 +184,7 @@ public class MenuTests
 		Host.TapUi("m_NodeObject#3");
 		Assert.Equal(MenuID.GrowthBoard_TOP, uGUIMenu.MenuID);
 		Assert.Equal(gp - 5, Glb.Wk.game_system.GetGP(0));
-		Back(app);
+		Back(app, (KeyCode)27);
 	}
 
 	static gameSystem.GameLib TalkTwice()

@@ -44,9 +44,11 @@ namespace uGUI
 		};
 
 		// Parts that stand inside a window the code shows and hides (SetActive), so that they go with it: the growth board's
-		// open dialog and reborn window, the equipment's and the name entry's confirm dialogs, the status's name dialog.
+		// open dialog and reborn window, the equipment's and the name entry's confirm dialogs, the status's name dialog; the
+		// equipment's slots in its top (m_TOPMenu) and its list buttons in their list (SlideBox.Init shows it, Remove hides it).
 		static readonly Dictionary<string, string> s_In = new Dictionary<string, string>
 		{
+			{ "SoubiMenu.Buttons", "m_TOPMenu" }, { "SoubiMenu.m_WeaponButtons", "m_WeaponMenu" }, { "SoubiMenu.m_ItemButtons", "m_ItemMenu" },
 			{ "GrowthBoardMenu.m_OpenText", "m_OpenDialog" }, { "GrowthBoardMenu.m_OpenSubmit", "m_OpenDialog" },
 			{ "GrowthBoardMenu.m_OpenCancel", "m_OpenDialog" }, { "GrowthBoardMenu.m_Reborn", "m_RebornWindow" },
 			{ "GrowthBoardMenu.m_RebornButtons", "m_RebornWindow" }, { "SoubiMenu.Dialog_Submit", "Dialog" },
@@ -55,6 +57,12 @@ namespace uGUI
 			{ "TextInputMenu.m_DialogText", "m_Dialog" }, { "StatusMenu.m_TextInput", "m_NameDialog" },
 			{ "StatusMenu.m_InputText", "m_NameDialog" }, { "StatusMenu.m_NameOKButton", "m_NameDialog" },
 		};
+
+		// Windows that the prefab holds hidden until the code shows them (SetActive(true) when asked, SlideBox.Init).
+		static readonly string[] s_Hidden = { "SoubiMenu.Dialog", "SoubiMenu.m_WeaponMenu", "SoubiMenu.m_ItemMenu", "StatusMenu.m_NameDialog", "TextInputMenu.m_Dialog" };
+
+		// Handlers that the prefab joins to a part's end of edit: the status's name field to StatusMenu.OnTextInputEndEdit.
+		static readonly Dictionary<string, string> s_EndEdit = new Dictionary<string, string> { { "StatusMenu.m_TextInput", "OnTextInputEndEdit" } };
 
 		// Links that the code sets itself before it reads them: the selected button, a tab's list, the sliding panel.
 		static readonly string[] s_SetByCode = { "m_SelectButton", "SelectTab", "tabList", "m_Panel" };
@@ -198,10 +206,10 @@ namespace uGUI
 			}
 			var o = new GameObject(name);
 			o.AddComponent<RectTransform>();
+			o.SetActive(Array.IndexOf(s_Hidden, key) < 0);
 			string field = key.TrimEnd("0123456789".ToCharArray()), window;
-			o.transform.SetParent(s_In.TryGetValue(field, out window)
-				? ((GameObject)owner.GetType().GetField(window, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner)).transform
-				: owner.transform, false);
+			object w = s_In.TryGetValue(field, out window) ? owner.GetType().GetField(window, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner) : owner;
+			o.transform.SetParent(w is GameObject ? ((GameObject)w).transform : ((Component)w).transform, false);
 			Type with;
 			if (s_With.TryGetValue(field, out with))
 			{
@@ -215,7 +223,14 @@ namespace uGUI
 			{
 				return o.transform;
 			}
-			return Add(o, type, building);
+			Component part = Add(o, type, building);
+			string handler;
+			if (s_EndEdit.TryGetValue(key, out handler))
+			{
+				var call = (Action)Delegate.CreateDelegate(typeof(Action), owner, handler);
+				((InputField)part).onEndEdit.AddListener(_ => call());
+			}
+			return part;
 		}
 	}
 }
