@@ -5,11 +5,10 @@ namespace UnityEngine
 	public class Time
 	{
 		internal static double s_Time;
-		internal static double s_Realtime;
 		static float s_FixedDeltaTime = 0.02f;
 
 		public static float deltaTime => EngineLoop.FrameDelta;
-		public static float realtimeSinceStartup => (float)s_Realtime;
+		public static float realtimeSinceStartup => (float)s_Time;
 
 		public static float fixedDeltaTime
 		{
@@ -20,12 +19,11 @@ namespace UnityEngine
 		internal static void Advance(float frame)
 		{
 			s_Time += frame;
-			s_Realtime += frame;
 		}
 
 		internal static void ResetAll()
 		{
-			s_Time = s_Realtime = 0;
+			s_Time = 0;
 			s_FixedDeltaTime = 0.02f;
 		}
 	}
