@@ -81,7 +81,7 @@ public static class Host
 	/// <summary>The player on the field: its place (x, height, z: cells of the map, z across its rows) and whether it
 	/// is shown, the numbers of the other characters shown, the map (scr_hensu[299]), the ride (scr_flg[37]: 1 ship, 2 airship),
 	/// the airship's place (gchr 2) while the party rides it or the map keeps it where it was set down (scr_flg[58]),
-	/// the field camera's sight vignette when dark, the minimap camera's place while it shows, the field shop's category (scr_hensu[301]),
+	/// the field camera's sight vignette when dark, the minimap camera's place and size while it shows, the field shop's category (scr_hensu[301]),
 	/// step (selItm) and gold (scr_hensu[308]) while it is open, the symbols' places (objects 5000 + slot); the player's move mode (ladders, hold,
 	/// jump, auto) and what it holds, a pendulum's knock-back and, after a hurt, the leader's HP; the places of the blocks and rocks that move; empty before the field has a player.</summary>
 	public static string Player()
@@ -103,7 +103,7 @@ public static class Host
 			+ string.Concat(Project3D.FieldManager.Objects.Where(o => o.Type == Project3D.ObjectID.HoldObject || o.Type == Project3D.ObjectID.MoveObject || o.Type == Project3D.ObjectID.RollingRock)
 				.Select(o => $" | {o.Type} {o.Key} ({o.transform.position.x:F1},{o.transform.position.y:F1},{o.transform.position.z:F1})"))
 			+ string.Concat(Project3D.FieldManager.Objects.Where(o => o.Key >= 5000 && o.gameObject.activeSelf).Select(o => $" | symbol ({o.X:F0},{o.Z:F0})"))
-			+ (mini != null && mini.activeInHierarchy ? $" | minimap camera ({mini.transform.position.x:F1},{mini.transform.position.y:F1},{mini.transform.position.z:F1})" : "");
+			+ (mini != null && mini.activeInHierarchy ? $" | minimap camera ({mini.transform.position.x:F1},{mini.transform.position.y:F1},{mini.transform.position.z:F1}) size {mini.GetComponentInChildren<UnityEngine.UI.RawImage>().rectTransform.sizeDelta.x}" : "");
 	}
 
 	/// <summary>The lines of text the last frame drew, top to bottom (TextsAt without their places).</summary>

@@ -227,10 +227,12 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public T GetComponentInChildren<T>()
+		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
+
+		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			var found = new List<T>();
-			CollectComponents(false, found, true);
+			CollectComponents(includeInactive, found, true);
 			return found.Count > 0 ? found[0] : default(T);
 		}
 

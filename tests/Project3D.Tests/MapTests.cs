@@ -1,6 +1,7 @@
 // Map change from the program's start: a new game walks (arrow keys) onto map 0's warp, map 1 is read with the
 // player at the warp's target, dark under the field camera's sight vignette, and map 1's warp leads back; the
-// return-to-world question shows the world map; map 0's airship is boarded, carried and left; the minimap camera follows.
+// return-to-world question shows the world map; map 0's airship is boarded, carried and left; the minimap camera follows, hides under the menu and
+// shows on a new game at the size the system record keeps.
 using Project3D;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
@@ -94,6 +95,33 @@ public class MapTests
 		Assert.True(mini.activeInHierarchy);
 		Assert.Equal(FieldManager.Player.transform.position.x, mini.transform.position.x, 3);
 		Assert.True(FieldManager.Player.X > 2.5f);
+		// The field menu hides it, and closing the menu shows it again.
+		Play.Menu(Play.App);
+		Assert.False(mini.activeInHierarchy);
+		Play.Key(KeyCode.Menu);
+		Assert.True(Play.StepUntil(() => mini.activeInHierarchy));
+		Assert.Empty(EngineLoop.Errors);
+
+		// The system record keeps its size. The next scene on this device lists the quick slot that the walk
+		// wrote; a new game from an empty row makes the minimap under the player, whom the first frames hide, and shows
+		// it, 160 pixels, once the opening shows the player.
+		Play.Title();
+		for (int i = 0; i < 2; i++)
+		{
+			EngineLoop.Step(5);
+			Play.Tap(480, 320);
+		}
+		EngineLoop.Step(5);
+		Assert.Equal(gameSystem.KEY_DIR_11, Host.Phase);
+		Play.Tap(480, 518);
+		Play.Tap(480, 518);
+		Play.Tap(318, 406);
+		EngineLoop.Step();
+		Play.Name("Ivo");
+		Assert.True(Play.StepUntil(() => Host.Texts().Count > 0, 120));
+		mini = FieldManager.MiniMapCamera;
+		Assert.True(FieldManager.Player.gameObject.activeSelf && mini.activeInHierarchy);
+		Assert.Equal(160f, mini.GetComponentInChildren<UnityEngine.UI.RawImage>().rectTransform.sizeDelta.x);
 		Assert.Empty(EngineLoop.Errors);
 	}
 }

@@ -541,12 +541,14 @@ namespace Project3D
                                         uGUI.PrefabParts.Get<UnityEngine.UI.RawImage>(image);
                                     }
 
-                                    MiniMapCamera.GetComponentInChildren<Canvas>().worldCamera = GameObject.Find("camera 2").GetComponent<Camera>();
+                                    // Its parts are looked up inactive ones included: it is made under the player, whom a new
+                                    // game's first frames hide, and the streams below run while mode 0 hides it.
+                                    MiniMapCamera.GetComponentInChildren<Canvas>(true).worldCamera = GameObject.Find("camera 2").GetComponent<Camera>();
 
 
 
                                     if(GSYS.assetBundleResources != null) {
-                                        GSYS.setMaterialAssetBundleResources(MiniMapCamera.GetComponentInChildren<UnityEngine.UI.RawImage>().material);
+                                        GSYS.setMaterialAssetBundleResources(MiniMapCamera.GetComponentInChildren<UnityEngine.UI.RawImage>(true).material);
                                     }
 
 
@@ -559,7 +561,7 @@ namespace Project3D
                                     // otherwise top right; the 90 pixel inset instead of 20
                                     // applies when iphoneX is set.
                                     UpdateStream.Select(_ => (GSYS.check_sys_save(148) != 0)).Subscribe(x => {
-                                        var rawimg = MiniMapCamera.GetComponentInChildren<UnityEngine.UI.RawImage>().rectTransform;
+                                        var rawimg = MiniMapCamera.GetComponentInChildren<UnityEngine.UI.RawImage>(true).rectTransform;
                                         if(x) {
 
                                             rawimg.anchorMin = new Vector2(0.0f, 1.0f);
@@ -585,7 +587,7 @@ namespace Project3D
 
                                     // Mode 1 gives a 160 pixel square, mode 2 a 240 pixel square.
                                     UpdateStream.Select(_ => (mini_map_make_flg == 1 ? new Vector2(160, 160) : new Vector2(240, 240))).Subscribe(x => {
-                                        var rawimg = MiniMapCamera.GetComponentInChildren<UnityEngine.UI.RawImage>().rectTransform;
+                                        var rawimg = MiniMapCamera.GetComponentInChildren<UnityEngine.UI.RawImage>(true).rectTransform;
                                         rawimg.sizeDelta = x;
                                     }).AddTo(MiniMapCamera.gameObject);
 
