@@ -47,7 +47,8 @@ public class MenuTests
 	}
 
 	// The status screen (icon 0) shows member 0, no armour on a new game (the slot's empty title, not item 0), and opens its
-	// skill page; the menu key goes back to the status, then the back key out. The name dialog's OK takes no tap until the
+	// skill page, which hides the top (its name button takes no tap there) and shows the skill list, hidden on the top; the
+	// menu key and the back key go back to the top, then the back key out. The name dialog's OK takes no tap until the
 	// name button shows it; in it an empty entry keeps the name, a blank one and one of 130 letters are refused (OK does
 	// nothing), a good one is stored.
 	[Fact]
@@ -58,10 +59,18 @@ public class MenuTests
 		Assert.Equal(MenuID.Status_TOP, uGUIMenu.MenuID);
 		Assert.Contains(" m_CharaName=Aria ", Host.Ui());
 		Assert.Contains(" m_EquipName1=" + nameof(RENTALIN.TEXT.no10221) + " ", Host.Ui());
-		Host.TapUi("m_SkillButton");
-		Assert.Equal(MenuID.Status_Skill, uGUIMenu.MenuID);
-		Play.Key(KeyCode.Menu);
-		Assert.Equal(MenuID.Status_TOP, uGUIMenu.MenuID);
+		foreach (var key in new[] { KeyCode.Menu, (KeyCode)27 })
+		{
+			Assert.Equal((true, false, false), (Shows("m_NameButton"), Shows("m_SkillMenu"), Shows("m_SkillButtons0")));
+			Host.TapUi("m_SkillButton");
+			Assert.Equal(MenuID.Status_Skill, uGUIMenu.MenuID);
+			Assert.Equal((false, false, true), (Shows("m_NameButton"), Shows("m_CharaName"), Shows("m_SkillMenu")));
+			Host.TapUi("m_NameButton");
+			Host.TapUi("m_NameButton");
+			Assert.False(Shows("m_NameOKButton"));
+			Play.Key(key);
+			Assert.Equal(MenuID.Status_TOP, uGUIMenu.MenuID);
+		}
 		Host.TapUi("m_NameOKButton");
 		foreach (var (typed, name) in new[] { ("", "Aria"), ("   ", "Aria"), (new string('a', 130), "Aria"), ("Bob", "Bob") })
 		{

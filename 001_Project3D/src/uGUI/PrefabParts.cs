@@ -45,7 +45,9 @@ namespace uGUI
 
 		// Parts that stand inside a window the code shows and hides (SetActive), so that they go with it: the growth board's
 		// open dialog and reborn window, the equipment's and the name entry's confirm dialogs, the status's name dialog; the
-		// equipment's slots in its top (m_TOPMenu) and its list buttons in their list (SlideBox.Init shows it, Remove hides it).
+		// equipment's slots in its top (m_TOPMenu) and its list buttons in their list (SlideBox.Init shows it, Remove hides it);
+		// the status's top (what ChangeCharacter shows, the name and skill buttons it selects) in m_StatusWindow, which the
+		// skill page hides, and the skill buttons in their list.
 		static readonly Dictionary<string, string> s_In = new Dictionary<string, string>
 		{
 			{ "SoubiMenu.Buttons", "m_TOPMenu" }, { "SoubiMenu.m_WeaponButtons", "m_WeaponMenu" }, { "SoubiMenu.m_ItemButtons", "m_ItemMenu" },
@@ -56,10 +58,15 @@ namespace uGUI
 			{ "TextInputMenu.m_DialogSubmit", "m_Dialog" }, { "TextInputMenu.m_DialogCancel", "m_Dialog" },
 			{ "TextInputMenu.m_DialogText", "m_Dialog" }, { "StatusMenu.m_TextInput", "m_NameDialog" },
 			{ "StatusMenu.m_InputText", "m_NameDialog" }, { "StatusMenu.m_NameOKButton", "m_NameDialog" },
+			{ "StatusMenu.m_StatusDrawer", "m_StatusWindow" }, { "StatusMenu.m_HPGauge", "m_StatusWindow" }, { "StatusMenu.m_MPGauge", "m_StatusWindow" },
+			{ "StatusMenu.m_ItemIcon", "m_StatusWindow" }, { "StatusMenu.m_EquipName", "m_StatusWindow" }, { "StatusMenu.m_WepIcon", "m_StatusWindow" },
+			{ "StatusMenu.m_WepParam", "m_StatusWindow" }, { "StatusMenu.m_NameButton", "m_StatusWindow" },
+			{ "StatusMenu.m_SkillButton", "m_StatusWindow" }, { "StatusMenu.m_CharaImage", "m_StatusWindow" },
+			{ "StatusMenu.m_SkillButtons", "m_SkillMenu" },
 		};
 
 		// Windows that the prefab holds hidden until the code shows them (SetActive(true) when asked, SlideBox.Init).
-		static readonly string[] s_Hidden = { "SoubiMenu.Dialog", "SoubiMenu.m_WeaponMenu", "SoubiMenu.m_ItemMenu", "StatusMenu.m_NameDialog", "TextInputMenu.m_Dialog" };
+		static readonly string[] s_Hidden = { "SoubiMenu.Dialog", "SoubiMenu.m_WeaponMenu", "SoubiMenu.m_ItemMenu", "StatusMenu.m_SkillMenu", "StatusMenu.m_NameDialog", "TextInputMenu.m_Dialog" };
 
 		// Handlers that the prefab joins to a part's end of edit: the status's name field to StatusMenu.OnTextInputEndEdit.
 		static readonly Dictionary<string, string> s_EndEdit = new Dictionary<string, string> { { "StatusMenu.m_TextInput", "OnTextInputEndEdit" } };
@@ -208,7 +215,14 @@ namespace uGUI
 			o.AddComponent<RectTransform>();
 			o.SetActive(Array.IndexOf(s_Hidden, key) < 0);
 			string field = key.TrimEnd("0123456789".ToCharArray()), window;
-			object w = s_In.TryGetValue(field, out window) ? owner.GetType().GetField(window, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner) : owner;
+			object w = owner;
+			if (s_In.TryGetValue(field, out window))
+			{
+				// A window declared after its parts is built first.
+				FieldInfo wf = owner.GetType().GetField(window, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				w = wf.GetValue(owner) ?? Part(owner, wf.DeclaringType.Name + "." + window, wf.FieldType, building);
+				wf.SetValue(owner, w);
+			}
 			o.transform.SetParent(w is GameObject ? ((GameObject)w).transform : ((Component)w).transform, false);
 			Type with;
 			if (s_With.TryGetValue(field, out with))
