@@ -11,7 +11,7 @@ public partial class gameSystem {
 	private int[][] vect_spd_tbl = System.Array.ConvertAll(new int[8][], _ => new int[2]);		// content not in the project; sized to the indexes read: vect 0..7 (key_vect_get), columns 0..1
 	// Entry sizes of the character table (0) and the action table (1) of the scripts, and where in an
 	// entry its flag lies (scr_chr_make, scr_action_chk_sub; the format is described at scr_init).
-	private int[] tbl_make_base = { 13, 6 };
+	private int[] tbl_make_base = { 14, 6 };
 	private int[] tbl_make_makFlg = { 8, 4 };
 	private string[][] map_png_name_tbl = new string[0][];		// content not in the project; sized to the indexes read: looped by Length
 	private short[][] bos_war_item_stat_tbl = System.Array.ConvertAll(new short[ITEM_NUM_MAX][], _ => new short[10]);		// content not in the project; sized to the indexes read: item numbers 0..ITEM_NUM_MAX-1, columns 0..9
@@ -853,7 +853,8 @@ public partial class gameSystem {
 	 * flag (two bytes) that must be set for the entry to count, 0 for always. A character table
 	 * holds tbl_make_base[0]-byte entries: slot, image, character type, facing, x and y in cells
 	 * (two bytes each), at tbl_make_makFlg[0] the flag that makes the character (0 always), width
-	 * and height in cells, move type. A later label replaces an earlier one, so a map's labels
+	 * and height in cells, move type, its height (gchr_h: tenths of a block above its ground, 100 and up
+	 * a height of its own). A later label replaces an earlier one, so a map's labels
 	 * override the common ones; the last action table is the map's (scr_hensu[15]).
 	 *
 	 * Events by scr_hensu[0]: 1 the system event scr_hensu[3] (its label is that number), 2 the
@@ -1425,10 +1426,11 @@ public partial class gameSystem {
 	}
 
 	// Moves the player on this map (units): the 3D player, while the field has one, through chara_worp_3d (its
-	// area, camera, sky and darkness), else the 2D one.
+	// area, camera, sky and darkness; from the player's own height, as OnAreaChange finds the ground below it),
+	// else the 2D one.
 	void scr_ply_worp(GameLib app, int x, int y, int muki) {
 		if (Project3D.FieldManager.Player != null) {
-			chara_worp_3d(app, (short)x, 0, (short)y, (short)muki);
+			chara_worp_3d(app, (short)x, (short)(Project3D.FieldManager.Player.Y * 60f), (short)y, (short)muki);
 		} else {
 			gctrl_chara_worp(app, app.plyIdx, (short)x, (short)y, (short)muki);
 		}
@@ -1456,7 +1458,7 @@ public partial class gameSystem {
 					continue;
 				}
 				scr_gchr_set(app, n, scr_party_image_tbl[(chr < 0 ? 0 : chr) & 3], 0,
-					app.scr_hensu[3732 + n], app.scr_hensu[3734 + n], (app.scr_hensu[3873] >> (n * 8)) & 0xff, 1, 1, 0);
+					app.scr_hensu[3732 + n], app.scr_hensu[3734 + n], (app.scr_hensu[3873] >> (n * 8)) & 0xff, 1, 1, 0, 0);
 				if (chr >= 0 && chr < 8) {
 					int hp = sint_get2(app, app.scr_hensu, 394 + chr, 1115 + chr);
 					app.gchr_hp[n] = (short)((hp < 1) ? 1 : (hp > 32767) ? 32767 : hp);
@@ -1485,7 +1487,7 @@ public partial class gameSystem {
 				}
 				scr_gchr_set(app, num, app.scr_data[p + 1] & 0xff, app.scr_data[p + 2] & 0xff,
 					x, y, app.scr_data[p + 3] & 0xff,
-					app.scr_data[p + 10] & 0xff, app.scr_data[p + 11] & 0xff, app.scr_data[p + 12] & 0xff);
+					app.scr_data[p + 10] & 0xff, app.scr_data[p + 11] & 0xff, app.scr_data[p + 12] & 0xff, app.scr_data[p + 13] & 0xff);
 				scr_chr_tbl_made[num] = true;
 				if (app.eveChrCnt <= num) {
 					app.eveChrCnt = num + 1;
@@ -1509,7 +1511,7 @@ public partial class gameSystem {
 
 	// One character on the field at x, y (units), size in cells, and its object when the 3D field
 	// runs (the player's becomes the player object).
-	void scr_gchr_set(GameLib app, int num, int image, int type, int x, int y, int muki, int size_x, int size_y, int move_type) {
+	void scr_gchr_set(GameLib app, int num, int image, int type, int x, int y, int muki, int size_x, int size_y, int move_type, int h) {
 		int cx, cy;
 
 		if (size_x <= 0) {
@@ -1544,7 +1546,7 @@ public partial class gameSystem {
 		app.gchr_image[num] = -1;
 		app.gchr_load[num] = -1;
 		if (Project3D.FieldManager.MapObject != null) {
-			gchr_model_make(app, (num == app.plyIdx) ? 1 : 0, num, image, type, cx, cy, 0, muki, size_x, size_y);
+			gchr_model_make(app, (num == app.plyIdx) ? 1 : 0, num, image, type, cx, cy, h, muki, size_x, size_y);
 		}
 	}
 

@@ -1,6 +1,6 @@
 // The field jobs from the program's start (Play.Field: a new game on map 0, field00, its opening message read), driven by
 // the program's own input: arrow keys walk, B jumps, Return talks (the first key after a touch only wakes the keys,
-// icade_btn_on_cnt), taps move a message's pages and pick a choice's row. The player starts at (2, 0, 4).
+// icade_btn_on_cnt), taps move a message's pages and pick a choice's row. The player starts at (2, 1, 4): the floor's top is at height 1.
 using System.Linq;
 using Project3D;
 using UnityEngine;
@@ -24,7 +24,7 @@ public class FieldTests
 		// The wall between the areas is the column x = 7 (face at 6.5); the player's half width is 0.26.
 		Assert.InRange(player.X, 6.2f, 6.25f);
 		Assert.InRange(player.Z, 3.99f, 4.01f);
-		Assert.InRange(player.Y, -0.01f, 0.01f);
+		Assert.InRange(player.Y, 0.99f, 1.01f);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -43,29 +43,44 @@ public class FieldTests
 		Assert.Empty(EngineLoop.Errors);
 	}
 
-	[Fact]
-	public void TheJumpKeyLiftsThePlayerOntoTheStep()
+	// B with an arrow held jumps up to two cells along it (PlayerObject.GetJumpPos), onto ground level with the feet or one
+	// block higher; the floor's top is at height 1, where the landing's ground search (FieldManager.GetNextGround) looks.
+	static float Jump(KeyCode arrow)
 	{
-		Play.Field();
-		Walk(KeyCode.UpArrow, 21);
-		InputFeed.PressKey(KeyCode.RightArrow);
+		InputFeed.PressKey(arrow);
 		EngineLoop.Step(2);
 		Play.Key(KeyCode.B);
+		InputFeed.ReleaseKey(arrow);
 		float top = 0f;
-		for (int i = 0; i < 25; i++)
+		for (int i = 0; i < 30; i++)
 		{
 			EngineLoop.Step();
 			top = System.Math.Max(top, FieldManager.Player.Y);
 		}
-		InputFeed.ReleaseKey(KeyCode.RightArrow);
-		EngineLoop.Step(5);
+		return top;
+	}
+
+	[Fact]
+	public void TheJumpKeyLiftsThePlayerOntoTheStepAndCarriesItForward()
+	{
+		Play.Field();
+		Walk(KeyCode.UpArrow, 21);
+		float top = Jump(KeyCode.RightArrow);
 
 		// The step at (3, 6) is one block high: the arc rises above it and lands on its top (walking, the player stops at
 		// its face, x 2.24).
 		var player = FieldManager.Player;
-		Assert.True(top > 1.01f);
-		Assert.InRange(player.Y, 0.99f, 1.01f);
+		Assert.True(top > 2.01f);
+		Assert.InRange(player.Y, 1.99f, 2.01f);
 		Assert.InRange(player.X, 2.6f, 3.4f);
+
+		// Off the step down onto the floor, two cells; along the floor two cells; at the wall column (x 7) one cell only.
+		Jump(KeyCode.DownArrow);
+		Assert.Equal(new Vector3(3f, 1f, 4f), player.transform.position);
+		Jump(KeyCode.RightArrow);
+		Assert.Equal(new Vector3(5f, 1f, 4f), player.transform.position);
+		Jump(KeyCode.RightArrow);
+		Assert.Equal(new Vector3(6f, 1f, 4f), player.transform.position);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -260,7 +275,7 @@ public class FieldTests
 		Action();
 		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Ground, 90));
 		Assert.Null(player.HoldObject);
-		Assert.Equal(new Vector3(31f, 0f, 3f), box.transform.position);
+		Assert.Equal(new Vector3(31f, 1f, 3f), box.transform.position);
 
 		Walk(KeyCode.UpArrow, 12);
 		RightTo(33f);
@@ -269,10 +284,10 @@ public class FieldTests
 		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Ladders, 60));
 		Walk(KeyCode.DownArrow, 18);
 		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Ground, 60));
-		Assert.InRange(player.Y, 1.99f, 2.01f);
+		Assert.InRange(player.Y, 2.99f, 3.01f);
 
 		// The ladder leads onto the wall; the moving block (x 35-37) below it is found by a jump's landing search only
-		// from above its top (0.9): a jump from the wall lands on it, and it carries the player.
+		// from above its top (1.9): a jump from the wall lands on it, and it carries the player.
 		RightTo(36f);
 		var block = FieldManager.Objects.First(o => o.Type == ObjectID.MoveObject);
 		Assert.True(Play.StepUntil(() => Mathf.Abs(block.X - 36.5f) < 0.1f, 400));
@@ -281,7 +296,7 @@ public class FieldTests
 		Play.Key(KeyCode.B);
 		InputFeed.ReleaseKey(KeyCode.UpArrow);
 		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Ground, 60));
-		Assert.InRange(player.Y, 0.89f, 0.91f);
+		Assert.InRange(player.Y, 1.89f, 1.91f);
 		float x = player.X;
 		Assert.True(Play.StepUntil(() => Mathf.Abs(player.X - x) > 1f, 400), "the block carries the player");
 		Assert.InRange(player.X - block.X, -0.05f, 0.05f);

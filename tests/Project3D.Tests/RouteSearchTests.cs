@@ -17,7 +17,7 @@ public class RouteSearchTests
 		Assert.InRange(player.Z, 5.9f, 6.1f);
 
 		// The place (4, 6) beyond the step at (3, 6), where the camera shows it.
-		Vector3 at = FieldManager.Camera.GetComponent<Camera>().WorldToScreenPoint(new Vector3(4f, 0f, 6f));
+		Vector3 at = FieldManager.Camera.GetComponent<Camera>().WorldToScreenPoint(new Vector3(4f, 1f, 6f));
 		Play.Tap(at.x, at.y);
 		float low = 6f, high = 0f;
 		for (int i = 0; i < 80; i++)
@@ -31,7 +31,7 @@ public class RouteSearchTests
 		Assert.InRange(player.X, 3.9f, 4.1f);
 		Assert.InRange(player.Z, 5.8f, 6.1f);
 		Assert.True(low < 5.5f);
-		Assert.True(high < 0.01f);
+		Assert.True(high < 1.01f);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
@@ -43,7 +43,7 @@ public class RouteSearchTests
 		var app = Play.Field();
 		var player = FieldManager.Player;
 		var camera = FieldManager.Camera.GetComponent<Camera>();
-		foreach (var place in new[] { new Vector3(2f, 0f, 7f), new Vector3(4f, 0f, 2f), new Vector3(9f, 0f, 4f), new Vector3(-3f, 0f, 4f) })
+		foreach (var place in new[] { new Vector3(2f, 1f, 7f), new Vector3(4f, 1f, 2f), new Vector3(9f, 1f, 4f), new Vector3(-3f, 1f, 4f) })
 		{
 			Vector3 at = camera.WorldToScreenPoint(place), from = player.transform.position;
 			Assert.InRange(at.x, 0f, 960f);
@@ -63,11 +63,11 @@ public class RouteSearchTests
 		Play.Key(KeyCode.DownArrow, 30);
 		Assert.True(Play.MapRead(app, 1));
 		EngineLoop.Step(20);
-		Vector3 start = player.transform.position, wall = camera.WorldToScreenPoint(new Vector3(5f, 0f, 2f));
+		Vector3 start = player.transform.position, wall = camera.WorldToScreenPoint(new Vector3(5f, 1f, 2f));
 		Play.Tap(wall.x, wall.y);
 		EngineLoop.Step(30);
 		Assert.True((player.transform.position - start).sqrMagnitude < 0.0001f, $"{player.transform.position}");
-		Vector3 warp = camera.WorldToScreenPoint(new Vector3(4f, 0f, 1f));
+		Vector3 warp = camera.WorldToScreenPoint(new Vector3(4f, 1f, 1f));
 		Play.Tap(warp.x, warp.y);
 		Assert.True(Play.StepUntil(() => app.scr_hensu[299] == 0, 150));
 		Assert.Empty(EngineLoop.Errors);
