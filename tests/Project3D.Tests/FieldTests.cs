@@ -291,10 +291,7 @@ public class FieldTests
 		RightTo(36f);
 		var block = FieldManager.Objects.First(o => o.Type == ObjectID.MoveObject);
 		Assert.True(Play.StepUntil(() => Mathf.Abs(block.X - 36.5f) < 0.1f, 400));
-		InputFeed.PressKey(KeyCode.UpArrow);
-		EngineLoop.Step(2);
-		Play.Key(KeyCode.B);
-		InputFeed.ReleaseKey(KeyCode.UpArrow);
+		Jump(KeyCode.UpArrow);
 		Assert.True(Play.StepUntil(() => player.MoveMode == MoveMode.Ground, 60));
 		Assert.InRange(player.Y, 1.89f, 1.91f);
 		float x = player.X;
