@@ -813,6 +813,7 @@ public partial class gameSystem {
         gctrl_map_stop_get(app, app.scr_hensu[299], idx);
 
         gctrl_map_worp_get(app, app.scr_hensu[299], idx);
+        Project3D.FieldManager.SetWarp(app.worp_x, app.worp_y, app.worp_target_atr_size_x, app.worp_target_atr_size_y, app.map_cel_size, app.worp_chr_cnt);
 
         app.map_scroll_hosei_flg = 1;
 

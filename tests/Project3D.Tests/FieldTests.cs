@@ -81,6 +81,13 @@ public class FieldTests
 		Assert.Equal(new Vector3(5f, 1f, 4f), player.transform.position);
 		Jump(KeyCode.RightArrow);
 		Assert.Equal(new Vector3(6f, 1f, 4f), player.transform.position);
+
+		// Toward map 0's warp at (2, 1) (FieldManager.IsHitWarp): the jump lands before it, and the map stays.
+		Walk(KeyCode.LeftArrow, 40);
+		Walk(KeyCode.DownArrow, 10);
+		Jump(KeyCode.DownArrow);
+		Assert.Equal(new Vector3(2f, 1f, 2f), player.transform.position);
+		Assert.Equal(0, Play.App.scr_hensu[299]);
 		Assert.Empty(EngineLoop.Errors);
 	}
 
