@@ -123,8 +123,8 @@ public class MenuTests
 	// Equipment (icon 5) with two weapons: the opening's weapon 100 (attack 10) and weapon 101 (20) bought at the field shop. The
 	// weapon slot opens the weapon list; equipping one (its second tap), changing to the other and removing it keeps both in the bag (the list, "nothing" first, holds the other each time
 	// and both at the end) and the attack follows; the other weapon tried in the list (its first tap) and the list left keeps
-	// the weapon on and the other in the bag. The list's buttons show only while it is open, the top's slots only while it is
-	// closed; the confirm dialog only between its button and its cancel. The back key goes out.
+	// the weapon on and the other in the bag. The list's buttons show only while it is open, the top's slots and its Auto
+	// button only while it is closed; the confirm dialog only between its button and its cancel. The back key goes out.
 	[Fact]
 	public void EquipmentChangesAndRemovesAWeaponAndKeepsBoth()
 	{
@@ -145,6 +145,9 @@ public class MenuTests
 			Host.TapUi("Buttons0");
 			Assert.Equal(MenuID.Soubi_Wep, uGUIMenu.MenuID);
 			Assert.Equal((false, true), (Shows("Buttons0"), Shows("m_WeaponButtons0")));
+			Host.TapUi("AutoButton");								// the top's, hidden with it: no dialog over the list
+			Host.TapUi("AutoButton");
+			Assert.False(Shows("Dialog_Submit"));
 			Host.TapUi(button);
 			Host.TapUi(button);
 			Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);

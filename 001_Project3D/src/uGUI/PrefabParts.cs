@@ -45,12 +45,13 @@ namespace uGUI
 
 		// Parts that stand inside a window the code shows and hides (SetActive), so that they go with it: the growth board's
 		// open dialog and reborn window, the equipment's and the name entry's confirm dialogs, the status's name dialog; the
-		// equipment's slots in its top (m_TOPMenu) and its list buttons in their list (SlideBox.Init shows it, Remove hides it);
-		// the status's top (what ChangeCharacter shows, the name and skill buttons it selects) in m_StatusWindow, which the
-		// skill page hides, and the skill buttons in their list.
+		// equipment's slots and its Auto and All buttons (the auto button's text too) in its top (m_TOPMenu), and its list
+		// buttons in their list (SlideBox.Init shows it, Remove hides it); the status's top (what ChangeCharacter shows, the
+		// name and skill buttons it selects) in m_StatusWindow, which the skill page hides, and the skill buttons in their list.
 		static readonly Dictionary<string, string> s_In = new Dictionary<string, string>
 		{
-			{ "SoubiMenu.Buttons", "m_TOPMenu" }, { "SoubiMenu.m_WeaponButtons", "m_WeaponMenu" }, { "SoubiMenu.m_ItemButtons", "m_ItemMenu" },
+			{ "SoubiMenu.Buttons", "m_TOPMenu" }, { "SoubiMenu.AutoButton", "m_TOPMenu" }, { "SoubiMenu.AllButton", "m_TOPMenu" },
+			{ "SoubiMenu.m_AutoButtonText", "m_TOPMenu" }, { "SoubiMenu.m_WeaponButtons", "m_WeaponMenu" }, { "SoubiMenu.m_ItemButtons", "m_ItemMenu" },
 			{ "GrowthBoardMenu.m_OpenText", "m_OpenDialog" }, { "GrowthBoardMenu.m_OpenSubmit", "m_OpenDialog" },
 			{ "GrowthBoardMenu.m_OpenCancel", "m_OpenDialog" }, { "GrowthBoardMenu.m_Reborn", "m_RebornWindow" },
 			{ "GrowthBoardMenu.m_RebornButtons", "m_RebornWindow" }, { "SoubiMenu.Dialog_Submit", "Dialog" },
