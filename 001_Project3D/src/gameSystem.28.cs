@@ -666,13 +666,13 @@ private static readonly short[][][][] gatya_box_item_tbl2 = new short[][][][] { 
   }
 
   //-----------------------------------------------------------------------------
-  // 質問の窓: strs の行と、n 個の答え ans を横に並べる。cur が光る。答え i はキー key_base + i (負なら無し)
+  // 質問の窓: strs の行と、n 個の答え ans を横に並べる。cur が光る。答え i はキー key_base + i、mode 1 なら key_base - i (負なら無し)
   private void sel_window_draw(GameLib app, int x, int y, string[] strs, string[] ans, int n, int cur, int key_base, int mode, int flg)
   {
     sel_window_draw_sub(app, x, y, strs, ans, null, n, (sbyte)cur, key_base, mode, flg, 0, 0);
   }
 
-  // 見出し caption つきの質問の窓 (n 個の答えを 2 列まで)
+  // 見出し caption つきの質問の窓 (n 個の答えを 2 列まで)。答えのキーは sel_window_draw と同じ
   private void sel_window_draw_sub(GameLib app, int x, int y, string[] strs, string[] ans, string caption, int n, sbyte cur, int key_base, int mode, int flg, int ofx, int ofy)
   {
     int w = 960 - x * 2;
@@ -712,7 +712,7 @@ private static readonly short[][][][] gatya_box_item_tbl2 = new short[][][][] { 
       }
       if (key_base >= 0)
       {
-        sys_key_req(key_base + i, bx, by, bw - 10, 60, 1, 2);
+        sys_key_req((mode == 1) ? key_base - i : key_base + i, bx, by, bw - 10, 60, 1, 2);
       }
     }
     __setColor(app, 0xffffff);

@@ -285,7 +285,11 @@ public partial class gameSystem {
         }
         if ((app.joyCnt & 0x8C9L) == 0 && (app.joyTrg & (0xffffL << 14)) != 0) {
             int idx = get_sc_key_idx(app.joyTrg & (0xffffL << 14));
-            if (idx == app.menu_csr) {
+            if (app.genFlg != 0 && idx == 0) {      //!< 確かめの「いいえ」(キー 14): 戻ると同じ
+                menu_item_warp_ret(app);
+                return;
+            }
+            if (idx == ((app.genFlg != 0) ? 1 : app.menu_csr)) {      //!< 確かめ中は「はい」(キー 15)
                 sel_flg = 1;
             } else if (idx >= 0 && idx < app.mnuMax && app.genFlg == 0) {
                 snd_req_sub(app, KEY_DIR_10, 1);

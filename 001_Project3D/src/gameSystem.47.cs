@@ -1626,10 +1626,10 @@ public partial class gameSystem{
             {
                 app.genFlg ^= 1;
             }
-            i = get_tap_key_idx( trg , KEY_DIR_5 , 2 );     //the two answers take keys KEY_DIR_5 + 0 / + 1 (sel_window_draw)
+            i = get_tap_key_idx( trg , KEY_DIR_5 - 1 , 2 );     //the first answer takes key KEY_DIR_5, the second KEY_DIR_5 - 1 (sel_window_draw, mode 1)
             if( i >= 0 )
             {
-                app.genFlg = (short)( ( i + 1 ) & 1 );
+                app.genFlg = (short)i;
                 trg |= _KEY_DIR_SELECT;
             }
             if( ( trg & _KEY_DIR_SELECT ) != 0 )

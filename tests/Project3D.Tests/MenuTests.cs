@@ -105,6 +105,22 @@ public class MenuTests
 		Back(app);
 	}
 
+	// The quit dialog's answers by tap (sel_window_draw, mode 1: the first, yes, takes key 15, the second, no, key 14): no
+	// closes it, yes (its first tap moves the cursor there, the second answers) leaves for the title.
+	[Fact]
+	public void SystemMenusQuitDialogClosesOnNoAndQuitsOnYes()
+	{
+		var app = Play.FieldMenu();
+		Play.Icon(8);
+		Play.Tap(580, 302);
+		Assert.Equal(1, app.genCnt);
+		Play.Tap(630, 380);
+		Assert.Equal((0, 8), (app.genCnt, app.selMnu));
+		Play.Tap(580, 302);
+		Twice(318, 380);
+		Assert.True(Play.StepUntil(() => Host.Phase == 5));
+	}
+
 	// Help (the system menu's first button): its first page, R turns to the next and L back (menu_help_ctrl).
 	[Fact]
 	public void HelpShowsItsPagesAndTurnsThem()
