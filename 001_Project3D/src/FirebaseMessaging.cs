@@ -61,6 +61,7 @@ public class FirebaseMessaging : MonoBehaviour {
 				};
 
 				local_menu.CallStatic("almOn",objActivity,title_dat,comment_dat,time_dat);
+				local_menu.Dispose();
 			}
 		}
 	}
@@ -76,6 +77,7 @@ public class FirebaseMessaging : MonoBehaviour {
 			using (AndroidJavaObject objActivity = cls_UnityPlayer.GetStatic<AndroidJavaObject> ("currentActivity")) {
 				AndroidJavaClass local_menu = new AndroidJavaClass("priritec.support.lib.localNotification");
 				local_menu.CallStatic("almOff",objActivity);
+				local_menu.Dispose();
 			}
 		}
 	}
