@@ -1482,7 +1482,10 @@ public class GSYS : MonoBehaviour
 								Debug.LogError("## マテリアル名変換エラー XXXX");
 								noload_edit_flg = 1;
 							}
-							data_on += ((-tex_num) - 2);
+							if (data_on >= 0)
+							{
+								data_on += ((-tex_num) - 2);
+							}
 						}
 					}
 
@@ -1675,6 +1678,7 @@ public class GSYS : MonoBehaviour
 		if (webViewObject != null)
 		{
 			webViewObject.SetVisibility(false);
+			Destroy(webViewObject);
 			webViewObject = null;
 		}
 	}
@@ -2327,7 +2331,7 @@ public class GSYS : MonoBehaviour
 			return not_chk;
 		}
 
-		if (chrid == -1 && root_map[ox, oy] != ' ' && root_map[ox, oy] != '%' || root_map[ox + 1, oy] != ' ' && root_map[ox + 1, oy] != '%' || root_map[ox, oy + 1] != ' ' && root_map[ox, oy + 1] != '%' || root_map[ox + 1, oy + 1] != ' ' && root_map[ox + 1, oy + 1] != '%')
+		if (chrid == -1 && (root_map[ox, oy] != ' ' && root_map[ox, oy] != '%' || root_map[ox + 1, oy] != ' ' && root_map[ox + 1, oy] != '%' || root_map[ox, oy + 1] != ' ' && root_map[ox, oy + 1] != '%' || root_map[ox + 1, oy + 1] != ' ' && root_map[ox + 1, oy + 1] != '%'))
 		{
 			map_goal_hit_place = 1;
 			not_chk.x *= -1;
