@@ -213,11 +213,11 @@ public class People {
 				}
 			}
 			if(f_route!=0){
-				// When a stop cell was chosen, the end is held in one_time_goal and is resumed
-				// once the stop is reached.
+				// When a stop cell was chosen, the stop is held in one_time_goal and the end is
+				// resumed once the stop is reached.
 				if(bx!=-1){
-					this.one_time_goal.x = ex;
-					this.one_time_goal.y = ey;
+					this.one_time_goal.x = bx;
+					this.one_time_goal.y = by;
 					setGoal(bx, by);
 				}else{
 					setGoal(ex, ey);
