@@ -320,7 +320,9 @@ namespace Project3D
             for(int i = 0; i < objlist.Count; i++) {
                 objlist[i].OnNext(deltaTime);
             }
-            PrevCharaID = -1;
+            if(Player == null || !GetEventData(Player.Box, (MeshType)20, Player.Key).isHit) {
+                PrevCharaID = -1;
+            }
         }
 
         private IEnumerator UpdateCoroutine(IObserver<float> obs, CancellationToken cancel)
@@ -682,12 +684,13 @@ namespace Project3D
                 SetMoveAngle(key, dir, 0.0f);
             }
 
-            // Object(key) is read without a null check, so this throws when creation returned
-            // null.
-            if(addY != 0) {
-                Object(key).GroundFlag = false;
-            } else {
-                Object(key).GroundFlag = true;
+            // GroundFlag is set only when creation returned an object.
+            if(obj != null) {
+                if(addY != 0) {
+                    obj.GroundFlag = false;
+                } else {
+                    obj.GroundFlag = true;
+                }
             }
 
             return obj;
@@ -1633,7 +1636,7 @@ namespace Project3D
                 value = value * 0.8f + 0.3f;
             }
 
-            SetAlpha(charaID, value, 0);
+            Object(charaID).SetMoveAlpha(value, 0);
         }
 
         public static float GetAlpha(int charaID)
@@ -1744,7 +1747,7 @@ namespace Project3D
                 Camera.SetTarget(Main.ObjectManager.GetObject(charaID), time);
             }
             catch(System.Exception) {
-
+                old_target = -1;
             }
         }
 
