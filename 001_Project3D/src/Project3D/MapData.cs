@@ -227,7 +227,7 @@ namespace Project3D
 
 				for(cell.x = startX;cell.x <= endX;cell.x++)
 				{
-					for(cell.z = startZ;cell.z < endZ;cell.z++)
+					for(cell.z = startZ;cell.z <= endZ;cell.z++)
 					{
 						int i = cell.z * this.MaxX + cell.x;
 						hitData = GetHitData(hitData,i,cell,ref min,ref max,ref layer);
