@@ -102,13 +102,14 @@ namespace Project3D
         /// <param name="obj"></param>
         public void Add(int key,FieldObject obj)
         {
-            // A duplicate key is ignored silently, and only the dictionary gets the object, so the
-            // sweep, which walks the list, never deletes it.
+            // A duplicate key is ignored silently; otherwise the object goes into both the
+            // dictionary and the list, so the sweep can delete it.
             if (ObjectDic.ContainsKey(key))
             {
                 return;
             }
             ObjectDic.Add(key, obj);
+            ObjectList.Add(obj);
         }
     }
 }
