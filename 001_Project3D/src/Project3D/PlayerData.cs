@@ -25,7 +25,7 @@ namespace Project3D
 		public float PlayerTalkLength;
 		[SerializeField]
 		private float moveTileSpeed = 0.2f;
-		public float MoveTileSpeed { get { return 0.2f; } }
+		public float MoveTileSpeed { get { return moveTileSpeed; } }
 
 		public float LaddersMoveSpeed = 0.2f;
 		public float OnLaddersSpeed = 0.1f;
