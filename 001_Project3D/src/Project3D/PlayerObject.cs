@@ -643,7 +643,7 @@ namespace Project3D
 					velocity *= speed;
 
 					if (PushTileCheck)
-						velocity += TileUtility.GetVelocity(Ground.Type, Position - (Ground.pos + Vector3.one * 0.5f)) * PlayerData.PushTileSpeed;
+						velocity += TileUtility.GetVelocity(Ground.Type, Position - ((Vector3)Vector3Int.FloorToInt(Ground.pos) + Vector3.one * 0.5f)) * PlayerData.PushTileSpeed;
 				}
 
 				return velocity;
