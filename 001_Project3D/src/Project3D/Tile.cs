@@ -156,7 +156,7 @@ namespace Project3D
         {
             var mesh = new Mesh();
 
-            var vertices = new List<Vector3>() { p0, p1, p2 };
+            var vertices = new List<Vector3>() { p0 + ofs, p1 + ofs, p2 + ofs };
             var triangles = new int[] { 0, 1, 2 };
             var normals = Enumerable.Repeat( normal, 3 ).ToList();
 
@@ -232,7 +232,7 @@ namespace Project3D
 
         public IEnumerable<Vector3> GetNormals()
         {
-            return GetVertices( Vector3.zero );
+            return Enumerable.Repeat( seg.normal.YtoZ( 0 ), 4 );
         }
 
         public Mesh GetMesh( Vector3 ofs )
