@@ -120,7 +120,7 @@ namespace Project3D
 			// closest hit sets both hit and tile type.
 			p.x = obj.pos.x + obj.size.x - 0.01f;
 			p.z = obj.pos.z + obj.size.z - 0.01f;
-			p -= Position;
+			p.x -= Position.x; p.z -= Position.z;
 			TileType type2;
 			var hit2 = MapData.GetGround(p, y, obj.MeshType, out type2);
 			hit2.pos += Position;
@@ -131,7 +131,7 @@ namespace Project3D
 			}
 			p.x = obj.pos.x - obj.size.x;
 			p.z = obj.pos.z + obj.size.z - 0.01f;
-			p-=Position;
+			p.x-=Position.x; p.z-=Position.z;
 			hit2 = MapData.GetGround(p, y, obj.MeshType, out type2);
 			hit2.pos += Position;
 			if (hit2.isHit && hit.L > hit2.L)
@@ -141,7 +141,7 @@ namespace Project3D
 			}
 			p.x = obj.pos.x + obj.size.x - 0.01f;
 			p.z = obj.pos.z - obj.size.z;
-			p-=Position;
+			p.x-=Position.x; p.z-=Position.z;
 			hit2 = MapData.GetGround(p, y, obj.MeshType, out type2);
 			hit2.pos += Position;
 			if (hit2.isHit && hit.L > hit2.L)
@@ -151,7 +151,7 @@ namespace Project3D
 			}
 			p.x = obj.pos.x - obj.size.x;
 			p.z = obj.pos.z - obj.size.z;
-			p-=Position;
+			p.x-=Position.x; p.z-=Position.z;
 			hit2 = MapData.GetGround(p, y, obj.MeshType, out type2);
 			hit2.pos += Position;
 			if (hit2.isHit && hit.L > hit2.L)
