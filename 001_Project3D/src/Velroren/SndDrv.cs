@@ -380,9 +380,9 @@ public	static	void	efe_sound_req( int sno )
 			int snd_wait = -1;
 			if( i < efe_snd_tbl[sno].Length-1 ) snd_wait = efe_snd_tbl[sno][i+1];
 			if( snd_wait >= 0 && sno >= 0 ){
-				// When all 30 slots are busy, get_efe_snd_ch returns -1 and the index below goes
-				// out of range.
+				// When all 30 slots are busy, get_efe_snd_ch returns -1 and this SE is not queued.
 				int	ch = get_efe_snd_ch();
+				if( ch < 0 ) continue;
 				efe_snd_no[ch] = sub_no;
 				efe_snd_time[ch] = DateTime.Now;
 				efe_snd_time[ch] = efe_snd_time[ch].AddSeconds(snd_wait/10.0f);
