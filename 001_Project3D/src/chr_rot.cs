@@ -93,12 +93,25 @@ public class chr_rot : MonoBehaviour
                         {
                             this.now_qua = this.kp_act_obj.transform.rotation;
                         }
+                        if (!this.body_pos_get_flg)
+                        {
+                            this.kp_qua = this.kp_act_obj.transform.rotation;
+                            this.now_qua = this.kp_qua;
+                        }
                         this.fset_flg[ii] = true;
                     }
 
-                    // The time must be non-zero here. For example, a wait of 0.5, a time of 2 and
-                    // an act_time of 1.5 give a rate of 0.5.
-                    rate = (this.act_time - this.r_dat[ii].wait) / this.r_dat[ii].time;
+                    // A positive time is in seconds. For example, a wait of 0.5, a time of 2 and
+                    // an act_time of 1.5 give a rate of 0.5. Otherwise the rate counts frames.
+                    if (this.r_dat[ii].time > 0)
+                    {
+                        rate = (this.act_time - this.r_dat[ii].wait) / this.r_dat[ii].time;
+                    }
+                    else
+                    {
+                        ++this.plus_cnt[ii];
+                        rate = (this.r_dat[ii].time * -1 <= this.plus_cnt[ii]) ? 1 : this.plus_cnt[ii] / (this.r_dat[ii].time * -1);
+                    }
                     if (rate >= 1)
                     {
                         rate = 1;
@@ -132,11 +145,13 @@ public class chr_rot : MonoBehaviour
                     {
                         this.body_pos_get_flg = true;
                         this.kp_qua = this.kp_act_obj.transform.rotation;
+                        this.kp_pos = this.kp_act_obj.transform.position;
                     }
 
                     float angle = this.r_dat[ii].angle;
-                    // A timed step resets the object to kp_qua on every frame and then applies
-                    // angle*rate, so the angle is absolute from that pose and does not add up. For
+                    // A timed step resets the object to kp_qua (and a swing around the body to kp_pos)
+                    // on every frame and then applies angle*rate, so the angle is absolute from that
+                    // pose and does not add up. For
                     // example, an angle of 90 at a rate of 0.25 gives 22.5.
                     if (this.r_dat[ii].time > 0)
                     {
@@ -152,6 +167,10 @@ public class chr_rot : MonoBehaviour
                             angle = this.r_dat[ii].angle * rate;
                         }
                         this.kp_act_obj.transform.rotation = this.kp_qua;
+                        if (!(this.r_dat[ii].x == 0 && this.r_dat[ii].y != 0 && this.r_dat[ii].z == 0))
+                        {
+                            this.kp_act_obj.transform.position = this.kp_pos;
+                        }
                     }
 
                     // A pure Y axis turns the object on its own pivot. Any other axis swings it
