@@ -24,6 +24,7 @@ public class chr_scale : MonoBehaviour
     private GameObject kp_act_obj;
     private Vector3 kp_scale;
     private Vector3 now_scale;
+    private Vector3[] st_scale;
     private float act_time;
     private int tbl_len;
     private bool[] fset_flg;
@@ -53,6 +54,7 @@ public class chr_scale : MonoBehaviour
         this.act_time = 0.0f;
         this.fset_flg = new bool[this.tbl_len];
         this.end_flg = new bool[this.tbl_len];
+        this.st_scale = new Vector3[this.tbl_len];
     }
 
 	private	void Update()
@@ -79,6 +81,7 @@ public class chr_scale : MonoBehaviour
                     {
                         this.now_scale = this.kp_act_obj.transform.localScale;
                     }
+                    this.st_scale[ii] = this.now_scale;
                     this.fset_flg[ii] = true;
                 }
 
@@ -100,7 +103,7 @@ public class chr_scale : MonoBehaviour
                     // written.
                     if (this.kp_act_obj != null)
                     {
-                        this.kp_act_obj.transform.localScale = Vector3.Lerp(this.now_scale, new Vector3(this.sc_dat[ii].x, this.sc_dat[ii].y, this.sc_dat[ii].z), rate);
+                        this.kp_act_obj.transform.localScale = Vector3.Lerp(this.st_scale[ii], new Vector3(this.sc_dat[ii].x, this.sc_dat[ii].y, this.sc_dat[ii].z), rate);
                     }
                 }
             }
