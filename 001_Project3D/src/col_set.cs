@@ -72,7 +72,7 @@ public class col_set : MonoBehaviour
                 // For example, a wait of 1, a time of 0.5 and an act_time of 1.25 give a rate of
                 // 0.5.
                 rate = (this.act_time - this.c_set[ii].wait) / this.c_set[ii].time;
-                if (rate >= 1)
+                if (float.IsNaN(rate) || rate >= 1)
                 {
                     rate = 1;
                     this.end_flg[ii] = true;
