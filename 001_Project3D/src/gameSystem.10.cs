@@ -507,7 +507,7 @@ public partial class gameSystem {
 								} else {
 									work = num;
 									if (work > 3) {
-										work = work % 3;
+										work -= 4;
 									}
 									app.face_type[work] = 0;
 									app.mouth_type[work] = 0;
@@ -1388,10 +1388,10 @@ public partial class gameSystem {
 								// 戦闘不能解除
 								for (int n = 0; n < 6; n++) {
 									// Finds the party slot holding character msg_num[0] and zeroes
-									// scr_hensu[1040 + slot]; the index is the slot number, not
-									// the character number.
+									// scr_hensu[1040 + character]; the index is the character
+									// number, not the slot number.
 									if (app.scr_hensu[269 + n] == app.msg_num[0]) {
-										app.scr_hensu[1040 + n] = (sbyte)0;
+										app.scr_hensu[1040 + app.scr_hensu[269 + n]] = (sbyte)0;
 										break;
 									}
 								}
