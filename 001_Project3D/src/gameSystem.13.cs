@@ -1654,8 +1654,7 @@ private void kakin_chk_ctrl(gameSystem.GameLib app){
 						app.menu_flick_jump_idx = -1;
 					}
 					// A page change resets the mode from the new page's category and rebuilds its
-					// pool. An empty pool is cleared and rebuilt with type 1, even on category 2
-					// pages.
+					// pool. An empty pool is cleared and rebuilt with the same pool type.
 					app.kakin_gatya_mode = 0;
 					if(gatya_category_tbl[cat_row, app.itemIdxSta] == 1){
 						app.kakin_gatya_mode = 1;
@@ -1677,11 +1676,11 @@ private void kakin_chk_ctrl(gameSystem.GameLib app){
 					if(w1 >= app.gatya_box_list_max.Length){
 						// 上限消化クリア
 						gatya_item_limit_clr(app,
-						1
+						gatya_category_tbl[cat_row, app.itemIdxSta] == 2 ? 0 : 1
 						);
 						// ガチャ BOX リスト再取得
 						gatya_box_list_init(app,
-						1
+						gatya_category_tbl[cat_row, app.itemIdxSta] == 2 ? 0 : 1
 						, app.kakin_gatya_level);
 					}
 				}
