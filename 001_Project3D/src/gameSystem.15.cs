@@ -116,15 +116,17 @@ public partial class gameSystem
 						// A caster needs HP above 0 and neither 0x8400 bit set. If the caster can
 						// pay for both, the single-target skill wins.
 						if(((sint_get2(app, app.scr_hensu, 394 + m, 1115 + m)) > 0) && (( app.scr_hensu[1040 + m] & 0x8400 ) == 0)) {
-							if((cnt_tmp[m, 0, 0]) >= 0 && (get_chr_sp( app, m )) >= cnt_tmp[m, 0, 0]) {
+							if((cnt_tmp[m, 0, 0]) >= 0 && cnt_tmp[m, 0, 1] > 0 && (get_chr_sp( app, m )) >= cnt_tmp[m, 0, 0]) {
 								heal_tmp[idx_tmp++] = m;
 							}
-							else if(cnt_tmp[m, 1, 0] >= 0 && (get_chr_sp( app, m )) >= cnt_tmp[m, 1, 0]) {
+							else if(cnt_tmp[m, 1, 0] >= 0 && cnt_tmp[m, 1, 1] > 0 && (get_chr_sp( app, m )) >= cnt_tmp[m, 1, 0]) {
 								all_heal_tmp[all_heal_flg++] = m;
 							}
 						}
 					}
-					num += (chr_para_get( app, m, 8, 0 ) - sint_get2(app, app.scr_hensu, 394 + m, 1115 + m));
+					if(sint_get2(app, app.scr_hensu, 394 + m, 1115 + m) > 0) {
+						num += (chr_para_get( app, m, 8, 0 ) - sint_get2(app, app.scr_hensu, 394 + m, 1115 + m));
+					}
 				}
 			}
 			if(num == 0 || idx_tmp > 0 || all_heal_flg > 0) {
@@ -189,7 +191,10 @@ public partial class gameSystem
 				while(i < 6) {
 					m = app.scr_hensu[269 + i];
 					if(m != -1) {
-						k = chr_para_get( app, m, 8, 0 ) - sint_get2(app, app.scr_hensu, 394 + m, 1115 + m);
+						k = 0;
+						if(sint_get2(app, app.scr_hensu, 394 + m, 1115 + m) > 0) {
+							k = chr_para_get( app, m, 8, 0 ) - sint_get2(app, app.scr_hensu, 394 + m, 1115 + m);
+						}
 						num += k;
 						// must_item_cnt is reused here to hold the first character still missing
 						// HP, the target of a single-target heal.
@@ -321,12 +326,12 @@ public partial class gameSystem
 			} while(idx_tmp > 0 || all_heal_flg > 0);
 		}
 		// Any bit other than 0x4000 in the status word counts as an ailment. The cure pass runs
-		// only if some party member has one; otherwise all_res_result stays -1.
+		// only if some party member with HP left has one; otherwise all_res_result stays -1.
 		idx3 = 0;
 		for(i = 0; i < 6; i++) {
 			m = app.scr_hensu[269 + i];
 			if(m != -1) {
-				if(( app.scr_hensu[1040 + m] & ~0x4000 ) != 0) {
+				if(( app.scr_hensu[1040 + m] & ~0x4000 ) != 0 && sint_get2(app, app.scr_hensu, 394 + m, 1115 + m) > 0) {
 					idx3 = 1;
 					break;
 				}
@@ -383,15 +388,15 @@ public partial class gameSystem
 							}
 							
 							if(((sint_get2(app, app.scr_hensu, 394 + m, 1115 + m)) > 0) && (( app.scr_hensu[1040 + m] & 0x8400 ) == 0)) {
-								if((cnt_tmp[m, 0, 0]) >= 0 && (get_chr_sp( app, m )) >= cnt_tmp[m, 0, 0]) {
+								if((cnt_tmp[m, 0, 0]) >= 0 && (cnt_tmp[m, 0, 1] > 0 || cnt_tmp[m, 0, 3] != 0) && (get_chr_sp( app, m )) >= cnt_tmp[m, 0, 0]) {
 									heal_tmp[idx_tmp++] = m;
 								}
-								else if(cnt_tmp[m, 1, 0] >= 0 && (get_chr_sp( app, m )) >= cnt_tmp[m, 1, 0]) {
+								else if(cnt_tmp[m, 1, 0] >= 0 && (cnt_tmp[m, 1, 1] > 0 || cnt_tmp[m, 1, 3] != 0) && (get_chr_sp( app, m )) >= cnt_tmp[m, 1, 0]) {
 									all_heal_tmp[all_heal_flg++] = m;
 								}
 							}
 						}
-						if(( app.scr_hensu[1040 + m] & ~0x4000 ) != 0) {
+						if(( app.scr_hensu[1040 + m] & ~0x4000 ) != 0 && sint_get2(app, app.scr_hensu, 394 + m, 1115 + m) > 0) {
 							num++;
 						}
 					}
@@ -459,7 +464,7 @@ public partial class gameSystem
 						m = app.scr_hensu[269 + i];
 						if(m != -1) {
 							k = 0;
-							if((app.scr_hensu[1040 + m] & ~0x4000 ) != 0) {
+							if((app.scr_hensu[1040 + m] & ~0x4000 ) != 0 && sint_get2(app, app.scr_hensu, 394 + m, 1115 + m) > 0) {
 								k = 1;
 							}
 							num += k;
