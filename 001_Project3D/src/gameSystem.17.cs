@@ -91,7 +91,7 @@ public partial class gameSystem {
 		sch_cnt = k = 0;
 		// Retries the read up to KEY_DIR_ANA_ALL times while it returns zero or less. The width is
 		// taken from byte 0 and the height from byte 2.
-		while (sch_cnt == 0 && k < KEY_DIR_ANA_ALL)
+		while (sch_cnt <= 0 && k < KEY_DIR_ANA_ALL)
 		{
 			sch_cnt = map_data_read(app, 0, gctrl_map_idx_get(app, map_no, pla_no), app.any_buff);
 			if (sch_cnt <= 0)
@@ -809,7 +809,7 @@ public partial class gameSystem {
 						{
 							change_w *= -1;
 						}
-						app.scr_x += change_w + app.add_scr_y_work;
+						app.scr_x += change_w + app.add_scr_x_work;
 					}
 					if (change_h + app.add_scr_y_work <= wrt_stp)
 					{
