@@ -512,7 +512,7 @@ public partial class gameSystem
             {
                 speed = (int)(spd * 65536);
             }
-            if ((app.chg_key_flg == 0L && !(((app.ply_efe_num >= 3 || app.ply_efe_num <= 5) && app.ply_efe_cnt >= 0))))
+            if ((app.chg_key_flg == 0L && !(((app.ply_efe_num >= 3 && app.ply_efe_num <= 5) && app.ply_efe_cnt >= 0))))
             {
                 if (((plyX != 0 && plyY != 0)))
                 {
