@@ -98,7 +98,7 @@ public partial class gameSystem
 					app.gchr_y[num] = (app.gchr_object_y[num] = (short)(app.gchr_object_y[num] + (short)(app.gchr_spd_y[num] / 32)));
 					if (app.gchr_spd_y[num] / 32 == 0)
 					{
-						app.gchr_y[num] = (short)(app.ply_act_mov_pos[num4 + 1] - app.gchr_atr_size_y[num] / 2);
+						app.gchr_y[num] = (short)(app.ply_act_mov_pos[num4 + 1] - (app.gchr_atr_size_y[num] - 1));
 					}
 					if (num < 2)
 					{
