@@ -811,7 +811,7 @@ public partial class gameSystem
 						continue;
 					}
 						
-					w = app.flo_start_idx + flo_thk_tbl[app.gchr_think_val[i]] [1];
+					w = app.flo_start_idx + flo_thk_tbl[app.gchr_think_val[i]] [1] * 3;
 
 					if(app.scr_hensu[3737 + w] != app.gchr_x[i] || 
 					   app.scr_hensu[3738 + w] != app.gchr_y[i])
@@ -881,9 +881,9 @@ public partial class gameSystem
 						continue;
 					}
 
-					w = app.flo_start_idx + flo_thk_tbl[app.gchr_think_val[i]] [1];
+					w = app.flo_start_idx + flo_thk_tbl[app.gchr_think_val[i]] [1] * 3;
 
-					// A floor's slot is flo_start_idx plus column 1 of its row; 3737, 3738 and
+					// A floor's slot is flo_start_idx plus three times column 1 of its row; 3737, 3738 and
 					// 3739 hold x, y and speed with direction.
 					app.scr_hensu[3737 + w] = app.gchr_x[i];
 					app.scr_hensu[3738 + w] = app.gchr_y[i];
@@ -1154,7 +1154,7 @@ public partial class gameSystem
 
 				pos = flo_thk_tbl[i] [4] * 60;
 
-				w = app.flo_start_idx + app.flo_idx_max;
+				w = app.flo_start_idx + app.flo_idx_max * 3;
 				// Slot word 3739 holds (speed << 8) | direction. Only the low 8 bits of speed come
 				// back, so a speed must stay within 1..255 to be restored.
 				spd = (app.scr_hensu[3739 + w] >> 8) & 0xFF;
