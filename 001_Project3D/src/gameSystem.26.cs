@@ -183,6 +183,7 @@ private bool spike_chk(GameLib app)
 	if (time > 0) {
 		if (soubi_status_chk(app, app.plyIdx, 0xd000) == 0) {
 			time = 0;
+			app.spike_time = 0;
 		}
 		else {
 			time--;
@@ -857,6 +858,8 @@ private void gctrl_chara_worp(GameLib app, int num, short chipx, short chipy, sh
 			//あなたは残っているメンバの位置へ移動する
 			app.gchr_x[num] = app.gchr_object_x[num] = chipx = app.scr_hensu[3732 + num];
 			app.gchr_y[num] = app.gchr_object_y[num] = chipy = app.scr_hensu[3734 + num];
+			app.ply_fmov_x[num] = app.gchr_x[num] * 65536;
+			app.ply_fmov_y[num] = app.gchr_y[num] * 65536;
 			// While the keep-contents flag 2048 is set, the character returns to its saved
 			// position and direction instead of the given ones.
 			if(num==0){
