@@ -1635,9 +1635,9 @@ private static readonly short[][][][] gatya_box_item_tbl2 = new short[][][][] { 
     int	i,j;
     int[] chk_tbl = new int[150];
     
-    // Slots 514..521 and 1744..1751 hold weapon ids (100 to 219), and their 1-based record numbers
+    // Slots 514..519 and 1744..1749 hold weapon ids (100 to 219), and their 1-based record numbers
     // are at 1732+i and 1738+i.
-    for (i = 0;i < 8;i++)
+    for (i = 0;i < 6;i++)
     {
       if ((app.scr_hensu[514 + i] >= 100) &&
           (app.scr_hensu[514 + i] < 220) &&
