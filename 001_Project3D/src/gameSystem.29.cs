@@ -735,7 +735,7 @@ public partial class gameSystem
 						for (k = 0; k < para_num; k++) {	// 初期装備効果
 							if (wep_fast_kouka_tbl[w_no - 100][k * 2] != 0) {
 								if (para.Length <= 1) {	// 装着前保存データなし
-									work_1[2] = (short)((wep_fast_kouka_tbl[w_no - 100][k * 2 + 1] & 0xff) << 8);
+									work_1[2 + k] = (short)((wep_fast_kouka_tbl[w_no - 100][k * 2 + 1] & 0xff) << 8);
 									if (k % 2 == 0) {
 										work_1[6 + k / 2] |= (short)((sbyte)(wep_fast_kouka_tbl[w_no - 100][k * 2] & 0xff) << 8);
 									} else {
