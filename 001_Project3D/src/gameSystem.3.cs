@@ -339,6 +339,7 @@ public partial class gameSystem {
                             gchr_draw_chr(app, chr_idx, drw_x, drw_y, (short)pat, alpha, rgb_alpha, 0, 0);
                             chr_draw_scale_half_flg = 0;
                         }
+                        chr_draw_scale_half_flg = 0;
 
                         app.trans_mode = 0;
 
@@ -904,7 +905,7 @@ public partial class gameSystem {
 
             ret_no = 1;
         }
-        return 0;
+        return ret_no;
     }
 
     // 上層(マップと全キャラの上)に描くキャラの要求: top_draw_chr_req が積み、cock_disp の最初に
