@@ -281,7 +281,7 @@ public partial class gameSystem {
 					}
 
 					int point = 0;
-					if( skill_data_tbl[ app.skillIdxSta ][ 2 ] != 9 ) {
+					if( skill_data_tbl[ skill_id ][ 2 ] != 9 ) {
 						point += 7;
 					}
 					if( skill_data_tbl[ skill_id ][ 3 ] == 12 ) {
