@@ -799,9 +799,8 @@ public partial class gameSystem
 
 	public bool NotRebornStone()
 	{
-		gameSystem.GameLib gameLib = Glb.Wk.game_system.gameLibWork;
-		// This checks only the first stone id, not the whole range that GetRebornItemNum counts.
-		return get_have_item_num(gameLib, RebornItemID, 1, 0) <= 0;
+		// This checks the whole range of stone ids that GetRebornItemNum counts.
+		return GetRebornItemNum() <= 0;
 	}
 
 	public int GetRebornItemNum(bool ResetStoneFlag = false)
