@@ -1429,11 +1429,11 @@ public partial class gameSystem
                 {
                     if ((app.btl_chr_flg[i] & 0x80000) == 0)
                     {
-                        this.g3d_col_set_chr(app, (int)app.btl_act_que_tbl[0], app.btl_chr_col[(int)app.btl_act_que_tbl[0], 0], app.btl_chr_col[(int)app.btl_act_que_tbl[0], 1], 1f, 1f, 0);
+                        this.g3d_col_set_chr(app, i, app.btl_chr_col[i, 0], app.btl_chr_col[i, 1], app.btl_chr_col[i, 2], 1f, 0);
                     }
                     else
                     {
-                        this.g3d_col_set_chr(app, (int)app.btl_act_que_tbl[0], app.btl_chr_col[(int)app.btl_act_que_tbl[0], 0], app.btl_chr_col[(int)app.btl_act_que_tbl[0], 1], 0f, 1f, 0);
+                        this.g3d_col_set_chr(app, i, app.btl_chr_col[i, 0], app.btl_chr_col[i, 1], app.btl_chr_col[i, 2], 0f, 0);
                     }
                     if ((app.btl_chr_flg[i] & 0x1000000) == 0)
                     {
