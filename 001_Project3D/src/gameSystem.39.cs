@@ -186,7 +186,7 @@ public partial class gameSystem
 						{
 							if ( GSYS.cobj_data_obj[ 69 ].transform.localScale.x < 1.0f)	// 決められた行動者の向き方向
 							{
-								GSYS.cobj_data_obj[ 69 ].transform.localScale = new Vector3( 0.01f, 1.0f, 1.0f );
+								GSYS.cobj_data_obj[ 69 ].transform.localScale = new Vector3( 1.0f, 1.0f, 1.0f );
 							}
 						}
 					}
