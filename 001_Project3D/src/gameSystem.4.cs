@@ -40,7 +40,7 @@ public partial class gameSystem
 
             if (app.move_alpha_spd[moveChrIdx] <= 1)
             {
-                FieldManager.SetAlpha(num, 0.01f * app.move_alpha_obj[moveChrIdx]);
+                FieldManager.SetAlpha(num, 0.01f * (float)(app.move_alpha_obj[moveChrIdx] / 4096.0f));
             }
             else
             {
