@@ -160,10 +160,13 @@ public partial class gameSystem
             }
             else
             {
-                Animator[] animators = GSYS.cobj_data_obj[chrNo].GetComponentsInChildren<Animator>();
-                for (int i = 0; i < animators.Length; i++)
-                    animators[i].SetFloat(RENTALIN.TEXT.no1840, spd_base * ply_speed);
-                GSYS.obj_animator[chrNo] = animators;
+                if (GSYS.cobj_data_obj[chrNo] != null)
+                {
+                    Animator[] animators = GSYS.cobj_data_obj[chrNo].GetComponentsInChildren<Animator>();
+                    for (int i = 0; i < animators.Length; i++)
+                        animators[i].SetFloat(RENTALIN.TEXT.no1840, spd_base * ply_speed);
+                    GSYS.obj_animator[chrNo] = animators;
+                }
                 if (GSYS.cobj_data_obj[chrNo] != null)
                     GSYS.cobj_data_obj[chrNo].transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
             }
@@ -449,10 +452,10 @@ public partial class gameSystem
         if (app.btl_auto_flg)
             speed = 2f;
         int chrNo = app.scr_hensu[269 + idx];
-        // Uses the first animator's layer-0 state length.
+        // Uses the elapsed time of the first animator's layer-0 state.
         Animator animator = GSYS.obj_animator[chrNo][0];
         AnimatorStateInfo stateInfo = animator.GetCurrentAnimatorStateInfo(0);
-        float length = stateInfo.length;
+        float length = stateInfo.normalizedTime * stateInfo.length;
         // Column 1 is a second hit time, with -1 meaning none; column 0 is always checked. A time
         // of 0.6 at speed 2 triggers at length 0.3.
         if (btl_atk_snd_req_tbl[chrNo, 1] != -1f && !app.atk_hit_draw_flg_chk2 && length >= btl_atk_snd_req_tbl[chrNo, 1] / speed)
@@ -490,7 +493,7 @@ public partial class gameSystem
             {
                 target = (short)area_emy_idx_get(app, emySlot);
                 emySlot++;
-                if (emySlot > 9)
+                if (emySlot > 9 && target == -1)
                 {
                     target = app.btl_ply_max;
                     break;
