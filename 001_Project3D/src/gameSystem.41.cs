@@ -348,6 +348,9 @@ public partial class gameSystem {
 				} else {
 					for (i = 0; i < heel_skill_tbl [j].Length; i++) {
 						chr_num = have_item_list_idx_get (app, heel_skill_tbl [j] [i]);
+						if (chr_num != -1) {
+							break;
+						}
 					}
 					if (chr_num == -1 && heel_skill_tbl[j][0] != -1) {
 						chr_num = have_item_list_idx_get (app, zen_heel_skill_tbl [0]);
