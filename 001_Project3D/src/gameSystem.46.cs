@@ -193,7 +193,7 @@ public partial class gameSystem {
 										app.steal_end_chk[idx - app.btl_ply_max ][0] = true;
 										end_chk = 0;
 										efe_pos_set( app, idx, 0 );
-										effect_request2( drop_item_efe_no_get( app, app.monster_dat_tbl[idx - app.btl_ply_max ][16] , 0)
+										effect_request2( drop_item_efe_no_get( app, app.steal_item_no[app.steal_msg_idx] , 0)
 														, app.efe_pos[ 0], app.efe_pos[ 1], app.efe_pos[ 2]
 														, idx+1 ,0
 														, btl_efe_size_get( app, idx )
@@ -220,7 +220,7 @@ public partial class gameSystem {
 										app.steal_end_chk[idx - app.btl_ply_max ][1] = true;
 										end_chk = 1;
 										efe_pos_set( app, idx, 0 );
-										effect_request2( drop_item_efe_no_get( app, app.monster_dat_tbl[idx - app.btl_ply_max ][17] , 1)
+										effect_request2( drop_item_efe_no_get( app, app.steal_item_no[app.steal_msg_idx] , 1)
 														, app.efe_pos[ 0], app.efe_pos[ 1], app.efe_pos[ 2]
 														, idx+1 ,loop*5
 														, btl_efe_size_get( app, idx )
