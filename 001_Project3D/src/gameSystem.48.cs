@@ -475,6 +475,9 @@ public partial class gameSystem
 
 			obj_buff = sysFile.fread_buff(name,out size, japan);
 			tex_tbl[no].LoadImage(obj_buff);
+
+			cobj_tex_del_flg[no] = false;	//新規作成物なのでリセットしておく
+
 			rt = no;
 		}
 		catch (Exception e)
