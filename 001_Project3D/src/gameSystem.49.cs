@@ -210,7 +210,7 @@ public partial class gameSystem
         bool flipped = cinfo.flipped;
 
         x += rect2.x * sx;
-        y -= rect2.y * sx;
+        y -= rect2.y * sy;
         x1 = x + rect2.width * sx;
         y1 = y - rect2.height * sy;
         FontStrReqPos font_req_pos = new FontStrReqPos();
