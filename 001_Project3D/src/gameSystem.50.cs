@@ -217,7 +217,7 @@ public partial class gameSystem
 							y = key_newy[j];
 							k = key_newidx[j];
 
-							if(k != -1) key_flgp[j] = 0;
+							if(k != -1) key_flgp[k] = 0;
 						}
 
 						if( key_newidx[id] != -1 ){
@@ -225,8 +225,8 @@ public partial class gameSystem
 						}
 
 						for(j=0;j<3;j++){
-							if(key_flgp[j] != 0 && key_newidx[j] != -1 && old_mv_x[key_newidx[j]] != -1){
-								onTouchEventSub(key_newidx[j],old_mv_x[j],old_mv_y[j],1);
+							if(key_flgp[j] != 0 && old_mv_x[j] != -1){
+								onTouchEventSub(j,old_mv_x[j],old_mv_y[j],1);
 
 								num--;
 							}
@@ -234,7 +234,7 @@ public partial class gameSystem
 					}else{
 						k = key_newidx[id];
 						if(k != -1 && old_mv_x[k] != -1){
-							onTouchEventSub(k, old_mv_x[id], old_mv_y[id], 1);
+							onTouchEventSub(k, old_mv_x[k], old_mv_y[k], 1);
 						}
 					}
 
