@@ -869,8 +869,11 @@ public partial class gameSystem
 		}
 		else
 		{
-			x += (int)this.draw_ofx;
-			y += (int)this.draw_ofy;
+			if (x != -1 || y != -1 || szx != -1 || szy != -1)
+			{
+				x += (int)this.draw_ofx;
+				y += (int)this.draw_ofy;
+			}
 			base_x = x;
 			base_y = y;
 			idx = key_dir;
