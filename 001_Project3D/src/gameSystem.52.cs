@@ -422,8 +422,8 @@ public partial class gameSystem : System.Object
 			i = 0;
 			while (i < KEY_ALL_WORK_IDX) {
 				if (sys_button_key [i, 0] != -1) {
-					idx0 = 9999;
-					idx1 = 9999;
+					idx0 = 0;
+					idx1 = 0;
 
 					ii = ix;
 					if (ii < sys_button_key [i, 0]) {
@@ -551,6 +551,7 @@ public partial class gameSystem : System.Object
 		_katamuki_key_work.mv_degx = _katamuki_key_work.mv_degy = _katamuki_key_work.mv_degz = 0;
 		_katamuki_key_work._katamuki_key = 0;
 
+		_katamuki_key_work._key_asobix = asobix;
 		_katamuki_key_work._key_asobiy = asobiy;
 		// この値以下は触媒角度入力とみなさない
 
