@@ -262,7 +262,8 @@ public partial class gameSystem {
             if (dim_key_flg_chk != 0) {
                 btn_trg = check_key_dim_tbl[check_dim_key_csr_x][check_dim_key_csr_y];
                 sys_menu_csr_select_idx = btn_trg;
-                sys_key_chk((int)sys_button_key[btn_trg, 0], (int)sys_button_key[btn_trg, 1], 1);
+                if (btn_trg != -1)
+                    sys_key_chk((int)sys_button_key[btn_trg, 0], (int)sys_button_key[btn_trg, 1], 1);
             }
             else {
                 sio = icade_joy_data_get(icade_btn_num);
@@ -277,7 +278,7 @@ public partial class gameSystem {
         else if (sys_menu_csr_select < 0) {
             sys_key_flg = 0;
             sys_menu_csr_select = 0;
-            if (dim_key_flg_chk != 0) {
+            if (dim_key_flg_chk != 0 && sys_menu_csr_select_idx != -1) {
                 sys_key_chk((int)sys_button_key[sys_menu_csr_select_idx, 0], (int)sys_button_key[sys_menu_csr_select_idx, 1], 2);
             }
             sys_menu_csr_add_x = sys_menu_csr_add_y = 0;
@@ -1033,7 +1034,7 @@ public partial class gameSystem {
                     if (set_flg != 0 && icade_not_flip_flg == 0)
                     {
                         long trg;
-                        trg = 1 << (int)sys_button_key[i, 11];
+                        trg = 1L << (int)sys_button_key[i, 11];
                         if (icade_btn_on_cnt > 0)
                         {
                             gameLibWork.joy |= trg;
@@ -1336,7 +1337,7 @@ public partial class gameSystem {
                 // A code of 0 yields no bit.
                 if (tag_num != 0)
                 {
-                    _sio = 1 << tag_num;
+                    _sio = 1L << tag_num;
                 }
             }
         }
