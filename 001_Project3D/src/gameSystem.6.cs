@@ -487,11 +487,11 @@ public partial class gameSystem
     }
 
     /// <summary>
-    /// Appends without checking for duplicates; the count stops growing at 700.
+    /// Appends without checking for duplicates; the count stops growing at 300.
     /// </summary>
     private void have_item_list_add(GameLib app, int item_no)
     {
-        if (app.scr_hensu[1302] < 700)
+        if (app.scr_hensu[1302] < 300)
         {
             int idx = app.scr_hensu[1302];
             app.scr_hensu[1303 + idx] = (short)item_no;
