@@ -827,16 +827,18 @@ public partial class gameSystem{
 	//'14/01/22
 	private string skl_setumei_chk(gameSystem.GameLib app, int chr, string str, int skl_no)
 	{
+		string test_text = str;
 		try{
 			// Two passes expand tokens that only appear after the first substitution.
-			string test_text = skl_setumei_chk_sub(app, chr,str, skl_no);
+			test_text = skl_setumei_chk_sub(app, chr,str, skl_no);
 			return skl_setumei_chk_sub(app, chr,test_text, skl_no);
 
 		} catch( System.Exception ) {
 			Debug.LogError("#### skl_setumei_chk="+str);
 		}
-		// After a failure, a single pass runs on the original text, outside the try.
-		return skl_setumei_chk_sub(app, chr,str, skl_no);
+		// After a failure, the text from the last pass that completed, or the original text if none
+		// did, is returned.
+		return test_text;
 	}
 
 	private string skl_setumei_chk_sub(gameSystem.GameLib app, int chr, string str, int skl_no)
