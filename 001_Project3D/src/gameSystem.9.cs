@@ -610,7 +610,7 @@ public partial class gameSystem {
         // MyukaTbl is indexed by the map image number: column 0 is the first conveyor tile number
         // (-1 for none), column 2 the layer read by map_ptn_no_get.
         tmp = map_ptn_no_get(app, app.gchr_x[cidx], app.gchr_y[cidx], MyukaTbl[png_no][2]);
-        if (MyukaTbl[png_no][0] != -1 && tmp >= MyukaTbl[png_no][0] && tmp <= MyukaTbl[png_no][1] ||
+        if (MyukaTbl[png_no][0] != -1 && tmp >= MyukaTbl[png_no][0] && tmp <= MyukaTbl[png_no][0] + MyukaTbl[png_no][1] ||
             (app.mov_yuka_x[ctrl_idx] != 0 || app.mov_yuka_y[ctrl_idx] != 0)) {
             // Cells are 60 px; tiles are tested only when both coordinates sit exactly on a cell
             // corner.
@@ -665,7 +665,7 @@ public partial class gameSystem {
         // The tile is sampled at the cell center (x+30, y+30) so a character between cells reads
         // the cell it mostly occupies.
         t = map_ptn_no_get(app, app.gchr_x[cidx] + (len / 2), app.gchr_y[cidx] + (len / 2), MyukaTbl[png_no][2]);
-        if (MyukaTbl[png_no][0] != -1 && t >= MyukaTbl[png_no][0] && t <= MyukaTbl[png_no][1] ||
+        if (MyukaTbl[png_no][0] != -1 && t >= MyukaTbl[png_no][0] && t <= MyukaTbl[png_no][0] + MyukaTbl[png_no][1] ||
             (app.mov_yuka_x[midx] != 0 || app.mov_yuka_y[midx] != 0)) {
             GSYS.route_ctrl_init(1);
             ply_next_pos_init(app);
