@@ -140,8 +140,9 @@ public partial class gameSystem
 
 	private int land_hit_chk4_sub(GameLib app, int idx, int x, int y, int mode = 0)
 	{
-		// Coordinates use 60 units per tile, and the remainder picks a 16-unit sub-cell of the 2x2
-		// hit pattern. For example, x 75 is tile 1, offset 15, sub-cell 0.
+		// Coordinates use 60 units per tile, and the remainder picks a 30-unit sub-cell of the 2x2
+		// hit pattern, as the route map halves a tile. For example, x 75 is tile 1, offset 15,
+		// sub-cell 0.
 		int num = x % 60;
 		int num2 = y % 60;
 		x /= 60;
@@ -173,8 +174,8 @@ public partial class gameSystem
 				else
 				{
 					char[,] array = new char[2, 2];
-					num /= 16;
-					num2 /= 16;
+					num /= 30;
+					num2 /= 30;
 					// The table holds four chars per group in the order (0,0), (1,0), (0,1),
 					// (1,1). A '#' marks a blocked sub-cell.
 					array[0, 0] = GSYS.char_map_hit_tbl[num5, 0];
@@ -201,9 +202,9 @@ public partial class gameSystem
 		hensu[294] = x;
 		hensu[295] = y;
 		hensu[1110] = muki;
-		// Turns facing into degrees: (muki-1)&3 gives 0..3, which is then multiplied by 90. 180
-		// and 270 become -180 and -90, so muki 4 gives -90.
-		float muki2 = (float)((((int)muki - 1 & 3) * 90 < 180) ? ((int)((muki - 1 & 3) * 90)) : ((int)((muki - 1 & 3) * 90) - 360));
+		// Turns facing into the field's degrees: muki 1 gives 0, 2 gives 270, 3 gives 180 and 0 (4)
+		// gives 90.
+		float muki2 = (360 - ((muki - 1) & 3) * 90) % 360;
 		Vector3 vector = Project3D.FieldManager.ObjectPosGet(app.plyIdx);
 		// Height is kept from the player's current object. x and y are divided by 60 with integer
 		// division, so the position snaps to a tile.
@@ -244,9 +245,9 @@ public partial class gameSystem
 		// these writes are the ones kept.
 		hensu[294] = (short)(pos.x * 60f);
 		hensu[295] = (short)(pos.z * 60f);
-		// Turns an angle back into a 0..3 facing. For example, 90 gives (1+3)%4 = 0 and -90 gives
-		// (270/90+3)%4 = 2.
-		hensu[1110] = (short)((muki >= 0f) ? ((muki / 90f + 3f) % 4f) : (((muki + 360f) / 90f + 3f) % 4f));
+		// Turns the field's angle back into a 0..3 facing: 0 gives 1, 90 gives 0, 180 gives 3 and
+		// 270 (or -90) gives 2.
+		hensu[1110] = (short)((Mathf.RoundToInt((360f - muki) / 90f) + 1) & 3);
 	}
 
 	/// <summary>
