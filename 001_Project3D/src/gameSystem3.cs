@@ -449,7 +449,7 @@ public partial class gameSystem
 			if( gatya_table[gatya_rank][fix_resItem][res].Length > 5 ){
 				wep_kouka = gatya_table[gatya_rank][fix_resItem][res][4];
 // Base options come from row resItem - 100. Pairs with id 0 are skipped.
-for( i=0; i < this.wep_fast_kouka_tbl[ resItem - 100 ].Length / 2; i++ ){
+for( i=0; ( i < this.wep_fast_kouka_tbl[ resItem - 100 ].Length / 2 ) && ( wep_param_cnt < 4 ); i++ ){
 	if( this.wep_fast_kouka_tbl[ resItem - 100 ][i * 2] != 0 ){
 		resWepParam[ wep_param_cnt, 0 ] = this.wep_fast_kouka_tbl[ resItem - 100 ][i * 2 + o];
 		resWepParam[ wep_param_cnt, 1 ] = this.wep_fast_kouka_tbl[ resItem - 100 ][i * 2 + 1];
@@ -848,7 +848,7 @@ if( ( resItem >= 124 ) && ( resItem < 148 ) ){
 		make_on = 0;
 		// scr_hensu[299] is the area row of top_obj_make_area_tbl. Row [0] is the object type, and
 		// the rest are stop areas that spawn it.
-		if( app.scr_hensu[299]  <= 0 ){
+		if( ( app.scr_hensu[299]  <= 0 ) || ( app.scr_hensu[299] == 99 ) ){
 			if( app.scr_hensu[299] == 99 ){
 				app.map_top_obj_on = 0;
 			}else{
