@@ -127,9 +127,7 @@ using UnityEngine.UI;
 					app.area_emy_idx_tbl[i] = (sbyte)idx;
 				}
 			} else if (size == 2) {
-				for (int i = 0;i < 9;i++) {
-					app.area_emy_idx_tbl[i] = (sbyte)idx;
-				}
+				app.area_emy_idx_tbl[area] = app.area_emy_idx_tbl[area + 1] = app.area_emy_idx_tbl[area + 3] = app.area_emy_idx_tbl[area + 4] = (sbyte)idx;
 			} else if (size == 3) {
 				// Size 3 fills the slot and the one to its left. The area must not be in the first
 				// column.
