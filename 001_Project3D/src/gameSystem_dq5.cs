@@ -611,7 +611,7 @@ public partial class gameSystem
 					drawString_sub(app, mini_map_str[i], disp_px, disp_py, 5);
 				}
 				else{
-					fillRectGradationRGB(x+world_point_str_pos_tbl[i,0]-patW/2, y+world_point_str_pos_tbl[i,1], patW, 16, 0x1a1034, 0x1a1034, 70, 70, 0);
+					fillRectGradationRGB(x+world_point_str_pos_tbl[i,0]-patW/2, y+world_point_str_pos_tbl[i,1]-15, patW, 16, 0x1a1034, 0x1a1034, 70, 70, 0);
 					drawString_sub(app, mini_map_str[i], x+world_point_str_pos_tbl[i,0], y+world_point_str_pos_tbl[i,1], 5);
 				}
 			}
