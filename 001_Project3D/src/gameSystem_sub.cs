@@ -83,12 +83,12 @@ public partial class gameSystem
 			// below as a failure (2).
 			if(data_download_end_flg != 3){
 				data_download_end_flg = 0;
-				// The slot stores 9000 plus the number of parts already written; a value below
-				// 9000 starts a fresh run at 9000. Example: 9004 means parts 1 to 4 are on disk
-				// and part 5 is fetched next.
+				// The slot stores 9000 plus the number of parts already written; a value outside
+				// 9000 to 9009 starts a fresh run at 9000. Example: 9004
+				// means parts 1 to 4 are on disk and part 5 is fetched next.
 				int split = bdat_get (app,app.sys_save, KEY_DIR_19, 4);
 				
-				if (split < 9000) {
+				if (split < 9000 || split >= 9010) {
 					split = 9000;
 					bdat_set (app,app.sys_save, KEY_DIR_19, split, 4);
 					data_idx_save (app,app.sys_save, 0, 0, SYS_KEY_BUTTON_ON);
@@ -104,6 +104,7 @@ public partial class gameSystem
 					// batch moves the deadline to 1.5 seconds ahead, so a 1.5 second stall fails
 					// the part.
 					photon_www_time_out=photon_www_time_out.AddSeconds(15);
+					www.Dispose();
 					www = new WWW(url+fname);
 					this.never_sleep = 500;
 					Screen.sleepTimeout = SleepTimeout.NeverSleep;
@@ -137,6 +138,8 @@ public partial class gameSystem
 					}
 					if (www.error == null && time_out_flg==false) {
 						down_file_write (path + local_fname, www.bytes);
+					}
+					if (www.error == null && time_out_flg==false && data_download_end_flg != 3) {
 						split++;
 						// Saved after each part so that an interrupted run resumes at the next
 						// part instead of the first.
@@ -377,7 +380,7 @@ public partial class gameSystem
 				}
 			}
 			data_download_end_flg = 1;
-			if(i==9999){
+			if(i==9999 || src_data.Length!=data.Length){
 				File.WriteAllBytes (path, data);
 			}
 		} catch (Exception) {
