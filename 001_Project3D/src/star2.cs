@@ -132,7 +132,7 @@ public class star2 : MonoBehaviour {
 		} else {
 
 			//パーティクル表示中の処理
-			if (now_time != ps.time) {
+			if (ps != null && now_time != ps.time) {
 				now_time = ps.time;
 				non_mov_time_cnt = 0;
 			} else {
@@ -140,7 +140,7 @@ public class star2 : MonoBehaviour {
 			}
 
 			//パーティクル終了時の処理 or 止まっていたら
-			if ( ps != null && (!(ps.IsAlive()) || non_mov_time_cnt >= 75)){
+			if ( non_mov_time_cnt >= 75 || (ps != null && !(ps.IsAlive()))){
 				if( Glb.Wk.game_system.cam_shake_set_id == pr_id ){
 					Glb.Wk.game_system.cam_shake_set_id = -1;
 					Glb.Wk.game_system.cam_shake_flg = false;
