@@ -56,7 +56,7 @@ public class tag_rot : MonoBehaviour {
 			if (r_dat [i].wait <= act_time) {
 				if( end_flg[i] == false ){
 					// An axis of (0,0,0) means the object turns back to the saved rotation kp_qua.
-					// Here time must not be zero, or the rate division fails.
+					// A time of zero or less counts frames, as an axis step does.
 					if( r_dat[i].x == 0 && r_dat[i].y == 0 && r_dat[i].z == 0 ){
 						if( fset_flg[i] == false ){
 							if( r_dat[i].wait == 0 ){
@@ -64,9 +64,19 @@ public class tag_rot : MonoBehaviour {
 							}else{
 								now_qua = kp_act_obj.transform.rotation;
 							}
+							if( body_pos_get_flg == false ){
+								kp_qua = kp_act_obj.transform.rotation;
+								now_qua = kp_qua;
+							}
 							fset_flg[i] = true;
 						}
-						float rate = (act_time - r_dat [i].wait) / r_dat[i].time;
+						float rate;
+						if( r_dat[i].time > 0 ){
+							rate = (act_time - r_dat [i].wait) / r_dat[i].time;
+						}else{
+							plus_cnt[i]++;
+							rate = ( -r_dat[i].time <= plus_cnt[i] ) ? 1 : plus_cnt[i] / -r_dat[i].time;
+						}
 						if( rate >= 1 ){
 							rate = 1;
 							kp_act_obj.transform.rotation = kp_qua;
@@ -90,6 +100,7 @@ public class tag_rot : MonoBehaviour {
 						if( body_pos_get_flg == false ){
 							body_pos_get_flg = true;
 							kp_qua = kp_act_obj.transform.rotation;
+							kp_pos = kp_act_obj.transform.position;
 						}
 						float ang = r_dat[i].angle;
 						if( r_dat[i].time > 0 ){
@@ -102,6 +113,9 @@ public class tag_rot : MonoBehaviour {
 								ang = r_dat[i].angle * rate;
 							}
 							kp_act_obj.transform.rotation = kp_qua;
+							if( !( r_dat[i].x == 0 && r_dat[i].y != 0 && r_dat[i].z == 0 ) ){
+								kp_act_obj.transform.position = kp_pos;
+							}
 						}
 						// A pure Y axis rotates the object in place. Any other axis rotates it
 						// around the child named "body".
