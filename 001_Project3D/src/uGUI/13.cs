@@ -321,10 +321,9 @@ namespace uGUI
                     int lv = Glb.Wk.game_system.GetSkillLevel(chr, Value) + 1;
                     string skillName = Glb.Wk.game_system.GetSkillName(Value);
                     Debug.Log(skillName.Length);
-                    // PadRight takes a total width, so 18 - Length gives the padded name a total
-                    // width of 18 - Length, not 18. A name of 18 or more characters makes the
-                    // width negative and throws.
-                    return string.Format("{0}→Lv{1}{2}" + "\n", skillName.PadRight(18 - skillName.Length), lv, Glb.Wk.game_system.GetBoardSkillMP(chr, lv, Value));
+                    // PadRight takes a total width, so the padded name has a total width of 18.
+                    // Longer names are left as they are.
+                    return string.Format("{0}→Lv{1}{2}" + "\n", skillName.PadRight(18), lv, Glb.Wk.game_system.GetBoardSkillMP(chr, lv, Value));
                 } // スキル
                 else
                 {
@@ -354,7 +353,7 @@ namespace uGUI
                 var max = Glb.Wk.game_system.GetSkillLevelMax(Value);
                 if (lv >= max) lv = max;
                 string skillName = Glb.Wk.game_system.GetSkillName(Value);
-                return string.Format("{0}→Lv{1}{2}" + "\n", skillName.PadRight(18 - skillName.Length), lv, Glb.Wk.game_system.GetBoardSkillMP(chr, lv, Value));
+                return string.Format("{0}→Lv{1}{2}" + "\n", skillName.PadRight(18), lv, Glb.Wk.game_system.GetBoardSkillMP(chr, lv, Value));
             }// スキル強化
 
             return string.Empty;
