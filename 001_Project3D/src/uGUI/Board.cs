@@ -94,7 +94,7 @@ namespace uGUI
                     // A node is pushed again whenever a shorter Range is found, so nodes may be
                     // visited more than once until the values settle. NONE nodes are never
                     // entered.
-                    if (Nodes[BoardObject.AllEdges[num, i]].Type != POINT.NONE && Nodes[BoardObject.AllEdges[num, i]].Range > Nodes[num].Range + 1)
+                    if (Nodes[BoardObject.AllEdges[num, i]].Type != POINT.NONE && Nodes[BoardObject.AllEdges[num, i]].Range > ((Nodes[BoardObject.AllEdges[num, i]].ClearFlag == true) ? Nodes[num].Range : Nodes[num].Range + 1))
                     {
                         int wk = BoardObject.AllEdges[num, i];
                         s.Push(wk);
