@@ -103,17 +103,17 @@ namespace uGUI
 				var t1 = UnityEngine.Input.GetTouch(1);
 
 				// Position minus deltaPosition is each finger's position in the previous frame, so
-				// pinchDelta is the squared previous gap and touchesDelta the squared current gap.
+				// pinchDelta is the previous gap and touchesDelta the current gap.
 				var t0Delta = t0.position - t0.deltaPosition;
 				var t1Delta = t1.position - t1.deltaPosition;
-				var pinchDelta = (t0Delta - t1Delta).sqrMagnitude;
+				var pinchDelta = (t0Delta - t1Delta).magnitude;
 
-				var touchesDelta = (t0.position - t1.position).sqrMagnitude;
+				var touchesDelta = (t0.position - t1.position).magnitude;
 
 				// 縮尺を変更
 				var scale = NodeParent.localScale.x;
-				// Because the distances are squared, the step grows with finger spacing: fingers
-				// moving from 100 to 110 pixels apart add (12100 - 10000) * 0.0005 = 1.05 to the
+				// The step is the change in finger spacing times ZoomSpeed: fingers
+				// moving from 100 to 110 pixels apart add (110 - 100) * 0.0005 = 0.005 to the
 				// scale.
 				scale += (touchesDelta - pinchDelta) * ZoomSpeed;
 				scale = UnityEngine.Mathf.Clamp(scale, 1, 4);
