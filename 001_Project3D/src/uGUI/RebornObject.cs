@@ -64,6 +64,7 @@ namespace uGUI
                 // slot, so its node and link are hidden.
                 if (edge == -1)
                 {
+                    Nodes[i + 1].enabled = false;
                     Nodes[i + 1].gameObject.SetActive(false);
                     Lines[i].gameObject.SetActive(false);
                     continue;
@@ -71,6 +72,7 @@ namespace uGUI
 
                 if (BoardObject.AllEdges[id, i] == -1)
                 {
+                    Nodes[i + 1].enabled = false;
                     Nodes[i + 1].gameObject.SetActive(false);
                     Lines[i].gameObject.SetActive(false);
                     continue;
