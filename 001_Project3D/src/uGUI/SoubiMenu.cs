@@ -250,6 +250,7 @@ namespace uGUI
 				BaseMenu.AutoSelect(AutoButton);
 
 				Glb.Wk.game_system.AutoEquip (Index);
+				onBackButton = () => { return true; };
 
 				ChangeCharacter(Index);
 			};
@@ -284,6 +285,7 @@ namespace uGUI
 				BaseMenu.AutoSelect(AllButton);
 				
 				Glb.Wk.game_system.AllEquip ();
+				onBackButton = () => { return true; };
 				
 				ChangeCharacter(Index);
 			};
