@@ -160,9 +160,9 @@ namespace uGUI
 
             // スキルメニュー
             m_SkillMenu.Init(Mathf.CeilToInt(SkillList.Count / 5f) ,5);
-            // Flicking is turned on from five skills upward, so exactly five also enables it, even
-            // though that is a single page.
-            if(SkillList.Count >= 5)
+            // Flicking is turned on only above five skills, that is when there is more than one
+            // page.
+            if(SkillList.Count > 5)
                 FlickFlag = true;
 
             for (int i = 0; i < m_SkillButtons.Length; i++)
