@@ -164,7 +164,7 @@ namespace uGUI
 						return Main.m_KeyMode;
 				}
 			}
-			set { Main.m_KeyMode = !value; }
+			set { Main.m_KeyMode = value; }
 		}
 
 		public static bool KeyLock;
