@@ -62,6 +62,7 @@ public class chr_mov : MonoBehaviour {
 	private GameObject kp_act_obj;	// 対象者
 	private Vector3 kp_pos; // 待機時の対象者座標
 	private Vector3 now_pos; // 切り替え開始時の現対象者座標
+	private Vector3[] st_pos;
 	private float	act_time;	// エフェクト動作時間
 	private int		tbl_len;	// 要素数
 	private bool[]	fset_flg;
@@ -81,6 +82,7 @@ public class chr_mov : MonoBehaviour {
 		act_time = 0;
 		fset_flg = new bool[tbl_len];
 		end_flg = new bool[tbl_len];
+		st_pos = new Vector3[tbl_len];
 	}
 	
 	// Update is called once per frame
@@ -100,6 +102,7 @@ public class chr_mov : MonoBehaviour {
 							now_pos = kp_act_obj.transform.position;
 						}
 					}
+					st_pos[i] = now_pos;
 					fset_flg[i] = true;
 				}
 				if(!end_flg[i]){
@@ -116,7 +119,7 @@ public class chr_mov : MonoBehaviour {
 					if(kp_act_obj != null){
 						// The move's x, y, z are an absolute destination, not an offset from
 						// now_pos.
-						kp_act_obj.transform.position = Vector3.Lerp(now_pos, new Vector3(mv_dat[i].x, mv_dat[i].y, mv_dat[i].z), ratio);
+						kp_act_obj.transform.position = Vector3.Lerp(st_pos[i], new Vector3(mv_dat[i].x, mv_dat[i].y, mv_dat[i].z), ratio);
 					}
 				}
 			}

@@ -22,6 +22,7 @@ public class tag_mov : MonoBehaviour {
 	private GameObject kp_act_obj;
 	private Vector3 kp_pos;
 	private Vector3 now_pos;
+	private Vector3[] st_pos;
 	private float act_time;
 	private int tbl_len;
 	private bool[] fset_flg;
@@ -44,6 +45,7 @@ public class tag_mov : MonoBehaviour {
 
 		fset_flg = new bool[tbl_len];
 		end_flg = new bool[tbl_len];
+		st_pos = new Vector3[tbl_len];
 	}
 
 	// Update is called once per frame
@@ -60,6 +62,7 @@ public class tag_mov : MonoBehaviour {
 					}else{
 						now_pos = kp_act_obj.transform.position;
 					}
+					st_pos[i] = now_pos;
 					fset_flg[i] = true;
 				}
 				w = (act_time - mv_dat [i].wait);
@@ -73,7 +76,7 @@ public class tag_mov : MonoBehaviour {
 							rate = 1;
 							end_flg[i] = true;
 						}
-						kp_act_obj.transform.position = Vector3.Lerp (now_pos, new Vector3 (mv_dat [i].x,mv_dat [i].y,mv_dat [i].z), rate);
+						kp_act_obj.transform.position = Vector3.Lerp (st_pos[i], new Vector3 (mv_dat [i].x,mv_dat [i].y,mv_dat [i].z), rate);
 				}
 			}
 		}
