@@ -10,7 +10,8 @@ using Xunit;
 public class DeviceTests
 {
 	// The boot asks the server for the digest of its data set under the loading gauge, keeps the answer on the device
-	// and shows the title; the server holds nothing (no data newer than none): the digest of no bytes.
+	// and shows the title; the server holds nothing (no data newer than none): the digest of no bytes. A kept answer cut
+	// short is written whole at the next start.
 	[Fact]
 	public void BootChecksTheDataUnderTheGaugeThenShowsTheTitle()
 	{
@@ -23,7 +24,13 @@ public class DeviceTests
 			Assert.True(Play.StepUntil(() => { gauge |= Host.Gauge == 100; return Host.Phase == 6; }));
 			Assert.True(gauge);
 			byte[] none = MD5.HashData(new byte[0]);
-			Assert.Contains(Directory.GetFiles(Application.persistentDataPath), f => File.ReadAllBytes(f).SequenceEqual(none));
+			string kept = Assert.Single(Directory.GetFiles(Application.persistentDataPath), f => File.ReadAllBytes(f).SequenceEqual(none));
+			// Cut short on the device, the answer is written whole at the next start.
+			File.WriteAllBytes(kept, none[..8]);
+			Host.BuildScene();
+			EngineLoop.Step();
+			Assert.True(Play.StepUntil(() => Host.Phase == 6));
+			Assert.Equal(none, File.ReadAllBytes(kept));
 		} finally {
 			EngineLoop.ServerPath = server;
 		}

@@ -140,7 +140,7 @@ public class MenuTests
 	// weapon slot opens the weapon list; equipping one (its second tap), changing to the other and removing it keeps both in the bag (the list, "nothing" first, holds the other each time
 	// and both at the end) and the attack follows; the other weapon tried in the list (its first tap) and the list left keeps
 	// the weapon on and the other in the bag. The list's buttons show only while it is open, the top's slots and its Auto
-	// button only while it is closed; the confirm dialog only between its button and its cancel. The back key goes out.
+	// button only while it is closed; the confirm dialog only between its button and its cancel. The back key goes out, also right after Auto is answered.
 	[Fact]
 	public void EquipmentChangesAndRemovesAWeaponAndKeepsBoth()
 	{
@@ -169,6 +169,8 @@ public class MenuTests
 			Assert.Equal(MenuID.Soubi_TOP, uGUIMenu.MenuID);
 			Assert.Equal(bag, gs.GetHaveWeapons(0).Count());
 			Assert.Equal(atk + add, uGUIMenu.Chara[0].ATK);
+			if (add == 10)											// weapon 100: its four starting options, each with its level
+				Assert.Equal(new[] { 5, 10, 1, 5 }, gs.GetCharaWeapon(0).Params);
 			if (add != 0)
 			{
 				Host.TapUi("Buttons0");
@@ -184,6 +186,8 @@ public class MenuTests
 		Host.TapUi("Dialog_Cancel");
 		Host.TapUi("Dialog_Submit");
 		Assert.Equal((3, atk), (gs.GetHaveWeapons(0).Count(), uGUIMenu.Chara[0].ATK));
+		Host.TapUi("AutoButton");									// answered: the first back leaves the screen
+		Host.TapUi("Dialog_Submit");
 		Back(app, (KeyCode)27);
 	}
 

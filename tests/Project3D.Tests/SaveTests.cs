@@ -39,7 +39,10 @@ public class SaveTests
 		Assert.True(app.scr_msg_wait == 0 && app.scr_hensu[0] == 0);
 		Play.Key(KeyCode.RightArrow, 36);
 		EngineLoop.Step(60);
+		Play.Key(KeyCode.DownArrow, 2);							// turned down (180 degrees)
+		EngineLoop.Step(30);
 		Vector3 place = FieldManager.PlayerCellPos;
+		float facing = FieldManager.ObjectAngleGet(app.plyIdx);
 		Assert.NotEqual(2f, place.x);								// walked off the place the map gives a new game
 		Save(0);
 		string dir = Application.persistentDataPath;
@@ -68,6 +71,7 @@ public class SaveTests
 		EngineLoop.Step(5);
 		Assert.Equal(0, app.scr_hensu[299]);
 		Assert.Equal(place, (Vector3)FieldManager.PlayerCellPos);
+		Assert.Equal((180f, facing), (facing, FieldManager.ObjectAngleGet(app.plyIdx)));
 		Assert.Equal("Aria", Glb.Wk.game_system.GetCharaName(0));
 		Assert.Empty(EngineLoop.Errors);
 	}

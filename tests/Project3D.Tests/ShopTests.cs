@@ -115,6 +115,9 @@ public class ShopTests
 			Assert.Equal(Glb.Wk.game_system.pack_name, web.BundleName);
 			Play.Key(KeyCode.Menu);
 			Assert.False(web.Visibility);
+			Button(4);											// opened again: the shut one is gone
+			Assert.True(EngineLoop.AllComponents.OfType<WebViewObject>().Single().Visibility);
+			Play.Key(KeyCode.Menu);
 			Button(1);
 			Button(1);
 			Answer(1);

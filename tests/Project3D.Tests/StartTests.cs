@@ -26,8 +26,11 @@ public class StartTests
 		Assert.Equal(6, Host.Phase);
 		Assert.True(app.logo_cnt > logo);
 
-		// A tap on the screen key (key 14) skips the logo: the title waits for a tap (7).
-		Play.Tap(480, 320);
+		// A tap on the screen key (key 14), here by a finger of id 1, skips the logo: the title waits for a tap (7).
+		InputFeed.TouchDown(1, new Vector2(480, 320));
+		EngineLoop.Step();
+		InputFeed.TouchUp(1);
+		EngineLoop.Step();
 		Assert.Equal(7, Host.Phase);
 		Assert.Equal(-1, app.logo_cnt);
 		EngineLoop.Step(5);
