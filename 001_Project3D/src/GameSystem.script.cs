@@ -165,8 +165,8 @@ public partial class gameSystem {
 
   // (ptn, x, y, scale x %, scale y %, flag, alpha %, brightness %, u, v, w, h offsets of the cut,
   // rotation, rotation). The flag is SprReqSub's; the cut offsets widen or move the cut
-  // (gameSystem.28.cs widens a portrait by ofs_w about its centre); the two rotations add up
-  // (gameSystem.44.cs turns its pointer by 270).
+  // (gameSystem.MenuCommon.cs widens a portrait by ofs_w about its centre); the two rotations add up
+  // (gameSystem.BattleCockpit.cs turns its pointer by 270).
   void draw_ptn_sub2(GameLib app, int ptn, int x, int y, int sx, int sy, int flg, int alpha, int rgb_alpha,
 		     int u_ofs, int v_ofs, int w_ofs, int h_ofs, int rot, int rot2) {
     draw_ptn_sub2f(app, ptn, x, y, sx / 100.0f, sy / 100.0f, flg, alpha, rgb_alpha, u_ofs, v_ofs, w_ofs, h_ofs, rot, rot2);
@@ -976,7 +976,7 @@ public partial class gameSystem {
     app.srnd_w[0] = w;
     return (int)(w & 0x7fffffff);
   }
-  // One of the max - min + 1 numbers from 0: the gacha's pick (gameSystem3.cs) asks srnd_i(app, 1, total) and takes
+  // One of the max - min + 1 numbers from 0: the gacha's pick (gameSystem.Gacha.cs) asks srnd_i(app, 1, total) and takes
   // weights off it until it goes below 0 (its example: weights 3 and 1, a roll of 3 picks the second), so it lands below total.
   int srnd_i(GameLib app, int min, int max) {
     if (max <= min) {
@@ -1017,7 +1017,7 @@ public partial class gameSystem {
     return ((sub_deg_get(gameLibWork, x1, y1, x2, y2) / KEY_DIR_31 + 1) & 7) / 2;
   }
   // Angle 0..4095 of (x1, y1) seen from (x2, y2) in screen units: 0 is +x and it turns toward +y
-  // (gameSystem.53.cs: a touch right of the pad centre gives the right key).
+  // (gameSystem.KeyControl.cs: a touch right of the pad centre gives the right key).
   int search_deg4096(int x1, int y1, int x2, int y2, int mode) {
     int deg = (int)Math.Round(Math.Atan2(y1 - y2, x1 - x2) * 2048.0 / Math.PI);
     while (deg < 0) {

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-	// btl_obj_ani_req の要素 (戦闘オブジェクトのアニメーション予約, gameSystem.38.cs)
+	// btl_obj_ani_req の要素 (戦闘オブジェクトのアニメーション予約, gameSystem.BattleScene.cs)
 	public class BTL_OBJ_ANI_REQ
 	{
 		public int obj_idx = -1;		// -1 = 空き
@@ -16,7 +16,7 @@ public partial class gameSystem
 
 	public class GameLib
 	{
-		// L_KOREAN is the one the code names (gameSystem.16.cs); the others are what the
+		// L_KOREAN is the one the code names (gameSystem.MapLoad.cs); the others are what the
 		// japan flag tells apart (gamesystem_new.cs), so getLanguage has a non-Korean answer.
 		public enum LANGUAGE_TYPE
 		{
@@ -28,7 +28,7 @@ public partial class gameSystem
 		// 配列の大きさ
 		const int BTL_WORK = 12;		// 戦闘キャラ (味方+敵): loops i < 12 over btl_chr_dam_gauge_cnt, btl_req_wait_time ...
 		const int GCHR_WORK = 200;		// フィールドキャラ: loops i < 200 over gchr_flg2, gchr_fuk ... (GameSystem.script.cs)
-		const int EMY_WORK = 30;		// シンボル敵: for j < 30 over emy_group_no (gameSystem.5.cs)
+		const int EMY_WORK = 30;		// シンボル敵: for j < 30 over emy_group_no (gameSystem.PaintScreen.cs)
 		const int MOVE_SLOT = 16;		// 移動スロット: loops i < KEY_DIR_2 over move_pos_idx ...
 		const int MOVE_POS = 100;		// 移動経路の区間: no bound in the code
 		const int WORP_WORK = 120;		// ワープ: loop i < KEY_ALL_WORK_IDX over worp_flg
@@ -1387,7 +1387,7 @@ public partial class gameSystem
 			btl_chr_sp_max = new int[BTL_WORK];
 			btl_chr_sp_write = new int[BTL_WORK];
 			btl_chr_stat = new int[BTL_WORK];
-			btl_chr_stat_counter = Jag<int>(BTL_WORK, 39);		// [chr][status kind]; counters up to KEY_DIR_24 (38): stat_counter_set in gameSystem.42.cs/47.cs
+			btl_chr_stat_counter = Jag<int>(BTL_WORK, 39);		// [chr][status kind]; counters up to KEY_DIR_24 (38): stat_counter_set in gameSystem.BattleHud.cs/Battle.cs
 			btl_chr_str = new int[BTL_WORK];
 			btl_chr_str3 = new short[BTL_WORK];
 			btl_chr_trans_req = new short[30, 6];
@@ -1493,7 +1493,7 @@ public partial class gameSystem
 			gchr_fuk_mode = new sbyte[GCHR_WORK];
 			gchr_fuk_move_cnt = new int[GCHR_WORK];
 			gchr_h = new short[GCHR_WORK];
-			gchr_height = Jag<sbyte>(GCHR_WORK, 4);		// gctrl_mem_init (gameSystem.27.cs) allocates these inner arrays too
+			gchr_height = Jag<sbyte>(GCHR_WORK, 4);		// gctrl_mem_init (gameSystem.ScriptEngine.cs) allocates these inner arrays too
 			gchr_hp = new short[GCHR_WORK];
 			gchr_image = new short[GCHR_WORK];
 			gchr_image_num = new sbyte[GCHR_WORK];
@@ -1532,8 +1532,8 @@ public partial class gameSystem
 			gchr_think_cnt = new sbyte[GCHR_WORK];
 			gchr_think_val = new short[GCHR_WORK];
 			gchr_weight = new int[GCHR_WORK];
-			gchr_x = new short[1000];		// gameSystem.25.cs: gchr_x[999]
-			gchr_y = new short[1000];		// gameSystem.25.cs: gchr_y[999]
+			gchr_x = new short[1000];		// gameSystem.Player3D.cs: gchr_x[999]
+			gchr_y = new short[1000];		// gameSystem.Player3D.cs: gchr_y[999]
 			gchr_z = new int[GCHR_WORK];
 			gchr_zoom = new short[GCHR_WORK];
 			generate_data = new short[12];		// [3 + generate_data[2] * 2], generate_data[2] <= 4
@@ -1557,10 +1557,10 @@ public partial class gameSystem
 			kp_add_fuyuu_ofs_y = new float[BTL_WORK];
 			kp_add_mini_ofs_x = new float[BTL_WORK];
 			limit_efe_obj_id = new GameObject[BTL_WORK];
-			makParDat = new int[5];		// makParCnt up to 5 (gameSystem.26.cs)
+			makParDat = new int[5];		// makParCnt up to 5 (gameSystem.MapWarp.cs)
 			map_atr_cnt = Jag<sbyte>(256, 256);
 			map_dat_height = Jag<sbyte>(256, 256);
-			map_data = Jag<int>(256, 256);		// gctrl_mem_init (gameSystem.27.cs) allocates these inner arrays too
+			map_data = Jag<int>(256, 256);		// gctrl_mem_init (gameSystem.ScriptEngine.cs) allocates these inner arrays too
 			map_data_put = Jag<int>(256, 256);
 			map_emy_data = Jag<short>(256, 256);		// map cells, as map_data
 			map_ex2_data = Jag<int>(256, 256);
@@ -1586,7 +1586,7 @@ public partial class gameSystem
 			menu_return = new int[2];
 			mimic_idx_tbl = new int[8];
 			mon_set_area_tbl = new int[4];
-			// monster_all_data: allocated by the code (gameSystem.45.cs)
+			// monster_all_data: allocated by the code (gameSystem.Monsters.cs)
 			// 22 columns: the highest column read is monster_dat_tbl[..][KEY_DIR_7] (21); monster_set fills 6 + the stat count of the data
 			monster_dat_tbl = Jag<int>(BTL_WORK, 22);
 			monster_dat_tbl_uni = new int[22];		// one monster's row of monster_dat_tbl (monster_set writes from 6 up)
@@ -1650,14 +1650,14 @@ public partial class gameSystem
 			msg_if_jmp_x = new int[16];
 			msg_if_jmp_y = new int[16];
 			msg_num = new int[16];		// loop < msg_num_cnt; no size in the code
-			mst_eve_num = new int[20];		// loop i < KEY_DIR_6 (gameSystem.23.cs)
+			mst_eve_num = new int[20];		// loop i < KEY_DIR_6 (gameSystem.WarpCheck.cs)
 			mst_eve_pat = new int[20];
 			mst_eve_thk = new sbyte[20];
 			mst_mov_typ = new int[GCHR_WORK];
 			mst_no_keep_tbl = new short[4];
 			nor_atk_cri_flg = new bool[BTL_WORK];
 			nor_atk_hit_flg = new bool[BTL_WORK];
-			now_monster_group_tbl = new short[] { -1, -1, -1, -1 };		// empty (-1), as the battle setup (gameSystem.45.cs) leaves it
+			now_monster_group_tbl = new short[] { -1, -1, -1, -1 };		// empty (-1), as the battle setup (gameSystem.Monsters.cs) leaves it
 			now_scr_msg = new string[11];
 			obj_ani_end_req_dat = new int[50, 2];
 			obj_ani_end_req_name = new string[50];
@@ -1671,7 +1671,7 @@ public partial class gameSystem
 			ply_fmov_spd = new int[GCHR_WORK];
 			ply_fmov_x = new int[GCHR_WORK];
 			ply_fmov_y = new int[GCHR_WORK];
-			ply_name_tbl = new string[7];		// chr_no < 7 (gameSystem.7.cs)
+			ply_name_tbl = new string[7];		// chr_no < 7 (gameSystem.MiniMap.cs)
 			ply_pos_buf = Jag<short>(12, 2);
 			ply_slw_cnt = new int[2];
 			ply_spd_chg = new short[2];
@@ -1683,7 +1683,7 @@ public partial class gameSystem
 			renzoku_wep_idx_save = new int[11];		// gacha_renzoku_max_get() = 11
 			renzoku_wep_rare_save = new short[11];		// gacha_renzoku_max_get() = 11
 			ret_btl_pha = new int[16];		// return stack; no size in the code
-			sav_tmp_dat = Jag<int>(5, 5);		// 5 save slots (gameSystem.34.cs i < 5); save_item_make keeps 5 values a slot
+			sav_tmp_dat = Jag<int>(5, 5);		// 5 save slots (gameSystem.SystemMenu.cs i < 5); save_item_make keeps 5 values a slot
 			save_now_scr_msg = new string[11];
 			scr_data = new sbyte[524288];		// same read cap as any_buff (no size in the code)
 			scr_flg = new sbyte[7000];
@@ -1696,7 +1696,7 @@ public partial class gameSystem
 			shop_item_list = new short[ITEM_LIST];
 			shop_price_list = new int[ITEM_LIST];
 			sikake_chk_y = new short[2];
-			sikake_num = new int[2];		// plates 0 and 1 (gameSystem.23.cs)
+			sikake_num = new int[2];		// plates 0 and 1 (gameSystem.WarpCheck.cs)
 			slot_param_lv = new int[4];
 			soft_label = new string[2];
 			sort_chr_tbl = new sbyte[BTL_WORK];
@@ -1727,7 +1727,7 @@ public partial class gameSystem
 			tuigeki_chk_flg = new bool[BTL_WORK];
 			tuigeki_tag_keep = new int[BTL_WORK];
 			uin_posi = Jag<short>(16, 4);		// [uin_cnt / 2][4]
-			use_zoku_tbl = new short[4];		// use_zoku_set lists group 0 and each of groups 1-3 of skl_start_tbl; the ace list in gameSystem.31.cs ends at 0, 1 or 2
+			use_zoku_tbl = new short[4];		// use_zoku_set lists group 0 and each of groups 1-3 of skl_start_tbl; the ace list in gameSystem.StatusMenu.cs ends at 0, 1 or 2
 			v2_mini_scr_x = new int[2];
 			v2_mini_scr_y = new int[2];
 			v2_scr_max_x = new int[2];

@@ -246,7 +246,7 @@ public partial class gameSystem
 	/// </summary>
 	public enum COM_TWITTER_REQ_TYPE
 	{
-		// 13.cs: 単発でレア度2 → 1、レア度3 → 2、連続 → 3。16.cs: 0 はデイリー
+		// gameSystem.PremiumShop.cs: 単発でレア度2 → 1、レア度3 → 2、連続 → 3。gameSystem.MapLoad.cs: 0 はデイリー
 		DAILY = 0,
 		RARE = 1,
 		KADOU_RARE = 2,
@@ -292,7 +292,7 @@ public partial class gameSystem
 	/// </summary>
 	public static class Input_Button
 	{
-		// Input_GetButtonDown: 8 は R、9 は L。GameSystem.33.cs ほかで 9 が selOpt--、8 が selOpt++
+		// Input_GetButtonDown: 8 は R、9 は L。gameSystem.FormationMenu.cs ほかで 9 が selOpt--、8 が selOpt++
 		public const int Left = 9;
 		public const int Right = 8;
 	}

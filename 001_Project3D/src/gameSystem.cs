@@ -269,7 +269,7 @@ partial class gameSystem {
 	///   0           boot: asks GSYS for the system images (map_img_set_flg; GSYS loads them before the
 	///               next frame runs) and for the data check (coroutine_make_flg 4) under the loading gauge
 	///               (draw_gage_flg), and goes to the title once the check has ended.
-	///   5           back to the title (set by the system menu's quit, gameSystem.34.cs, and the message
+	///   5           back to the title (set by the system menu's quit, gameSystem.SystemMenu.cs, and the message
 	///               code %d): closes the menus and starts the title (draw_title_init).
 	///   6           title while the logo comes in (draw_title counts logo_cnt up to -1); a tap skips it.
 	///   7           title waiting for a tap (it keeps a cursor, see onKeyEventBack): with a save the save
@@ -334,7 +334,7 @@ partial class gameSystem {
 		case 7:
 			draw_title(app);
 			sys_key_req(14, -screen_ofx, -screen_ofy, screen_width, screen_height, 1, 2);
-			// Decide key (2048) or a tap on the screen (key 14), as the chart popup of gameSystem.39.cs.
+			// Decide key (2048) or a tap on the screen (key 14), as the chart popup of gameSystem.BattleCamera.cs.
 			if (!entry && (app.joyTrg & 0x00004800) != 0) {
 				bool save_flg = false;
 
@@ -414,7 +414,7 @@ partial class gameSystem {
 			break;
 
 		case KEY_DIR_18:
-			// An encounter leaves its monster group in scr_hensu[317] (encounter_chk_3d, the symbol contact of gameSystem.25.cs).
+			// An encounter leaves its monster group in scr_hensu[317] (encounter_chk_3d, the symbol contact of gameSystem.Player3D.cs).
 			if (app.scr_hensu[317] >= 0) {
 				btl_init(app);
 				app.gamPha = KEY_DIR_20;

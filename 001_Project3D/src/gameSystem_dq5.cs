@@ -17,8 +17,8 @@ public partial class gameSystem
 	int[,] world_point_str_pos_tbl = new int[0, 2];		// content not in the project; sized to the indexes read: rows in parallel with world_point_tbl, x and y
 	short[][] map_pos_tbl = System.Array.ConvertAll(new short[100][], _ => new short[2]);		// content not in the project; sized to the indexes read: maps 0..99 (scr_hensu[299], as map_ptn_file_tbl), x and y
 	string[] seisoku_point_name = System.Array.ConvertAll(new string[1], _ => "");		// content not in the project; sized to the indexes read: index zukan_monster_dat_tbl[5] (no bound in the code; 0 in the plain monster table); empty strings
-	string[][] menu_sel_str_tbl = menu_sel_tbl_make("menu_sel_str_tbl4_0");		// content not in the project; sized to the indexes read: rows up to 78 (gameSystem.32.cs), two lines; empty strings but row 4 (the quit question): a placeholder naming its place
-	string[][] menu_sel_ans_str_tbl = menu_sel_tbl_make("menu_sel_ans_str_tbl4_0", "menu_sel_ans_str_tbl4_1");		// content not in the project; sized to the indexes read: rows up to 78 (gameSystem.32.cs), two answers; empty strings but row 4 (the yes and no of the quit dialog, the save's and the shop's questions): placeholders naming their place
+	string[][] menu_sel_str_tbl = menu_sel_tbl_make("menu_sel_str_tbl4_0");		// content not in the project; sized to the indexes read: rows up to 78 (gameSystem.SkillMenu.cs), two lines; empty strings but row 4 (the quit question): a placeholder naming its place
+	string[][] menu_sel_ans_str_tbl = menu_sel_tbl_make("menu_sel_ans_str_tbl4_0", "menu_sel_ans_str_tbl4_1");		// content not in the project; sized to the indexes read: rows up to 78 (gameSystem.SkillMenu.cs), two answers; empty strings but row 4 (the yes and no of the quit dialog, the save's and the shop's questions): placeholders naming their place
 	static string[][] menu_sel_tbl_make(params string[] row4) {
 		string[][] tbl = System.Array.ConvertAll(new string[79][], _ => System.Array.ConvertAll(new string[2], __ => ""));
 		tbl[4] = row4;
@@ -31,7 +31,7 @@ public partial class gameSystem
 	// 持ち物の個数は scr_hensu[ITEM_NUM_HENSU + アイテム番号]。武器 (100..219) は所持武器リスト (scr_hensu[1750..]) で数える
 	const int ITEM_NUM_HENSU = 4300;		// no code reads the item counts from scr_hensu; 4270..4899 lies unused between the symbol-enemy blocks (4000 + 15 * 16 + 29 and 4900, gameSystem.emy.cs)
 	const int ITEM_NUM_MAX = 581;		// item numbers 0..580 (have_item_list_err_chk)
-	const int ITEM_STOCK_MAX = 9999;		// a count must fit the short slot; the 99 stack limit is checked by the callers (gameSystem.36.cs, 46.cs)
+	const int ITEM_STOCK_MAX = 9999;		// a count must fit the short slot; the 99 stack limit is checked by the callers (gameSystem.FarmMenu.cs, .StealDrop.cs)
 
 	//!< 持っている数 (装備中のものは含まない)
 	int item_get(GameLib app, int item_no){

@@ -502,7 +502,7 @@ public partial class gameSystem
 
     /// <summary>
     /// Parameter p of character chr: 0 attack, 1 defence, 2 STR, 3 VIT, 4 INT, 5 SPD, 6 HP, 7 MP, 8 max HP,
-    /// 9 max MP (gameSystem.35.cs GetCharaStatus / uGUI StatusDrawer, gameSystem.34.cs "2 レベル"... "4 知性").
+    /// 9 max MP (gameSystem.UguiBridge.cs GetCharaStatus / uGUI StatusDrawer, gameSystem.SystemMenu.cs "2 レベル"... "4 知性").
     /// Each stat is the base plus the two bonus blocks (8 shorts a block, one per character) plus the
     /// uno bonus; para_flg 1 leaves the uno bonus out (get_uno_para reads chr_para_get with it).
     /// </summary>
@@ -590,7 +590,7 @@ public partial class gameSystem
 
     /// <summary>
     /// True when character chr may equip item_no: column 3 of item_dat_tbl is a mask of characters
-    /// (gameSystem.30.cs wep_list_set); items without that row or column are open to everyone.
+    /// (gameSystem.WeaponList.cs wep_list_set); items without that row or column are open to everyone.
     /// </summary>
     private bool soubi_chr_ok(int item_no, int chr)
     {
@@ -803,7 +803,7 @@ public partial class gameSystem
 
     /// <summary>
     /// Number of skills character chr has learnt: the set bits of its learnt-skill field
-    /// (scr_hensu[26409 + chr * KEY_DIR_18], one bit per order-table entry, gameSystem.10.cs).
+    /// (scr_hensu[26409 + chr * KEY_DIR_18], one bit per order-table entry, gameSystem.MessageCodes.cs).
     /// </summary>
     private int get_skill_num(gameSystem.GameLib app, int chr)
     {

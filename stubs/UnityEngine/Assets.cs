@@ -350,7 +350,7 @@ namespace UnityEngine
 	{
 		const int TextureSize = 1024;
 		// The em size of a glyph cell: 28, the size this game's own text code is written for
-		// (gameSystem.48 tex_font_req: "Sizes are relative to a 28-pixel base").
+		// (gameSystem.Draw2D.cs tex_font_req: "Sizes are relative to a 28-pixel base").
 		const int EmSize = 28;
 		readonly Dictionary<char, CharacterInfo> m_Glyphs = new Dictionary<char, CharacterInfo>();
 		int m_PenX, m_PenY;

@@ -8,8 +8,8 @@ namespace Glb
 	public static class GTbl
 	{
 		// コードが鳴らす効果音の番号:
-		// 10, 11, 12: SndDrv.efe_snd_tbl / 13: gameSystem.27.cs / 24 (KEY_DIR_10), 25 (KEY_DIR_11): 選択・決定
-		// 27 (KEY_DIR_13): gameSystem.32.cs / 29 (KEY_DIR_15): gameSystem.19.cs / 31 (KEY_DIR_17): gameSystem.25.cs, gameSystem_dq5.cs
+		// 10, 11, 12: SndDrv.efe_snd_tbl / 13: gameSystem.ScriptEngine.cs / 24 (KEY_DIR_10), 25 (KEY_DIR_11): 選択・決定
+		// 27 (KEY_DIR_13): gameSystem.SkillMenu.cs / 29 (KEY_DIR_15): gameSystem.ActionStart.cs / 31 (KEY_DIR_17): gameSystem.Player3D.cs, gameSystem_dq5.cs
 		private static readonly int[] se_no_tbl = { 10, 11, 12, 13, 24, 25, 27, 29, 31 };
 		// コードが鳴らす音楽の番号: 0 (map_bgm_tbl の値: GameSystem.script.cs map_bgm_req_set)
 		private static readonly int[] bgm_no_tbl = { 0 };

@@ -7,8 +7,8 @@ namespace Glb
 	/// </summary>
 	public static class Wk
 	{
-		// 1 秒 = 30 フレーム: ゲームのフレーム数を秒にするとき 30 で割る (gameSystem.49.cs M_animate2_sub の
-		// time / 30、gameSystem.40.cs PlayInFixedTime(... % KEY_DIR_16 / 30f))
+		// 1 秒 = 30 フレーム: ゲームのフレーム数を秒にするとき 30 で割る (gameSystem.Draw3D.cs M_animate2_sub の
+		// time / 30、gameSystem.BattleModels.cs PlayInFixedTime(... % KEY_DIR_16 / 30f))
 		public static int			FPS = 30;
 		public static int			GameMode;				// system_exec の状態 (Glb.En)
 		public static int			sys_error_flg;

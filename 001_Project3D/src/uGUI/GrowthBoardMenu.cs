@@ -7,7 +7,7 @@ namespace uGUI
 	/// <summary>
 	/// Growth board menu (MenuID.GrowthBoard_TOP): shows one character's board, opens nodes for GP and uses
 	/// reborn stones on opened nodes. The board, GP, status, skills, items and stones are read and written
-	/// through the game's bridge (gameSystem.35.cs).
+	/// through the game's bridge (gameSystem.UguiBridge.cs).
 	/// </summary>
 	public class GrowthBoardMenu : BaseMenu
 	{

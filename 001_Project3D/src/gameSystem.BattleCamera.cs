@@ -3,7 +3,7 @@ using UnityEngine;
 public partial class gameSystem
 {
 	public Texture2D[]	tex_tbl;
-	private float[,] btl_cam_dat = new float[63, 6];									// [カメラ番号,[カメラポジション,視野角,カメラの向き,カメラのＴｏｗａｒｔｏ]]:3dカメラ情報 (content not in the project; sized to the indexes read: camera types up to 62 (gameSystem.39.cs), columns 0..5)
+	private float[,] btl_cam_dat = new float[63, 6];									// [カメラ番号,[カメラポジション,視野角,カメラの向き,カメラのＴｏｗａｒｔｏ]]:3dカメラ情報 (content not in the project; sized to the indexes read: camera types up to 62 (gameSystem.BattleCamera.cs), columns 0..5)
 	private int[][] chart_chk_tbl = System.Array.ConvertAll(new int[5][], _ => new int[3]);									// チャート判定情報保管用 (content not in the project; sized to the indexes read: chk_no 0..4, columns 0..2)
 	private static float spd_base;									// モーションスピード調整用（初期値）
 	private static readonly float[][] tag_size_cam_offset =			// (カメラ制御専用)タグ制御カメラのオフセット値（Ｘ，Ｙ，Ｚ）

@@ -1,5 +1,5 @@
 public partial class gameSystem {
-	private int[] chr_brain_idx_tbl = new int[9];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs)
+	private int[] chr_brain_idx_tbl = new int[9];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.BattleScene.cs)
 	// Rows strategy * 3 + chr_brain_idx_tbl (0..2), seven (rate, action) pairs; plain form: row 0 (strategy 0) attacks (action 0) at rate 100.
 	private sbyte[,] job_brain_tbl_sub = job_brain_tbl_sub_make();
 	static sbyte[,] job_brain_tbl_sub_make()

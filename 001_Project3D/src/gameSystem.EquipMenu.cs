@@ -1,5 +1,5 @@
 public partial class gameSystem {
-    int[,] menu_face_tbl = new int[5, 9];		// content not in the project; sized to the indexes read: rows 0..4, characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs)
+    int[,] menu_face_tbl = new int[5, 9];		// content not in the project; sized to the indexes read: rows 0..4, characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.BattleScene.cs)
     int[] ace_rank_tbl = new int[100];		// content not in the project; sized to the indexes read: accessories 400..499 (id - 400)
 
     static string[] item_setumei_tbl = System.Array.ConvertAll(new string[ITEM_NUM_MAX * 2], _ => "");		// content not in the project; sized to the indexes read: two lines per item, item numbers 0..ITEM_NUM_MAX-1; empty strings

@@ -17,7 +17,7 @@ public partial class gameSystem {
 	float timerNotifySaveNow;
 
 	// ポイントショップへのボタン (sys_save[149] が 0 以外なら 0, でなければ 1)。配置のデータはプロジェクトに無いので、
-	// どちらも 1 つのボタン: 画面キー 40 (ショップの画面キー 14..18 と重ならない), 絵はショップで読む sys03 の先頭 465 (gameSystem.35.cs)
+	// どちらも 1 つのボタン: 画面キー 40 (ショップの画面キー 14..18 と重ならない), 絵はショップで読む sys03 の先頭 465 (gameSystem.UguiBridge.cs)
 	LayoutItem[][] layoutItemButtonKakinPointShop = {
 		new LayoutItem[] { new LayoutItem(40, 465, 0, 0) },
 		new LayoutItem[] { new LayoutItem(40, 465, 0, 0) },
@@ -760,7 +760,7 @@ public partial class gameSystem {
 	}
 
 	//==========================================================================
-	// システムの下の画面: ヘルプ・図鑑・オプション (履歴は gameSystem.32.cs)
+	// システムの下の画面: ヘルプ・図鑑・オプション (履歴は gameSystem.SkillMenu.cs)
 	//==========================================================================
 
 	// ヘルプの頁: 頁ごとの行。文面はプロジェクトに無い: 送りが見える最少の 2 頁、各 1 行 (その場所の名の仮文字)
@@ -920,7 +920,7 @@ public partial class gameSystem {
 		}
 	}
 
-	// オプションの行ごとの sys_save の番号 (-1: 無い行)。行 0 はタッチのパーティクル (gameSystem.50.cs: sys_save[KEY_DIR_MENU] != 0 で出す)、行 4 はパッドの種類 (gameSystem.14.cs pad_chg_chk)
+	// オプションの行ごとの sys_save の番号 (-1: 無い行)。行 0 はタッチのパーティクル (gameSystem.GameLoop.cs: sys_save[KEY_DIR_MENU] != 0 で出す)、行 4 はパッドの種類 (gameSystem.SaveLoad.cs pad_chg_chk)
 	short[] opt_syssave_idx = { KEY_DIR_MENU, -1, -1, -1, 0x1c };
 
 	/**

@@ -690,7 +690,7 @@ public partial class gameSystem
 			image_ptn_set(app, img, ptn, ptn_top);
 		}
 	}
-	// The paletted form: gameSystem.6.cs passes the monster image as 9999 + number (and takes 9999 off
+	// The paletted form: gameSystem.ItemList.cs passes the monster image as 9999 + number (and takes 9999 off
 	// again itself); the pattern is given by name, and every caller passes none.
 	private void image_ptn_set_name(GameLib app, string name, int img, string ptn_name, int ptn_top, int file_no, int pal)
 	{
@@ -1365,7 +1365,7 @@ public partial class gameSystem
 	}
 
 	// Current colour for fills, lines and text (0xRRGGBB); shared_data.now_col keeps it for the
-	// callers that save and restore it (gameSystem.28.cs wep_name_draw).
+	// callers that save and restore it (gameSystem.MenuCommon.cs wep_name_draw).
 	void __setColor(GameLib app, int rgb)
 	{
 		shared_data.now_col = rgb;
@@ -1592,7 +1592,7 @@ public partial class gameSystem
 
 	// Drops the capture redraw requests of cptDrw (map 0x1, warp 0x2, effect 0x8 and portraits 0x0200)
 	// when the message history opens over a message; with bup_not_clr set the portrait redraw
-	// (0x0201, set with a portrait change in gameSystem.10.cs) stays.
+	// (0x0201, set with a portrait change in gameSystem.MessageCodes.cs) stays.
 	void cptDraw_clr(GameLib app, int bup_not_clr)
 	{
 		int mask = 0x1 | 0x2 | 0x8 | 0x0200;

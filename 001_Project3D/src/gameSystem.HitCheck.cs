@@ -1040,7 +1040,7 @@ public partial class gameSystem
         return (chr);
 		}
 	
-	// talk_chk for callers that hold the position in ints (gameSystem.25.cs).
+	// talk_chk for callers that hold the position in ints (gameSystem.Player3D.cs).
 	int talk_chk(GameLib app,int num,int x,int y,sbyte vec,int mode)
 	{
 		return talk_chk(app,num,(short)x,(short)y,vec,mode);

@@ -3,7 +3,7 @@ using Project3D;
 
 public partial class gameSystem {
 	// The player's jump and walk tables, picked by script variables 166 (jumps) and 167 (walk) (FieldManager.PlayerJump*,
-	// PlayerMoveSpeed): 0, then 1..6 by the leading member once the tactics screen has set them (GameSystem.33.cs); their data
+	// PlayerMoveSpeed): 0, then 1..6 by the leading member once the tactics screen has set them (gameSystem.FormationMenu.cs); their data
 	// is not in the project: one plain row for each, a step of 0.1 an update, jumps of 2 cells, 1.2 high, 0.4 s.
 	public static float[] gim_jump2_tbl = { 1.2f, 1.2f, 1.2f, 1.2f, 1.2f, 1.2f, 1.2f };
 	public static int[] gim_jump_length_tbl = { 2, 2, 2, 2, 2, 2, 2 };
@@ -14,8 +14,8 @@ public partial class gameSystem {
 	int[] monster_image_size;		// width/height pairs per monster image; the data is not in the project
 	Vector3 ply_next_pos_vec;
 	static int route_move;
-	// one bit per tap key: slot 14 + i sets 1L << (14 + i) (gameSystem.13.cs reads "joyTrg & 507904", slots 14..18, as index 0..4);
-	// 32 keys, as "joy & 70368744161280L" (bits 14..45) in gameSystem.25.cs.
+	// one bit per tap key: slot 14 + i sets 1L << (14 + i) (gameSystem.PremiumShop.cs reads "joyTrg & 507904", slots 14..18, as index 0..4);
+	// 32 keys, as "joy & 70368744161280L" (bits 14..45) in gameSystem.Player3D.cs.
 	long[] sc_key_tbl = {
 		1L << 14, 1L << 15, 1L << 16, 1L << 17, 1L << 18, 1L << 19, 1L << 20, 1L << 21,
 		1L << 22, 1L << 23, 1L << 24, 1L << 25, 1L << 26, 1L << 27, 1L << 28, 1L << 29,

@@ -841,7 +841,7 @@ public partial class gameSystem {
 
 	/*
 	 * Script engine (issue 5): the events that scr_hensu[0] requests run here, one message page at
-	 * a time, through the message interpreter _code_drawString (gameSystem.10.cs).
+	 * a time, through the message interpreter _code_drawString (gameSystem.MessageCodes.cs).
 	 *
 	 * The scripts (the common file, then the map's, read into scr_data by coroutine_map_res_read)
 	 * are records, numbers little-endian:
@@ -1553,7 +1553,7 @@ public partial class gameSystem {
 	// Draws the window and text of the shown page (paint_scr) and returns 1, so effects and the
 	// field's panels are drawn as well; 0 while a message's own screen (scr_hensu[276], its kind in
 	// [277]) holds it. The name entry, the shop and the gacha end with 276 1 and 277 0, "back to the
-	// page" (gameSystem.13.cs ４４ページ戻り): the page is shown again.
+	// page" (gameSystem.PremiumShop.cs ４４ページ戻り): the page is shown again.
 	int msg_game_ctrl(GameLib app) {
 		if (app.scr_hensu[276] != 0) {
 			if (app.scr_hensu[277] != 0) {
@@ -1582,7 +1582,7 @@ public partial class gameSystem {
 		}
 		scr_choice_cnt = (app.uin_cnt + 1) / 2;
 		app.uin_cnt_max = scr_choice_cnt;
-		// Touch keys: the screen moves the page on (key 14, as the popups of gameSystem.37.cs and .39.cs);
+		// Touch keys: the screen moves the page on (key 14, as the popups of gameSystem.MissionMenu.cs and .BattleCamera.cs);
 		// once the choices show, only their rows (the %@ pairs in uin_posi) are keys, row i key 14 + i
 		// (as the option rows of gameSystem_sub.cs).
 		if (scr_choice_cnt == 0 || put < app.scr_msg_cnt_max) {

@@ -130,7 +130,7 @@ public partial class gameSystem
             new int[] { 2, 16, 2 },
             new int[] { 1, 16, 2 }
 });
-    // The rows the project holds, then empty rows up to item ITEM_NUM_MAX - 1 (get_have_item_num is asked for the farm's item 48, menu_farm_draw, and item 567, gameSystem.30.cs)
+    // The rows the project holds, then empty rows up to item ITEM_NUM_MAX - 1 (get_have_item_num is asked for the farm's item 48, menu_farm_draw, and item 567, gameSystem.WeaponList.cs)
     static int[][] item_dat_rows(int[][] rows) { int[][] t = System.Array.ConvertAll(new int[ITEM_NUM_MAX][], _ => new int[3]); rows.CopyTo(t, 0); return t; }
 
     /// <summary>

@@ -1317,7 +1317,7 @@ public partial class gameSystem
     System.Text.Encoding sjis_enc;
 
     // Face 0 is the only font; size is the pixel size (font_size, 28 = the font's own size). Returns
-    // the size before the call so it can be put back; 999 only reads it (gameSystem.11.cs).
+    // the size before the call so it can be put back; 999 only reads it (gameSystem.NameEntry.cs).
     int setFont(int face, int size)
     {
         int old = font_size;
@@ -1335,7 +1335,7 @@ public partial class gameSystem
         shadow_col = rgb;
     }
 
-    // Outline (縁) colour; app.huti_col is saved and restored by its callers (gameSystem.28.cs).
+    // Outline (縁) colour; app.huti_col is saved and restored by its callers (gameSystem.MenuCommon.cs).
     void setHutiColor(GameLib app, int rgb)
     {
         app.huti_col = rgb;

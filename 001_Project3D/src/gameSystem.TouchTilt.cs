@@ -4,25 +4,25 @@ using UnityEngine;
 public partial class gameSystem : System.Object
 {
 	// Numbers that stand in place of literals all over gameSystem (each value with its evidence).
-	// KEY_DIR_n = n + 14: gameSystem.17.cs atr_wlk_data {KEY_DIR_9,0,2,KEY_DIR_7,3,..,11,KEY_DIR_SC_UP,KEY_DIR_SC_DN,14,KEY_DIR_1..KEY_DIR_5,KEY_DIR_10..KEY_DIR_13,-1} is a permutation of 0..27 only so.
-	public const int KEY_DIR_SC_UP = 12;		// gameSystem.3.cs "chr_idx = KEY_DIR_SC_UP;// 12 天使"; 13..18 in gameSystem2.cs {KEY_DIR_SC_DN,14,KEY_DIR_1..KEY_DIR_4}
-	public const int KEY_DIR_SC_DN = 13;		// gameSystem2.cs {KEY_DIR_SC_DN, 14, KEY_DIR_1, KEY_DIR_2, KEY_DIR_3, KEY_DIR_4} counts 13..18
-	public const int KEY_DIR_1 = 15;		// gameSystem.34.cs ">> KEY_DIR_SC_UP & KEY_DIR_1" beside "& 0x0fff": a 4-bit mask
-	public const int KEY_DIR_2 = 16;		// GameSystem.script.cs "(dat >> KEY_DIR_2) & 0xffff"; gameSystem.18.cs "(speed * 49152) / 65536" divides by 1L << KEY_DIR_2
+	// KEY_DIR_n = n + 14: gameSystem.MapTiles.cs atr_wlk_data {KEY_DIR_9,0,2,KEY_DIR_7,3,..,11,KEY_DIR_SC_UP,KEY_DIR_SC_DN,14,KEY_DIR_1..KEY_DIR_5,KEY_DIR_10..KEY_DIR_13,-1} is a permutation of 0..27 only so.
+	public const int KEY_DIR_SC_UP = 12;		// gameSystem.CharaDraw.cs "chr_idx = KEY_DIR_SC_UP;// 12 天使"; 13..18 in gameSystem.MenuParts.cs {KEY_DIR_SC_DN,14,KEY_DIR_1..KEY_DIR_4}
+	public const int KEY_DIR_SC_DN = 13;		// gameSystem.MenuParts.cs {KEY_DIR_SC_DN, 14, KEY_DIR_1, KEY_DIR_2, KEY_DIR_3, KEY_DIR_4} counts 13..18
+	public const int KEY_DIR_1 = 15;		// gameSystem.SystemMenu.cs ">> KEY_DIR_SC_UP & KEY_DIR_1" beside "& 0x0fff": a 4-bit mask
+	public const int KEY_DIR_2 = 16;		// GameSystem.script.cs "(dat >> KEY_DIR_2) & 0xffff"; gameSystem.FieldMove.cs "(speed * 49152) / 65536" divides by 1L << KEY_DIR_2
 	public const int KEY_DIR_3 = 17;		// n + 14 (atr_wlk_data above)
 	public const int KEY_DIR_4 = 18;		// n + 14 (atr_wlk_data above)
 	public const int KEY_DIR_5 = 19;		// n + 14 (atr_wlk_data above)
-	public const int KEY_DIR_6 = 20;		// gameSystem.35.cs image_ptn_set_name_png(.., 48, sys03_ptn, 465, 20, 120) is gameSystem.13.cs's (.., KEY_DIR_SHARP, sys03_ptn, 465, KEY_DIR_6, KEY_ALL_WORK_IDX)
-	public const int KEY_DIR_7 = 21;		// gameSystem.31.cs tests joyTrg & _KEY_DIR_7 where gameSystem.11.cs tests 2097152 (1L << 21)
-	public const int KEY_DIR_8 = 22;		// gameSystem.31.cs tests joyTrg & _KEY_DIR_8 where gameSystem.11.cs tests 4194304 (1L << 22)
+	public const int KEY_DIR_6 = 20;		// gameSystem.UguiBridge.cs image_ptn_set_name_png(.., 48, sys03_ptn, 465, 20, 120) is gameSystem.PremiumShop.cs's (.., KEY_DIR_SHARP, sys03_ptn, 465, KEY_DIR_6, KEY_ALL_WORK_IDX)
+	public const int KEY_DIR_7 = 21;		// gameSystem.StatusMenu.cs tests joyTrg & _KEY_DIR_7 where gameSystem.NameEntry.cs tests 2097152 (1L << 21)
+	public const int KEY_DIR_8 = 22;		// gameSystem.StatusMenu.cs tests joyTrg & _KEY_DIR_8 where gameSystem.NameEntry.cs tests 4194304 (1L << 22)
 	public const int KEY_DIR_9 = 23;		// n + 14 (atr_wlk_data above)
-	public const int KEY_DIR_10 = 24;		// gameSystem.42.cs "y += KEY_DIR_10;// 24;"
+	public const int KEY_DIR_10 = 24;		// gameSystem.BattleHud.cs "y += KEY_DIR_10;// 24;"
 	public const int KEY_DIR_11 = 25;		// n + 14 (atr_wlk_data above)
 	public const int KEY_DIR_12 = 26;		// n + 14 (atr_wlk_data above)
-	public const int KEY_DIR_13 = 27;		// gameSystem.50.cs Input.GetKeyDown((KeyCode)KEY_DIR_13) leads to onKeyEventBack: KeyCode.Escape is 27
+	public const int KEY_DIR_13 = 27;		// gameSystem.GameLoop.cs Input.GetKeyDown((KeyCode)KEY_DIR_13) leads to onKeyEventBack: KeyCode.Escape is 27
 	public const int KEY_DIR_14 = 28;		// n + 14
 	public const int KEY_DIR_15 = 29;		// n + 14
-	public const int KEY_DIR_16 = 30;		// gameSystem.25.cs replaces a full cell (60) by KEY_DIR_16: half a cell
+	public const int KEY_DIR_16 = 30;		// gameSystem.Player3D.cs replaces a full cell (60) by KEY_DIR_16: half a cell
 	public const int KEY_DIR_17 = 31;		// n + 14
 	public const int KEY_DIR_18 = 32;		// GameSystem.script.cs "((temp[2] & 0xffff) << KEY_DIR_18)": the third 16-bit word
 	public const int KEY_DIR_19 = 33;		// n + 14
@@ -31,39 +31,39 @@ public partial class gameSystem : System.Object
 	public const int KEY_DIR_22 = 36;		// n + 14
 	public const int KEY_DIR_23 = 37;		// n + 14
 	public const int KEY_DIR_24 = 38;		// n + 14
-	public const int KEY_DIR_25 = 39;		// gameSystem.16.cs "gamPha != KEY_DIR_25" is the resume block that gameSystem.11.cs and GSYS.cs write "gamPha != 39"
+	public const int KEY_DIR_25 = 39;		// gameSystem.MapLoad.cs "gamPha != KEY_DIR_25" is the resume block that gameSystem.NameEntry.cs and GSYS.cs write "gamPha != 39"
 	public const int KEY_DIR_26 = 40;		// n + 14
 	public const int KEY_DIR_27 = 41;		// n + 14
 	public const int KEY_DIR_28 = 42;		// n + 14
 	public const int KEY_DIR_29 = 43;		// n + 14
 	public const int KEY_DIR_30 = 44;		// n + 14
-	public const int KEY_DIR_31 = 45;		// n + 14; gameSystem.39.cs camera types 45+0..3, 57+0..2, 60+0..1, 62 by party size
+	public const int KEY_DIR_31 = 45;		// n + 14; gameSystem.BattleCamera.cs camera types 45+0..3, 57+0..2, 60+0..1, 62 by party size
 	public const int KEY_DIR_MENU = 46;		// gameSystem_sub.cs frees images KEY_DIR_21, KEY_DIR_22, KEY_DIR_MENU, KEY_DIR_ASTER, ... in rising order: between 36 and 47, and 37..45 are taken
-	public const int KEY_DIR_ASTER = 47;		// gameSystem.10.cs saves a party in scr_flg[KEY_DIR_27 + n] and scr_flg[KEY_DIR_ASTER + n], n < 6: from 47; gameSystem.3.cs map monster images KEY_DIR_ASTER.. below KEY_DIR_ANA_ALL2, put_idx < 6
+	public const int KEY_DIR_ASTER = 47;		// gameSystem.MessageCodes.cs saves a party in scr_flg[KEY_DIR_27 + n] and scr_flg[KEY_DIR_ASTER + n], n < 6: from 47; gameSystem.CharaDraw.cs map monster images KEY_DIR_ASTER.. below KEY_DIR_ANA_ALL2, put_idx < 6
 	public const int KEY_DIR_SHARP = 48;		// gameSystem_sub.cs "cc = (char)(cc - 0xff10 + KEY_DIR_SHARP)" turns full-width digits into '0'..'9'
-	// Camera types 49..56 lie between 45..48 and 57..62 (gameSystem.39.cs) and are the eight named ones below.
-	public const int KEY_DIR_MOVE = 49;		// camera type (gameSystem.39.cs); no evidence fixes which of 49..56: chosen so that key slot KEY_DIR_MOVE lies below KEY_DIR_MAX
-	public const int KEY_DIR_ANA_ALL = 50;		// gameSystem.44.cs dims a command by "ac = KEY_DIR_ANA_ALL" against the normal "ac = 100" (alpha %); gameSystem.10.cs "work = KEY_DIR_ANA_ALL; if (..365) work = 100"
-	public const int KEY_DIR_ANA_ALL2 = 51;		// analog keys KEY_DIR_ANA_ALL..KEY_DIR_ANA_ALL4 are one range of 4 (gameSystem.52.cs key_idx - KEY_DIR_ANA_ALL indexes 4 gauges)
+	// Camera types 49..56 lie between 45..48 and 57..62 (gameSystem.BattleCamera.cs) and are the eight named ones below.
+	public const int KEY_DIR_MOVE = 49;		// camera type (gameSystem.BattleCamera.cs); no evidence fixes which of 49..56: chosen so that key slot KEY_DIR_MOVE lies below KEY_DIR_MAX
+	public const int KEY_DIR_ANA_ALL = 50;		// gameSystem.BattleCockpit.cs dims a command by "ac = KEY_DIR_ANA_ALL" against the normal "ac = 100" (alpha %); gameSystem.MessageCodes.cs "work = KEY_DIR_ANA_ALL; if (..365) work = 100"
+	public const int KEY_DIR_ANA_ALL2 = 51;		// analog keys KEY_DIR_ANA_ALL..KEY_DIR_ANA_ALL4 are one range of 4 (gameSystem.TouchTilt.cs key_idx - KEY_DIR_ANA_ALL indexes 4 gauges)
 	public const int KEY_DIR_ANA_ALL3 = 52;		// as KEY_DIR_ANA_ALL2
 	public const int KEY_DIR_ANA_ALL4 = 53;		// as KEY_DIR_ANA_ALL2; scr_flg[KEY_DIR_ANA_ALL4] must lie outside the party save scr_flg[47..52]
 	public const int KEY_SENSOR_INIT = 54;		// camera type; scr_flg index, so outside 47..52; frees before KEY_DIR_ALL and KEY_DIR_MAX (gameSystem_sub.cs)
 	public const int KEY_DIR_ALL = 55;		// camera type; freed between KEY_SENSOR_INIT and KEY_DIR_MAX (gameSystem_sub.cs)
-	public const int KEY_DIR_MAX = 56;		// camera type; scr_flg index; gameSystem.51.cs releases key slots 0..KEY_DIR_MAX-1, which takes in the analog slots 50..53
-	public const int USER_KEY_BUTTON_MAX = 64;		// gameSystem.34.cs {113, 62, 63, USER_KEY_BUTTON_MAX, 65, 66, ..}
-	public const int KEY_ALL_WORK_IDX = 120;		// gameSystem.30.cs {119, KEY_ALL_WORK_IDX, 121, 122, 123}; key slot count in the loops over sys_button_key
-	public const int SYS_KEY_BUTTON_ON = 256;		// gameSystem.23.cs "(mode & SYS_KEY_BUTTON_ON) != 0 // 256"; gameSystem.52.cs "case 256:" for the press
-	public const int SYS_KEY_BUTTON_OFF = 512;		// gameSystem.53.cs key_on_proc_ana takes the release branch on "key_mode==512", callers pass SYS_KEY_BUTTON_OFF; GameSystem.33.cs {511, SYS_KEY_BUTTON_OFF, 545}
-	public const int SYS_KEY_BUTTON_MOVE = 768;		// gameSystem.53.cs key_on_proc_ana takes the drag branch on "key_mode==768", callers pass SYS_KEY_BUTTON_MOVE
-	public const int SYS_KEY_BUTTON_MOVE_END = 2048;		// gameSystem.9.cs tests the same gchr_flg bit as "& 0x800" beside "& SYS_KEY_BUTTON_MOVE_END"
-	public const long DEF_KEY_MOVE = 0xC9;		// the four direction bits: gameSystem.11.cs sets mjoy |= 128 / 64 / 1 / 8; gameSystem.13.cs holds "joyCnt & 2249" = 2048 | 0xC9
-	public const int E_DIR_4DIR = 512;		// gameSystem.53.cs eight sectors alternate div4 and div8 over 4096, so E_DIR_4DIR + E_DIR_8DIR = 1024; no evidence splits them: equal halves
+	public const int KEY_DIR_MAX = 56;		// camera type; scr_flg index; gameSystem.ScreenKeys.cs releases key slots 0..KEY_DIR_MAX-1, which takes in the analog slots 50..53
+	public const int USER_KEY_BUTTON_MAX = 64;		// gameSystem.SystemMenu.cs {113, 62, 63, USER_KEY_BUTTON_MAX, 65, 66, ..}
+	public const int KEY_ALL_WORK_IDX = 120;		// gameSystem.WeaponList.cs {119, KEY_ALL_WORK_IDX, 121, 122, 123}; key slot count in the loops over sys_button_key
+	public const int SYS_KEY_BUTTON_ON = 256;		// gameSystem.WarpCheck.cs "(mode & SYS_KEY_BUTTON_ON) != 0 // 256"; gameSystem.TouchTilt.cs "case 256:" for the press
+	public const int SYS_KEY_BUTTON_OFF = 512;		// gameSystem.KeyControl.cs key_on_proc_ana takes the release branch on "key_mode==512", callers pass SYS_KEY_BUTTON_OFF; gameSystem.FormationMenu.cs {511, SYS_KEY_BUTTON_OFF, 545}
+	public const int SYS_KEY_BUTTON_MOVE = 768;		// gameSystem.KeyControl.cs key_on_proc_ana takes the drag branch on "key_mode==768", callers pass SYS_KEY_BUTTON_MOVE
+	public const int SYS_KEY_BUTTON_MOVE_END = 2048;		// gameSystem.FloorMoves.cs tests the same gchr_flg bit as "& 0x800" beside "& SYS_KEY_BUTTON_MOVE_END"
+	public const long DEF_KEY_MOVE = 0xC9;		// the four direction bits: gameSystem.NameEntry.cs sets mjoy |= 128 / 64 / 1 / 8; gameSystem.PremiumShop.cs holds "joyCnt & 2249" = 2048 | 0xC9
+	public const int E_DIR_4DIR = 512;		// gameSystem.KeyControl.cs eight sectors alternate div4 and div8 over 4096, so E_DIR_4DIR + E_DIR_8DIR = 1024; no evidence splits them: equal halves
 	public const int E_DIR_8DIR = 512;		// see E_DIR_4DIR
-	public const double PI = Math.PI;		// gameSystem.52.cs turns radians into degrees by * 180 / PI
-	public const int SYS_TOUCH_MAX = 32;		// touch events kept per frame (gameSystem.50.cs wraps at it); no evidence for the size: 32
-	public const int TOUCH_CTRL_MAX = 2;		// gameSystem.51.cs touch_posi_idx_chk maps every touch to slot 0 or 1
-	// Key bits: _KEY_DIR_X = 1L << KEY_DIR_X (key slot X sets bit X): gameSystem.37.cs compares tt with _KEY_DIR_14, _KEY_DIR_15, 0x30000000L, _KEY_DIR_16, 0x50000000L; gameSystem.18.cs divides by _KEY_DIR_2 for "/ 65536".
-	public const long _KEY_DIR_0 = 1L << 14;		// slot 14, the first tap key (gameSystem2.cs tap_key_get counts from 14)
+	public const double PI = Math.PI;		// gameSystem.TouchTilt.cs turns radians into degrees by * 180 / PI
+	public const int SYS_TOUCH_MAX = 32;		// touch events kept per frame (gameSystem.GameLoop.cs wraps at it); no evidence for the size: 32
+	public const int TOUCH_CTRL_MAX = 2;		// gameSystem.ScreenKeys.cs touch_posi_idx_chk maps every touch to slot 0 or 1
+	// Key bits: _KEY_DIR_X = 1L << KEY_DIR_X (key slot X sets bit X): gameSystem.MissionMenu.cs compares tt with _KEY_DIR_14, _KEY_DIR_15, 0x30000000L, _KEY_DIR_16, 0x50000000L; gameSystem.FieldMove.cs divides by _KEY_DIR_2 for "/ 65536".
+	public const long _KEY_DIR_0 = 1L << 14;		// slot 14, the first tap key (gameSystem.MenuParts.cs tap_key_get counts from 14)
 	public const long _KEY_DIR_2 = 1L << KEY_DIR_2;
 	public const long _KEY_DIR_4 = 1L << KEY_DIR_4;
 	public const long _KEY_DIR_5 = 1L << KEY_DIR_5;
@@ -81,9 +81,9 @@ public partial class gameSystem : System.Object
 	public const long _KEY_DIR_SC_UP = 1L << KEY_DIR_SC_UP;
 	public const long _KEY_DIR_SC_DN = 1L << KEY_DIR_SC_DN;
 	public const long _KEY_DIR_MOVE = 1L << KEY_DIR_MOVE;
-	public const long _KEY_DIR_SOFT1 = 256L;		// back key: gameSystem.11.cs goes back on "joyTrg & 256L" where gameSystem.13.cs does on _KEY_DIR_SOFT1; gameSystem.53.cs press mode (SYS_KEY_BUTTON_ON 256)
-	public const long _KEY_DIR_SELECT = 2048L;		// confirm key: gameSystem.11.cs confirms on "joyTrg & 2048L" where gameSystem.13.cs does on _KEY_DIR_SELECT
-	public const long _KEY_DIR_CANCEL = 1024L;		// second release mode of gameSystem.53.cs key_on_proc_ana; no evidence for the value: a key bit no other name or literal uses
+	public const long _KEY_DIR_SOFT1 = 256L;		// back key: gameSystem.NameEntry.cs goes back on "joyTrg & 256L" where gameSystem.PremiumShop.cs does on _KEY_DIR_SOFT1; gameSystem.KeyControl.cs press mode (SYS_KEY_BUTTON_ON 256)
+	public const long _KEY_DIR_SELECT = 2048L;		// confirm key: gameSystem.NameEntry.cs confirms on "joyTrg & 2048L" where gameSystem.PremiumShop.cs does on _KEY_DIR_SELECT
+	public const long _KEY_DIR_CANCEL = 1024L;		// second release mode of gameSystem.KeyControl.cs key_on_proc_ana; no evidence for the value: a key bit no other name or literal uses
 
 	long in_key_work;
 	int last_key_pos_on_x;

@@ -1129,7 +1129,7 @@ public partial class gameSystem
         drawString_sub(app, string.Format("{0}:{1:00}", sec / 60, sec % 60), 900 + screen_ofx, 16 - screen_ofy, 9);
     }
 
-    // muki_pos_get for callers that hold the facing in a short (gameSystem.18.cs).
+    // muki_pos_get for callers that hold the facing in a short (gameSystem.FieldMove.cs).
     short muki_pos_get(GameLib app, int cod, short pos, short muki, int size)
     {
         return muki_pos_get(app, cod, pos, (sbyte)muki, size);

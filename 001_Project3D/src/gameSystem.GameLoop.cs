@@ -16,8 +16,8 @@ public partial class gameSystem
 	int canvas_rotate;
 	int canvas_scale = 1;		// divides touch positions (onTouchEventSub); no value in the code: 1, no scaling
 	public bool[] cobj_data_del_flg = new bool[300];		// one per GSYS.cobj_data_obj slot (300)
-	int disp_height = 640;		// gameSystem.48.cs flips y against 640 ("y = 640 - (y + h)")
-	int disp_width = 960;		// gameSystem.10.cs centres text at "480 - cur_msg_len / 2"
+	int disp_height = 640;		// gameSystem.Draw2D.cs flips y against 640 ("y = 640 - (y + h)")
+	int disp_width = 960;		// gameSystem.MessageCodes.cs centres text at "480 - cur_msg_len / 2"
 	int kakin_ans_flg;
 	int kakin_cancel_flg;
 	int kakin_req_flg;
@@ -1089,7 +1089,7 @@ public partial class gameSystem
 	// number (gobj2d.layer = cam_layer, cullingMask = 1 << cam_layer), so at most 32.
 	const int G2D_LAYER_MAX = 32;
 	// Request slots: req_flush keeps a request index in the low 12 bits of its sort key and the
-	// material tables hold one entry per request ("req index 0..1023", gameSystem.48.cs).
+	// material tables hold one entry per request ("req index 0..1023", gameSystem.Draw2D.cs).
 	const int G2D_REQ_MAX = 1024;
 
 	/// <summary>
@@ -1174,7 +1174,7 @@ public partial class gameSystem
 
 	public void snd_req_sub(GameLib app, int no, int ch)
 	{
-		// SndDrv.snd_req_wait holds sound off for a few frames after a map is set up (gameSystem.16.cs).
+		// SndDrv.snd_req_wait holds sound off for a few frames after a map is set up (gameSystem.MapLoad.cs).
 		if (Velroren.SndDrv.snd_req_wait > 0) return;
 		if (no < 0 || ch < 0 || ch >= snd_req_no.Length) return;
 		snd_req_no[ch] = no;

@@ -16,7 +16,7 @@ public partial class gameSystem
 	private short[] sys01_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 	private short[] sys05_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
 	private short[] sys06_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
-	private short[] sys07_ptn = plain_ptn(170);		// content not in the project; one plain rectangle a pattern: patterns 500..669 (the highest drawn: 669, gameSystem.44.cs)
+	private short[] sys07_ptn = plain_ptn(170);		// content not in the project; one plain rectangle a pattern: patterns 500..669 (the highest drawn: 669, gameSystem.BattleCockpit.cs)
 	private short[] sys08_ptn = plain_ptn(121);		// content not in the project; one plain rectangle a pattern: patterns 691..811 (the highest drawn: 811)
 	private short[] sys09_ptn = plain_ptn(20);		// content not in the project; one plain rectangle a pattern: patterns 1503..1522 (draw_title's logo 1522)
 	private short[] kumo00_ptn = new short[0];		// content not in the project; sized to the indexes read: patterns read up to Length (image_ptn_set)
@@ -822,7 +822,7 @@ public partial class gameSystem
 		window_draw( app, x, y, wh, ht, mode, 0, 100 );
 	}
 
-	// The soft-key frame over a full-screen view (the message history, gameSystem.11.cs): the
+	// The soft-key frame over a full-screen view (the message history, gameSystem.NameEntry.cs): the
 	// cockpit item menu_item in the lower corner that sys_save[149] picks, as twitter_draw places it.
 	private void cock_waku_draw( GameLib app, int menu_item )
 	{
@@ -833,7 +833,7 @@ public partial class gameSystem
 
 	// フィールドのコックピット: what the field shows over the map (paint_scr). The requests for the
 	// top layer come first (over map and characters); an open menu (mnuFlg bit 0x10, the menu stack of
-	// gameSystem.28.cs) is drawn in place of the rest, which is: speech balloons, the map name banner,
+	// gameSystem.MenuCommon.cs) is drawn in place of the rest, which is: speech balloons, the map name banner,
 	// the floor label, the top messages, the mini map, the soft keys and, where game_exec registers
 	// key 11, the select button.
 	private void cock_disp( GameLib app )
@@ -983,7 +983,7 @@ public partial class gameSystem
 		}
 	}
 
-	// chk_scr_area with the edge test of gameSystem.21.cs: edge 1 counts every place as on screen
+	// chk_scr_area with the edge test of gameSystem.HitCheck.cs: edge 1 counts every place as on screen
 	// (the callers pass 0, the plain on-screen test).
 	private bool chk_scr_area( GameLib app,int num,int x,int y,int ofs,int edge )
 	{

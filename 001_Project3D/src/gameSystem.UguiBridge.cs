@@ -6,7 +6,7 @@ public partial class gameSystem
 {
 	string codeThanksDialog;
 	float timerThanksDialog;
-	public static string[] Scenario_Text;		// scenario titles for uGUI (13.cs, indexed by the point value); their text is not in the project
+	public static string[] Scenario_Text;		// scenario titles for uGUI (uGUI/Node.cs, indexed by the point value); their text is not in the project
 	public static string[] Scenario_Text_Lock;		// the same while the scenario is locked; their text is not in the project
 
 
@@ -272,7 +272,7 @@ public partial class gameSystem
 
 	/// <summary>
 	/// How far the growth-board area (scr_hensu[6000..25601], 9 boards of 2178) has been filled, kept in
-	/// scr_hensu[2178] (gameSystem.10.cs creates boards while it is below 19602).
+	/// scr_hensu[2178] (gameSystem.MessageCodes.cs creates boards while it is below 19602).
 	/// </summary>
 	public int GetBoardNum(gameSystem.GameLib app)
 	{
@@ -371,7 +371,7 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Icon of the empty equipment slot num of character chr (as drawn by gameSystem.31.cs): the
+	/// Icon of the empty equipment slot num of character chr (as drawn by gameSystem.StatusMenu.cs): the
 	/// character's base weapon icon for slot 0, the armour icons for the others.
 	/// </summary>
 	public int GetItemIconID(int chr, int num)
@@ -438,7 +438,7 @@ public partial class gameSystem
 	}
 
 	/// <summary>
-	/// Support (type 11) skill: the type that gameSystem.41.cs gathers as support skills.
+	/// Support (type 11) skill: the type that gameSystem.BattleAI.cs gathers as support skills.
 	/// </summary>
 	public bool IsSupportSkill(int skill)
 	{
@@ -447,7 +447,7 @@ public partial class gameSystem
 
 	/// <summary>
 	/// Character chr learns skill: its learnt bit is set and it goes to the end of the character's skill
-	/// order (as the learn command of gameSystem.10.cs).
+	/// order (as the learn command of gameSystem.MessageCodes.cs).
 	/// </summary>
 	public void SetSkill(int chr, int skill)
 	{

@@ -1215,7 +1215,7 @@ private void menu_save_ret( GameLib app )
 	} else {
 		sel_ctrl_sub_init( app, app.bk_selVec, app.bk_selNum, app.bk_selMax, app.bk_selXlen, app.bk_selLoopMode ) ;
 		app.sub_cock_draw_cancel_flg = 0 ;
-		//!< メニューの見出しに戻す (フィールドのメニューを開くときの見出し, gameSystem.25.cs)
+		//!< メニューの見出しに戻す (フィールドのメニューを開くときの見出し, gameSystem.Player3D.cs)
 		app.menu_title = japan ? "メニュー" : "Menu" ;
 		kill_menu() ;
 	}

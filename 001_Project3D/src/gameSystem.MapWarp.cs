@@ -1111,7 +1111,7 @@ private bool gctrl_Scr_event_go_chk(GameLib app, short ev_num)
 	return gctrl_Scr_event_go_chk_sub(app, ev_num, 0);
 }
 
-// move_muki_get and chr_touch_chk for callers that hold the positions in ints (gameSystem.25.cs).
+// move_muki_get and chr_touch_chk for callers that hold the positions in ints (gameSystem.Player3D.cs).
 private sbyte move_muki_get(GameLib app, int srcX, int srcY, int dstX, int dstY)
 {
 	return move_muki_get(app, (short)srcX, (short)srcY, (short)dstX, (short)dstY);

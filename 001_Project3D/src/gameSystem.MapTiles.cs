@@ -13,7 +13,7 @@ public partial class gameSystem {
 
 	private int[][] map_scroll_space_tbl = new int[0][];		// content not in the project; sized to the indexes read: rows looped by GetLength(0), columns 0..5
 	private short[][] kakusi_yuka_tbl = new short[0][];		// content not in the project; sized to the indexes read: in parallel with map_png_name_tbl, columns 0..1
-	private short[][][][] map_ani_ofs_tbl = new short[0][][][];		// content not in the project; sized to the indexes read: rows used only below Length (gameSystem.17.cs)
+	private short[][][][] map_ani_ofs_tbl = new short[0][][][];		// content not in the project; sized to the indexes read: rows used only below Length (gameSystem.MapTiles.cs)
 	private sbyte[][] shake_pos_tbl = System.Array.ConvertAll(new sbyte[6][], _ => new sbyte[2]);		// content not in the project; sized to the indexes read: rows 0..5, x and y
 
 	private short[][] map_over_ptn_tbl = System.Array.ConvertAll(new short[100][], _ => new short[0]);		// content not in the project; sized to the indexes read: one row per map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)), pairs looped by Length

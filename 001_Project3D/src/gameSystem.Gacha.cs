@@ -56,11 +56,11 @@ public partial class gameSystem
 
 
 
-	// [level 0..2] of the point gacha (kakin_gatya_level, as selOpt), [3] the item gacha (13.cs); the two given are equal, so the rest too
+	// [level 0..2] of the point gacha (kakin_gatya_level, as selOpt), [3] the item gacha (gameSystem.PremiumShop.cs); the two given are equal, so the rest too
 	short[] gatya_price_tbl = {
 		 150, 150, 150, 150
 	};
-	// [0] item 579 for the step gacha, [1] points for eleven of the point gacha, [2] eleven of the item gacha (13.cs), as [1]
+	// [0] item 579 for the step gacha, [1] points for eleven of the point gacha, [2] eleven of the item gacha (gameSystem.PremiumShop.cs), as [1]
 	short[] gatya_10_price_tbl = {
 		 5, 1500, 1500
 	};

@@ -3477,7 +3477,7 @@ public partial class gameSystem {
 		return neg ? -num : num;
 	}
 
-	// num in decimal with at least keta digits (0 pads nothing; gameSystem.33.cs asks 2 for "05").
+	// num in decimal with at least keta digits (0 pads nothing; gameSystem.FormationMenu.cs asks 2 for "05").
 	private string NumKeta(GameLib app, int num, int keta) {
 		return get_str_small_num(app, num, keta);
 	}
@@ -3769,7 +3769,7 @@ public partial class gameSystem {
 
 	// Floor damage: every living party member (chr -1) or character chr loses dmg HP (the current
 	// HP in the two words 394/1115 + character), never below 1, as the fall damage of
-	// gameSystem.26.cs. Returns how many were hurt, so the caller flashes the screen.
+	// gameSystem.MapWarp.cs. Returns how many were hurt, so the caller flashes the screen.
 	int party_dmg(GameLib app, int chr, int dmg) {
 		int cnt = 0;
 

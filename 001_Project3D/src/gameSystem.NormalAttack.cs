@@ -288,7 +288,7 @@ public partial class gameSystem {
 	/// Sets the targets of a skill (or of a normal attack widened by equipment) from the chosen
 	/// battler tag and the target type. The targets are taken on tag's side: players 0 to
 	/// btl_ply_max-1, enemies btl_ply_max up. Type 2 is the actor itself; 7 is tag's row (same
-	/// btl_chr_pos); 10 is tag's column (same (area-5)%3, as the column test of gameSystem.39.cs);
+	/// btl_chr_pos); 10 is tag's column (same (area-5)%3, as the column test of gameSystem.BattleCamera.cs);
 	/// 1, 3, 8, 11, 12, 13 and 15 are the whole side; every other type (0, 4, 5, 6 ...) is tag alone.
 	/// Widened ranges take only living battlers; tag itself is always listed first.
 	/// </summary>

@@ -7,7 +7,7 @@ public partial class gameSystem
 	int[][] passive_skill_tbl = new int[0][];		// content not in the project; sized to the indexes read: read only below Length
 	int[][] passive_skill_num_tbl = new int[0][];		// content not in the project; sized to the indexes read: in parallel with passive_skill_tbl
 	int[][] spe_job_get_board_tbl = new int[0][];		// content not in the project; sized to the indexes read: looped by Length
-	string[] job_str_tbl = System.Array.ConvertAll(new string[9 * 3], _ => "");		// content not in the project; sized to the indexes read: job * 3 + 0..2, characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs); empty strings
+	string[] job_str_tbl = System.Array.ConvertAll(new string[9 * 3], _ => "");		// content not in the project; sized to the indexes read: job * 3 + 0..2, characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.BattleScene.cs); empty strings
 
 	void menu_skill_ret(GameLib app)
 	{

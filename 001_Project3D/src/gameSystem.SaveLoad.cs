@@ -14,7 +14,7 @@ public partial class gameSystem
 
 
 short[][] map_zoom_limit_tbl = System.Array.ConvertAll(new short[100][], _ => new short[0]);		// content not in the project; sized to the indexes read: one row per map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)), pairs looped by Length
-sbyte[] opt_idx_cnt = { 2, 0, 0, 0, 7 };		// values per option row: row 0 the touch particle sys_save[KEY_DIR_MENU] off 0 / on 1 (gameSystem.50.cs tests != 0), row 4 the pad type sys_save[0x1c] 0..6 (pad_ptn_tbl has 7 entries, pad_chg_chk)
+sbyte[] opt_idx_cnt = { 2, 0, 0, 0, 7 };		// values per option row: row 0 the touch particle sys_save[KEY_DIR_MENU] off 0 / on 1 (gameSystem.GameLoop.cs tests != 0), row 4 the pad type sys_save[0x1c] 0..6 (pad_ptn_tbl has 7 entries, pad_chg_chk)
 short[] title_bg_y_tbl = new short[4];		// content not in the project; sized to the indexes read: srnd % 4
 int[] title_bg_spd_tbl = new int[3];		// content not in the project; sized to the indexes read: srnd % 3
 int[][] top_half_area_tbl = new int[0][];		// content not in the project; sized to the indexes read: rows looped by Length
@@ -22,7 +22,7 @@ int[,] top_obj_make_tbl = new int[16, 4];		// content not in the project; sized 
 int[] kumo2_col_tbl = new int[100];		// content not in the project; sized to the indexes read: index a map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl))
 int[,,] kumo2_ctrl_tbl = new int[8, 3, 3];		// content not in the project; sized to the indexes read: rows 0..7 (bits 24.. of map_top_obj_ptn), 3 channels, columns 0..2
 // Files of map index idx by type (0 pattern, 1 heights, 2 stops, 3 warps, 4 upper layers, 5 enemies:
-// gameSystem.17.cs). Map numbers run to 99 (worpMap 396 = map 99); the plain form names no file, which
+// gameSystem.MapTiles.cs). Map numbers run to 99 (worpMap 396 = map 99); the plain form names no file, which
 // map_data_read counts as read and the loaders as empty. Maps 0 and 1 have their warps (a warp each to the other)
 // and their patterns (size and cells of field00, 14x8, and field01, 40x6; cell 0 floor, 1 wall, attributes from the
 // map's attribute file in map_atr_file_table: GALMap, files/Map/Yuka_1);

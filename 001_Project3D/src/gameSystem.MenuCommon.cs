@@ -19,13 +19,13 @@ public partial class gameSystem {
 /// </summary>
 private Delegate[][] menu_func_tbl = System.Array.ConvertAll(new Delegate[15][], _ => new Delegate[3]);		// menu stack [depth][ctrl, draw, ret]: one level per add_menu call site (15); menu_work_init reads the triples without making them
 
-private int[] stat_bup_start_tbl = new int[9];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs)
-private int[] stat_hyoujyou_start_tbl = new int[9];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs)
-private int[,] stat_hyoujyou_ofs_tbl = new int[9, 4];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs), columns 0..3
+private int[] stat_bup_start_tbl = new int[9];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.BattleScene.cs)
+private int[] stat_hyoujyou_start_tbl = new int[9];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.BattleScene.cs)
+private int[,] stat_hyoujyou_ofs_tbl = new int[9, 4];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.BattleScene.cs), columns 0..3
 private int[] col_tbl;
 private short[][][] gatya_rare_tbl = System.Array.ConvertAll(new short[4][][], _ => new short[2][] { new short[0], new short[0] });		// content not in the project; sized to the indexes read: rows 0..3, modes 0..1, groups (as gatya_seed_item_tbl / gatya_item_tbl, no groups)
 private short[][][][] gatya_item_tbl = System.Array.ConvertAll(new short[2][][][], _ => new short[1][][] { new short[0][] });		// content not in the project; sized to the indexes read: modes 0..1, row 0, groups looped by Length
-private short[][][][] gatya_seed_item_tbl = new short[2][][][] { new short[0][][], new short[0][][] };		// content not in the project; sized to the indexes read: modes 0..1 (gameSystem3.cs caps mode at 1), groups looped by Length
+private short[][][][] gatya_seed_item_tbl = new short[2][][][] { new short[0][][], new short[0][][] };		// content not in the project; sized to the indexes read: modes 0..1 (gameSystem.Gacha.cs caps mode at 1), groups looped by Length
 private int[] col_idx_tbl = new int[5];		// content not in the project; sized to the indexes read: slot counts 0..4 (get_wep_slot_num)
 private int[] col_idx_tbl2 = new int[5];		// content not in the project; sized to the indexes read: slot counts 0..4 (get_wep_slot_num)
 
@@ -420,7 +420,7 @@ private static readonly short[][][][] gatya_box_item_tbl2 = new short[][][][] { 
 
   //-----------------------------------------------------------------------------
   // メインメニュー (12 アイコン, selMnu) の入力。開くアニメ (menu_act_time < 0) の間は待つ。
-  // 6: 戦略 (GameSystem.33.cs が戻り先を 6 にする), 8: システム (システムの下の画面が戻り先を 8 にする)
+  // 6: 戦略 (gameSystem.FormationMenu.cs が戻り先を 6 にする), 8: システム (システムの下の画面が戻り先を 8 にする)
   private void menu_main_ctrl(GameLib app)
   {
     if (app.menu_act_time < 0)
@@ -470,8 +470,8 @@ private static readonly short[][][][] gatya_box_item_tbl2 = new short[][][][] { 
       switch (app.selMnu)
       {
       // Evidence per icon: 1 skills (menu_main_draw marks the member for icon 1 only while selSys is 2, the skills screen's tab focus:
-      // chr_skill_draw, menu_skill_ret); 2 farm (its harvest badge, gameSystem.9.cs); 5 equipment (menu_main_draw hides the party
-      // panel for it, menu_soubi_ret; its uGUI screen stands in); 6 tactics (GameSystem.33.cs sets selMnu 6); 8 system (its
+      // chr_skill_draw, menu_skill_ret); 2 farm (its harvest badge, gameSystem.FloorMoves.cs); 5 equipment (menu_main_draw hides the party
+      // panel for it, menu_soubi_ret; its uGUI screen stands in); 6 tactics (gameSystem.FormationMenu.cs sets selMnu 6); 8 system (its
       // screens set selMnu 8); 10 growth board (men_idx_tbl gives it a member choice, CockDrawFlag hides the panels for it only).
       // 0, 3, 4 and 7 are the icons with neither a screen above nor a member choice (men_idx_tbl -1); the code names no icon for the
       // status screen, the memo and the missions, which nothing else opens, so they take them in order: 0 the status screen (uGUI
@@ -518,7 +518,7 @@ private static readonly short[][][][] gatya_box_item_tbl2 = new short[][][][] { 
         snd_req_sub(app, KEY_DIR_11, 1);
         menu_sys_init(app);
         break;
-      // Save: the field's save shortcut opens it as selMnu 9 (gameSystem.25.cs:744/769), locked as icon 9 (gameSystem.9.cs:526).
+      // Save: the field's save shortcut opens it as selMnu 9 (gameSystem.Player3D.cs:744/769), locked as icon 9 (gameSystem.FloorMoves.cs:526).
       case 9:
         snd_req_sub(app, KEY_DIR_11, 1);
         menu_save_init(app);

@@ -7,7 +7,7 @@ public partial class gameSystem
 	// [mode, world]: the flag that a vehicle is kept on the world (1 ship, 2 airship, 3 the other
 	// flying vehicle; mode 0 keeps none), and [mode * 2 + x/y or 6 + mode for the facing, world] where its
 	// place is kept. get_now_world gives world 0 only, so one column: the flags and variables that
-	// gameSystem.10.cs and 16.cs set beside these calls (KEY_SENSOR_INIT, 58, 65; 253/254, 93/94, 95/96,
+	// gameSystem.MessageCodes.cs and gameSystem.MapLoad.cs set beside these calls (KEY_SENSOR_INIT, 58, 65; 253/254, 93/94, 95/96,
 	// KEY_DIR_25, KEY_DIR_26, KEY_DIR_17).
 	private short[,] world_ride_map_flg_idx_tbl = { { -1 }, { KEY_SENSOR_INIT }, { 58 }, { 65 } };
 	private short[,] world_ride_pos_idx_tbl = { { 253 }, { 254 }, { 93 }, { 94 }, { 95 }, { 96 }, { KEY_DIR_25 }, { KEY_DIR_26 }, { KEY_DIR_17 } };
@@ -15,7 +15,7 @@ public partial class gameSystem
 	// fewest rows: the new game's opening (mode 0) loads one picture, file 0 of no1429; mode 1 has none.
 	private int[][][] prologue_img_tbl = { new int[][] { new int[] { 0 } }, new int[0][] };
 	private short[][] map_floor_tbl = System.Array.ConvertAll(new short[100][], _ => new short[1]);		// content not in the project; sized to the indexes read: one row per map (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)), column 0 read
-	private short[][] face_pos_tbl = System.Array.ConvertAll(new short[9][], _ => new short[4]);		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs), columns 0..3
+	private short[][] face_pos_tbl = System.Array.ConvertAll(new short[9][], _ => new short[4]);		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.BattleScene.cs), columns 0..3
 	private short[] face_ptn_ofs_tbl = new short[KEY_DIR_22 + 4];		// content not in the project; sized to the indexes read: face and mouth types 0..3 (hyouzyou_tbl) from 0, KEY_DIR_1 and KEY_DIR_22
 	private int[][] mini_map_town_point = new int[][] { new int[0] };		// content not in the project; sized to the indexes read: world 0 only (get_now_world), points looped by Length
 	private short[][][] nuru_chk_tbl_base = System.Array.ConvertAll(new short[8][][], _ => new short[][] { new short[3], new short[] { -1, -1, 0 }, new short[3], new short[] { -1, -1, 0 } });		// content not in the project; sized to the indexes read: vec 0..7; rows 0 and 2 are read first, rows 1 and 3 only the -1, -1 end marker (no slide)

@@ -59,7 +59,7 @@ public partial class gameSystem
 	/*
 	 * 画面エフェクト (efe_draw_flg): effect number in the low 7 bits, 0x80 once it has run its time.
 	 * disp_efe_ctrl runs it a frame at a time and efe_draw draws it: 1 a red flash (floor damage),
-	 * 7 a shake (the map drawing shakes itself, gameSystem.17.cs), 3 and 11 fade in from black (a new
+	 * 7 a shake (the map drawing shakes itself, gameSystem.MapTiles.cs), 3 and 11 fade in from black (a new
 	 * map), 12, 14 and 22 fade out to black (warp, quit, encounter); after a fade out the screen stays
 	 * black (efe_fade_draw_flg) until the next fade in.
 	 */

@@ -1093,7 +1093,7 @@ public partial class gameSystem
 		}
 	}
 
-	// gameSystem.42.cs gives only the type: mode, time and wait 0, as most callers pass them.
+	// gameSystem.BattleHud.cs gives only the type: mode, time and wait 0, as most callers pass them.
 	private void set_3d_camera(GameLib app, int type, int mode = 0, int time = 0, int wait = 0, int wait2 = -1, Vector3 ? ofs = null)
 	{
 		if ( ofs != null )

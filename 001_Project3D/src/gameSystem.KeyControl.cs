@@ -616,8 +616,8 @@ public partial class gameSystem {
 		}
 
 		// joyCnt, the cursor keys of the menus: the direction keys (the screen's in key, the pad's and the keyboard's in
-		// chk_real_ana_key, as the field joins them in gameSystem.25.cs) on their press, then while held again 6 frames
-		// later and every 5 after, at the pace of the pad's repeat (joyCntPad, gameSystem.55.cs); none while input is held off.
+		// chk_real_ana_key, as the field joins them in gameSystem.Player3D.cs) on their press, then while held again 6 frames
+		// later and every 5 after, at the pace of the pad's repeat (joyCntPad, gameSystem.KeyCursor.cs); none while input is held off.
 		long dir = ( key | chk_real_ana_key ) & DEF_KEY_MOVE;
 		if( dir == 0 || ( dir & ~( app.joyOld | chk_real_ana_key_old ) ) != 0 ) {
 			app.joyCntCnt = 0;

@@ -3,11 +3,11 @@ using UnityEngine;
 
 public partial class gameSystem
 {
-    private string[][] btl_chr_ani_file_tbl = System.Array.ConvertAll(new string[9][], _ => new string[0]);		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs), pairs looped by Length
+    private string[][] btl_chr_ani_file_tbl = System.Array.ConvertAll(new string[9][], _ => new string[0]);		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.BattleScene.cs), pairs looped by Length
     private short[] emy_chr_img_tbl = new short[256 * 3];		// content not in the project; sized to the indexes read: three per enemy image 0..255 (emy_chr_img is a byte)
-    private float[,] btl_atk_snd_req_tbl = new float[9, 2];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs), columns 0..1
+    private float[,] btl_atk_snd_req_tbl = new float[9, 2];		// content not in the project; sized to the indexes read: characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.BattleScene.cs), columns 0..1
     private short[] revival_item_tbl = new short[0];		// content not in the project; sized to the indexes read: looped by Length
-    public static int[,] btl_player_model_tbl = new int[2, 9];		// content not in the project; sized to the indexes read: rows 0..1, characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.38.cs)
+    public static int[,] btl_player_model_tbl = new int[2, 9];		// content not in the project; sized to the indexes read: rows 0..1, characters 0..8 (battle objects 0..8 precede the enemies at 9, gameSystem.BattleScene.cs)
     public static readonly string[] uno_parts_tex_name = System.Array.ConvertAll(new string[1], _ => "");		// content not in the project; sized to the indexes read: index wep_fbx_idx / amr_fbx_idx values (0 in their plain form); empty strings
 
     private void btl_chr_fbx_road_idx(GameLib app, int mode, int idx, int read_mode)
@@ -255,7 +255,7 @@ public partial class gameSystem
     // The model of enemy battler idx standing at area (5 up; btl_mon_fbx_road places by emy_pos_get's
     // count from 0, as btl_fbx_tex_reset places with area - 5): btl_mon_fbx_road loads monster btl_emy_no with
     // the colour in the low byte of its monster data flags (monster_dat_tbl[..][KEY_DIR_7]; bit 256 is
-    // another flag, gameSystem.45.cs).
+    // another flag, gameSystem.Monsters.cs).
     private void btl_emy_model_set(GameLib app, int idx, int area, int flg)
     {
         int no = idx - app.btl_ply_max;
@@ -286,7 +286,7 @@ public partial class gameSystem
 
     // The uno character's model shows the parts it wears: each child named after a part
     // (uno_parts_tex_name) is shown only for the equipped weapon (scr_hensu[515]) and armours
-    // (scr_hensu[523], [3393]), as gameSystem.40.cs picks their textures. In battle (slot idx) the
+    // (scr_hensu[523], [3393]), as gameSystem.BattleModels.cs picks their textures. In battle (slot idx) the
     // shown parts are kept in btl_chr_uno_obj for uno_obj_reset; the field passes -1.
     private void uno_parts_set(GameLib app, int idx, GameObject model, int mode = 0)
     {
