@@ -40,7 +40,7 @@ public partial class gameSystem
 
             if (app.move_alpha_spd[moveChrIdx] <= 1)
             {
-                FieldManager.SetAlpha(num, 0.01f * (float)(app.move_alpha_obj[moveChrIdx] / 4096.0f));
+                FieldManager.SetAlpha(num, 0.01f * (app.move_alpha_obj[moveChrIdx] / 4096.0f));
             }
             else
             {
@@ -61,7 +61,7 @@ public partial class gameSystem
                 if (time <= 0.0f) time = 0.0f;
                 // move_alpha_obj is fixed point with 4096 per percent: 204800 gives 50, which is
                 // an alpha of 0.5.
-                FieldManager.SetAlpha(num, 0.01f * (float)(app.move_alpha_obj[moveChrIdx] / 4096.0f), time);
+                FieldManager.SetAlpha(num, 0.01f * (app.move_alpha_obj[moveChrIdx] / 4096.0f), time);
 
                 // Each fade lengthens this mover's wait by four times its speed: speed 3 adds 12.
                 app.move_wait_time[moveChrIdx] += app.move_alpha_spd[moveChrIdx] * 4;
