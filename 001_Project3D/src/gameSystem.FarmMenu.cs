@@ -711,8 +711,8 @@ public partial class gameSystem
 		y += screen_ofy + G2dCameraOffsetY;
 		for (i = 0; i < 3; i++)
 		{
-			// Only a fresh press starts tracking: down now and up before. Up to three touch points
-			// are checked.
+			// A touch that is down and not released this frame (last_touch_pos is set only on
+			// release) is checked. Up to three touch points are checked.
 			if (touch_pos_x[i] != -1 &&
 					last_touch_pos_x[i] == -1)
 			{

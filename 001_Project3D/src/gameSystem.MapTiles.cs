@@ -1281,7 +1281,7 @@ public partial class gameSystem {
 	}
 
 	/*
-	 * Map tables and the views of the split screen (issue 5).
+	 * Map tables and the views of the split screen.
 	 *
 	 * The map files are read through map_data_read(app, type, gctrl_map_idx_get(...), any_buff):
 	 * type 0 the pattern (gctrl_map_ptn_tbl_get), 1 heights, 2 scroll stop areas, 3 warps, 4 the

@@ -3491,7 +3491,7 @@ public partial class gameSystem {
 	}
 
 	/*
-	 * Readers and helpers of the message codes (issue 5).
+	 * Readers and helpers of the message codes.
 	 */
 
 	// Length of the separator of delim (a text slot) at str[i], 0 when there is none: the slot's whole

@@ -912,7 +912,7 @@ public partial class gameSystem
 	}
 
 	/*
-	 * Footprints (issue 5): the player on foot leaves one on each cell of level ground it enters;
+	 * Footprints: the player on foot leaves one on each cell of level ground it enters;
 	 * they fade and go, the oldest first.
 	 */
 	const int FOOTPRINT_MAX = 16;			// footprints kept at once

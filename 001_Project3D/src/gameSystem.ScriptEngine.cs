@@ -840,7 +840,7 @@ public partial class gameSystem {
 	}
 
 	/*
-	 * Script engine (issue 5): the events that scr_hensu[0] requests run here, one message page at
+	 * Script engine: the events that scr_hensu[0] requests run here, one message page at
 	 * a time, through the message interpreter _code_drawString (gameSystem.MessageCodes.cs).
 	 *
 	 * The scripts (the common file, then the map's, read into scr_data by coroutine_map_res_read)
@@ -1599,7 +1599,7 @@ public partial class gameSystem {
 	}
 
 	/*
-	 * Map cells (issue 5). map_data holds the attribute of each cell (its number among atrWlk's
+	 * Map cells. map_data holds the attribute of each cell (its number among atrWlk's
 	 * groups) in the low 12 bits and 0x2000 while a character stands on it (set_hit_atr).
 	 */
 
@@ -1645,7 +1645,7 @@ public partial class gameSystem {
 	}
 
 	/*
-	 * Vehicles (issue 5): scr_flg[37] is the ride (0 on foot, 1 ship, 2 airship, 5 the other flying
+	 * Vehicles: scr_flg[37] is the ride (0 on foot, 1 ship, 2 airship, 5 the other flying
 	 * vehicle); the ship stands at gchr 1, the airship at gchr 2.
 	 */
 

@@ -752,7 +752,7 @@ public partial class gameSystem
 	}
 
 	/*
-	 * Symbol enemies of the map (issue 5). Their places are cells (emy_pos_x, emy_pos_y); the
+	 * Symbol enemies of the map. Their places are cells (emy_pos_x, emy_pos_y); the
 	 * groups of places they may appear on come from the map's enemy file (map_emy_tbl_get).
 	 */
 

@@ -1060,7 +1060,7 @@ public partial class gameSystem
 	}
 
 	/*
-	 * Characters on the field (issue 5): their life, their step of thought each frame and the
+	 * Characters on the field: their life, their step of thought each frame and the
 	 * scripted paths of %m (the move slots that move_chr_make_idx_get hands out).
 	 */
 
