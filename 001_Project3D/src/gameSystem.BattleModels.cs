@@ -166,9 +166,8 @@ public partial class gameSystem
                     for (int i = 0; i < animators.Length; i++)
                         animators[i].SetFloat(RENTALIN.TEXT.no1840, spd_base * ply_speed);
                     GSYS.obj_animator[chrNo] = animators;
-                }
-                if (GSYS.cobj_data_obj[chrNo] != null)
                     GSYS.cobj_data_obj[chrNo].transform.rotation = new Quaternion(0f, 0f, 0f, 0f);
+                }
             }
 
             if (read_mode != 0)

@@ -337,7 +337,6 @@ public partial class gameSystem {
 
                         if(child_flg == 0){
                             gchr_draw_chr(app, chr_idx, drw_x, drw_y, (short)pat, alpha, rgb_alpha, 0, 0);
-                            chr_draw_scale_half_flg = 0;
                         }
                         chr_draw_scale_half_flg = 0;
 

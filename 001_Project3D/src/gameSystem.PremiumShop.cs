@@ -1674,13 +1674,14 @@ private void kakin_chk_ctrl(gameSystem.GameLib app){
 						}
 					}
 					if(w1 >= app.gatya_box_list_max.Length){
+						int gtype = gatya_category_tbl[cat_row, app.itemIdxSta] == 2 ? 0 : 1;
 						// 上限消化クリア
 						gatya_item_limit_clr(app,
-						gatya_category_tbl[cat_row, app.itemIdxSta] == 2 ? 0 : 1
+						gtype
 						);
 						// ガチャ BOX リスト再取得
 						gatya_box_list_init(app,
-						gatya_category_tbl[cat_row, app.itemIdxSta] == 2 ? 0 : 1
+						gtype
 						, app.kakin_gatya_level);
 					}
 				}
