@@ -3,8 +3,8 @@ public partial class gameSystem {
     /// <summary>
     /// Per reward, the scr_hensu index that marks it as claimed.
     /// </summary>
-    // content not in the project: the one reward's claimed mark at 4270 (free: 4270..4299 lies unused before the item counts, gameSystem_dq5.cs)
-    private short[]   trophy_housyuu_get_hen_tbl = new short[] { 4270 };
+    // content not in the project: the one reward's claimed mark at 4480 (free: 4480..4880 lies unused after the symbol enemies, 4000 + 15 * 30 + 29, gameSystem.emy.cs)
+    private short[]   trophy_housyuu_get_hen_tbl = new short[] { 4480 };
     /// <summary>
     /// Rows describe where progress is read from. [0] is the source index, [1] is 0 for a plain
     /// scr_hensu read and 1 for sint_get, and [2] set to 99 reads sys_save instead.

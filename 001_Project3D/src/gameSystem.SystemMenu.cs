@@ -817,7 +817,7 @@ public partial class gameSystem {
 	}
 
 	// 図鑑: 会ったモンスターの印 (1 体 1 ビット, monster_name_tbl の番号 + 1)
-	const int ZUKAN_HENSU = 4881;		// no code uses scr_hensu[4881..4899] (the item counts end at 4880, the symbol enemies start at 4900)
+	const int ZUKAN_HENSU = 4881;		// no code uses scr_hensu[4881..4899] (the symbol enemies start at 4900)
 	const int ZUKAN_WORDS = 19;		// 19 * 16 = 304 bits, more than the monsters of monster_name_tbl
 	int monster_zukan_cnt;
 

@@ -439,34 +439,34 @@ public partial class gameSystem
 		{
 			// Each 32-bit value is stored as two shorts, low half first. emy_data_load reads back
 			// the same layout.
-			app.scr_hensu[4000 + (int)b * 16] = (short)(app.emy_pos_x[(int)b] & 65535);
-			app.scr_hensu[4000 + (int)b * 16 + 1] = (short)(app.emy_pos_x[(int)b] >> 16 & 65535);
-			app.scr_hensu[4000 + (int)b * 16 + 2] = (short)(app.emy_pos_y[(int)b] & 65535);
-			app.scr_hensu[4000 + (int)b * 16 + 3] = (short)(app.emy_pos_y[(int)b] >> 16 & 65535);
-			app.scr_hensu[4000 + (int)b * 16 + 4] = (short)(app.emy_repop_time[(int)b] & 65535);
-			app.scr_hensu[4000 + (int)b * 16 + 5] = (short)(app.emy_repop_time[(int)b] >> 16 & 65535);
-			app.scr_hensu[4000 + (int)b * 16 + 6] = (short)(app.emy_btl_group[(int)b] & 65535);
-			app.scr_hensu[4000 + (int)b * 16 + 7] = (short)(app.emy_btl_group[(int)b] >> 16 & 65535);
-			app.scr_hensu[4000 + (int)b * 16 + 8] = (short)(app.emy_btl_group_idx[(int)b] & 65535);
-			app.scr_hensu[4000 + (int)b * 16 + 9] = (short)(app.emy_btl_group_idx[(int)b] >> 16 & 65535);
-			app.scr_hensu[4000 + (int)b * 16 + 10] = (short)(app.emy_btl_time[(int)b] & 65535);
-			app.scr_hensu[4000 + (int)b * 16 + 11] = (short)(app.emy_btl_time[(int)b] >> 16 & 65535);
-			app.scr_hensu[4000 + (int)b * 16 + 12] = app.emy_group_no[(int)b];
-			app.scr_hensu[4000 + (int)b * 16 + 13] = app.emy_scr_stop[(int)b];
+			app.scr_hensu[4000 + (int)b * 30] = (short)(app.emy_pos_x[(int)b] & 65535);
+			app.scr_hensu[4000 + (int)b * 30 + 1] = (short)(app.emy_pos_x[(int)b] >> 16 & 65535);
+			app.scr_hensu[4000 + (int)b * 30 + 2] = (short)(app.emy_pos_y[(int)b] & 65535);
+			app.scr_hensu[4000 + (int)b * 30 + 3] = (short)(app.emy_pos_y[(int)b] >> 16 & 65535);
+			app.scr_hensu[4000 + (int)b * 30 + 4] = (short)(app.emy_repop_time[(int)b] & 65535);
+			app.scr_hensu[4000 + (int)b * 30 + 5] = (short)(app.emy_repop_time[(int)b] >> 16 & 65535);
+			app.scr_hensu[4000 + (int)b * 30 + 6] = (short)(app.emy_btl_group[(int)b] & 65535);
+			app.scr_hensu[4000 + (int)b * 30 + 7] = (short)(app.emy_btl_group[(int)b] >> 16 & 65535);
+			app.scr_hensu[4000 + (int)b * 30 + 8] = (short)(app.emy_btl_group_idx[(int)b] & 65535);
+			app.scr_hensu[4000 + (int)b * 30 + 9] = (short)(app.emy_btl_group_idx[(int)b] >> 16 & 65535);
+			app.scr_hensu[4000 + (int)b * 30 + 10] = (short)(app.emy_btl_time[(int)b] & 65535);
+			app.scr_hensu[4000 + (int)b * 30 + 11] = (short)(app.emy_btl_time[(int)b] >> 16 & 65535);
+			app.scr_hensu[4000 + (int)b * 30 + 12] = app.emy_group_no[(int)b];
+			app.scr_hensu[4000 + (int)b * 30 + 13] = app.emy_scr_stop[(int)b];
 			for (byte b2 = 0; b2 < 4; b2 += 1)
 			{
-				app.scr_hensu[4000 + (int)b * 16 + 14 + (int)b2] = app.emy_btl_no_tbl[(int)b, (int)b2];
+				app.scr_hensu[4000 + (int)b * 30 + 14 + (int)b2] = app.emy_btl_no_tbl[(int)b, (int)b2];
 			}
-			app.scr_hensu[4000 + (int)b * 16 + 18] = app.emy_btl_bonus_flg[(int)b];
-			app.scr_hensu[4000 + (int)b * 16 + 19] = app.emy_btl_search_lv[(int)b];
+			app.scr_hensu[4000 + (int)b * 30 + 18] = app.emy_btl_bonus_flg[(int)b];
+			app.scr_hensu[4000 + (int)b * 30 + 19] = app.emy_btl_search_lv[(int)b];
 			for (byte b3 = 0; b3 < 4; b3 += 1)
 			{
-				app.scr_hensu[4000 + (int)b * 16 + 20 + (int)b3 * 2] = app.emy_btl_drop_item[(int)b, (int)b3, 0];
-				app.scr_hensu[4000 + (int)b * 16 + 21 + (int)b3 * 2] = app.emy_btl_drop_item[(int)b, (int)b3, 1];
+				app.scr_hensu[4000 + (int)b * 30 + 20 + (int)b3 * 2] = app.emy_btl_drop_item[(int)b, (int)b3, 0];
+				app.scr_hensu[4000 + (int)b * 30 + 21 + (int)b3 * 2] = app.emy_btl_drop_item[(int)b, (int)b3, 1];
 			}
 			// Two byte fields share one short, with the first field in the high byte.
-			app.scr_hensu[4000 + (int)b * 16 + 28] = (short)(((int)app.emy_chr_img[(int)b] & 255) << 8 | ((int)app.emy_pos_lv[(int)b] & 255));
-			app.scr_hensu[4000 + (int)b * 16 + 29] = (short)(((int)app.emy_active[(int)b] & 255) << 8 | ((int)app.emy_pos_muki[(int)b] & 255));
+			app.scr_hensu[4000 + (int)b * 30 + 28] = (short)(((int)app.emy_chr_img[(int)b] & 255) << 8 | ((int)app.emy_pos_lv[(int)b] & 255));
+			app.scr_hensu[4000 + (int)b * 30 + 29] = (short)(((int)app.emy_active[(int)b] & 255) << 8 | ((int)app.emy_pos_muki[(int)b] & 255));
 			b += 1;
 		}
 		b = 0;
@@ -485,33 +485,33 @@ public partial class gameSystem
 		byte b = 0;
 		while ((int)b < 16)
 		{
-			app.emy_pos_x[(int)b] = ((app.scr_hensu[4000 + (int)b * 16 + 1] & 65535) << 16 | (int)(app.scr_hensu[4000 + (int)b * 16] & 65535));
-			app.emy_pos_y[(int)b] = ((app.scr_hensu[4000 + (int)b * 16 + 3] & 65535) << 16 | (int)(app.scr_hensu[4000 + (int)b * 16 + 2] & 65535));
-			app.emy_repop_time[(int)b] = ((int)(app.scr_hensu[4000 + (int)b * 16 + 5] & 65535) << 16 | (int)(app.scr_hensu[4000 + (int)b * 16 + 4] & 65535));
-			app.emy_btl_group[(int)b] = ((app.scr_hensu[4000 + (int)b * 16 + 7] & 65535) << 16 | (int)(app.scr_hensu[4000 + (int)b * 16 + 6] & 65535));
-			app.emy_btl_group_idx[(int)b] = ((app.scr_hensu[4000 + (int)b * 16 + 9] & 65535) << 16 | (int)(app.scr_hensu[4000 + (int)b * 16 + 8] & 65535));
-			app.emy_btl_time[(int)b] = ((int)(app.scr_hensu[4000 + (int)b * 16 + 11] & 65535) << 16 | (int)(app.scr_hensu[4000 + (int)b * 16 + 10] & 65535));
-			app.emy_group_no[(int)b] = app.scr_hensu[4000 + (int)b * 16 + 12];
-			app.emy_scr_stop[(int)b] = app.scr_hensu[4000 + (int)b * 16 + 13];
+			app.emy_pos_x[(int)b] = ((app.scr_hensu[4000 + (int)b * 30 + 1] & 65535) << 16 | (int)(app.scr_hensu[4000 + (int)b * 30] & 65535));
+			app.emy_pos_y[(int)b] = ((app.scr_hensu[4000 + (int)b * 30 + 3] & 65535) << 16 | (int)(app.scr_hensu[4000 + (int)b * 30 + 2] & 65535));
+			app.emy_repop_time[(int)b] = ((int)(app.scr_hensu[4000 + (int)b * 30 + 5] & 65535) << 16 | (int)(app.scr_hensu[4000 + (int)b * 30 + 4] & 65535));
+			app.emy_btl_group[(int)b] = ((app.scr_hensu[4000 + (int)b * 30 + 7] & 65535) << 16 | (int)(app.scr_hensu[4000 + (int)b * 30 + 6] & 65535));
+			app.emy_btl_group_idx[(int)b] = ((app.scr_hensu[4000 + (int)b * 30 + 9] & 65535) << 16 | (int)(app.scr_hensu[4000 + (int)b * 30 + 8] & 65535));
+			app.emy_btl_time[(int)b] = ((int)(app.scr_hensu[4000 + (int)b * 30 + 11] & 65535) << 16 | (int)(app.scr_hensu[4000 + (int)b * 30 + 10] & 65535));
+			app.emy_group_no[(int)b] = app.scr_hensu[4000 + (int)b * 30 + 12];
+			app.emy_scr_stop[(int)b] = app.scr_hensu[4000 + (int)b * 30 + 13];
 			for (int i = 0; i < 4; i++)
 			{
-				app.emy_btl_no_tbl[(int)b, i] = app.scr_hensu[4000 + (int)b * 16 + 14 + i];
+				app.emy_btl_no_tbl[(int)b, i] = app.scr_hensu[4000 + (int)b * 30 + 14 + i];
 			}
-			app.emy_btl_bonus_flg[(int)b] = app.scr_hensu[4000 + (int)b * 16 + 18];
-			app.emy_btl_search_lv[(int)b] = app.scr_hensu[4000 + (int)b * 16 + 19];
+			app.emy_btl_bonus_flg[(int)b] = app.scr_hensu[4000 + (int)b * 30 + 18];
+			app.emy_btl_search_lv[(int)b] = app.scr_hensu[4000 + (int)b * 30 + 19];
 			for (int i = 0; i < 4; i++)
 			{
-				app.emy_btl_drop_item[(int)b, i, 0] = app.scr_hensu[4000 + (int)b * 16 + 20 + i * 2];
-				app.emy_btl_drop_item[(int)b, i, 1] = app.scr_hensu[4000 + (int)b * 16 + 21 + i * 2];
+				app.emy_btl_drop_item[(int)b, i, 0] = app.scr_hensu[4000 + (int)b * 30 + 20 + i * 2];
+				app.emy_btl_drop_item[(int)b, i, 1] = app.scr_hensu[4000 + (int)b * 30 + 21 + i * 2];
 			}
-			app.emy_chr_img[(int)b] = (short)(app.scr_hensu[4000 + (int)b * 16 + 28] >> 8 & 255);
+			app.emy_chr_img[(int)b] = (short)(app.scr_hensu[4000 + (int)b * 30 + 28] >> 8 & 255);
 			// The image table has three shorts per image. Entries +1 and +2 feed emy_chr_addh and
 			// emy_chr_zoom.
 			app.emy_chr_addh[(int)b] = this.emy_chr_img_tbl[(int)app.emy_chr_img[(int)b] * 3 + 1];
 			app.emy_chr_zoom[(int)b] = this.emy_chr_img_tbl[(int)app.emy_chr_img[(int)b] * 3 + 2];
-			app.emy_pos_lv[(int)b] = (short)(app.scr_hensu[4000 + (int)b * 16 + 28] & 255);
-			app.emy_active[(int)b] = (sbyte)(app.scr_hensu[4000 + (int)b * 16 + 29] >> 8 & 255);
-			app.emy_pos_muki[(int)b] = (sbyte)(app.scr_hensu[4000 + (int)b * 16 + 29] & 255);
+			app.emy_pos_lv[(int)b] = (short)(app.scr_hensu[4000 + (int)b * 30 + 28] & 255);
+			app.emy_active[(int)b] = (sbyte)(app.scr_hensu[4000 + (int)b * 30 + 29] >> 8 & 255);
+			app.emy_pos_muki[(int)b] = (sbyte)(app.scr_hensu[4000 + (int)b * 30 + 29] & 255);
 			// A symbol that overlaps a character on load is made inactive before its object is
 			// created.
 			if (app.emy_group_no[(int)b] != -1)

@@ -29,7 +29,7 @@ public partial class gameSystem
 	static readonly string[] mini_map_str = System.Array.ConvertAll(new string[100], _ => "");		// content not in the project; sized to the indexes read: in parallel with world_point_tbl and map_bit_tbl (maps 0..99 (scr_hensu[299], as map_ptn_file_tbl)); empty strings
 
 	// 持ち物の個数は scr_hensu[ITEM_NUM_HENSU + アイテム番号]。武器 (100..219) は所持武器リスト (scr_hensu[1750..]) で数える
-	const int ITEM_NUM_HENSU = 4300;		// no code reads the item counts from scr_hensu; 4270..4899 lies unused between the symbol-enemy blocks (4000 + 15 * 16 + 29 and 4900, gameSystem.emy.cs)
+	const int ITEM_NUM_HENSU = 4932;		// no code reads the item counts from scr_hensu; 4932..5817 lies unused after the symbol-enemy blocks (4900 + 15 * 2 + 1, gameSystem.emy.cs) and before 5818
 	const int ITEM_NUM_MAX = 581;		// item numbers 0..580 (have_item_list_err_chk)
 	const int ITEM_STOCK_MAX = 9999;		// a count must fit the short slot; the 99 stack limit is checked by the callers (gameSystem.FarmMenu.cs, .StealDrop.cs)
 

@@ -269,7 +269,7 @@ public class MenuTests
 	static void BuySeedAndStones(gameSystem.GameLib app)
 	{
 		Buy(app, 1, 2, 3);
-		Assert.Equal(new short[] { 1, 1, 1 }, new[] { 23, 30, 31 }.Select(i => app.scr_hensu[4300 + i]));	// ITEM_NUM_HENSU + item
+		Assert.Equal(new short[] { 1, 1, 1 }, new[] { 23, 30, 31 }.Select(i => app.scr_hensu[4932 + i]));	// ITEM_NUM_HENSU + item
 	}
 
 	// The farm (icon 2) opens once the story reaches 85 (main_menu_lock_chk): map 0's townsperson's second talk (label 11,
@@ -292,11 +292,11 @@ public class MenuTests
 		Play.Tap(282, 640 - 242);
 		EngineLoop.Step(6);
 		Twice(318, 640 - 264);										// the question's first answer (two lines of question above it)
-		Assert.Equal((23, 0), (app.scr_hensu[3401], app.scr_hensu[4300 + 23]));
+		Assert.Equal((23, 0), (app.scr_hensu[3401], app.scr_hensu[4932 + 23]));
 		Play.Tap(186, 69);
 		Assert.True(Play.StepUntil(() => app.dialogFlg != 0, 120));
 		Assert.Equal(0, app.scr_hensu[3401]);
-		Assert.InRange(app.scr_hensu[4300 + 36], 2, 4);
+		Assert.InRange(app.scr_hensu[4932 + 36], 2, 4);
 		EngineLoop.Step(30);										// the dialog takes a tap once it has shown a while
 		Play.Tap(480, 320);
 		EngineLoop.Step(6);
@@ -333,7 +333,7 @@ public class MenuTests
 			Assert.Equal(MenuID.GrowthBoard_TOP, uGUIMenu.MenuID);
 		}
 		Assert.Equal(str + 1, uGUIMenu.Chara[0].STR);
-		Assert.Equal((0, 0), (app.scr_hensu[4300 + 30], app.scr_hensu[4300 + 31]));
+		Assert.Equal((0, 0), (app.scr_hensu[4932 + 30], app.scr_hensu[4932 + 31]));
 		Back(app);
 	}
 

@@ -43,6 +43,7 @@ public class SaveTests
 		EngineLoop.Step(30);
 		Vector3 place = FieldManager.PlayerCellPos;
 		float facing = FieldManager.ObjectAngleGet(app.plyIdx);
+		var symbol = (app.emy_chr_img[0], app.emy_pos_lv[0]);		// the map's symbol, slot 0 of the 16 saved
 		Assert.NotEqual(2f, place.x);								// walked off the place the map gives a new game
 		Save(0);
 		string dir = Application.persistentDataPath;
@@ -72,6 +73,7 @@ public class SaveTests
 		Assert.Equal(0, app.scr_hensu[299]);
 		Assert.Equal(place, (Vector3)FieldManager.PlayerCellPos);
 		Assert.Equal((180f, facing), (facing, FieldManager.ObjectAngleGet(app.plyIdx)));
+		Assert.Equal(symbol, (app.emy_chr_img[0], app.emy_pos_lv[0]));
 		Assert.Equal("Aria", Glb.Wk.game_system.GetCharaName(0));
 		Assert.Empty(EngineLoop.Errors);
 	}

@@ -15,7 +15,7 @@ public class ShopTests
 	static void Answer(int i) { for (int t = 0; t < 2; t++) { Play.Tap(318 + 314 * i, 640 - 204); EngineLoop.Step(6); } }
 
 	static int Gold(gameSystem.GameLib app) => app.scr_hensu[308];
-	static int Held(gameSystem.GameLib app) => app.scr_hensu[4300 + 2];		// item 2 (shop_tbl row 1): ITEM_NUM_HENSU + item
+	static int Held(gameSystem.GameLib app) => app.scr_hensu[4932 + 2];		// item 2 (shop_tbl row 1): ITEM_NUM_HENSU + item
 
 	// A tap on the field's place (x, 0, z), where the camera shows it.
 	static void Tap(float x, float z)
