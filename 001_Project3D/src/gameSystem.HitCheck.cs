@@ -4,8 +4,8 @@ public partial class gameSystem
 	{
 	//移動地点のベクトルを持つテーブル
 	sbyte[][] move_point_tbl=new sbyte[][]{
-	new sbyte[]{0,1},new sbyte[]{2,1},new sbyte[]{0,2},new sbyte[]{1,2},new sbyte[]{0,3},new sbyte[]{2,3},new sbyte[]{1,0}
-	,new sbyte[]{3,1},new sbyte[]{2,1},new sbyte[]{2,2},new sbyte[]{1,2},new sbyte[]{3,3},new sbyte[]{2,3},new sbyte[]{1,0}
+	new sbyte[]{0,1},new sbyte[]{2,1},new sbyte[]{0,2},new sbyte[]{1,2},new sbyte[]{0,1,3},new sbyte[]{0,1,2},new sbyte[]{0,2,3}
+	,new sbyte[]{1,2,3},new sbyte[]{2,1},new sbyte[]{2,2},new sbyte[]{1,2},new sbyte[]{3,3},new sbyte[]{2,3},new sbyte[]{1,0}
 	};
 	sbyte[][] move_point_tbl2=new sbyte[][]{
 	new sbyte[]{0,1},new sbyte[]{2,3},new sbyte[]{0,2},new sbyte[]{1,3}
