@@ -337,10 +337,10 @@ namespace Project3D
 				case TileType.D_Push: return new Vector3(v.x, 0, -1);
                 case TileType.D_Water: return Vector3.back * GlobalShader.MoveDir;
                 // 0.71 is close to 1/√2, keeping the diagonal length near MoveDir.
-                case TileType.UL_Water: return new Vector3(-1 * GlobalShader.MoveDir, 0, -1 * GlobalShader.MoveDir) * 0.71f; //全体に作用する最大の速さを超えないように
-                case TileType.UR_Water: return new Vector3(1 * GlobalShader.MoveDir, 0, -1 * GlobalShader.MoveDir) * 0.71f; //!!全体に作用する最大の速さを超えないように!!
-                case TileType.DL_Water: return new Vector3(-1 * GlobalShader.MoveDir, 0, 1 * GlobalShader.MoveDir) * 0.71f; //!!全体に作用する最大の速さを超えないように!!
-                case TileType.DR_Water: return new Vector3(1 * GlobalShader.MoveDir, 0, 1 * GlobalShader.MoveDir) * 0.71f; //!!全体に作用する最大の速さを超えないように!!
+                case TileType.UL_Water: return new Vector3(-1 * GlobalShader.MoveDir, 0, 1 * GlobalShader.MoveDir) * 0.71f; //全体に作用する最大の速さを超えないように
+                case TileType.UR_Water: return new Vector3(1 * GlobalShader.MoveDir, 0, 1 * GlobalShader.MoveDir) * 0.71f; //!!全体に作用する最大の速さを超えないように!!
+                case TileType.DL_Water: return new Vector3(-1 * GlobalShader.MoveDir, 0, -1 * GlobalShader.MoveDir) * 0.71f; //!!全体に作用する最大の速さを超えないように!!
+                case TileType.DR_Water: return new Vector3(1 * GlobalShader.MoveDir, 0, -1 * GlobalShader.MoveDir) * 0.71f; //!!全体に作用する最大の速さを超えないように!!
             }
 
             // Every other type yields no velocity.
