@@ -487,7 +487,7 @@ public partial class gameSystem
             // character wearing the previewed item.
             if (index1 >= 0)
             {
-                if (mode == 0 && chr1 > 0)
+                if ((mode == 0 || mode == 9) && chr1 > 0)
                     index1 = (chr1 & (int)byte.MaxValue) << 16 | index1 & (int)ushort.MaxValue;
                 this.item_soubi_sub(app, mode, index1, chr, -1, 1, 1, false);
             }
