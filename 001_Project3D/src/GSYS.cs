@@ -2622,7 +2622,7 @@ public class GSYS : MonoBehaviour
 		int ret = 0;
 		try
 		{
-			string targetUrl = string.Format("http://downloads.example/tfworldr2/net/pakresdl.php?&dt={0}&idx={1}&sel={2}", prjname, idx, 0);
+			string targetUrl = string.Format("https://downloads.example/tfworldr2/net/pakresdl.php?&dt={0}&idx={1}&sel={2}", prjname, idx, 0);
 			HttpWebRequest request = (HttpWebRequest)WebRequest.Create(targetUrl);
 			request.Method = "GET";
 			HttpWebResponse response = (HttpWebResponse)request.GetResponse();
